@@ -1,0 +1,11 @@
+/// <summary>
+/// Order differs from FontWeight (Medium is 3 here, 1 there), so integer casts between them
+/// mismatch.
+/// </summary>
+public enum FontStyleKey
+{
+    Regular,
+    SemiBold,
+    Bold,
+    Medium
+}

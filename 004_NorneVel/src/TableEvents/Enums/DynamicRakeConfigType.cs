@@ -1,0 +1,12 @@
+namespace NorneVel.TableEvents.Enums
+{
+    /// <summary>
+    /// Zero is None, so an unset value reads as no dynamic rake.
+    /// </summary>
+    public enum DynamicRakeConfigType
+    {
+        None = 0,
+        Positive = 1,
+        Negative = 2
+    }
+}

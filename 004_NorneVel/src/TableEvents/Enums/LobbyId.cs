@@ -1,0 +1,16 @@
+namespace NorneVel.TableEvents.Enums
+{
+    /// <summary>
+    /// Ids are sparse; 3 and 5 to 8 are unused.
+    /// </summary>
+    public enum LobbyId
+    {
+        RingGame = 1,
+        Tournament = 2,
+        PrivateTable = 4,
+        FreeRoll = 9,
+        OpenFace = 10,
+        ZoomGame = 11,
+        AllInOrFold = 12
+    }
+}

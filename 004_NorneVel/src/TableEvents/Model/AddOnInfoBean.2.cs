@@ -1,0 +1,3 @@
+namespace NorneVel.TableEvents.Model
+{
+}

@@ -1,0 +1,26 @@
+using DG.Tweening;
+using System.Collections;
+using UnityEngine;
+
+public class DestroyObjectWithDelay : MonoBehaviour
+{
+    public void Destroy(float delay)
+    {
+        Destroy(this.gameObject, delay);
+    }
+
+    public void DestroyWithScaleEffect(float delay)
+    {
+        StartCoroutine(ScaleDown(delay));
+    }
+
+    /// <summary>
+    /// Only waits and then destroys; scale is never changed here.
+    /// </summary>
+    private IEnumerator ScaleDown(float delay)
+    {
+        yield return new WaitForSeconds(delay);
+        // Zero delay removes the object at the end of this frame.
+        Destroy(0);
+    }
+}

@@ -1,0 +1,10 @@
+namespace _PROJECT_NEW.Scripts.LobbyUtils.Models
+{
+    public enum TableLayout
+    {
+        Tile,
+        Cascade,
+        Standard,
+        FullSize
+    }
+}

@@ -1,0 +1,34 @@
+using _PROJECT_NEW.Scripts.UnityUtils;
+using SyteNia;
+using TMPro;
+using UnityEngine;
+
+namespace _PROJECT_NEW.Scripts.UI_Components
+{
+    /// <summary>
+    /// Fills the description with the offload threshold in big blinds.
+    /// </summary>
+    public class OffloadChipsInfoPopup : GenericInfoPopup
+    {
+        [SerializeField] private TextMeshProUGUI descriptionText;
+
+        protected override void BindContent()
+        {
+            if (descriptionText == null)
+            {
+                UnityLogger.Instance.Log("OffloadChipsInfoPopup: no description text assigned");
+                return;
+            }
+
+            var offloadThreshold = TableDataManager.GetThresholdInBBForOffloadChips();
+
+            // Cleared first so the old language-map binding does not overwrite the formatted text.
+            descriptionText.ClearFromLanguageMap();
+            descriptionText.Translate(
+                AppStringKey.Offload_chips_info_description,
+                FontStyleKey.None,
+                false,
+                offloadThreshold);
+        }
+    }
+}
