@@ -4,5 +4,6 @@
 public enum AvatarType
 {
     internalAvatar=0,
-    externalAvatar=1
+    externalAvatar=1,
+    DEFAULT=2
 }

@@ -1,3 +1,0 @@
-namespace NorneVel.TableEvents.Model
-{
-}
