@@ -7,5 +7,16 @@ public enum FontStyleKey
     Regular,
     SemiBold,
     Bold,
-    Medium
+    Medium,
+    NONE,
+    HEADING,
+    TITLE,
+    H3,
+    MESSAGE,
+    ALERT_MESSAGES,
+    SMALL_BUTTON,
+    TEXT_PRIMARY_DYNAMIC,
+    Meta,
+    FS6MidBig,
+    CommonT
 }

@@ -3,9 +3,8 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using PBBridge.LobbyManager;
+using PBBridge.Diagnostics;
 using Newtonsoft.Json;
-using NorneVel.Constants;
 using NorneVel.Models;
 using NorneVel.TourneyLobbyEvents.Model;
 using NorneVel.TableEvents.Enums;
@@ -20,17 +19,13 @@ using PBNamedPipe.Model;
 using Sentry;
 using Sfs2X.Core;
 using NorneVel;
-using NorneVel.LoaderAndErrorHandler;
 using PBNamedPipe.H.Pipes.Messaging;
 using PelleMex.EventService;
 using Sfs2X;
 using Sfs2X.Entities.Variables;
-using NorneVel.TableEvents.Service;
-using PelleMex.EventHandlers;
 using PBBridge.TableLayout;
 using PBBridge.MainLobby;
 using PBBridge.TourneyLobby;
-using NorneVel.Constants.TourneyLobbyEvents;
 using PBBridge.TableChat;
 using PBBridge.TableChat.Models;
 using Sfs2X.Util;
@@ -519,7 +514,7 @@ namespace PBBridge
             var tourneyDetails = TourneyLobbyManager.GetTournamentLobbyDetails(connectionParams.RoomName);
             if (tourneyDetails == null)
             {
-                SendExtensionMessageToConnector(connectionParams.RoomName, "tournamentgame.tour_lobby_info");
+                SendExtensionMessageToConnector<object>(connectionParams.RoomName, "tournamentgame.tour_lobby_info", null);
                 return;
             }
             var tourneyTcpAddress = BaseUtils.GetTcpAddress(tourneyDetails.tourLobbyAddress);
@@ -631,7 +626,7 @@ namespace PBBridge
             // send nothing to the table.
             if((string)evt.Params["reason"] == ClientDisconnectionReason.UNKNOWN)
             {
-                SendLoaderMessageToTable(connectionParams, true, extraMessage, true, (LoadingErrorCode)LoadingErrorCode.Disconnected);
+                SendLoaderMessageToTable(connectionParams, true, extraMessage, true, (LoadingErrorCode)LoadingErrorCode.Disconnection);
             }
         }
 
@@ -646,7 +641,7 @@ namespace PBBridge
             {
                 return;
             }
-            var bean = new LagValueBean(lagValue);
+            var bean = new LagValueBean { lagValue = Convert.ToInt32(lagValue) };
             var cmdBean = ServerEventTransformer.CreateCmdBean("server_lag_value", connectionParams.RoomName, bean);
 
             if (cmdBean != null)
@@ -955,13 +950,13 @@ namespace PBBridge
             switch (requestId)
             {
                 case "hand_history":
-                    SendExtensionMessageToConnector(roomName, "game.hand_history");
+                    SendExtensionMessageToConnector<object>(roomName, "game.hand_history", null);
                     break;
                 case "attach_dealer_chat_action":
                     SetDealerChatRoomName(roomName);
                     // Re-requesting game_alldata after attaching means the lobby receives a full
                     // snapshot through the dealer-chat mirror in HandleExtensionResponse.
-                    SendExtensionMessageToConnector(roomName, "game.game_alldata");
+                    SendExtensionMessageToConnector<object>(roomName, "game.game_alldata", null);
                     break;
                 case "deattach_dealer_chat_action":
                     SetDealerChatRoomName("");

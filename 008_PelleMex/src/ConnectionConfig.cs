@@ -1,5 +1,3 @@
-using PelleMex.Configs;
-
 namespace PelleMex
 {
     public static class ConnectionConfig

@@ -1,16 +1,7 @@
 using System.Collections.Concurrent;
 using NorneVel;
-using NorneVel.Configs;
-using NorneVel.Logging;
 using NorneVel.Models;
-using PelleMex.Analytics.Model;
-using PelleMex.Analytics.Mixpanel;
-using PelleMex.BE;
-using PelleMex.Configs;
-using PelleMex.Controller;
 using PelleMex.EventService;
-using PelleMex.Exceptions;
-using PelleMex.JsonParser;
 using PelleMex.Model;
 using Sfs2X;
 using Sfs2X.Entities;
@@ -18,7 +9,6 @@ using Sfs2X.Entities.Data;
 using Sfs2X.Logging;
 using Sfs2X.Requests;
 using Sentry;
-using Logger = NorneVel.Logging.Logger;
 
 namespace PelleMex
 {

@@ -1,5 +1,4 @@
 using System;
-using NorneVel.Logging;
 using NorneVel.Models;
 
 namespace PelleMex

@@ -1,5 +1,4 @@
 using NorneVel;
-using NorneVel.Logging;
 using NorneVel.Models;
 using NorneVel.TableEvents.Enums;
 using NorneVel.TableEvents.Model;

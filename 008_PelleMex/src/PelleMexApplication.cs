@@ -1,6 +1,4 @@
 using System;
-using PelleMex.BE;
-using PelleMex.Configs;
 
 namespace PelleMex
 {

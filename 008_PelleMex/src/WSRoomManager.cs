@@ -95,7 +95,7 @@ namespace PelleMex
             
             if (isMe && roomName != null)
             {
-                WSConnectionManager.Instance.RemoveRoom(roomName, apiRoomExist: false);
+                WSConnectionManager.Instance.RemoveRoom(roomName);
             }
         }
         

@@ -104,7 +104,7 @@ public class ActionWaitTimer : MonoBehaviour
 		timerFrontImage.gameObject.SetActive(value: false);
 		timerFillEdgeImage.transform.localScale = new Vector3(timerFillEdgeDefaultSize, timerFillEdgeDefaultSize, timerFillEdgeDefaultSize);
 		showTimerCoroutine = null;
-		PlayerTurnTimerClockUI.playerTurnTimerClockUI.ToggleClockState(toggle: false);
+		PlayerTurnTimerClockUI.playerTurnTimerClockUI.ToggleClockState(false);
 	}
 
 	private void PlayTimerOutlineEffect()

@@ -16,7 +16,7 @@ public static class AppConstants
 	public const string AppLogFileName = "Player.log";
     public static string debugLogBlockLine => "-------------------------------";
 	public const string SmallBlindBetSizeKey = "Small Blind";
-    public const AppStringKey RabbitCardSelectedMsgInfo = AppStringKey.RabbitCardSelectedMsgInfo;
+    public const AppStringKey RabbitCardSelectedMsgInfo = AppStringKey.RabbitConfig_RabbitUsedMsgInfo;
     public const string RabbitCardSelectedMsgInfoDefaultValue = "{0} used Rabbit";
 	public static string lottiesDir = "Lottie";
     public static string soundsDir = "Sounds";
@@ -177,8 +177,8 @@ public class PopupConstants
     public const string WindowCloseMsg = "Do you want to close the window?";
     public const string AutoSitOutMsg = "Since you are timed-out, you will sit-out in the next hand";
     public const string FoldAlertMsg = "You have an option to check. Are you sure you want to fold?";
-    public const AppStringKey WinnerBigHandStrength = AppStringKey.WinnerBigHandStrength;
-    public const AppStringKey WinnerBigPot = AppStringKey.WinnerBigPot;
+    public const AppStringKey WinnerBigHandStrength = AppStringKey.PopupConstant_WinnerBigHandStrength;
+    public const AppStringKey WinnerBigPot = AppStringKey.PopupConstant_WinnerBigPot;
 
     // Power-Up & 3-BET member CTA modals
     public const string AICTitle = "Are you ready to Power-Up?";

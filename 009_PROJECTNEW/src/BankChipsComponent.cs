@@ -16,6 +16,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using VGExtension;
 using static Utils.Conversions;
+using _PROJECT_NEW.Prefabs.Components.TableEventHandler;
 
 /// <summary>
 /// Draws the pot total, the splash pot and the side pot stacks, and runs the gather and payout chip
@@ -234,7 +235,7 @@ public class BankChipsComponent : MonoBehaviour
     {
         // The text is formatted again from the stored amount, so a change to the stack display
         // reformats it without a new value from the server.
-        SetTotalPotText(TotalPotAmount.Taxonomy(CURRENCY.INTERNATIONAL, true, miniDecimals: bbDisplaySizeFactor));
+        SetTotalPotText(TotalPotAmount.Taxonomy(CURRENCY.INTERNATIONAL, true, bbDisplayScale: bbDisplaySizeFactor));
         
         if (splastThePotAmountHolder.activeInHierarchy)
         {
@@ -308,7 +309,7 @@ public class BankChipsComponent : MonoBehaviour
 
     public int CurrentBoardCase { get; private set; }
     
-    public void UpdateBoardPotUI(int boardCase)
+    public void UpdateBoardPotUI(int boardCase = 0)
     {
         if (totalPotHolderRect == null || potInstancesParent == null || parentAnimatedChip == null)
         {
@@ -355,8 +356,8 @@ public class BankChipsComponent : MonoBehaviour
 
     public void WinChips(List<WinnerInfoBean.WinnersData> winnersData, bool isSelfPlayerWinner)
     {
-        var audioClip = TableDataManager.IsAllInFold() && isSelfPlayerWinner ? SoundType.DREAMHOLDEM_VIP_COLLECT_ALLINFOLD_WIN :
-            isSelfPlayerWinner ? SoundType.DREAMHOLDEM_VIP_COLLECT_WIN : SoundType.DREAMHOLDEM_VIP_COLLECT;
+        var audioClip = TableDataManager.IsAllInFold() && isSelfPlayerWinner ? SoundType.WinnerAOFSound :
+            isSelfPlayerWinner ? SoundType.WinnerSelfSound : SoundType.WinnerOpponentSound;
         
         Scoped.Get<SoundComponent>().PlayAudioClip(audioClip);
         
@@ -475,7 +476,7 @@ public class BankChipsComponent : MonoBehaviour
             return;
         }
         
-        splashThePotAmount.text = $"<color={splashThePotTextColor}>Splash</color> {amount.Taxonomy(CURRENCY.INTERNATIONAL, true, miniDecimals: bbDisplaySizeFactor)}";
+        splashThePotAmount.text = $"<color={splashThePotTextColor}>Splash</color> {amount.Taxonomy(CURRENCY.INTERNATIONAL, true, bbDisplayScale: bbDisplaySizeFactor)}";
         plusSignObject.SetActive(true);
         splastThePotAmountHolder.SetActive(true);
     }
@@ -488,7 +489,7 @@ public class BankChipsComponent : MonoBehaviour
     public void UpdateTotalPotAmount(double potTotalAmount)
     {
         TotalPotAmount = potTotalAmount;
-        SetTotalPotText(TotalPotAmount.Taxonomy(CURRENCY.INTERNATIONAL, true, miniDecimals: bbDisplaySizeFactor));
+        SetTotalPotText(TotalPotAmount.Taxonomy(CURRENCY.INTERNATIONAL, true, bbDisplayScale: bbDisplaySizeFactor));
         totalPotAmountParent.gameObject.SetActive(true);
         (totalPotAmount.transform as RectTransform).Rebuild();
     }
@@ -544,7 +545,7 @@ public class BankChipsComponent : MonoBehaviour
             return;
         }
 
-        totalPotAmount.Translate(AppStringKey.COLOR_FONT_STYLE, FontStyleKey.TITLE, false, totalPotTextColor, value);
+        totalPotAmount.Translate(AppStringKey.Common_PotLabel, FontStyleKey.TITLE, false, totalPotTextColor, value);
         
         (totalPotAmount.transform as RectTransform).RebuildInNextFrame();
     }

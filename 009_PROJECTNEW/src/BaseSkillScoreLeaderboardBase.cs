@@ -1,5 +1,4 @@
 using DTT.Utils.Extensions;
-using DTT.ProceduralUI;
 using TMPro;
 using UnityEngine;
 using VGExtension;

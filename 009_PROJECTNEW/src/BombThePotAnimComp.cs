@@ -85,11 +85,9 @@ public class BombThePotAnimComp : MonoBehaviour
             return;
         }
 
-        // The sound loops; the shown code never stops it.
         Scoped.Get<SoundComponent>().PlayAudioClip(
-            UseNewAnimation ? SoundType.POK_BOMB_POT_ANIMATION : SoundType.POK_NEW_BOMB_POT_ANIMATION,
-            true,
-            loop: true);
+            UseNewAnimation ? SoundType.BombThePotSound : SoundType.BombThePotSoundLegacy,
+            true);
 
         if (!UseNewAnimation)
         {

@@ -1,4 +1,3 @@
-using NorneVel.GeneralModels;
 using NorneVel.TableEvents.Model;
 using UnityEngine;
 

@@ -72,16 +72,16 @@ public class BombThePotInfoPopup : MonoBehaviour
 		//---- Generic Texts ----//
 
 		// Title Text
-		LanguageModule.Translate(titleText, AppStringKey.POK_TEXT_BOMB_POT, fontStyle: FontStyleKey.SMALL_BUTTON);
+		LanguageModule.Translate(titleText, AppStringKey.AppStaticConfig_BombPotConfig_RulesModalData_Title, fontStyleKey: FontStyleKey.SMALL_BUTTON);
 
 		// Primary Button Text
 		var primaryText = bombThePotConfig.rulesModalData.primaryButtonText;
-        LanguageModule.Translate(primaryButtonText, primaryText.GetInAppStaticFormat(AppStringKey.BOMB_POT), fontStyle: FontStyleKey.SMALL_BUTTON);
+        LanguageModule.Translate(primaryButtonText, primaryText.GetInAppStaticFormat(AppStringKey.AppStaticConfig_BombPotConfig_RulesModalData_PrimaryButtonText), fontStyleKey: FontStyleKey.SMALL_BUTTON);
         
         // Footer Text
         var footerText = bombThePotConfig.rulesModalData.footerDescription ?? "";
         // A missing footer falls back to an empty string, leaving the text to the in-app key.
-        LanguageModule.Translate(noteText, footerText.GetInAppStaticFormat(AppStringKey.BOMB_POT_FOOTER), fontStyle: FontStyleKey.SMALL_BUTTON);
+        LanguageModule.Translate(noteText, footerText.GetInAppStaticFormat(AppStringKey.AppStaticConfig_BombPotConfig_RulesModalData_FooterDescription), fontStyleKey: FontStyleKey.SMALL_BUTTON);
 
         //---- Specific Text UIs ----//
         if (JToken.FromObject(bombThePotConfig.rulesModalData.bodyContent) is not JArray)
@@ -90,7 +90,7 @@ public class BombThePotInfoPopup : MonoBehaviour
         }
 
         //Info Text 1 - I 
-        LanguageModule.Translate(infoSectionUI1.infoText, AppStringKey.POK_BOMB_POT_RULES_ONE, fontStyle: FontStyleKey.SMALL_BUTTON);
+        LanguageModule.Translate(infoSectionUI1.infoText, AppStringKey.AppStaticConfig_BombPotConfig_RulesModalData_BombPotDescriptionText, fontStyleKey: FontStyleKey.SMALL_BUTTON);
     }
 
     private void Anim()

@@ -5,7 +5,7 @@ using DG.Tweening;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Utils.Conversions;
+using static Utils.Conversions;
 using VGExtension;
 
 /// <summary>

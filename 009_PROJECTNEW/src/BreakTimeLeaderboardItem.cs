@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using TMPro;
 using _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI;
 using _PROJECT_NEW.Scripts.Composition;
-using Utils.Conversions;
+using static Utils.Conversions;
 using VGExtension;
 using System;
 

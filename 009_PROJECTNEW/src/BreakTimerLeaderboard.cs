@@ -30,7 +30,7 @@ public class BreakTimerLeaderboard : MonoBehaviour
 
     public void ShowTimeBreakUI()
     {
-        LanguageModule.Translate(headerText, AppStringKey.TABLES_BREAK_TIME, FontStyleKey.H3, false);
+        LanguageModule.Translate(headerText, AppStringKey.Common_BreakTimelabel, FontStyleKey.H3, false);
         dealIcon.gameObject.SetActive(false);
 
         if (vaporLottie != null)

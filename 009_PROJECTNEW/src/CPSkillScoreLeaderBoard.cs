@@ -6,7 +6,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using static _PROJECT_NEW.ElveFen.Utility.SkillScoreBoard;
+using _PROJECT_NEW.ElveFen.Utility.SkillScoreBoard;
 using static VGExtension.Extension;
 using static _PROJECT_NEW.Scripts.LobbyUtils.LobbyApiRequestManager;
 using _PROJECT_NEW.Scripts;
@@ -49,7 +49,7 @@ public class CPSkillScoreLeaderBoard : BaseSkillScoreLeaderboardBase
     {
         skillScoreDataVO = data;
 
-        if (IsNull(skillScoreDataVO) || skillScoreDataVO.SkillScoreLeaderboard.Count <= 0)
+        if (skillScoreDataVO.IsNull() || skillScoreDataVO.SkillScoreLeaderboard.Count <= 0)
         {
             Scoped.Get<GenericNotificationComponent>().Show(NoDataMsg, GenericNotificationComponent.NotificationType.Error);
 
@@ -153,7 +153,7 @@ public class CPSkillScoreLeaderBoard : BaseSkillScoreLeaderboardBase
 
     private void SetSelfPlayerData()
     {
-        if (!IsNull(skillScoreDataVO.SelfSkillScore))
+        if (!skillScoreDataVO.SelfSkillScore.IsNull())
         {
             selfPlayerData.SetSelfPlayerData(skillScoreDataVO.SelfSkillScore);
         }

@@ -3,7 +3,7 @@ using System;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using static _PROJECT_NEW.ElveFen.Utility.SkillScoreBoard;
+using _PROJECT_NEW.ElveFen.Utility.SkillScoreBoard;
 
 
 public class CPSkillScoreLeaderboardItem : DynamicScrollObject<SkillScoreUserVO>

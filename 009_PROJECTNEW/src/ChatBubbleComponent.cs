@@ -1,7 +1,5 @@
 using System.Collections;
 using DG.Tweening;
-using NorneVel.Client.Shared.Utility;
-using NorneVel.General;
 using SyteNia;
 using Sirenix.OdinInspector;
 using TMPro;

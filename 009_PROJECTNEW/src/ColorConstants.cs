@@ -1,5 +1,4 @@
 using UnityEngine;
-using PokerUI.Scripts.UnityUtils.CoreUnity;
 using static TableSettingsComponent;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,7 @@ using System;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Utils.Conversions;
+using static Utils.Conversions;
 using VGExtension;
 
 /// <summary>

@@ -144,7 +144,7 @@ public class DealCardsComponent : SerializedMonoBehaviour
         var isCurrentUser = playerComponent.infoUsername == TableDataManager.UserName;
         switch (currentGameId)
         {
-            case GameId.NLTH:
+            case GameId.HoldEm:
             case GameId.PLO6Hi_Lo:
                 // Hold'em and the hi-lo six-card variant share one layout; any other game id keeps
                 // the previous anchored position.
@@ -152,22 +152,22 @@ public class DealCardsComponent : SerializedMonoBehaviour
                     ? UIConstants.HoleCardsPositionCurrentUser_Holdem
                     : UIConstants.HoleCardsPositionOpponent_Holdem;
                 break;
-            case GameId.PLO6:
+            case GameId.Plo6:
                 holeDealCardsParent.anchoredPosition = isCurrentUser
                     ? UIConstants.HoleCardsPositionCurrentUser_6PLO
                     : UIConstants.HoleCardsPositionOpponent_6PLO;
                 break;
-            case GameId.PLO5:
+            case GameId.Plo5:
                 holeDealCardsParent.anchoredPosition = isCurrentUser
                     ? UIConstants.HoleCardsPositionCurrentUser_5PLO
                     : UIConstants.HoleCardsPositionOpponent_5PLO;
                 break;
-            case GameId.PLO4:
+            case GameId.Plo4:
                 holeDealCardsParent.anchoredPosition = isCurrentUser
                     ? UIConstants.HoleCardsPositionCurrentUser_4PLO
                     : UIConstants.HoleCardsPositionOpponent_4PLO;
                 break;
-            case GameId.REV:
+            case GameId.SuperHoldEm:
                 holeDealCardsParent.anchoredPosition = isCurrentUser
                     ? UIConstants.HoleCardsPositionCurrentUser_SuperHoldem
                     : UIConstants.HoleCardsPositionOpponent_SuperHoldem;
@@ -244,11 +244,11 @@ public class DealCardsComponent : SerializedMonoBehaviour
         var isCurrentUser = playerComponent.infoUsername == TableDataManager.UserName;
         switch (TableDataManager.GetGameId())
         {
-            case GameId.PLO6: return isCurrentUser ? UIConstants.HoleCardsCurrentUserParentLocalScale_6PLO : UIConstants.HoleCardsOpponentParentLocalScale_6PLO;
-            case GameId.PLO5: return isCurrentUser ? UIConstants.HoleCardsCurrentUserParentLocalScale_5PLO : UIConstants.HoleCardsOpponentParentLocalScale_5PLO;
-            case GameId.PLO4: return isCurrentUser ? UIConstants.HoleCardsCurrentUserParentLocalScale_4PLO : UIConstants.HoleCardsOpponentParentLocalScale_4PLO;
-            case GameId.REV: return isCurrentUser ? UIConstants.HoleCardsCurrentUserParentLocalScale_SuperHoldem : UIConstants.HoleCardsOpponentParentLocalScale_SuperHoldem;
-            case GameId.NLTH:
+            case GameId.Plo6: return isCurrentUser ? UIConstants.HoleCardsCurrentUserParentLocalScale_6PLO : UIConstants.HoleCardsOpponentParentLocalScale_6PLO;
+            case GameId.Plo5: return isCurrentUser ? UIConstants.HoleCardsCurrentUserParentLocalScale_5PLO : UIConstants.HoleCardsOpponentParentLocalScale_5PLO;
+            case GameId.Plo4: return isCurrentUser ? UIConstants.HoleCardsCurrentUserParentLocalScale_4PLO : UIConstants.HoleCardsOpponentParentLocalScale_4PLO;
+            case GameId.SuperHoldEm: return isCurrentUser ? UIConstants.HoleCardsCurrentUserParentLocalScale_SuperHoldem : UIConstants.HoleCardsOpponentParentLocalScale_SuperHoldem;
+            case GameId.HoldEm:
             case GameId.PLO6Hi_Lo:
                 return isCurrentUser ? UIConstants.HoleCardsCurrentUserParentLocalScale_Holdem : UIConstants.HoleCardsOpponentParentLocalScale_Holdem;
             // Unknown games fall back to unit scale here, unlike the position switch, which leaves
@@ -319,28 +319,28 @@ public class DealCardsComponent : SerializedMonoBehaviour
     {
         switch (gameId)
         {
-            case GameId.NLTH:
+            case GameId.HoldEm:
             case GameId.PLO6Hi_Lo:
                 holeDealCardsParent.transform.localScale = UIConstants.HoleCardsCurrentUserParentLocalScale_Holdem;
                 holeDealCardsParent.anchoredPosition = UIConstants.HoleCardsPositionCurrentUser_Holdem;
                 break;
 
-            case GameId.PLO6:
+            case GameId.Plo6:
                 holeDealCardsParent.transform.localScale = UIConstants.HoleCardsCurrentUserParentLocalScale_6PLO;
                 holeDealCardsParent.anchoredPosition = UIConstants.HoleCardsPositionCurrentUser_6PLO;
                 break;
 
-            case GameId.PLO5:
+            case GameId.Plo5:
                 holeDealCardsParent.transform.localScale = UIConstants.HoleCardsCurrentUserParentLocalScale_5PLO;
                 holeDealCardsParent.anchoredPosition = UIConstants.HoleCardsPositionCurrentUser_5PLO;
                 break;
 
-            case GameId.PLO4:
+            case GameId.Plo4:
                 holeDealCardsParent.transform.localScale = UIConstants.HoleCardsCurrentUserParentLocalScale_4PLO;
                 holeDealCardsParent.anchoredPosition = UIConstants.HoleCardsPositionCurrentUser_4PLO;
                 break;
 
-            case GameId.REV:
+            case GameId.SuperHoldEm:
                 holeDealCardsParent.transform.localScale = UIConstants.HoleCardsCurrentUserParentLocalScale_SuperHoldem;
                 holeDealCardsParent.anchoredPosition = UIConstants.HoleCardsPositionCurrentUser_SuperHoldem;
                 break;
@@ -354,7 +354,7 @@ public class DealCardsComponent : SerializedMonoBehaviour
     {
         switch (gameId)
         {
-            case GameId.NLTH:
+            case GameId.HoldEm:
             case GameId.PLO6Hi_Lo:
                 holeDealCardsParent.transform.DOScale(UIConstants.HoleCardsCurrentUserParentLocalScale_Holdem, 0.2f);
                 // The position tween is just under 0.2 seconds so it ends within the single
@@ -362,22 +362,22 @@ public class DealCardsComponent : SerializedMonoBehaviour
                 holeDealCardsParent.DOAnchorPos(UIConstants.HoleCardsPositionCurrentUser_Holdem, 0.19999999f);
                 break;
 
-            case GameId.PLO6:
+            case GameId.Plo6:
                 holeDealCardsParent.transform.DOScale(UIConstants.HoleCardsCurrentUserParentLocalScale_6PLO, 0.2f);
                 holeDealCardsParent.DOAnchorPos(UIConstants.HoleCardsPositionCurrentUser_6PLO, 0.19999999f);
                 break;
 
-            case GameId.PLO5:
+            case GameId.Plo5:
                 holeDealCardsParent.transform.DOScale(UIConstants.HoleCardsCurrentUserParentLocalScale_5PLO, 0.2f);
                 holeDealCardsParent.DOAnchorPos(UIConstants.HoleCardsPositionCurrentUser_5PLO, 0.19999999f);
                 break;
 
-            case GameId.PLO4:
+            case GameId.Plo4:
                 holeDealCardsParent.transform.DOScale(UIConstants.HoleCardsCurrentUserParentLocalScale_4PLO, 0.2f);
                 holeDealCardsParent.DOAnchorPos(UIConstants.HoleCardsPositionCurrentUser_4PLO, 0.19999999f);
                 break;
 
-            case GameId.REV:
+            case GameId.SuperHoldEm:
                 holeDealCardsParent.transform.DOScale(UIConstants.HoleCardsCurrentUserParentLocalScale_SuperHoldem, 0.2f);
                 holeDealCardsParent.DOAnchorPos(UIConstants.HoleCardsPositionCurrentUser_SuperHoldem, 0.19999999f);
                 break;

@@ -1,4 +1,3 @@
-using COIN.Shared.Extension;
 using DG.Tweening;
 using TMPro;
 using UnityEngine;

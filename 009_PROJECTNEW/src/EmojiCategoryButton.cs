@@ -1,5 +1,4 @@
 using System;
-using COIN.Shared.Extension;
 using DG.Tweening;
 using TMPro;
 using UnityEngine;

@@ -276,12 +276,12 @@ public class EmojiPanelComponent : MonoBehaviour, ICloseableOverlay
         // when IsShowJoinNowAIC is true.
         if (!isAICMember && lockedEmoji.Contains(selectedEmojiObject.Id)) {
             bool isRealMoneyUser = TableDataManager.IsShowJoinNowAIC();
-            var label = isRealMoneyUser ? AppStringKey.Table_Label_GOLD_ONLY : AppStringKey.Table_Label_MATIC_ONLY;
+            var label = isRealMoneyUser ? AppStringKey.Common_JoinNowLabel : AppStringKey.Common_OkayLabel;
             Action buttonAction = isRealMoneyUser
                 ? () => { LobbyRedirectionManager.RedirectOnAICDashboard(); PopupManager.HidePopUp(); }
                 : PopupManager.HidePopUp;
 
-            PopupManager.ShowPopUp(PopupManager.ShowPopUpOnLockedEmojiThrowables("emoji", label, AppStringKey.AICMarket, AppStringKey.LEARN_MORE), null, null, buttonAction);
+            PopupManager.ShowPopUp(PopupManager.ShowPopUpOnLockedEmojiThrowables("emoji", label, AppStringKey.ThreeBet_ExclusiveEmojis_Title, AppStringKey.ThreeBet_ExclusiveEmojis_DescriptionText), null, null, buttonAction);
             return;
         }
 

@@ -30,6 +30,7 @@ using _PROJECT_NEW.Components.Player_Component;
 using NorneVel.TourneyLobbyEvents.Model;
 using _PROJECT_NEW.Scripts.State;
 using _PROJECT_NEW.Scripts.MemoryOptimization;
+using _PROJECT_NEW.Scripts.SkillScoreStats;
 
 public class EventResponseHandler : GenericMonoSingleton<EventResponseHandler>, IUiEventHandler
 {
@@ -197,7 +198,7 @@ public class EventResponseHandler : GenericMonoSingleton<EventResponseHandler>, 
 
         UnityLogger.Instance.LogWithFunctionName(
             $"Snapshot is for a newer hand than the table shows, reloading. table: {GameState.GameHandId}, last reset: {gameHandIdInResetEvent}, snapshot: {snapshotGameHandId}", isHandled: true);
-        TableDataManager.ReloadingSceneTextKey = AppStringKey.UnableToConnectToServer;
+        TableDataManager.ReloadingSceneTextKey = AppStringKey.Common_ReconnectingLabel;
         ReloadCurrentScene();
     }
 
@@ -298,7 +299,7 @@ public class EventResponseHandler : GenericMonoSingleton<EventResponseHandler>, 
             // point, leaving animations off.
             Data.Instance.enableAnimations = false;
 
-            AppDI.Resolve<ISentryConfiguration>().ConfigureUserDetails(initBean.userName, tableType: null);
+            AppDI.Resolve<ISentryConfiguration>().ConfigureUserDetails(initBean.userName);
 
             if (initBean.roomProperties == null)
             {
@@ -335,7 +336,7 @@ public class EventResponseHandler : GenericMonoSingleton<EventResponseHandler>, 
             TableScope.Require<HandHistoryMenu>()?.OnPostTableInit();
 
             //Pre-Warm Essential Overlays in Background
-            TableScope.GetOrNull<OverlaySpawner>()?.PreWarm(OverlayPhase.TableInit);
+            TableScope.GetOrNull<OverlaySpawner>()?.PreWarm(OverlayPhase.PreWarmOnTableLoad);
             
             // A tourney snapshot with no seats means the player's table is gone, so the table is
             // closed instead of built.
@@ -348,7 +349,7 @@ public class EventResponseHandler : GenericMonoSingleton<EventResponseHandler>, 
             
             TableDataManager.OnTableInit?.Invoke();
             
-            OverlayAccess.Use(UIOverlayName.EmojiPanel, () => EmojiPanel, panel => panel.Initialize());
+            OverlayAccess.Use(UIOverlayName.EmojiPicker, () => EmojiPanel, panel => panel.Initialize());
             
             if (TableDataManager.IsSuperHoldem() ||
                 (TableDataManager.IsTourney && !TableDataManager.ThemeChangeAllowed()))
@@ -360,7 +361,7 @@ public class EventResponseHandler : GenericMonoSingleton<EventResponseHandler>, 
             playersComponent.playersCount = TableDataManager.NumberOfPlayers;
             playersComponent.InitializePlayers();
 
-            Scoped.Get<SeatInfo>().UpdateSeats(initBean.seatInfoRsponseData, isInitEvent: true);
+            Scoped.Get<SeatInfo>().UpdateSeats(initBean.seatInfoRsponseData, isInit: true);
             
             // Chip buy-out must be initialized before OT check
             TableScope.Require<OffloadChipsComponent>().InitializeAutoOffload(initBean.handEndBuyoutResponseData);
@@ -538,7 +539,7 @@ public class EventResponseHandler : GenericMonoSingleton<EventResponseHandler>, 
                     }
                     var spectatorBean = new TournamentMessageBean
                     {
-                        messageID = TourneyGameMessages.DealInProgress,
+                        messageID = TourneyGameMessages.dealInProgress,
                         dealStartTime = initBean.dealInfoSpectatorResponseData.dealStartTime,
                         dealAcceptanceTime = initBean.dealInfoSpectatorResponseData.dealAcceptanceTime
                     };
@@ -547,7 +548,7 @@ public class EventResponseHandler : GenericMonoSingleton<EventResponseHandler>, 
 
                 if (initBean.commonTournamentResponseData is { isPausedForMergeAndBalance: true })
                 {
-                    TournamentGenericPopup.Instance.ShowPopup(TournamentPopupType.TournamentPaused, SyteNia.LanguageModule.GetTranslatedValue(AppStringKey.TableIsTemporarilyPaused), "", 0, false);
+                    TournamentGenericPopup.Instance.ShowPopup(TournamentPopupType.TournamentPaused, SyteNia.LanguageModule.GetTranslatedValue(AppStringKey.GameEngineMessages_TournamentMessage_TourneyPausedForMergeBalance), "", 0, false);
                 }
 
                 if (initBean.tournamentGameSettingResponseData != null)
@@ -576,7 +577,7 @@ public class EventResponseHandler : GenericMonoSingleton<EventResponseHandler>, 
             GameState.GameHandId = initBean.gameHandId;
             GameState.TableInitialised = true;
             _sceneInitialised = true;
-            loaderComponent.ToggleLoader(false, AppStringKey.ReconnectingYourTable);
+            loaderComponent.ToggleLoader(false, AppStringKey.Common_ReconnectingLabel);
             GameState.isSceneReloading = false;
             
             // Only the first successful init in the session records this time, so reconnects
@@ -721,7 +722,7 @@ public class EventResponseHandler : GenericMonoSingleton<EventResponseHandler>, 
         {
             case TableQuitReason.NoMoreTables:
             case TableQuitReason.ErrorInSeatStatusCheck:
-                loaderComponent.ToggleLoader(false, AppStringKey.ReconnectingYourTable);
+                loaderComponent.ToggleLoader(false, AppStringKey.Common_ReconnectingLabel);
                 TableClosedPopup.TogglePopup(true);
                 break;
             case TableQuitReason.MaintenanceError:
@@ -730,10 +731,10 @@ public class EventResponseHandler : GenericMonoSingleton<EventResponseHandler>, 
             // These reasons are cast from raw codes 12 and 13 and are not named members of
             // TableQuitReason. Codes not listed here are only logged.
             case DueToSpectatorIdle:
-                ShowSpectatorRemovedPopup(AppStringKey.YouWereConvertedToSpectatorAfterIdleTime);
+                ShowSpectatorRemovedPopup(AppStringKey.SpectatorGuard_ObservingTimeEnded);
                 break;
             case DueToMaxJoinedRooms:
-                ShowSpectatorRemovedPopup(AppStringKey.YouWereConvertedToSpectatorBecauseYouReachedTheTableLimit);
+                ShowSpectatorRemovedPopup(AppStringKey.SpectatorGuard_MaxTablesReached);
                 break;
         }
     }
@@ -742,7 +743,7 @@ public class EventResponseHandler : GenericMonoSingleton<EventResponseHandler>, 
     {
         UnityLogger.Instance.LogWithFunctionName(
             $"Table closed by server spectator guard, initialised: {_sceneInitialised}, queued events dropped: {_eventQueue.Count}", isHandled: true);
-        loaderComponent.ToggleLoader(false, AppStringKey.ReconnectingYourTable);
+        loaderComponent.ToggleLoader(false, AppStringKey.Common_ReconnectingLabel);
 
         // Stops all events from dropping on this closed table
         GameState.TableInitialised = true;
@@ -757,10 +758,10 @@ public class EventResponseHandler : GenericMonoSingleton<EventResponseHandler>, 
 
         PopupManager.ShowPopUp(new PopupData
         {
-            Title = AppStringKey.Attention,
+            Title = AppStringKey.PopupConstant_Alert,
             Description = description,
-            PrimaryButton = AppStringKey.Lobby
-        }, PrimaryButtonAction: () => QuitManager.Quit());
+            PrimaryButton = AppStringKey.AppStaticConfig_MinVPIPConfig_KickedOutPopup_LobbyButtonText
+        }, primaryButtonHandler: () => QuitManager.Quit());
     }
 
     private void HandleTableLoaderError(LoaderAndErrorBean loaderAndErrorBean)
@@ -776,7 +777,7 @@ public class EventResponseHandler : GenericMonoSingleton<EventResponseHandler>, 
 
                 UnityLogger.Instance.LogWithFunctionName(
                     $"Table closed by loader error: {loaderAndErrorBean.Code}, queued events dropped: {_eventQueue.Count}", isHandled: true);
-                loaderComponent.ToggleLoader(false, AppStringKey.ReconnectingYourTable);
+                loaderComponent.ToggleLoader(false, AppStringKey.Common_ReconnectingLabel);
 
                 // Stops all events from dropping on this closed table
                 GameState.TableInitialised = true;
@@ -789,9 +790,9 @@ public class EventResponseHandler : GenericMonoSingleton<EventResponseHandler>, 
                 break;
 
             // Timeouts on an already-closed table have nothing to retry against.
-            case LoadingErrorCode.Timeout:
-            case LoadingErrorCode.TimeoutNoInternet:
-            case LoadingErrorCode.TimeoutServerConnectionIssue:
+            case LoadingErrorCode.Disconnection:
+            case LoadingErrorCode.PingReceived:
+            case LoadingErrorCode.PingDropped:
                 if (_isTableClosedByLoaderError)
                 {
                     UnityLogger.Instance.LogWithFunctionName(
@@ -801,17 +802,17 @@ public class EventResponseHandler : GenericMonoSingleton<EventResponseHandler>, 
 
                 switch (loaderAndErrorBean.Code)
                 {
-                    case LoadingErrorCode.Timeout:
+                    case LoadingErrorCode.Disconnection:
                         if (!_isPingDropped)
                         {
-                            TableDataManager.ReloadingSceneTextKey = AppStringKey.UnableToConnectToServer;
+                            TableDataManager.ReloadingSceneTextKey = AppStringKey.Common_ReconnectingLabel;
                             ReloadCurrentScene(); // Reload the Full scene
                         }
 
                         _isPingDropped = false;
                         break;
 
-                    case LoadingErrorCode.TimeoutNoInternet:
+                    case LoadingErrorCode.PingReceived:
                         if (_isPingDropped)
                         {
                             TableInitHandler.TableInit(); // Calls init
@@ -820,9 +821,9 @@ public class EventResponseHandler : GenericMonoSingleton<EventResponseHandler>, 
 
                         break;
 
-                    case LoadingErrorCode.TimeoutServerConnectionIssue:
+                    case LoadingErrorCode.PingDropped:
                         _isPingDropped = true;
-                        TableDataManager.ReloadingSceneTextKey = AppStringKey.UnableToConnectToServer;
+                        TableDataManager.ReloadingSceneTextKey = AppStringKey.Common_ReconnectingLabel;
                         GameState._tableDisconnectedTimeStamp = DateTime.Now;
                         ReloadCurrentScene();
                         break;
@@ -1649,7 +1650,7 @@ public class EventResponseHandler : GenericMonoSingleton<EventResponseHandler>, 
     {
         if (data == null) return;
         // Only a paused-tournament message is shown from the init snapshot.
-        if (data.messageID == TourneyGameMessages.TournamentPaused)
+        if (data.messageID == TourneyGameMessages.tournamentPaused)
             Scoped.Get<TournamentEvents>().ShowTournamentMessage(data);
     }
 }

@@ -115,7 +115,7 @@ public class ExtraTimerComponent : SerializedMonoBehaviour
 		{
 			return;
 		}
-		PlayerTurnTimerClockUI.playerTurnTimerClockUI.ToggleClockActiveSprite(toggle: false);
+		PlayerTurnTimerClockUI.playerTurnTimerClockUI.ToggleClockActiveSprite(false);
 		StopTickCoroutine();
 		TickerScaleOut();
 		// -1 means leave the clock text as it is.

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using SyteNia;
-using PBLocalisationProvider.Utils;
 using TMPro;
 using UnityEngine;
 using VGExtension;
@@ -26,7 +25,7 @@ public class FlippingText : MonoBehaviour
     {
 
 
-        initialTextStringKey = text.GetInAppStaticFormat();
+        initialTextStringKey = text.GetInAppStaticFormat(AppStringKey.DefaultNetworkStatus);
         finalText = latency;
 
         // Restarts the cycle so the new text waits the full delay before its first flip.

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using PBNamedPipeBinding;
 using UnityEngine;
 
 using _PROJECT_NEW.Scripts.Composition;

@@ -322,7 +322,7 @@ public class GameResultsPanelComponent : MonoBehaviour, ICloseableOverlay
         // Clears the previous language mapping so the count text is not re-translated with an old
         // player count.
         LanguageModule.ClearFromLanguageMap(GameResultsPlayerCountText);
-        LanguageModule.Translate(GameResultsPlayerCountText, AppStringKey.PlayerCountInPlayHistory, FontStyleKey.Meta, false, items.Count);
+        LanguageModule.Translate(GameResultsPlayerCountText, AppStringKey.GameResultDrawer_GameResultTab_ActivePlayersTitleNew, FontStyleKey.Meta, false, items.Count);
         
         FillPlayerData(items);
 
@@ -430,10 +430,10 @@ public class GameResultsPanelComponent : MonoBehaviour, ICloseableOverlay
             var gameResultsPlayerPrefab = dataObject.GetComponent<GameResultsPlayerDataPrefab>();
 
             gameResultsPlayerPrefab.SetData(playerName,
-                playerData.buyIn,
-                playerData.profit,
-                playerData.chipsOffloaded,
-                playerData.splashSharedAmount);
+                (double)playerData.buyIn,
+                (double)playerData.profit,
+                (double)playerData.chipsOffloaded,
+                (double)playerData.splashSharedAmount);
 
             gameResultsPlayerPrefab.ToggleUnderline(true);
 

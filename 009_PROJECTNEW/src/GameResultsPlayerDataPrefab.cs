@@ -90,19 +90,19 @@ public class GameResultsPlayerDataPrefab : MonoBehaviour
         if (splashWinAmount > 0 && chipsOffloaded > 0)
         {
             offloadedChipsText.gameObject.SetActive(true);
-            offloadedChipsText.SetText($"({chipsOffloaded.Taxonomy(Conversions.CURRENCY.INTERNATIONAL, true)} {LanguageModule.GetTranslatedValue(AppStringKey.OffloadText) } + {splashWinAmount.Taxonomy(Conversions.CURRENCY.INTERNATIONAL, true)} {LanguageModule.GetTranslatedValue(AppStringKey.SplashText)})");
+            offloadedChipsText.SetText($"({chipsOffloaded.Taxonomy(Conversions.CURRENCY.INTERNATIONAL, true)} {LanguageModule.GetTranslatedValue(AppStringKey.GameResultDrawer_GameResultTab_Offloaded) } + {splashWinAmount.Taxonomy(Conversions.CURRENCY.INTERNATIONAL, true)} {LanguageModule.GetTranslatedValue(AppStringKey.AppStaticConfig_SplashThePotConfig_TableSpecInfo_FeatureName)})");
             LanguageModule.SetTMP_FontAssetForLanguage(offloadedChipsText);
         }
         else if (chipsOffloaded > 0)
         {
             offloadedChipsText.gameObject.SetActive(true);
-            offloadedChipsText.SetText($"({chipsOffloaded.Taxonomy(Conversions.CURRENCY.INTERNATIONAL, true)} {LanguageModule.GetTranslatedValue(AppStringKey.OffloadText)})");
+            offloadedChipsText.SetText($"({chipsOffloaded.Taxonomy(Conversions.CURRENCY.INTERNATIONAL, true)} {LanguageModule.GetTranslatedValue(AppStringKey.GameResultDrawer_GameResultTab_Offloaded)})");
             LanguageModule.SetTMP_FontAssetForLanguage(offloadedChipsText);
         }
         else if (splashWinAmount > 0)
         {
             offloadedChipsText.gameObject.SetActive(true);
-            offloadedChipsText.SetText($"({splashWinAmount.Taxonomy(Conversions.CURRENCY.INTERNATIONAL, true)} {LanguageModule.GetTranslatedValue(AppStringKey.SplashText)})");
+            offloadedChipsText.SetText($"({splashWinAmount.Taxonomy(Conversions.CURRENCY.INTERNATIONAL, true)} {LanguageModule.GetTranslatedValue(AppStringKey.AppStaticConfig_SplashThePotConfig_TableSpecInfo_FeatureName)})");
             LanguageModule.SetTMP_FontAssetForLanguage(offloadedChipsText);
         }
 

@@ -3,7 +3,6 @@ using _ElveFen.FrameworkRefactor;
 using _PROJECT_NEW.Components.Player_Component;
 using _PROJECT_NEW.Prefabs.Components;
 using _PROJECT_NEW.Scripts.UnityUtils;
-using ECSystem.Core.Components;
 using SyteNia;
 using NorneVel.TableEvents.Model;
 using TMPro;
@@ -140,7 +139,7 @@ public class GameStatPromptOnHover : MonoBehaviour
 
 	public void SetPlayerCurrentDeviceText(string currentDevice)
 	{
-		LanguageModule.Translate(playerCurrentDeviceText, AppStringKey.Player_Name_With_Device, FontStyleKey.Normal, useUpperCase: false, playerDeviceTextHexColor, currentDevice);
+		LanguageModule.Translate(playerCurrentDeviceText, AppStringKey.GameStatHover_Device, FontStyleKey.Regular, isAllowMaterial: false, playerDeviceTextHexColor, currentDevice);
 		// Hidden when the device is null or empty, so no leftover text shows for players without
 		// one.
 		playerCurrentDeviceText.gameObject.SetActive(!string.IsNullOrEmpty(currentDevice));
@@ -402,25 +401,25 @@ public class GameStatPromptOnHover : MonoBehaviour
 
 	private void SetAllInOrFoldStatsText()
 	{
-		Stat1.SetTextWithTranslation(AppStringKey.Stat_AllIn, "All-In");
-		Stat2.SetTextWithTranslation(AppStringKey.Stat_AtS, "ATS");
-		Stat3.SetTextWithTranslation(AppStringKey.Stat_Fold, "Fold");
-		Stat4.SetTextWithTranslation(AppStringKey.Stat_FtA, "FTA");
+		Stat1.SetTextWithTranslation(AppStringKey.Common_AllInLabel, "All-In");
+		Stat2.SetTextWithTranslation(AppStringKey.GameStatsPrompt_GameStatsPopup_Ats, "ATS");
+		Stat3.SetTextWithTranslation(AppStringKey.Common_FoldLabel, "Fold");
+		Stat4.SetTextWithTranslation(AppStringKey.GameStatsPrompt_GameStatsPopup_Fta, "FTA");
 	}
 
 	private void SetBombPotStatsText()
 	{
-		Stat1.SetTextWithTranslation(AppStringKey.Stat_Avg_AI, "Avg All-In EV");
-		Stat3.SetTextWithTranslation(AppStringKey.Stat_Bomb_Steal, "Bomb Steal");
-		Stat4.SetTextWithTranslation(AppStringKey.Stat_Scoop, "Scoop");
+		Stat1.SetTextWithTranslation(AppStringKey.GameStatsPrompt_GameStatsPopup_AvgAllInEv, "Avg All-In EV");
+		Stat3.SetTextWithTranslation(AppStringKey.GameStatsPrompt_GameStatsPopup_BombSteal, "Bomb Steal");
+		Stat4.SetTextWithTranslation(AppStringKey.GameStatsPrompt_GameStatsPopup_Scoop, "Scoop");
 	}
 
 	private void SetCommonStatsText()
 	{
-		Stat1.SetTextWithTranslation(AppStringKey.Stat_VPIP, "VPIP");
-		Stat2.SetTextWithTranslation(AppStringKey.Stat_PFR, "PFR");
-		Stat3.SetTextWithTranslation(AppStringKey.Stat_3bet, "3-Bet");
-		Stat4.SetTextWithTranslation(AppStringKey.Stat_Cbet, "C-Bet");
+		Stat1.SetTextWithTranslation(AppStringKey.GameStatHover_Vpip, "VPIP");
+		Stat2.SetTextWithTranslation(AppStringKey.GameStatHover_Pfr, "PFR");
+		Stat3.SetTextWithTranslation(AppStringKey.GameStatHover_Threebet, "3-Bet");
+		Stat4.SetTextWithTranslation(AppStringKey.GameStatHover_Cbet, "C-Bet");
 	}
 
 	public void HideCurrent(string name)

@@ -220,7 +220,7 @@ public class GameTableRulesComponent : MonoBehaviour
     {
         switch (type)
         {
-            case PopupHandlerType.EVChopRules:
+            case PopupHandlerType.EvCashOutInfo:
                 mustShowInfo.gameObject.SetActive(false);
                 evCashout.gameObject.SetActive(true);
                 InputUtil.RaiseScrollGuard.UpdatePanelState(true);

@@ -1,5 +1,4 @@
 using SyteNia;
-using PBLocalisationProvider.Utils;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using ElveFen.Overlays.EV;
-using _PROJECT_NEW.Scripts.Localization;
 using Sentry;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -59,8 +59,8 @@ public class GenericModalComponent : SerializedMonoBehaviour
         // button 4's text is not cleared here.
         this.RemoveMappedKey();
 
-        LanguageModule.Translate(this.title, title, parameters: titleParams);
-        LanguageModule.Translate(this.description, description, parameters: descriptionParams);
+        LanguageModule.Translate(this.title, title, args: titleParams);
+        LanguageModule.Translate(this.description, description, args: descriptionParams);
 
         this.titleImage.gameObject.SetActive(showTitleImage);
 

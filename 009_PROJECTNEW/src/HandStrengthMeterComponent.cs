@@ -1,7 +1,6 @@
 using _PROJECT_NEW.Prefabs.Components.TableEventHandler;
 using _PROJECT_NEW.Scripts.UnityUtils;
 using DG.Tweening;
-using NorneVel.Constants;
 using NorneVel.TableEvents.Model;
 using SyteNia;
 using System;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DG.Tweening;
-using PBLocalisation;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -75,14 +74,14 @@ public class HandStrengthMeterPrompt : MonoBehaviour {
         handStrengthMeterPromptRowObjects.Add(handStrengthMeterPromptRowObject);
 
         SyteNia.LanguageModule.Translate(handStrengthMeterPromptRowObject.title, pokerHand.Name
-                , translationFontKey: FontStyleKey.NONE
-                , applyTextTransform: false
-                , arguments: System.Array.Empty<object>());
+                , fontStyleKey: FontStyleKey.NONE
+                , isAllowMaterial: false
+                , args: System.Array.Empty<object>());
         
         SyteNia.LanguageModule.Translate(handStrengthMeterPromptRowObject.description, pokerHand.Description
-            , translationFontKey: FontStyleKey.NONE
-            , applyTextTransform: false
-            , arguments: System.Array.Empty<object>());
+            , fontStyleKey: FontStyleKey.NONE
+            , isAllowMaterial: false
+            , args: System.Array.Empty<object>());
         handStrengthMeterPromptRowObject.rank.text = pokerHand.Rank;
         
         // Assumes the row prefab has at least as many card images as the hand has cards.

@@ -7,7 +7,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using _PROJECT_NEW.Scripts;
 using _PROJECT_NEW.Scripts.Composition;
-using _PROJECT_NEW.Scripts.Localisation;
 
 public class HudStatsDescriptionView : MonoBehaviour
 {
@@ -136,11 +135,11 @@ public class HudStatsDescriptionView : MonoBehaviour
                 sectionObject.SetActive(true);
             }
 
-            title.Translate(AppStringKey.AOF_HUD_STATS);
+            title.Translate(AppStringKey.GameStatsPrompt_GameStatDescriptions_AofStatsTitle);
         }
         else
         {
-            title.Translate(AppStringKey.HUD_STATS);
+            title.Translate(AppStringKey.GameStatsPrompt_GameStatDescriptions_Stats);
 
             foreach (var sectionObject in aofVariantSections)
             {

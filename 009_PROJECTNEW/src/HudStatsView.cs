@@ -32,6 +32,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using Utils;
 using VGExtension;
+using _PROJECT_NEW.Scripts.SkillScoreStats;
 
 public class HudStatsView : SerializedMonoBehaviour, ISkillScoreDataLoaded, ICloseableOverlay
 {
@@ -258,13 +259,13 @@ public class HudStatsView : SerializedMonoBehaviour, ISkillScoreDataLoaded, IClo
 
 	private void SetToolTipDescriptions()
 	{
-		VPIP.SetDescriptionWithTranslation(AppStringKey.HUD_VPIP_TOOLTIP);
-		PFR.SetDescriptionWithTranslation(AppStringKey.HUD_PFR_TOOLTIP);
-		Steal.SetDescriptionWithTranslation(AppStringKey.HUD_STEAL_TOOLTIP);
-		CheckRaise.SetDescriptionWithTranslation(AppStringKey.HUD_CHECKRAISE_TOOLTIP);
-		ThreeBet.SetDescriptionWithTranslation(AppStringKey.HUD_ThreeBet_TOOLTIP);
-		FoldToThreeBet.SetDescriptionWithTranslation(AppStringKey.HUD_FOLD_THREEBET_TOOLTIP);
-		Cbet.SetDescriptionWithTranslation(AppStringKey.HUD_CBET_TOOLTIP);
+		VPIP.SetDescriptionWithTranslation(AppStringKey.HudStatsConstant_InfoPanel_DescriptionVpip);
+		PFR.SetDescriptionWithTranslation(AppStringKey.HudStatsConstant_InfoPanel_DescriptionPfr);
+		Steal.SetDescriptionWithTranslation(AppStringKey.HudStatsConstant_InfoPanel_DescriptionSteal);
+		CheckRaise.SetDescriptionWithTranslation(AppStringKey.HudStatsConstant_InfoPanel_DescriptionCheckRaise);
+		ThreeBet.SetDescriptionWithTranslation(AppStringKey.HudStatsConstant_InfoPanel_DescriptionThreeBet);
+		FoldToThreeBet.SetDescriptionWithTranslation(AppStringKey.HudStatsConstant_InfoPanel_DescriptionFoldToThreeBet);
+		Cbet.SetDescriptionWithTranslation(AppStringKey.HudStatsConstant_InfoPanel_DescriptionCbet);
 	}
 
 	public void SetPlayerName(string playerName)
@@ -460,7 +461,7 @@ public class HudStatsView : SerializedMonoBehaviour, ISkillScoreDataLoaded, IClo
 		// The dropdown resets to the first option, 10 showdowns, without firing a new request.
 		// That matches the period FetchBadBeatData asks for.
 		runMeterDropdown.SetValueWithoutNotify(0);
-		runMeterInfoText.Translate(AppStringKey.HUD_RUNMETER_BADBEATBASEDONTIME, default, false, runMeterTimerPeriod);
+		runMeterInfoText.Translate(AppStringKey.GameStatsPrompt_BadBeatPopup_RunMeterDescription, default, false, runMeterTimerPeriod);
 	}
 
 	private void ToggleCareer(bool state)
@@ -501,11 +502,11 @@ public class HudStatsView : SerializedMonoBehaviour, ISkillScoreDataLoaded, IClo
 			headsUpMultwayDefaultImageObj.gameObject.SetActive(isEnable);
 			if (TableDataManager.NumberOfPlayers == 2) {
 				headsUpMultwayDefaultImageObj.sprite = headsUpSprite;
-				headsUpMultwayDefaultImageObj.GetComponent<ToolTipListener>().SetLocalizedKey(AppStringKey.HUD_HEADSUP);
+				headsUpMultwayDefaultImageObj.GetComponent<ToolTipListener>().SetLocalizedKey(AppStringKey.GameStatsPrompt_GameStatsPopup_HeadsUpToolTipMsg);
 			}
 			else {
 				headsUpMultwayDefaultImageObj.sprite = multiwaySprite;
-				headsUpMultwayDefaultImageObj.GetComponent<ToolTipListener>().SetLocalizedKey(AppStringKey.HUD_MULTIWAY);
+				headsUpMultwayDefaultImageObj.GetComponent<ToolTipListener>().SetLocalizedKey(AppStringKey.GameStatsPrompt_GameStatsPopup_NonHeadsUpToolTipMsg);
 			}
 		}
 		else
@@ -1362,8 +1363,8 @@ public class HudStatsView : SerializedMonoBehaviour, ISkillScoreDataLoaded, IClo
 		if (!poyViewAndCompareTxt.IsNull())
 		{
 			var text = TableDataManager.UserId == currentUserId.ToString()
-				? AppStringKey.SKILLSCORE_VIEW_MY_RANK
-				: AppStringKey.SKILLSCORE_COMPARE_PLAYER_STATS;
+				? AppStringKey.GameStatsPrompt_CareerPopup_View_Compare
+				: AppStringKey.SkillScore_CampareSkillScore;
 			poyViewAndCompareTxt.Translate(text);
 		}
 	}

@@ -52,7 +52,7 @@ public class InteractiveRITUI : MonoBehaviour
     /// </summary>
     private void OnRitThriceClick()
     {
-        InteractiveRitHandler.ProcessOptions(InteractiveRITOption.RIT_THRICE);
+        InteractiveRitHandler.ProcessOptions(InteractiveRITOption.RunItTwicePlusOne);
         ToggleRitTimerUI(false);
         creatorUI.SetActive(false);
         actionWaitTimer.HideTimer();
@@ -60,7 +60,7 @@ public class InteractiveRITUI : MonoBehaviour
 
     private void OnRitTwiceClick()
     {
-        InteractiveRitHandler.ProcessOptions(InteractiveRITOption.RIT_TWICE);
+        InteractiveRitHandler.ProcessOptions(InteractiveRITOption.RunItTwice);
         ToggleRitTimerUI(false);
         creatorUI.SetActive(false);
         actionWaitTimer.HideTimer();
@@ -68,7 +68,7 @@ public class InteractiveRITUI : MonoBehaviour
 
     private void onRITOnceClick()
     {
-        InteractiveRitHandler.ProcessOptions(InteractiveRITOption.RIT_ONCE);
+        InteractiveRitHandler.ProcessOptions(InteractiveRITOption.RunOnce);
         ToggleRitTimerUI(false);
         creatorUI.SetActive(false);
         actionWaitTimer.HideTimer();
@@ -76,7 +76,7 @@ public class InteractiveRITUI : MonoBehaviour
 
     private void OnRejectClick()
     {
-        InteractiveRitHandler.ProcessOptions(InteractiveRITOption.REJECT);
+        InteractiveRitHandler.ProcessOptions(InteractiveRITOption.Reject);
         ToggleRitTimerUI(false);
         respondantUI.SetActive(false);
         actionWaitTimer.HideTimer();
@@ -84,7 +84,7 @@ public class InteractiveRITUI : MonoBehaviour
 
     private void OnAcceptBtnClick()
     {
-        InteractiveRitHandler.ProcessOptions(InteractiveRITOption.ACCEPT);
+        InteractiveRitHandler.ProcessOptions(InteractiveRITOption.Accept);
         ToggleRitTimerUI(false);
         respondantUI.SetActive(false);
         actionWaitTimer.HideTimer();
@@ -102,17 +102,17 @@ public class InteractiveRITUI : MonoBehaviour
         // All three buttons are turned on first so that buttons hidden by an earlier proposal come
         // back; then any option the server did not offer is hidden.
         UpdateAllButtons(true);
-        if (!ritData.ritOptions.Contains(InteractiveRITOption.RIT_ONCE))
+        if (!ritData.ritOptions.Contains(InteractiveRITOption.RunOnce))
         {
             ritOnce.gameObject.SetActive(false);
         }
 
-        if (!ritData.ritOptions.Contains(InteractiveRITOption.RIT_TWICE))
+        if (!ritData.ritOptions.Contains(InteractiveRITOption.RunItTwice))
         {
             ritTwice.gameObject.SetActive(false);
         }
 
-        if (!ritData.ritOptions.Contains(InteractiveRITOption.RIT_THRICE))
+        if (!ritData.ritOptions.Contains(InteractiveRITOption.RunItTwicePlusOne))
         {
             ritThrice.gameObject.SetActive(false);
         }
@@ -137,7 +137,7 @@ public class InteractiveRITUI : MonoBehaviour
         // when the last proposal was to run it twice.
         ritImageInTimerUI.sprite = ritPlusTwoTimer;
 
-        if (ritData.lastRitOptionSelected == InteractiveRITOption.RIT_TWICE)
+        if (ritData.lastRitOptionSelected == InteractiveRITOption.RunItTwice)
         {
             ritImageInTimerUI.sprite = ritPlusOneTimer;
         }
@@ -283,11 +283,11 @@ public class InteractiveRITUI : MonoBehaviour
         // The creator and responder panels are exclusive: any run-count option means this player
         // proposes, and accept or reject is only checked when none is present. If the list holds
         // none of these, only the timer frame is shown.
-        if (ritData.ritOptions.Contains(InteractiveRITOption.RIT_ONCE) || ritData.ritOptions.Contains(InteractiveRITOption.RIT_TWICE) || ritData.ritOptions.Contains(InteractiveRITOption.RIT_THRICE))
+        if (ritData.ritOptions.Contains(InteractiveRITOption.RunOnce) || ritData.ritOptions.Contains(InteractiveRITOption.RunItTwice) || ritData.ritOptions.Contains(InteractiveRITOption.RunItTwicePlusOne))
         {
             ShowCreatorUI(ritData);
         }
-        else if (ritData.ritOptions.Contains(InteractiveRITOption.ACCEPT) || ritData.ritOptions.Contains(InteractiveRITOption.REJECT))
+        else if (ritData.ritOptions.Contains(InteractiveRITOption.Accept) || ritData.ritOptions.Contains(InteractiveRITOption.Reject))
         {
             ShowrespondantUI(ritData);
         }
@@ -341,7 +341,7 @@ public class InteractiveRITUI : MonoBehaviour
             if (TableDataManager.AppStaticConfig != null
             && TableDataManager.AppStaticConfig.NewCashFeaturesConfig != null
             && TableDataManager.AppStaticConfig.NewCashFeaturesConfig.NewCashFeatureFlag
-            && TableDataManager.GetRitType() == InteractiveRITOption.RIT_ONCE)
+            && TableDataManager.GetRitType() == InteractiveRITOption.RunOnce)
             {
                 if (RIT_Info_Popup_Prefab == null)
                 {
@@ -356,7 +356,7 @@ public class InteractiveRITUI : MonoBehaviour
                     rITInfoPopupComponent.SetBottomSheetData(TableDataManager.AppStaticConfig.RitBottomSheetInfoConfig);
                 }
             }
-            else if (TableDataManager.GetRitType() == InteractiveRITOption.RIT_ONCE)
+            else if (TableDataManager.GetRitType() == InteractiveRITOption.RunOnce)
             {
                 if (RIT_Info_Popup_Prefab == null)
                 {

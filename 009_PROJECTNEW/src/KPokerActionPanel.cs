@@ -149,10 +149,10 @@ public class KPokerActionPanel : MonoBehaviour, IKPokerActionSink
 
         // A missing action leaves its slot empty rather than substituting another action, so
         // the layout is stable and the player cannot be shown an action they do not hold.
-        Bind(foldSlot, foldAction, _foldGuard, AppStringKey.APP_KPOKER_ACTION_FOLD);
-        Bind(checkSlot, checkAction, null, AppStringKey.APP_KPOKER_ACTION_CHECK);
-        Bind(callSlot, callAction, null, AppStringKey.APP_KPOKER_ACTION_CALL);
-        Bind(allInSlot, allInAction, null, AppStringKey.APP_KPOKER_ACTION_ALL_IN);
+        Bind(foldSlot, foldAction, _foldGuard, AppStringKey.Common_FoldLabel);
+        Bind(checkSlot, checkAction, null, AppStringKey.Common_CheckLabel);
+        Bind(callSlot, callAction, null, AppStringKey.Common_CallLabel);
+        Bind(allInSlot, allInAction, null, AppStringKey.Common_AllInLabel);
 
         // More bet options than slots would mean some options are unreachable; surface it
         // rather than dropping silently.

@@ -1,7 +1,6 @@
 using System;
 using _PROJECT_NEW.Scripts.Composition;
 using _PROJECT_NEW.Scripts.TableEventHandlers;
-using _PROJECT_NEW.Scripts.TableUtils.Presentation.Presenters.Sound;
 using _PROJECT_NEW.Scripts.UnityUtils;
 using NorneVel.TableEvents.Model;
 using SyteNia;
@@ -9,7 +8,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using VGExtension;
-using Utils.Conversions;
+using static Utils.Conversions;
 
 /// <summary>
 /// One button in the K-Poker action panel: FOLD / CHECK / CALL / ALLIN / bet / POT.
@@ -78,7 +77,7 @@ public class KPokerActionSlot : MonoBehaviour
 
     /// <summary>
     /// Binds a bet row: a pre-defined bet (BET_1..3) or the pot button.
-    /// The label is <c>AppStringKey.BTN_POT</c> for POT, otherwise the raw percentage number.
+    /// The label is <c>AppStringKey.Common_PotWithoutParamLabel</c> for POT, otherwise the raw percentage number.
     /// </summary>
     public void BindBet(KPokerAction action, IKPokerActionSink sink)
     {
@@ -93,7 +92,7 @@ public class KPokerActionSlot : MonoBehaviour
 
             if (KPokerBetKeys.IsPot(action.key))
             {
-                label.Translate(AppStringKey.BTN_POT);
+                label.Translate(AppStringKey.Common_PotWithoutParamLabel);
             }
             else
             {

@@ -1,6 +1,5 @@
 using System;
 using _PROJECT_NEW.Scripts.UnityUtils;
-using PBScriptable;
 using UnityEngine;
 
 /// <summary>

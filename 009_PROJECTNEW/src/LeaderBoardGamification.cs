@@ -5,7 +5,6 @@ using System.Globalization;
 using ElveFen.Localisation;
 using DG.Tweening;
 using NorneVel;
-using NorneVel.AvatarClasses;
 using _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI;
 using _PROJECT_NEW.Scripts.Composition;
 using _PROJECT_NEW.Scripts.UnityUtils.LobbyEventResponseModels;
@@ -744,7 +743,7 @@ public class LeaderBoardGamification : MonoBehaviour
     private void SetRankText(string rankValue)
     {
         rankText.text = rankValue;
-        SyteNia.LanguageModule.Translate(rankToolTipText, LeaderboardUiAppStringKeyValues.LeaderboardRankTooltip, FontStyleKey.Normal, false, rankValue);
+        SyteNia.LanguageModule.Translate(rankToolTipText, LeaderboardUiAppStringKeyValues.LeaderboardRankTooltip, FontStyleKey.Regular, false, rankValue);
     }
 
     private void ShowRankInfoMessageOnTable(CentrifugeLBRankData lbRankData)

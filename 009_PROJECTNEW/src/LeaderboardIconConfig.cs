@@ -31,6 +31,34 @@ public static class LeaderboardIconConfig
     public static Color LeaderboardNudgeRank1AmountColor = new Color(0.886f, 0.556f, 0f);
 
     /// <summary>
+    /// Rank-change animation timings in seconds and offsets in UI units. The rank-1 holder comes
+    /// back after the 5 second winner nudge; the nudge after a rank move stays NudgeHideDelay.
+    /// </summary>
+    public const float Rank1WinnerHolderToFrontDuration = 5f;
+    public const float RankNudgeShowInterval = NudgeHideDelay;
+    public const float RankTextScaleTime = 0.3f;
+    public const float ArrowGlowAnimationDuration = 0.3f;
+    public const float ArrowIconGlowHideDuration = 0.3f;
+    public const float ArrowGlowHideToIconShowDelay = 0.1f;
+    public const float ArrowIconActiveDuration = 1f;
+    public const float ArrowIconActiveNextElementDelay = 0.15f;
+    public const float ArrowIconScaleSize = 0.4f;
+    public const float ArrowIconFullUpByYPos = 82.2f;
+    public const float ArrowIconHideFullHideTime = 0.3f;
+    public const float ArrowIconSlightBackByYPos = 10f;
+    public const float ArrowIconBackToNormalDuration = 0.15f;
+    public const float ArrowIconScaleDuration = 0.2f;
+    public const float ArrowLineBackgroundShowDelay = 0.5f;
+    public const float LeaderboardCenterRankShowDuration = 0.3f;
+    public const float LeaderboardCenterRankTextShowDuration = 0.3f;
+    public const float LeaderboardCenterRankTextHoldDuration = 0.2f;
+    public const float LeaderboardCenterRankTextHoldBackDuration = 0.2f;
+    public const float LeaderboardIconMovePositionY = 20f;
+    public const float LeaderboardIconMoveInDuration = 0.3f;
+    public const float LeaderboardIconMoveBackDuration = 0.3f;
+    public const float LeaderboardScaleTime = 0.3f;
+
+    /// <summary>
     /// Thresholds in seconds, largest first; the timer walks them in order, so they must stay
     /// descending and line up index for index with TimerCheckColorList.
     /// </summary>

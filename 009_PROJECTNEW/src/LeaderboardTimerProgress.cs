@@ -210,7 +210,7 @@ public class LeaderboardTimerProgress : MonoBehaviour
         {
             // Rounded up, so 61 s left reads as 2 MINS and never 0 MINS while time remains.
             var timeRemaining = Mathf.Ceil(timeLeft / 60);
-            leaderboardIconNudge.ShowLeaderboardIconNudge(LanguageModule.GetTranslatedValue(AppStringKey.TimeLeft, ""),
+            leaderboardIconNudge.ShowLeaderboardIconNudge(LanguageModule.GetTranslatedValue(AppStringKey.LeaderBoardIcon_TimeLeftText, ""),
                 ((int)timeRemaining).ToString() + " " + LeaderboardIconConfig.MinsConstant, descriptionTextColor, LeaderboardIconConfig.NudgeHideDelay);
         });
     }

@@ -1,14 +1,11 @@
 using DG.Tweening;
 using SyteNia;
-using PBWebApiTypes.CashierApiEnums;
 using SkiaSharp.Unity;
 using System.Collections;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using static _PROJECT_NEW.Scripts.AppStaticValues;
-using PBWebApiTypes.CashierApiTypes;
 using _PROJECT_NEW.Scripts;
 using _PROJECT_NEW.Scripts.State;
 using _PROJECT_NEW.Prefabs.Components;
@@ -19,7 +16,7 @@ using _PROJECT_NEW.Prefabs.Components;
 /// </summary>
 public class LoaderComponent : MonoBehaviour
 {
-    const AppStringKey DefaultLoaderTextKey = AppStringKey.loading_please_wait_;
+    const AppStringKey DefaultLoaderTextKey = AppStringKey.Common_LoadingLabel;
     private const float CLOSE_BUTTON_SHOW_TIME = 1.2f;
 
     [SerializeField]

@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using DG.Tweening;
 using _PROJECT_NEW.Scripts.UnityUtils;
 using System;
+using VGExtension;
 
 [RequireComponent(typeof(Image))]
 public class LoaderManager : MonoBehaviour

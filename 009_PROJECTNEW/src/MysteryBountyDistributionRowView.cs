@@ -2,7 +2,6 @@ using _PROJECT_NEW.Scripts.Composition;
 using _PROJECT_NEW.Scripts.LobbyUtils;
 using _PROJECT_NEW.Scripts.LobbyUtils.Models;
 using _PROJECT_NEW.Scripts.UnityUtils;
-using Constants;
 using DG.Tweening;
 using dynamicscroll;
 using NorneVel.TourneyLobbyEvents.Model;
@@ -174,7 +173,7 @@ public class MysteryBountyDistributionRowView : DynamicScrollObject<MysteryBount
             _countText.gameObject.SetActive(false);   
             _singleWinnerContainer.SetActive(false);
             _multiWinnerContainer.SetActive(true);
-            _multiWinnerCountText.text = $"{winnersCount} {SyteNia.LanguageModule.GetTranslatedValue(AppStringKey.VIEW_HAND_HISTORY_WINNERS_TEXT)}";
+            _multiWinnerCountText.text = $"{winnersCount} {SyteNia.LanguageModule.GetTranslatedValue(AppStringKey.MysteryBounty_Drawer_MultiWinner)}";
         }
         else
         {

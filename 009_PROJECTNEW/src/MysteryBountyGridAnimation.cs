@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using _PROJECT_NEW.Scripts.UnityUtils;
 using DG.Tweening;
 using TMPro;
-using Unity.VisualScripting;
 using UnityEngine;
 using UnityEngine.UI;
 using Utils;

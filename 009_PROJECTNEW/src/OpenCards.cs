@@ -9,7 +9,6 @@ using _PROJECT_NEW.Scripts.TableEventHandlers;
 using _PROJECT_NEW.Scripts.UnityUtils;
 using DG.Tweening;
 using SyteNia;
-using Script_Util.PelvaTec;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
@@ -33,7 +32,7 @@ public class OpenCards : MonoBehaviour
 
     [SerializeField]
     [Tooltip("Rank shown when 'Showdown' is triggered.")]
-    private AppStringKey debugShowdownRank = AppStringKey.FLUSH;
+    private AppStringKey debugShowdownRank = AppStringKey.HandStrength_Flush;
 
     [SerializeField]
     [Tooltip("Delay (ms) between stages in 'Play Full Hand'.")]
@@ -902,7 +901,7 @@ public class OpenCards : MonoBehaviour
         ShowRabbitCards(new[] { cards[4] });
     }
 
-    public void UpdatePositionOnTheBoard(int baordIndex, int boardOpenCase)
+    public void UpdatePositionOnTheBoard(int baordIndex, int boardOpenCase = 0)
     {
         var rect = this.transform as RectTransform;
         var Y = 0f;

@@ -19,14 +19,12 @@ using _PROJECT_NEW.Components.EVCashout;
 using _PROJECT_NEW.Components.Player_Component;
 using _PROJECT_NEW.Overlays;
 using _PROJECT_NEW.Prefabs.Components.TableEventHandler;
-using _PROJECT_NEW.Scripts.Abstracts;
 using _PROJECT_NEW.Scripts.Composition;
-using _PROJECT_NEW.Scripts.Composition.Scoped;
+using static _PROJECT_NEW.Scripts.Composition.Scoped;
 using _PROJECT_NEW.Scripts.LobbyUtils;
 using _PROJECT_NEW.Scripts.LobbyUtils.Models;
 using _PROJECT_NEW.Scripts.State;
 using _PROJECT_NEW.Scripts.TableEventHandlers;
-using _PROJECT_NEW.Scripts.TableEventHandlers.ProgressiveEventHandlers;
 using _PROJECT_NEW.Scripts.UnityUtils;
 
 public class PlayerButtonsController : MonoBehaviour
@@ -168,7 +166,7 @@ public class PlayerButtonsController : MonoBehaviour
     {
         // Cash updates are ignored on MTT tables and tourney updates elsewhere, so only one source
         // sets the step.
-        if (bettingOptionsData == null || TableDataManager.LobbyId == LobbyId.MTT)
+        if (bettingOptionsData == null || TableDataManager.LobbyId == LobbyId.Tournament)
         {
             return;
         }
@@ -178,7 +176,7 @@ public class PlayerButtonsController : MonoBehaviour
 
     private void OnTourneyBettingOptionsUpdate(TableSettingsComponent.TournamentBettingOptions bettingOptionsData)
     {
-        if (bettingOptionsData == null || TableDataManager.LobbyId != LobbyId.MTT)
+        if (bettingOptionsData == null || TableDataManager.LobbyId != LobbyId.Tournament)
         {
             return;
         }
@@ -304,7 +302,7 @@ public class PlayerButtonsController : MonoBehaviour
         // and the flag keeps it silent.
         _isSliderChangedByScript = true;
         OnRaiseSliderValueChange();
-        callButtonValue.text = _callButtonValue.TaxonomyNoPrefix( displayDecimal: true, valueToDisplaceIfMoreThanOnePlace: bbDisplayValue);
+        callButtonValue.text = _callButtonValue.TaxonomyNoPrefix(bbDisplayScale: bbDisplayValue);
     }
 
     #region VISUALS
@@ -401,7 +399,7 @@ public class PlayerButtonsController : MonoBehaviour
         findMeSeatDebounceCoroutine = StartCoroutine(DebounceFindMeSeat());
         LobbyTrackEventManager.JoinSimilarClicked();
         LobbyTrackEventManager.FindMeASeatClicked();
-        JoinSimilarTableHandler.JoinSimilarTable();
+        JoinSimilarTableHandler.JoinSimilarTable(null);
     }
 
     void UpdateMultiplierText(int index, string value, bool isHidden = false, bool isDisabled = false)
@@ -487,10 +485,10 @@ public class PlayerButtonsController : MonoBehaviour
     private void AdvanceAction_OnCFClicked(bool isSelected)
     {
         PlayButtonTapSound();
-        LobbyTrackEventManager.PreActionButtonClicked(new PreActionButtonClickedGAParams(nameof(AdvanceActionId.CALL_FOLD)));
+        LobbyTrackEventManager.PreActionButtonClicked(new PreActionButtonClickedGAParams(nameof(AdvanceActionId.CheckAndFold)));
         if (isSelected)
         {
-            UserAdvanceActionHandler.UserAdvanceAction((int)AdvanceActionId.CALL_FOLD);
+            UserAdvanceActionHandler.UserAdvanceAction((int)AdvanceActionId.CheckAndFold);
         }
         else
         {
@@ -501,10 +499,10 @@ public class PlayerButtonsController : MonoBehaviour
     private void AdvanceAction_OnCallXClicked(bool isSelected)
     {
         PlayButtonTapSound();
-        LobbyTrackEventManager.PreActionButtonClicked(new PreActionButtonClickedGAParams(nameof(AdvanceActionId.CALL_AMT)));
+        LobbyTrackEventManager.PreActionButtonClicked(new PreActionButtonClickedGAParams(nameof(AdvanceActionId.Call)));
         if (isSelected)
         {
-            UserAdvanceActionHandler.UserAdvanceAction((int)AdvanceActionId.CALL_AMT);
+            UserAdvanceActionHandler.UserAdvanceAction((int)AdvanceActionId.Call);
         }
         else
         {
@@ -515,18 +513,18 @@ public class PlayerButtonsController : MonoBehaviour
     private void SetAdvanceActionCallAmount(double amount)
     {
         _advanceCallAmount = amount;
-        var displayValue = amount.TaxonomyNoPrefix( displayDecimal: true, valueToDisplaceIfMoreThanOnePlace: bbDisplayValue);
+        var displayValue = amount.TaxonomyNoPrefix(bbDisplayScale: bbDisplayValue);
         callXValue.ClearFromLanguageMap();
-        callXValue.Translate(AppStringKey.TB_CALL_X,FontStyleKey.DEFAULT,false,displayValue);
+        callXValue.Translate(AppStringKey.Common_CallWithAmount,FontStyleKey.Regular,false,displayValue);
     }
 
     private void AdvanceAction_OnCheckClicked(bool isSelected)
     {
         PlayButtonTapSound();
-        LobbyTrackEventManager.PreActionButtonClicked(new PreActionButtonClickedGAParams(nameof(AdvanceActionId.CHECK_FOLD)));
+        LobbyTrackEventManager.PreActionButtonClicked(new PreActionButtonClickedGAParams(nameof(AdvanceActionId.Check)));
         if (isSelected)
         {
-            UserAdvanceActionHandler.UserAdvanceAction((int)AdvanceActionId.CHECK_FOLD);
+            UserAdvanceActionHandler.UserAdvanceAction((int)AdvanceActionId.Check);
         }
         else
         {
@@ -537,10 +535,10 @@ public class PlayerButtonsController : MonoBehaviour
     private void AdvanceAction_OnCallAnyClicked(bool isSelected)
     {
         PlayButtonTapSound();
-        LobbyTrackEventManager.PreActionButtonClicked(new PreActionButtonClickedGAParams(nameof(AdvanceActionId.CALL_FOLD_ANY)));
+        LobbyTrackEventManager.PreActionButtonClicked(new PreActionButtonClickedGAParams(nameof(AdvanceActionId.CallAny)));
         if (isSelected)
         {
-            UserAdvanceActionHandler.UserAdvanceAction((int)AdvanceActionId.CALL_FOLD_ANY);
+            UserAdvanceActionHandler.UserAdvanceAction((int)AdvanceActionId.CallAny);
         }
         else
         {
@@ -551,10 +549,10 @@ public class PlayerButtonsController : MonoBehaviour
     private void AdvanceActionAOF_OnFoldClicked(bool isSelected)
     {
         PlayButtonTapSound();
-        LobbyTrackEventManager.PreActionButtonClicked(new PreActionButtonClickedGAParams(nameof(AdvanceActionId.FOLD_NONE)));
+        LobbyTrackEventManager.PreActionButtonClicked(new PreActionButtonClickedGAParams(nameof(AdvanceActionId.Fold)));
         if (isSelected)
         {
-            UserAdvanceActionHandler.UserAdvanceAction((int)AdvanceActionId.FOLD_NONE);
+            UserAdvanceActionHandler.UserAdvanceAction((int)AdvanceActionId.Fold);
         }
         else
         {
@@ -565,10 +563,10 @@ public class PlayerButtonsController : MonoBehaviour
     private void AdvanceActionAOF_OnAllInClicked(bool isSelected)
     {
         PlayButtonTapSound();
-        LobbyTrackEventManager.PreActionButtonClicked(new PreActionButtonClickedGAParams(nameof(AdvanceActionId.ALWAYS_SHOW)));
+        LobbyTrackEventManager.PreActionButtonClicked(new PreActionButtonClickedGAParams(nameof(AdvanceActionId.AllIn)));
         if (isSelected)
         {
-            UserAdvanceActionHandler.UserAdvanceAction((int)AdvanceActionId.ALWAYS_SHOW);
+            UserAdvanceActionHandler.UserAdvanceAction((int)AdvanceActionId.AllIn);
         }
         else
         {
@@ -584,7 +582,7 @@ public class PlayerButtonsController : MonoBehaviour
     {
         _soundComponent.PlayAudioClip(SoundType.PlayerBetSound);
         LobbyTrackEventManager.GameBetRaiseClicked(new GameBetRaiseClickedGAParams(raiseSlider.value));
-        UserActionHandler.UserAction(ActionId.RAISE, raiseSlider.value);
+        UserActionHandler.UserAction(ActionId.Raise, raiseSlider.value);
         UnityLogger.Instance.Log($"[User Action] Raise: {raiseSlider.value}");
         HidePlayerActionPanel();
         InputUtil.RaiseScrollGuard.ResetCounter();
@@ -594,14 +592,14 @@ public class PlayerButtonsController : MonoBehaviour
     {
         _soundComponent.PlayAudioClip(SoundType.PlayerCheckSound);
         LobbyTrackEventManager.GameBetRaiseClicked(new GameBetRaiseClickedGAParams(raiseSlider.value));
-        UserActionHandler.UserAction(ActionId.CHECK, null);
+        UserActionHandler.UserAction(ActionId.Check, null);
         UnityLogger.Instance.Log($"[User Action] Check: {raiseSlider.value}");
         HidePlayerActionPanel();
     }
 
     private void OnCheckBtnClickByPopUp()
     {
-        UserActionHandler.UserAction(ActionId.CHECK, null);
+        UserActionHandler.UserAction(ActionId.Check, null);
         UnityLogger.Instance.Log($"[User Action] Check: {raiseSlider.value}");
         HidePlayerActionPanel();
     }
@@ -609,7 +607,7 @@ public class PlayerButtonsController : MonoBehaviour
     void OnCallBtnClick()
     {
         _soundComponent.PlayAudioClip(SoundType.PlayerBetSound);
-        UserActionHandler.UserAction(ActionId.CALL, null);
+        UserActionHandler.UserAction(ActionId.Call, null);
         UnityLogger.Instance.Log("[User Action] Call");
         HidePlayerActionPanel();
     }
@@ -626,7 +624,7 @@ public class PlayerButtonsController : MonoBehaviour
         }
         else
         {
-            UserActionHandler.UserAction(ActionId.FOLD, null);
+            UserActionHandler.UserAction(ActionId.Fold, null);
             UnityLogger.Instance.Log("[User Action] Fold");
             HidePlayerActionPanel();
         }
@@ -635,20 +633,20 @@ public class PlayerButtonsController : MonoBehaviour
     void OnAofAllInBtnClick()
     {
         _soundComponent.PlayAudioClip(SoundType.PlayerAllInSound);
-        UserActionHandler.UserAction(ActionId.ALWAYS_SHOW, null);
+        UserActionHandler.UserAction(ActionId.AllIn, null);
         HidePlayerActionPanel();
     }
 
     void OnAofFoldBtnClick()
     {
         _soundComponent.PlayAudioClip(SoundType.PlayerFoldDealerSound);
-        UserActionHandler.UserAction(ActionId.FOLD, null);
+        UserActionHandler.UserAction(ActionId.Fold, null);
         HidePlayerActionPanel();
     }
 
     public void ConfirmFold()
     {
-        UserActionHandler.UserAction(ActionId.FOLD, null);
+        UserActionHandler.UserAction(ActionId.Fold, null);
         PopupManager.HidePopUp();
         HidePlayerActionPanel();
     }
@@ -836,7 +834,7 @@ public class PlayerButtonsController : MonoBehaviour
         if (newValue == raiseSlider.value)
         {
             raiseValue.SetTextWithoutNotify(
-                raiseSlider.value.TaxonomyNoPrefix( displayDecimal: true, valueToDisplaceIfMoreThanOnePlace: bbDisplayValue).Split('<')[0]);
+                raiseSlider.value.TaxonomyNoPrefix(bbDisplayScale: bbDisplayValue).Split('<')[0]);
         }
         else
         {
@@ -862,13 +860,13 @@ public class PlayerButtonsController : MonoBehaviour
         {
             var displayValue = IsMaxValue()
                 ? "All-In"
-                : raiseSlider.value.TaxonomyNoPrefix( displayDecimal: true, valueToDisplaceIfMoreThanOnePlace: "DEFAULT");
+                : raiseSlider.value.TaxonomyNoPrefix(bbDisplayScale: "DEFAULT");
             raiseValue.SetTextWithoutNotify(displayValue.Split('<')[0]);
         }
         else if (raiseSlider.value == raiseSlider.minValue)
         {
             raiseValue.SetTextWithoutNotify(
-                raiseSlider.minValue.TaxonomyNoPrefix( displayDecimal: true, valueToDisplaceIfMoreThanOnePlace: bbDisplayValue)
+                raiseSlider.minValue.TaxonomyNoPrefix(bbDisplayScale: bbDisplayValue)
                     .Split('<')[0]);
         }
         else
@@ -895,7 +893,7 @@ public class PlayerButtonsController : MonoBehaviour
         bool isMaxValue = IsMaxValue();
 
         UnityLogger.Instance.Log($"<Raise> min: {raiseSlider.minValue}, max: {raiseSlider.maxValue}, currentVal: {raiseSlider.value}, isMaxValue: {isMaxValue}");
-        var displayValue = isMaxValue ? "All-In" : raiseSlider.value.TaxonomyNoPrefix( displayDecimal: true, valueToDisplaceIfMoreThanOnePlace: bbDisplayValue);
+        var displayValue = isMaxValue ? "All-In" : raiseSlider.value.TaxonomyNoPrefix(bbDisplayScale: bbDisplayValue);
         // Do not overwrite the text while the user is typing in the field.
         if (!raiseValue.isFocused)
         {
@@ -1119,22 +1117,22 @@ public class PlayerButtonsController : MonoBehaviour
 
         switch (advanceActionId)
         {
-            case AdvanceActionId.CALL_FOLD:
+            case AdvanceActionId.CheckAndFold:
                 advanceActionCfBtn.SetIsOnWithoutNotify(true);
                 break;
-            case AdvanceActionId.CALL_AMT:
+            case AdvanceActionId.Call:
                 advanceActionCallXBtn.SetIsOnWithoutNotify(true);
                 break;
-            case AdvanceActionId.CHECK_FOLD:
+            case AdvanceActionId.Check:
                 advanceActionCheckBtn.SetIsOnWithoutNotify(true);
                 break;
-            case AdvanceActionId.CALL_FOLD_ANY:
+            case AdvanceActionId.CallAny:
                 advanceActionCallAnyBtn.SetIsOnWithoutNotify(true);
                 break;
-            case AdvanceActionId.FOLD_NONE:
+            case AdvanceActionId.Fold:
                 advanceActionAOFFoldBtn.SetIsOnWithoutNotify(true);
                 break;
-            case AdvanceActionId.ALWAYS_SHOW:
+            case AdvanceActionId.AllIn:
                 advanceActionAOFAllInBtn.SetIsOnWithoutNotify(true);
                 break;
         }
@@ -1201,7 +1199,7 @@ public class PlayerButtonsController : MonoBehaviour
                     var valueText = callAmount.GetComponent<TextMeshProUGUI>();
                     if (valueText)
                     {
-                        valueText.SetText(_callButtonValue.TaxonomyNoPrefix( displayDecimal: true, valueToDisplaceIfMoreThanOnePlace: bbDisplayValue));
+                        valueText.SetText(_callButtonValue.TaxonomyNoPrefix(bbDisplayScale: bbDisplayValue));
                     }
                 }
             }
@@ -1236,11 +1234,11 @@ public class PlayerButtonsController : MonoBehaviour
                 {
                     if (userTurnBean.showBetTag != null)
                     {
-                        raiseButtonText.Translate(userTurnBean.showBetTag.Value ? AppStringKey.TB_TO : AppStringKey.TB_BET);
+                        raiseButtonText.Translate(userTurnBean.showBetTag.Value ? AppStringKey.Common_RaiseLabel : AppStringKey.Common_BetLabel);
                     }
                     else
                     {
-                        raiseButtonText.Translate(AppStringKey.TB_BET);
+                        raiseButtonText.Translate(AppStringKey.Common_BetLabel);
                     }
 
                     SetRaiseMultiplierOptions(userTurnBean, newMultipliers, list);
@@ -1255,7 +1253,7 @@ public class PlayerButtonsController : MonoBehaviour
         }
         catch (Exception e)
         {
-            e.SendException();
+            GameUtils.SendException(e);
         }
         finally
         {
@@ -1281,9 +1279,9 @@ public class PlayerButtonsController : MonoBehaviour
                 ? TableSettingsComponent.CurrentTableSettings.tournamentBettingOptions?.normalBetSize
                 : TableSettingsComponent.CurrentTableSettings.bettingOptions?.normalBetSize;
             const string maxKey = "Max";
-            var maxLocalisedText = LanguageModule.GetTranslatedValue(AppStringKey.TB_MAX, maxKey);
-            var allInLocalisedText = LanguageModule.GetTranslatedValue(AppStringKey.TB_ALLIN, "All-In");
-            var potLocalisedText = LanguageModule.GetTranslatedValue(AppStringKey.TB_POT, "Pot");
+            var maxLocalisedText = LanguageModule.GetTranslatedValue(AppStringKey.TransactionComponent_Max, maxKey);
+            var allInLocalisedText = LanguageModule.GetTranslatedValue(AppStringKey.Common_AllInLabel, "All-In");
+            var potLocalisedText = LanguageModule.GetTranslatedValue(AppStringKey.Common_PotWithoutParamLabel, "Pot");
             var potValue = userTurnBean.totalPot;
 
             #region Bet Calculation Initialization
@@ -1490,9 +1488,9 @@ public class PlayerButtonsController : MonoBehaviour
             raiseButtonText.ClearFromLanguageMap();
             raiseButtonText.gameObject.SetActive(true);
             raiseButtonText.Translate(userTurnBean.noLimpAllIn == true
-                ? AppStringKey.TB_ALLIN : AppStringKey.TB_POT);
+                ? AppStringKey.Common_AllInLabel : AppStringKey.Common_PotWithoutParamLabel);
             raiseButtonValue.text =
-                minAmt.TaxonomyNoPrefix( displayDecimal: true, valueToDisplaceIfMoreThanOnePlace: bbDisplayValue);
+                minAmt.TaxonomyNoPrefix(bbDisplayScale: bbDisplayValue);
         }
         else
         {
@@ -1631,7 +1629,7 @@ public class PlayerButtonsController : MonoBehaviour
                 NotificationHandler.ShowNotification(LanguageModule.GetTranslatedValue(error));
                 return;
             case MaxWaitlistsReachedErrorCode:
-                NotificationHandler.ShowNotification(LanguageModule.GetTranslatedValue(AppStringKey.MAX_WAITLIST_REACHED));
+                NotificationHandler.ShowNotification(LanguageModule.GetTranslatedValue(AppStringKey.SpectatorGuard_MaxWaitlistsReached));
                 joinWaitListBtn.SetIsOnWithoutNotify(false);
                 HandleJoinWaitListBtnSelect(false);
                 break;
@@ -1649,12 +1647,12 @@ public class PlayerButtonsController : MonoBehaviour
                     // cleared.
                     if (joinWaitListBean.userPosition > 0)
                     {
-                        waitMessage.Translate(AppStringKey.TB_WAIT_MESSAGE, FontStyleKey.REGULAR, false, Utils.StringUtility.ToPosition(joinWaitListBean.userPosition));
+                        waitMessage.Translate(AppStringKey.Common_JoinWaitListMsg1, FontStyleKey.Regular, false, Utils.StringUtility.ToPosition(joinWaitListBean.userPosition));
                     }
                     else if (joinWaitListBean.waitListSize > 0)
                     {
-                        var playerAppString = joinWaitListBean.waitListSize > 1 ? LanguageModule.GetTranslatedValue(AppStringKey.PLAYERS, "Players") : LanguageModule.GetTranslatedValue(AppStringKey.PLAYER, "Player");
-                        waitMessage.Translate(AppStringKey.TB_WAIT_MESSAGE_USERCOUNT, FontStyleKey.REGULAR, false, joinWaitListBean.waitListSize, playerAppString);
+                        var playerAppString = joinWaitListBean.waitListSize > 1 ? LanguageModule.GetTranslatedValue(AppStringKey.Common_PlayersLabel, "Players") : LanguageModule.GetTranslatedValue(AppStringKey.Common_PlayerLabel, "Player");
+                        waitMessage.Translate(AppStringKey.Common_JoinWaitListMsg2, FontStyleKey.Regular, false, joinWaitListBean.waitListSize, playerAppString);
                     }
                     else
                     {

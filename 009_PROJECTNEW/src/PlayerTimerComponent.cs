@@ -4,8 +4,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.Serialization;
-using DG.Tweening.Plugins.Core.PathCore;
-using NorneVel.Constants;
 
 public class PlayerTimerComponent : MonoBehaviour
 {

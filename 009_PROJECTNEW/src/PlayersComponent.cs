@@ -16,12 +16,7 @@ using _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI;
 using _PROJECT_NEW.Scripts.Composition;
 using _PROJECT_NEW.Scripts.TableEventHandlers;
 using _PROJECT_NEW.Scripts.UnityUtils;
-using _PROJECT_NEW.Scripts.UnityUtils.DataModels;
 using _PROJECT_NEW.Scripts.UnityUtils.LobbyEventResponseModels;
-using _PROJECT_NEW.Scripts.UnityUtils.RealtimeUtils;
-using _PROJECT_NEW.Scripts.UnityUtils.Settings;
-using _PROJECT_NEW.Scripts.UnityUtils.Sound;
-using DecoyCards;
 
 /// <summary>
 /// Owns every seat panel at the table; seat index in playerComponents equals the panel's creation
@@ -558,7 +553,7 @@ public class PlayersComponent : SerializedMonoBehaviour
 
   public void ReserveSeat(int seatId)
   {
-    ReserveSeatHandler.ReserveSeat(seatId);
+    ReserveSeatHandler.ReserveSeat(seatId, true);
   }
 
   public PlayerComponent GetCurrentPlayerComponent()

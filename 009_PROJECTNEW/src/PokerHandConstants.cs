@@ -46,8 +46,8 @@ internal abstract class PokerHandConstants
             {
                 true, true, true, true, true
             },
-            Name = AppStringKey.HAND_STRENGTH_METER_ROYAL_FLUSH,
-            Description = AppStringKey.HAND_STRENGTH_METER_ROYAL_FLUSH_DESCRIPTION
+            Name = AppStringKey.HandStrength_RoyalFlush,
+            Description = AppStringKey.HandStrength_RoyalFlushDescription
         });
 
         pokerHands.Add(new PokerHand
@@ -61,8 +61,8 @@ internal abstract class PokerHandConstants
             {
                 true, true, true, true, true
             },
-            Name = AppStringKey.HAND_STRENGTH_METER_STRAIGHT_FLUSH,
-            Description = AppStringKey.HAND_STRENGTH_METER_STRAIGHT_FLUSH_DESCRIPTION
+            Name = AppStringKey.HandStrength_StraightFlush,
+            Description = AppStringKey.HandStrength_StraightFlushDescription
         });
 
         pokerHands.Add(new PokerHand
@@ -76,8 +76,8 @@ internal abstract class PokerHandConstants
             {
                 true, true, true, true, false
             },
-            Name = AppStringKey.HAND_STRENGTH_METER_FOUR_OF_A_KIND,
-            Description = AppStringKey.HAND_STRENGTH_METER_FOUR_OF_A_KIND_DESCRIPTION
+            Name = AppStringKey.HandStrength_FourOfAKind,
+            Description = AppStringKey.HandStrength_FourOfAKindDescription
         });
         
         pokerHands.Add(new PokerHand
@@ -91,8 +91,8 @@ internal abstract class PokerHandConstants
             {
                 true, true, true, true, true
             },
-            Name = AppStringKey.HAND_STRENGTH_METER_FULL_HOUSE,
-            Description = AppStringKey.HAND_STRENGTH_METER_FULL_HOUSE_DESCRIPTION
+            Name = AppStringKey.HandStrength_FullHouse,
+            Description = AppStringKey.HandStrength_FullHouseDescription
         });
         
         pokerHands.Add(new PokerHand
@@ -106,8 +106,8 @@ internal abstract class PokerHandConstants
             {
                 true, true, true, true, true
             },
-            Name = AppStringKey.HAND_STRENGTH_METER_FLUSH,
-            Description = AppStringKey.HAND_STRENGTH_METER_FLUSH_DESCRIPTION
+            Name = AppStringKey.HandStrength_Flush,
+            Description = AppStringKey.HandStrength_FlushDescription
         });
         
         pokerHands.Add(new PokerHand
@@ -121,8 +121,8 @@ internal abstract class PokerHandConstants
             {
                 true, true, true, true, true
             },
-            Name = AppStringKey.HAND_STRENGTH_METER_STRAIGHT,
-            Description = AppStringKey.HAND_STRENGTH_METER_STRAIGHT_DESCRIPTION
+            Name = AppStringKey.HandStrength_Straight,
+            Description = AppStringKey.HandStrength_StraightDescription
         });
         
         pokerHands.Add(new PokerHand
@@ -136,8 +136,8 @@ internal abstract class PokerHandConstants
             {
                 true, true, true, false, false
             },
-            Name = AppStringKey.HAND_STRENGTH_METER_THREE_OF_A_KIND,
-            Description = AppStringKey.HAND_STRENGTH_METER_THREE_OF_A_KIND_DESCRIPTION
+            Name = AppStringKey.HandStrength_ThreeOfAKind,
+            Description = AppStringKey.HandStrength_ThreeOfAKindDescription
         });
         
         pokerHands.Add(new PokerHand
@@ -151,8 +151,8 @@ internal abstract class PokerHandConstants
             {
                 true, true, false, true, true
             },
-            Name = AppStringKey.HAND_STRENGTH_METER_TWO_PAIR,
-            Description = AppStringKey.HAND_STRENGTH_METER_TWO_PAIR_DESCRIPTION
+            Name = AppStringKey.HandStrength_TwoPair,
+            Description = AppStringKey.HandStrength_TwoPairDescription
         });
         
         pokerHands.Add(new PokerHand
@@ -166,8 +166,8 @@ internal abstract class PokerHandConstants
             {
                 true, true, false, false, false
             },
-            Name = AppStringKey.HAND_STRENGTH_METER_ONE_PAIR,
-            Description = AppStringKey.HAND_STRENGTH_METER_ONE_PAIR_DESCRIPTION
+            Name = AppStringKey.HandStrength_OnePair,
+            Description = AppStringKey.HandStrength_OnePairDescription
         });
         
         pokerHands.Add(new PokerHand
@@ -181,8 +181,8 @@ internal abstract class PokerHandConstants
             {
                 true, false, false, false, false
             },
-            Name = AppStringKey.HAND_STRENGTH_METER_HIGH_CARD,
-            Description = AppStringKey.HAND_STRENGTH_METER_HIGH_CARD_DESCRIPTION
+            Name = AppStringKey.HandStrength_HighCard,
+            Description = AppStringKey.HandStrength_HighCardDescription
         });
 
         return pokerHands;
@@ -207,8 +207,8 @@ internal abstract class PokerHandConstants
             {
                 true, true, true, true, true
             },
-            Name = AppStringKey.HAND_STRENGTH_METER_ROYAL_FLUSH,
-            Description = AppStringKey.HAND_STRENGTH_METER_ROYAL_FLUSH_DESCRIPTION
+            Name = AppStringKey.HandStrength_RoyalFlush,
+            Description = AppStringKey.HandStrength_RoyalFlushDescription
         });
 
         pokerHands.Add(new PokerHand
@@ -222,8 +222,8 @@ internal abstract class PokerHandConstants
             {
                 true, true, true, true, true
             },
-            Name = AppStringKey.HAND_STRENGTH_METER_STRAIGHT_FLUSH,
-            Description = AppStringKey.HAND_STRENGTH_METER_STRAIGHT_FLUSH_DESCRIPTION
+            Name = AppStringKey.HandStrength_StraightFlush,
+            Description = AppStringKey.HandStrength_StraightFlushDescription
         });
 
         // Four kings with a ten kicker, since the standard example uses fives and a deuce.
@@ -238,8 +238,8 @@ internal abstract class PokerHandConstants
             {
                 true, true, true, true, false
             },
-            Name = AppStringKey.HAND_STRENGTH_METER_FOUR_OF_A_KIND,
-            Description = AppStringKey.HAND_STRENGTH_METER_FOUR_OF_A_KIND_DESCRIPTION
+            Name = AppStringKey.HandStrength_FourOfAKind,
+            Description = AppStringKey.HandStrength_FourOfAKindDescription
         });
         
         pokerHands.Add(new PokerHand
@@ -253,8 +253,8 @@ internal abstract class PokerHandConstants
             {
                 true, true, true, true, true
             },
-            Name = AppStringKey.HAND_STRENGTH_METER_FLUSH,
-            Description = AppStringKey.HAND_STRENGTH_METER_FLUSH_DESCRIPTION
+            Name = AppStringKey.HandStrength_Flush,
+            Description = AppStringKey.HandStrength_FlushDescription
         });
         
         pokerHands.Add(new PokerHand
@@ -268,8 +268,8 @@ internal abstract class PokerHandConstants
             {
                 true, true, true, true, true
             },
-            Name = AppStringKey.HAND_STRENGTH_METER_FULL_HOUSE,
-            Description = AppStringKey.HAND_STRENGTH_METER_FULL_HOUSE_DESCRIPTION
+            Name = AppStringKey.HandStrength_FullHouse,
+            Description = AppStringKey.HandStrength_FullHouseDescription
         });
         
         pokerHands.Add(new PokerHand
@@ -283,8 +283,8 @@ internal abstract class PokerHandConstants
             {
                 true, true, true, true, true
             },
-            Name = AppStringKey.HAND_STRENGTH_METER_STRAIGHT,
-            Description = AppStringKey.HAND_STRENGTH_METER_STRAIGHT_DESCRIPTION
+            Name = AppStringKey.HandStrength_Straight,
+            Description = AppStringKey.HandStrength_StraightDescription
         });
         
         pokerHands.Add(new PokerHand
@@ -298,8 +298,8 @@ internal abstract class PokerHandConstants
             {
                 true, true, true, false, false
             },
-            Name = AppStringKey.HAND_STRENGTH_METER_THREE_OF_A_KIND,
-            Description = AppStringKey.HAND_STRENGTH_METER_THREE_OF_A_KIND_DESCRIPTION
+            Name = AppStringKey.HandStrength_ThreeOfAKind,
+            Description = AppStringKey.HandStrength_ThreeOfAKindDescription
         });
         
         pokerHands.Add(new PokerHand
@@ -313,8 +313,8 @@ internal abstract class PokerHandConstants
             {
                 true, true, false, true, true
             },
-            Name = AppStringKey.HAND_STRENGTH_METER_TWO_PAIR,
-            Description = AppStringKey.HAND_STRENGTH_METER_TWO_PAIR_DESCRIPTION
+            Name = AppStringKey.HandStrength_TwoPair,
+            Description = AppStringKey.HandStrength_TwoPairDescription
         });
         
         pokerHands.Add(new PokerHand
@@ -328,8 +328,8 @@ internal abstract class PokerHandConstants
             {
                 true, true, false, false, false
             },
-            Name = AppStringKey.HAND_STRENGTH_METER_ONE_PAIR,
-            Description = AppStringKey.HAND_STRENGTH_METER_ONE_PAIR_DESCRIPTION
+            Name = AppStringKey.HandStrength_OnePair,
+            Description = AppStringKey.HandStrength_OnePairDescription
         });
         
         pokerHands.Add(new PokerHand
@@ -343,8 +343,8 @@ internal abstract class PokerHandConstants
             {
                 true, false, false, false, false
             },
-            Name = AppStringKey.HAND_STRENGTH_METER_HIGH_CARD,
-            Description = AppStringKey.HAND_STRENGTH_METER_HIGH_CARD_DESCRIPTION
+            Name = AppStringKey.HandStrength_HighCard,
+            Description = AppStringKey.HandStrength_HighCardDescription
         });
 
         return pokerHands;

@@ -2,35 +2,35 @@ public class PopupConstantsKeys
 {
     #region Generic
 
-    public const AppStringKey Alert                                       = AppStringKey.alert_title;
-    public const AppStringKey Ok                                          = AppStringKey.Ok;
-    public const AppStringKey Cancel                                      = AppStringKey.Cancel;
-    public const AppStringKey Yes                                         = AppStringKey.Yes;
+    public const AppStringKey Alert                                       = AppStringKey.PopupConstant_Alert;
+    public const AppStringKey Ok                                          = AppStringKey.PopupConstant_Ok;
+    public const AppStringKey Cancel                                      = AppStringKey.PopupConstant_Cancel;
+    public const AppStringKey Yes                                         = AppStringKey.PopupConstant_Yes;
 
     #endregion
 
     #region Generic-Pop-Up
 
-    public const AppStringKey AutoSitOutTitle = AppStringKey.Popup_AutoSitOut_Title;
-    public const AppStringKey JoinNow = AppStringKey.Popup_AutoSitOut_JoinNowBtn;
-    public const AppStringKey RebuyTitle = AppStringKey.Rebuy_RebuyLabel;
-    public const AppStringKey RebuyDescription = AppStringKey.Rebuy_MsgDescription;
-    public const AppStringKey ClaimChips = AppStringKey.Popup_ClaimChips;
-    public const AppStringKey ClaimedChips = AppStringKey.Popup_ClaimedChips;
-    public const AppStringKey AddCash = AppStringKey.Popup_AddCash;
-    public const AppStringKey TopUp = AppStringKey.CommonButton_TopUp;
-    public const AppStringKey LeaveSeat = AppStringKey.LeaveSeat_Title;
-    public const AppStringKey LeaveExit = AppStringKey.Leave_Title;
-    public const AppStringKey LeaveSeatMsg = AppStringKey.LeaveSeat_Msg;
-    public const AppStringKey WindowCloseMsg = AppStringKey.WaitForDealerToCloseTable_Description;
-    public const AppStringKey AutoSitOutMsg = AppStringKey.Popup_AutoSitOut_Msg;
-    public const AppStringKey FoldAlertMsg = AppStringKey.FoldAlert_Msg;
-    public const AppStringKey WinnerBigPot = AppStringKey.BigPot_Msg;
-    public const AppStringKey WinnerBigHandStrength = AppStringKey.BigHand_Msg;
-    public const AppStringKey WinnerBlindsText = AppStringKey.KingOfBlinds_Msg;
-    public const AppStringKey FoldPopUpTitle = AppStringKey.FoldPopUp_Title;
-    public const AppStringKey FoldText = AppStringKey.FoldPopUp_Fold;
-    public const AppStringKey CheckText = AppStringKey.FoldPopUp_Check;
+    public const AppStringKey AutoSitOutTitle = AppStringKey.PopupConstant_AutoSitOutTitle;
+    public const AppStringKey JoinNow = AppStringKey.PopupConstant_JoinNow;
+    public const AppStringKey RebuyTitle = AppStringKey.PopupConstant_RebuyTitle;
+    public const AppStringKey RebuyDescription = AppStringKey.PopupConstant_RebuyDescription;
+    public const AppStringKey ClaimChips = AppStringKey.PopupConstant_ClaimChips;
+    public const AppStringKey ClaimedChips = AppStringKey.PopupConstant_ClaimedChips;
+    public const AppStringKey AddCash = AppStringKey.PopupConstant_AddCash;
+    public const AppStringKey TopUp = AppStringKey.PopupConstant_TopUp;
+    public const AppStringKey LeaveSeat = AppStringKey.PopupConstant_LeaveSeat;
+    public const AppStringKey LeaveExit = AppStringKey.PopupConstant_LeaveExit;
+    public const AppStringKey LeaveSeatMsg = AppStringKey.PopupConstant_LeaveSeatMsg;
+    public const AppStringKey WindowCloseMsg = AppStringKey.PopupConstant_WindowCloseMsg;
+    public const AppStringKey AutoSitOutMsg = AppStringKey.PopupConstant_AutoSitOutMsg;
+    public const AppStringKey FoldAlertMsg = AppStringKey.PopupConstant_FoldAlertMsg;
+    public const AppStringKey WinnerBigPot = AppStringKey.PopupConstant_WinnerBigPot;
+    public const AppStringKey WinnerBigHandStrength = AppStringKey.PopupConstant_WinnerBigHandStrength;
+    public const AppStringKey WinnerBlindsText = AppStringKey.PopupConstant_WinnerBlindsText;
+    public const AppStringKey FoldPopUpTitle = AppStringKey.PopupConstant_FoldAlertTitle;
+    public const AppStringKey FoldText = AppStringKey.PopupConstant_Fold;
+    public const AppStringKey CheckText = AppStringKey.PopupConstant_Check;
     #region 3Bet
 
     public const AppStringKey ThreeBet_ExclusiveThrowables_Title = AppStringKey.ThreeBet_ExclusiveThrowables_Title;
@@ -57,13 +57,13 @@ public class PopupConstantsKeys
 
     #region MinVpip
 
-    public const AppStringKey minVpip_JoinHeaderTitle = AppStringKey.minVpip_JoinHeaderTitle;
-    public const AppStringKey minVpip_JoinMessageText = AppStringKey.minVpip_JoinMessageText;
-    public const AppStringKey minVpip_JoinButtonText = AppStringKey.minVpip_JoinButtonText;
-    public const AppStringKey minVpip_KickedHeaderTitle = AppStringKey.minVpip_KickedHeaderTitle;
-    public const AppStringKey minVpip_KickedMessageText = AppStringKey.minVpip_KickedMessageText;
-    public const AppStringKey minVpip_KickedObserveButtonText = AppStringKey.minVpip_KickedObserveButtonText;
-    public const AppStringKey minVpip_KickedLobbyButtonText = AppStringKey.minVpip_KickedLobbyButtonText;
+    public const AppStringKey minVpip_JoinHeaderTitle = AppStringKey.AppStaticConfig_MinVPIPConfig_JoinPopup_HeaderTitle;
+    public const AppStringKey minVpip_JoinMessageText = AppStringKey.AppStaticConfig_MinVPIPConfig_JoinPopup_MessageDescriptionText;
+    public const AppStringKey minVpip_JoinButtonText = AppStringKey.AppStaticConfig_MinVPIPConfig_JoinPopup_ButtonText;
+    public const AppStringKey minVpip_KickedHeaderTitle = AppStringKey.AppStaticConfig_MinVPIPConfig_KickedOutPopup_HeaderTitle;
+    public const AppStringKey minVpip_KickedMessageText = AppStringKey.AppStaticConfig_MinVPIPConfig_KickedOutPopup_MessageDescriptionText;
+    public const AppStringKey minVpip_KickedObserveButtonText = AppStringKey.AppStaticConfig_MinVPIPConfig_KickedOutPopup_ObserveButtonText;
+    public const AppStringKey minVpip_KickedLobbyButtonText = AppStringKey.AppStaticConfig_MinVPIPConfig_KickedOutPopup_LobbyButtonText;
 
 
 

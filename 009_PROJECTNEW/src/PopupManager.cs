@@ -16,10 +16,10 @@ public class PopupManager
     {
         return new PopupData()
         {
-            Title = AppStringKey.LEAVE_TABLE_POPUP_TITLE,
-            Description = AppStringKey.LEAVE_TABLE_POPUP_DESCRIPTION,
-            PrimaryButton = AppStringKey.CANCEL,
-            DangerButton = AppStringKey.LEAVE_TABLE
+            Title = AppStringKey.PopupConstant_Alert,
+            Description = AppStringKey.PopupConstant_LeaveSeatMsg,
+            PrimaryButton = AppStringKey.PopupConstant_LeaveSeat,
+            DangerButton = AppStringKey.PopupConstant_Cancel
         };
     }
 
@@ -27,10 +27,10 @@ public class PopupManager
     {
         return new PopupData()
         {
-            Title = AppStringKey.LEAVE_TABLE_POPUP_TITLE,
-            Description = AppStringKey.LEAVE_TABLE_POPUP_WINDOW_CLOSED_DESCRIPTION,
-            PrimaryButton = AppStringKey.CLOSE_WINDOW,
-            DangerButton = AppStringKey.LEAVE_TABLE
+            Title = AppStringKey.PopupConstant_Alert,
+            Description = AppStringKey.PopupConstant_WindowCloseMsg,
+            PrimaryButton = AppStringKey.PopupConstant_LeaveExit,
+            DangerButton = AppStringKey.PopupConstant_Cancel
         };
     }
 
@@ -38,10 +38,10 @@ public class PopupManager
     {
         return new PopupData()
         {
-            Title = AppStringKey.AUTO_SIT_OUT_POPUP_TITLE,
-            Description = AppStringKey.AUTO_SIT_OUT_POPUP_DESCRIPTION,
-            PrimaryButton = AppStringKey.SIT_OUT_NEXT_HAND,
-            DangerButton = AppStringKey.AUTO_SIT_OUT_POPUP_LEAVE_SEAT
+            Title = AppStringKey.PopupConstant_AutoSitOutTitle,
+            Description = AppStringKey.PopupConstant_AutoSitOutMsg,
+            PrimaryButton = AppStringKey.PopupConstant_JoinNow,
+            DangerButton = AppStringKey.PopupConstant_LeaveSeat
         };
     }
     /// <summary>
@@ -52,10 +52,10 @@ public class PopupManager
     {
         return new PopupData()
         {
-            Title = AppStringKey.FOLD_ALERT_POPUP_TITLE,
-            Description = AppStringKey.FOLD_ALERT_DESCRIPTION,
-            DangerButton = AppStringKey.FOLD_ALERT_NO,
-            DangerButton2 = AppStringKey.FOLD_ALERT_YES,
+            Title = AppStringKey.PopupConstant_FoldAlertTitle,
+            Description = AppStringKey.PopupConstant_FoldAlertMsg,
+            DangerButton = AppStringKey.PopupConstant_Fold,
+            DangerButton2 = AppStringKey.PopupConstant_Check,
             DangerButtonColor = UnityEngine.Color.white,
             DangerButton2Color = UnityEngine.Color.white,
             PopupType = PopupType.FoldAlert,
@@ -70,27 +70,27 @@ public class PopupManager
     public static PopupData GetRebuyPopupData()
     {
         var popup = new PopupData();
-        popup.Title = AppStringKey.OUT_OF_CHIPS_POPUP_TITLE;
-        popup.Description = AppStringKey.OUT_OF_CHIPS_POPUP_DESCRIPTION;
-        popup.PrimaryButton = AppStringKey.REBUY_NOW;
+        popup.Title = AppStringKey.PopupConstant_RebuyTitle;
+        popup.Description = AppStringKey.PopupConstant_RebuyDescription;
+        popup.PrimaryButton = AppStringKey.PopupConstant_TopUp;
 
         if (TableDataManager.IsPracticeGame())
         {
             if (TableDataManager.isPracticeChipsClaimed)
             {
-                popup.SecondaryButton = AppStringKey.OUT_OF_CHIPS_POPUP_COME_BACK;
+                popup.SecondaryButton = AppStringKey.PopupConstant_ClaimedChips;
             }
             else
             {
-                popup.SecondaryButton = AppStringKey.OUT_OF_CHIPS_POPUP_CLAIM_FREE_CHIPS;
+                popup.SecondaryButton = AppStringKey.PopupConstant_ClaimChips;
             }
         }
         else if (TableDataManager.GetCashierConfig().isAddCashEnabled)
         {
-            popup.SecondaryButton = AppStringKey.OUT_OF_CHIPS_POPUP_ADD_CASH;
+            popup.SecondaryButton = AppStringKey.PopupConstant_AddCash;
         }
         
-        popup.DangerButton = AppStringKey.LEAVE_SEAT;
+        popup.DangerButton = AppStringKey.PopupConstant_LeaveSeat;
 
         // Checked independently of the practice branch, so on a practice table with add-cash
         // enabled the claim or come-back button also takes the primary colour.
@@ -109,20 +109,20 @@ public class PopupManager
     public static PopupData GetRebuyPopupDataInCP() 
     {
         var popup = new PopupData();
-        popup.Title = AppStringKey.OUT_OF_CHIPS_POPUP_TITLE;
-        popup.Description = AppStringKey.OUT_OF_CHIPS_POPUP_DESCRIPTION;
-        popup.PrimaryButton = AppStringKey.REBUY_NOW;
-        popup.DangerButton = AppStringKey.LEAVE_SEAT;
+        popup.Title = AppStringKey.PopupConstant_RebuyTitle;
+        popup.Description = AppStringKey.PopupConstant_RebuyDescription;
+        popup.PrimaryButton = AppStringKey.PopupConstant_TopUp;
+        popup.DangerButton = AppStringKey.PopupConstant_LeaveSeat;
         return popup;
     }
 
     public static PopupData GetAICPopupData()
     {
         var popup = new PopupData();
-        popup.Title = AppStringKey.AIC_POPUP_TITLE;
-        popup.Description = AppStringKey.AIC_POPUP_DESCRIPTION_1;
-        popup.DangerButton = AppStringKey.AIC_POPUP_BTN_JOIN;
-        popup.PrimaryButton = AppStringKey.LEAVE_TABLE;
+        popup.Title = AppStringKey.ThreeBet_ActivatePowerUp_Title;
+        popup.Description = AppStringKey.ThreeBet_ActivatePowerUp_DescriptionText;
+        popup.DangerButton = AppStringKey.ThreeBet_Activate;
+        popup.PrimaryButton = AppStringKey.PopupConstant_Cancel;
         
         // Both description placeholders fall back to a zero value when member or benefits data has
         // not arrived, so formatting never receives a missing argument.
@@ -137,8 +137,8 @@ public class PopupManager
 
     public static PopupData GetAICPowerUpInfoPopupData(AppStringKey appStringKey) {
         var popup = new PopupData();
-        popup.Title = AppStringKey.AIC_POPUP_TITLE_RAKEBACK_POWERUP_INFO;
-        popup.Description = AppStringKey.AIC_POPUP_DESCRIPTION_RAKEBACK_POWERUP_INFO;
+        popup.Title = AppStringKey.ThreeBet_PowerUpNonMember_Title;
+        popup.Description = AppStringKey.ThreeBet_PowerUpNonMember_DescriptionText;
         popup.DangerButton = appStringKey;
         // Unlike GetAICPopupData, no fallback here: a missing benefits object passes null into the
         // description arguments.
@@ -152,8 +152,8 @@ public class PopupManager
 
     public static PopupData GetAICInviteOnlyPopupData(AppStringKey appStringKey) {
         var popup = new PopupData();
-        popup.Title = AppStringKey.AIC_POPUP_INVITE_ONLY_TITLE;
-        popup.Description = AppStringKey.AIC_POPUP_INVITE_ONLY_DESCRIPTION;
+        popup.Title = AppStringKey.ThreeBet_ThreeBetNonMember_Title;
+        popup.Description = AppStringKey.ThreeBet_ThreeBetNonMember_DescriptionText;
         popup.DangerButton = appStringKey;
         return popup;
     }
@@ -165,18 +165,18 @@ public class PopupManager
 
     public static PopupData GetCGWCPopupData() {
         var popup = new PopupData();
-        popup.Title = AppStringKey.CGWC_POPUP_MINCASH_SUCCESS_TITLE;
-        popup.Description = AppStringKey.CGWC_POPUP_MINCASH_SUCCESS_DESCRIPTION;
-        popup.DangerButton = AppStringKey.CG_POPUP_CLOSE;
+        popup.Title = AppStringKey.AppStaticConfig_Cgwc_InfoPopUp_TitleText;
+        popup.Description = AppStringKey.AppStaticConfig_Cgwc_InfoPopUp_DescriptionText;
+        popup.DangerButton = AppStringKey.PopupConstant_Close;
         return popup;
     }
     public static PopupData GetMinVPIPKickedOutPopupData()
     {
         var popup = new PopupData();
-        popup.Title = AppStringKey.CG_MIN_VPIP_KICK_OUT_TITLE;
-        popup.Description = AppStringKey.CG_MIN_VPIP_KICK_OUT_DESCRIPTION;
-        popup.PrimaryButton = AppStringKey.CG_MIN_VPIP_REJOIN_AFTER_REBUY;
-        popup.DangerButton = AppStringKey.CG_MIN_VPIP_LEAVE_TABLE;
+        popup.Title = AppStringKey.AppStaticConfig_MinVPIPConfig_KickedOutPopup_HeaderTitle;
+        popup.Description = AppStringKey.AppStaticConfig_MinVPIPConfig_KickedOutPopup_MessageDescriptionText;
+        popup.PrimaryButton = AppStringKey.AppStaticConfig_MinVPIPConfig_KickedOutPopup_ObserveButtonText;
+        popup.DangerButton = AppStringKey.AppStaticConfig_MinVPIPConfig_KickedOutPopup_LobbyButtonText;
         popup.PopupType = PopupType.MinVpipKickedOut;
         return popup;
     }
@@ -187,9 +187,9 @@ public class PopupManager
     public static PopupData GetMinVPIPKickedUserJoinPopupData(object banRemaining = null)
     {
         var popup = new PopupData();
-        popup.Title = AppStringKey.CG_MIN_VPIP_KICK_OUT_USER_JOIN_TITLE;
-        popup.Description = AppStringKey.CG_MIN_VPIP_KICK_OUT_USER_JOIN_DESCRIPTION;
-        popup.DangerButton = AppStringKey.CG_MIN_VPIP_JOIN_AS_VIEWER;
+        popup.Title = AppStringKey.AppStaticConfig_MinVPIPConfig_JoinPopup_HeaderTitle;
+        popup.Description = AppStringKey.AppStaticConfig_MinVPIPConfig_JoinPopup_MessageDescriptionText;
+        popup.DangerButton = AppStringKey.AppStaticConfig_MinVPIPConfig_JoinPopup_ButtonText;
         popup.DescriptionParams = new object[]{ banRemaining};
         return popup;
     }

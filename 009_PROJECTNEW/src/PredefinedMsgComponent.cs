@@ -92,7 +92,7 @@ public class PredefinedMsgComponent : MonoBehaviour
             TextMeshProUGUI textMeshPro = chatContentObject.GetComponentInChildren<TextMeshProUGUI>();
 
             LanguageModule.TryGetAppStringKey(Utils.StringUtility.GetAppStaticKey(msgs[i]) ?? "",
-                ref key);
+                out key);
             textMeshPro.Translate(key, (FontStyleKey)3);
 
             chatContentObject.SetActive(true);

@@ -83,8 +83,8 @@ public class RITInfoPopup : MonoBehaviour
         {
             var titleText = infoList[i].TitleText;
             var index = i.ToString();
-            LanguageModule.Translate(bottomSheetInfoDatas[i].title, titleText.GetInAppStaticFormat("AppStringKey.AppStaticConfig_RitBottomSheetInfoConfig_BottomSheetInfoDataList_TitleText", index));
-            LanguageModule.Translate(bottomSheetInfoDatas[i].descriptionText, infoList[i].DescriptionText.GetInAppStaticFormat("AppStringKey.AppStaticConfig_RitBottomSheetInfoConfig_BottomSheetInfoDataList_DescriptionText", index));
+            LanguageModule.Translate(bottomSheetInfoDatas[i].title, titleText.GetInAppStaticFormat("RitBottomSheetInfoConfig.BottomSheetInfoDataList.TitleText", index));
+            LanguageModule.Translate(bottomSheetInfoDatas[i].descriptionText, infoList[i].DescriptionText.GetInAppStaticFormat("RitBottomSheetInfoConfig.BottomSheetInfoDataList.DescriptionText", index));
         }
     }
 

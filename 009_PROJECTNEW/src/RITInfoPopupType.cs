@@ -38,7 +38,7 @@ public class RITInfoPopupType : MonoBehaviour
     /// </summary>
     public void SetRITInfoPopupType(InteractiveRITOption popupType)
     {
-        if (popupType == InteractiveRITOption.RitTwice)
+        if (popupType == InteractiveRITOption.RunItTwice)
         {
             ShowRitTwiceInfoPopup();
             return;

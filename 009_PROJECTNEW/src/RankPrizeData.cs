@@ -1,4 +1,3 @@
-using DoozyUI;
 using NorneVel.TableEvents.Model;
 using NorneVel.TourneyLobbyEvents.Model;
 using TournamentComponents;

@@ -69,7 +69,7 @@ public class ResponsibleGamingManager : MonoBehaviour
     /// use it as a pure check. Practice games always return false. Priority is blocked, then break,
     /// then stake limit. Stake limit comes only from the error code, never from the data flags.
     /// </summary>
-    public bool CheckResponsibleGaming(int? errorCode, bool showUIAlert = true)
+    public bool CheckResponsibleGaming(int? errorCode = null, bool showUIAlert = true)
     {
         if (TableDataManager.IsPracticeGame()) return false;
 
@@ -248,7 +248,7 @@ public class ResponsibleGamingManager : MonoBehaviour
         if (balanceTimeInSeconds > oneDayInSeconds)
         {
             var days = Mathf.CeilToInt((float)balanceTimeInSeconds / oneDayInSeconds);
-            return LanguageModule.GetTranslatedValue(AppStringKey.Days, "Days", days);
+            return LanguageModule.GetTranslatedValue(AppStringKey.ResponsibleGaming_PokerBreakAlert_DescriptionDaysText, "Days", days);
         }
 
         var totalHours = balanceTimeInSeconds / 3600;

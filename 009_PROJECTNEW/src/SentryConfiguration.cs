@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using ElveFen.Contracts;
-using PBLocalisationProvider.Utils;
 using Sentry;
 using _PROJECT_NEW.Scripts.UnityUtils;
 

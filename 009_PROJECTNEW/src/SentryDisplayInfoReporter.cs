@@ -1,10 +1,8 @@
 using Kirurobo;
-using Kirurobo.UniWindowController;
-using PBLocalisationProvider.Utils;
+using static Kirurobo.UniWindowController;
 using Sentry;
 using Sentry.Unity;
 using UnityEngine;
-using _PROJECT_NEW.Scripts.Tournaments;
 using _PROJECT_NEW.Scripts.UnityUtils;
 
 public static class SentryDisplayInfoReporter

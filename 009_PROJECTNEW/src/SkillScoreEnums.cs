@@ -1,3 +1,5 @@
+using _PROJECT_NEW.Scripts.SkillScoreStats;
+
 /// <summary>
 /// Appending new stats at the end keeps the numbers of the existing members unchanged.
 /// </summary>

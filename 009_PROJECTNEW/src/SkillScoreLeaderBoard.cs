@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using DTT.Utils.Extensions;
-using DTT.ProceduralUI;
 using TMPro;
 using UnityEngine;
 using VGExtension;

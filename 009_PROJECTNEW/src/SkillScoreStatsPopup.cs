@@ -5,6 +5,7 @@ using UnityEngine.Serialization;
 using _PROJECT_NEW.Scripts.Composition;
 using TMPro;
 using _PROJECT_NEW.Scripts.UnityUtils;
+using _PROJECT_NEW.Scripts.SkillScoreStats;
 
 /// <summary>
 /// Popup that shows either the local player's own stats or a comparison with another player, picked

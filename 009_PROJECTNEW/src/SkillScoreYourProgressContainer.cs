@@ -2,6 +2,7 @@ using DTT.Utils.Extensions;
 using SyteNia;
 using UnityEngine;
 using UnityEngine.Serialization;
+using _PROJECT_NEW.Scripts.SkillScoreStats;
 
 /// <summary>
 /// Progress row whose title layout is rebuilt whenever the language changes, because translated

@@ -6,6 +6,8 @@ using UnityEngine.UI;
 using Utils;
 using SyteNia;
 using TMPro;
+using _PROJECT_NEW.Scripts.SkillScoreStats;
+using VGExtension;
 
 
 /// <summary>

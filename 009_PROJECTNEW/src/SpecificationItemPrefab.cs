@@ -198,7 +198,7 @@ public class SpecificationItemPrefab : MonoBehaviour
 
         // The Ante entry's separator is never changed here; other entries show it only when at
         // least one row is visible.
-        if (specsInfoData.FeatureName != AppStringKey.Ante && topPartItemSeperatorObj != null)
+        if (specsInfoData.FeatureName != AppStringKey.AppStaticConfig_AnteConfig_TableSpecInfo_FeatureName && topPartItemSeperatorObj != null)
         {
             topPartItemSeperatorObj.SetActive(atLeastOneTopPartItemIsVisible);
         }

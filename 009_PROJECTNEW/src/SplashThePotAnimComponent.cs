@@ -126,9 +126,7 @@ public class SplashThePotAnimComponent : MonoBehaviour
 
             skottiePlayer.SetLottieFile(lottieText);
 
-            // The sound loops; stopping it is left to whatever handles the end of the splash.
-            Scoped.Get<SoundComponent>().PlayAudioClip((splashThePotBean.megaSplash == true || splashThePotBean.megaDrop == true) ? SoundType.MegaSplashHit : SoundType.NormalSplashHit,
-                loop: true);
+            Scoped.Get<SoundComponent>().PlayAudioClip((splashThePotBean.megaSplash == true || splashThePotBean.megaDrop == true) ? SoundType.MegaSplashThePotSound : SoundType.NormalSplashThePotSound);
 
             // LoadAnimation triggers OnAnimationInit, which actually starts playback.
             skottiePlayer.LoadAnimation(lottieText.text);

@@ -1,6 +1,5 @@
 using LottiePlayer_Animation;
 using LottiePlayer_Animation.Bridge;
-using NorneVel.SkinManager;
 using NorneVel.TableEvents.Model;
 using _PROJECT_NEW.Prefabs.Components.TableEventHandler;
 using _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI;

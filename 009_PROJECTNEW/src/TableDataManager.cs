@@ -3,13 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using _PROJECT_NEW.Prefabs.Components.TableEventHandler;
 using _PROJECT_NEW.Scripts.LobbyUtils;
-using _PROJECT_NEW.Scripts.LobbyUtils.LobbyApiRequestManager;
+using static _PROJECT_NEW.Scripts.LobbyUtils.LobbyApiRequestManager;
 using _PROJECT_NEW.Scripts.LobbyUtils.Models;
 using _PROJECT_NEW.Scripts.State;
 using _PROJECT_NEW.Scripts.State.AppStaticConfig;
 using _PROJECT_NEW.Scripts.UnityUtils;
 using _PROJECT_NEW.Scripts.UnityUtils.LobbyEventResponseModels;
-using _PROJECT_NEW.Scripts.Utils;
 using CustomTitlebar;
 using JetBrains.Annotations;
 using Newtonsoft.Json;
@@ -59,7 +58,7 @@ public class TableDataManager
     public static string TableId = "";
     public static bool IsTourney;
     public static bool IsAnonymous;
-    public static AppStaticConfig AppStaticConfig { get; set; }
+    public static AppStaticConfig.AppStaticConfig AppStaticConfig { get; set; }
     public static ThemeData ThemeData { get; set; }
     public static int NumberOfCards;
     public static int NumberOfPlayers;
@@ -268,7 +267,7 @@ public class TableDataManager
 
         // Once is also the value InitData uses when runId is missing, so after a reset GetRitType
         // reports Once.
-        RitRunId = NorneVel.TableEvents.Enums.InteractiveRITOption.Once;
+        RitRunId = NorneVel.TableEvents.Enums.InteractiveRITOption.RunOnce;
         InteractiveRitTime = null;
         MinPotBBRit = null;
         MinPotBBEvchop = null;
@@ -502,7 +501,7 @@ public class TableDataManager
     /// <summary>
     /// Converts numeric Game ID to GameId enum.
     /// </summary>
-    /// <returns>Parsed GameId if success, else GameId.Holdem</returns>
+    /// <returns>Parsed GameId if success, else GameId.HoldEm</returns>
     public static GameId GetGameId()
     {
         // Only a successful parse is cached. After a failure, every call tries again and returns
@@ -517,12 +516,12 @@ public class TableDataManager
             return gameIdEnum;
         }
 
-        return NorneVel.TableEvents.Enums.GameId.Holdem;
+        return NorneVel.TableEvents.Enums.GameId.HoldEm;
     }
 
     public static bool IsGameTypeSuperHoldem()
     {
-        return GetGameId() == NorneVel.TableEvents.Enums.GameId.SuperHoldem;
+        return GetGameId() == NorneVel.TableEvents.Enums.GameId.SuperHoldEm;
     }
 
     /// <summary>
@@ -564,8 +563,8 @@ public class TableDataManager
         // blind there becomes 0. Cash tables always use the room's blinds.
         GameSmallBlind = IsTourney && gameInitBean != null
             ? gameInitBean.smallBlind ?? 0f
-            : roomProperties.smallBlind;
-        GameBigBlind = IsTourney && gameInitBean != null ? gameInitBean.bigBlind ?? 0f : roomProperties.bigBlind;
+            : (float)roomProperties.smallBlind;
+        GameBigBlind = IsTourney && gameInitBean != null ? gameInitBean.bigBlind ?? 0f : (float)roomProperties.bigBlind;
         // A non-null ante from gameInitBean takes precedence on any table type. The room's ante is
         // used only when gameInitBean or its ante is null.
         Ante = gameInitBean?.ante ?? roomProperties.ante;
@@ -578,7 +577,7 @@ public class TableDataManager
         MaxBuyIn = roomProperties.maxBuyIn;
 
         IsRIT = roomProperties.isRit;
-        RitRunId = roomProperties.runId ?? NorneVel.TableEvents.Enums.InteractiveRITOption.Once;
+        RitRunId = roomProperties.runId ?? NorneVel.TableEvents.Enums.InteractiveRITOption.RunOnce;
         InteractiveRitTime = roomProperties.interactiveRitTime;
         MinPotBBRit = roomProperties.minPotBBRit;
         MinEquityRitThreshold = roomProperties.minEquityRitThreshold;
@@ -639,7 +638,7 @@ public class TableDataManager
         // A zero big blind gives infinity, or NaN when the max buy-in is also 0.
         OffloadingChipsThresholdValueInBBAOF = roomProperties.maxBuyIn / GameBigBlind;
 
-        DynamicRakeConfigType = roomProperties.dynamicRakeConfig ?? DynamicRakeConfigType.Default;
+        DynamicRakeConfigType = roomProperties.dynamicRakeConfig ?? DynamicRakeConfigType.None;
 
         IsRebuyAllowed = tourneyTableProperties.isRebuyAllowed ?? false;
         // Table Properties
@@ -762,7 +761,7 @@ public class TableDataManager
 
     public static bool IsAllInFold()
     {
-        return LobbyId == LobbyId.Aof;
+        return LobbyId == LobbyId.AllInOrFold;
     }
 
     public static bool IsBombPot()
@@ -787,12 +786,12 @@ public class TableDataManager
 
     public static bool IsSuperHoldem()
     {
-        return GetGameId() == NorneVel.TableEvents.Enums.GameId.SuperHoldem;
+        return GetGameId() == NorneVel.TableEvents.Enums.GameId.SuperHoldEm;
     }
 
     public static bool IsPrivateTable()
     {
-        return LobbyId == LobbyId.Private;
+        return LobbyId == LobbyId.PrivateTable;
     }
 
     public static bool IsCashGame()
@@ -1131,23 +1130,23 @@ public class TableDataManager
         {
             case "0.5/1":
             case "1/2":
-                return STAKE_GROUPS.NITS_AND_FISHES.ToString();
+                return STAKE_GROUPS.Nano.ToString();
             case "2/5":
             case "5/10":
-                return STAKE_GROUPS.SMALL_STAKES.ToString();
+                return STAKE_GROUPS.Micro.ToString();
             case "10/25":
             case "25/50":
-                return STAKE_GROUPS.MID_STAKES.ToString();
+                return STAKE_GROUPS.Low.ToString();
             case "50/100":
             case "100/200":
-                return STAKE_GROUPS.BIG_STAKES.ToString();
+                return STAKE_GROUPS.Mid.ToString();
             case "250/500":
-                return STAKE_GROUPS.HIGH_ROLLERS.ToString();
+                return STAKE_GROUPS.High.ToString();
             case "500/1000":
             case "500/1k":
             case "1000/2000":
             case "1k/2k":
-                return STAKE_GROUPS.SUPER_HIGH_ROLLERS.ToString();
+                return STAKE_GROUPS.VIP.ToString();
             default:
                 return string.Empty;
         }
@@ -1165,13 +1164,13 @@ public class TableDataManager
     {
         switch (GetRitType())
         {
-            case NorneVel.TableEvents.Enums.InteractiveRITOption.Once:
+            case NorneVel.TableEvents.Enums.InteractiveRITOption.RunOnce:
                 if (InteractiveRitTime != null)
                     return GetRITTableTitle();
                 break;
-            case NorneVel.TableEvents.Enums.InteractiveRITOption.Twice:
+            case NorneVel.TableEvents.Enums.InteractiveRITOption.RunItTwice:
                 return "RIT";
-            case NorneVel.TableEvents.Enums.InteractiveRITOption.ThriceOnPlus:
+            case NorneVel.TableEvents.Enums.InteractiveRITOption.RunItTwicePlusOne:
                 return "RIT⁺¹";
         }
 
@@ -1191,19 +1190,19 @@ public class TableDataManager
             return type;
         }
 
-        if (IsInteractiveRITGivenTypeAvailable((int)NorneVel.TableEvents.Enums.InteractiveRITOption.Twice) &&
-            IsInteractiveRITGivenTypeAvailable((int)NorneVel.TableEvents.Enums.InteractiveRITOption.ThriceOnPlus))
+        if (IsInteractiveRITGivenTypeAvailable((int)NorneVel.TableEvents.Enums.InteractiveRITOption.RunItTwice) &&
+            IsInteractiveRITGivenTypeAvailable((int)NorneVel.TableEvents.Enums.InteractiveRITOption.RunItTwicePlusOne))
         {
             type = "RIT";
             type += "/RIT⁺¹";
         }
-        else if (!IsInteractiveRITGivenTypeAvailable((int)NorneVel.TableEvents.Enums.InteractiveRITOption.Once) &&
-                 IsInteractiveRITGivenTypeAvailable((int)NorneVel.TableEvents.Enums.InteractiveRITOption.Twice))
+        else if (!IsInteractiveRITGivenTypeAvailable((int)NorneVel.TableEvents.Enums.InteractiveRITOption.RunOnce) &&
+                 IsInteractiveRITGivenTypeAvailable((int)NorneVel.TableEvents.Enums.InteractiveRITOption.RunItTwice))
         {
             type = "RIT";
         }
-        else if (!IsInteractiveRITGivenTypeAvailable((int)NorneVel.TableEvents.Enums.InteractiveRITOption.Once) &&
-                 IsInteractiveRITGivenTypeAvailable((int)NorneVel.TableEvents.Enums.InteractiveRITOption.ThriceOnPlus))
+        else if (!IsInteractiveRITGivenTypeAvailable((int)NorneVel.TableEvents.Enums.InteractiveRITOption.RunOnce) &&
+                 IsInteractiveRITGivenTypeAvailable((int)NorneVel.TableEvents.Enums.InteractiveRITOption.RunItTwicePlusOne))
         {
             type = "RIT⁺¹";
         }
@@ -1229,7 +1228,7 @@ public class TableDataManager
         bool isNotInteractive = !(MinEquityRitThreshold != null && MinPotBBRit != null && InteractiveRitTime != null);
         VGExtension.Extension.ParseBool(isNotInteractive);
 
-        return NorneVel.TableEvents.Enums.InteractiveRITOption.Once;
+        return NorneVel.TableEvents.Enums.InteractiveRITOption.RunOnce;
     }
 
     /// <summary>
@@ -1246,19 +1245,19 @@ public class TableDataManager
             return type;
         }
 
-        if (IsInteractiveRITGivenTypeAvailable((int)NorneVel.TableEvents.Enums.InteractiveRITOption.Once))
+        if (IsInteractiveRITGivenTypeAvailable((int)NorneVel.TableEvents.Enums.InteractiveRITOption.RunOnce))
         {
             type += "Once";
         }
 
-        if (IsInteractiveRITGivenTypeAvailable((int)NorneVel.TableEvents.Enums.InteractiveRITOption.Twice))
+        if (IsInteractiveRITGivenTypeAvailable((int)NorneVel.TableEvents.Enums.InteractiveRITOption.RunItTwice))
         {
             if (!string.IsNullOrEmpty(type))
                 type += ", ";
             type += "Twice";
         }
 
-        if (IsInteractiveRITGivenTypeAvailable((int)NorneVel.TableEvents.Enums.InteractiveRITOption.ThriceOnPlus))
+        if (IsInteractiveRITGivenTypeAvailable((int)NorneVel.TableEvents.Enums.InteractiveRITOption.RunItTwicePlusOne))
         {
             if (!string.IsNullOrEmpty(type))
                 type += ", ";
@@ -1272,14 +1271,14 @@ public class TableDataManager
     {
         switch (GetRitType())
         {
-            case NorneVel.TableEvents.Enums.InteractiveRITOption.Once:
+            case NorneVel.TableEvents.Enums.InteractiveRITOption.RunOnce:
                 if (InteractiveRitTime != null)
                     return GetInteractiveRITType();
                 else
                     return string.Empty;
-            case NorneVel.TableEvents.Enums.InteractiveRITOption.Twice:
+            case NorneVel.TableEvents.Enums.InteractiveRITOption.RunItTwice:
                 return "Compulsory Twice";
-            case NorneVel.TableEvents.Enums.InteractiveRITOption.ThriceOnPlus:
+            case NorneVel.TableEvents.Enums.InteractiveRITOption.RunItTwicePlusOne:
                 return "Compulsory Twice" + AppConstants.TwicePlusOneTextWithInlineTag;
             default:
                 return "Run it multiple";
@@ -1331,7 +1330,7 @@ public class TableDataManager
 
     public static bool IsInteractiveRIT()
     {
-        if (TableDataManager.GetRitType() == NorneVel.TableEvents.Enums.InteractiveRITOption.Once)
+        if (TableDataManager.GetRitType() == NorneVel.TableEvents.Enums.InteractiveRITOption.RunOnce)
             return InteractiveRitTime != null;
         return false;
     }
@@ -1651,7 +1650,7 @@ public class TableDataManager
 
     public static bool IsShortDeck()
     {
-        return GetGameId() == NorneVel.TableEvents.Enums.GameId.ShortDeck;
+        return GetGameId() == NorneVel.TableEvents.Enums.GameId.TexasSixPlus;
     }
 
     /// <summary>
@@ -1768,7 +1767,7 @@ public class TableDataManager
     /// <param name="gameRoomProperty">The room properties bean.</param>
     public static void UpdateGameRoomProperty(RoomPropertiesBean gameRoomProperty)
     {
-        DynamicRakeConfigType = gameRoomProperty?.dynamicRakeConfig ?? DynamicRakeConfigType.Default;
+        DynamicRakeConfigType = gameRoomProperty?.dynamicRakeConfig ?? DynamicRakeConfigType.None;
 
         UnityLogger.Instance.Log(
             $"DynamicRake:: Received DynamicRakeConfigType: {DynamicRakeConfigType}");

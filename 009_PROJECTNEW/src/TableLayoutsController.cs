@@ -1,11 +1,8 @@
 using _PROJECT_NEW.Prefabs.Components.TableEventHandler;
 using _PROJECT_NEW.Scripts.BridgeUtils;
 using _PROJECT_NEW.Scripts.Composition;
-using _PROJECT_NEW.Scripts.Enums;
-using _PROJECT_NEW.Scripts.LanguageHandler;
 using _PROJECT_NEW.Scripts.LobbyUtils;
 using _PROJECT_NEW.Scripts.LobbyUtils.Models;
-using _PROJECT_NEW.Scripts.Observers;
 using CustomTitlebar;
 using NorneVel.Models;
 using PimDeWitte.UnityMainThreadDispatcher;

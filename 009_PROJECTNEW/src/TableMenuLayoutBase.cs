@@ -33,7 +33,7 @@ public abstract class TableMenuLayoutBase : MonoBehaviour
             if (!CustomTitlebar.CustomTitlebarCore.isDLLLoaded)
                 this.gameObject.SetActive(true);
             else
-                UIHelper.ToggleElementAtCursor(this.gameObject);
+                UIHelper.ToggleElementAtCursor(this.gameObject, true);
             
             // Must run after activation so the layout and world corners reflect the shown panel.
             AdjustPosition();

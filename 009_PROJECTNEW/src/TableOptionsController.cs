@@ -1,5 +1,4 @@
 using System;
-using _PROJECT_NEW.Helpers.ProtobufModels.NewLobbyProtoFormat;
 using _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI;
 using _PROJECT_NEW.Scripts.Composition;
 using _PROJECT_NEW.Scripts.LobbyUtils;
@@ -224,7 +223,7 @@ public class TableOptionsController : MonoBehaviour
     private void OnStraddleBtnClick(bool isSelected)
     {
         PlayButtonTapSound();
-        StraddleHandler.Straddle(isSelected);
+        StraddleHandler.Straddle(isSelected, true);
     }
 
     private void OnRunItTwiceBtnClick(bool isSelected)
@@ -288,7 +287,7 @@ public class TableOptionsController : MonoBehaviour
             TableDataManager.TourneyEntryFee, 
             TableDataManager.TourneyTableProperties?.tourneyName, 
             TableDataManager.TourneyTableProperties?.tournamentDesc));
-        ReBuyHandler.ReBuyRequest(isSelected, false, true);
+        ReBuyHandler.ReBuyRequest(isSelected, false, true, 0);
     }
 
     public void UpdateAutoRebuyToggle(bool isSelected)

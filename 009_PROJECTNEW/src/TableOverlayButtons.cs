@@ -90,7 +90,7 @@ public class TableOverlayButtons : MonoBehaviour
         else
         {
             // Use traditional chat window
-            OverlayAccess.Open(UIOverlayName.Chat, (ChatPanelComponent panel) =>
+            OverlayAccess.Open(UIOverlayName.ChatPanel, (ChatPanelComponent panel) =>
             {
                 panel.ShowChatPanel();
             });

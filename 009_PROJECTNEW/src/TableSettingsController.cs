@@ -1,5 +1,4 @@
 using _PROJECT_NEW.Prefabs.Components.TableEventHandler;
-using _PROJECT_NEW.Prefabs.Components.TableEventHandler.Models.Decorators;
 using _PROJECT_NEW.Scripts.Composition;
 using _PROJECT_NEW.Scripts.LobbyUtils;
 using _PROJECT_NEW.Scripts.LobbyUtils.Models;

@@ -1,7 +1,5 @@
-using _PROJECT_NEW.Scripts.State.Specifications;
 using UnityEngine;
 using GameUtilities;
-using NorneVel.Extensions;
 using NorneVel.TableEvents.Enums;
 using SyteNia;
 
@@ -101,37 +99,37 @@ public class TableSpecificationComponent : MonoBehaviour
     /// </summary>
     public void SetSpecificationHighlightedFeatures()
     {
-        SetupTopPart1ToolTip(evCashout, AppStringKey.EVChopMinPotSizeToolTip,
-            TableDataManager.GetMinPotEvChopBB());
+        SetupTopPart1ToolTip(evCashout, AppStringKey.AppStaticConfig_EvcashoutConfig_TableSpecInfo_MinPotToolTipText,
+            (float)TableDataManager.GetMinPotEvChopBB());
 
         if (TableDataManager.IsUpperThresholdPotEVChopApplicable())
         {
-            SetupTopPart2ToolTip(evCashout, AppStringKey.EVChopUpperThresholdPotSizeToolTip,
-                TableDataManager.GetUpperThresholdPotEVChopBB());
+            SetupTopPart2ToolTip(evCashout, AppStringKey.AppStaticConfig_EvcashoutConfig_TableSpecInfo_UpperThresholdToolTipText,
+                (float)TableDataManager.GetUpperThresholdPotEVChopBB());
         }
 
         // RIT uses tooltip slots 2 and 3, while EV chop uses slots 1 and 2.
-        SetupTopPart2ToolTip(rit, AppStringKey.RITMinPotSizeToolTip, TableDataManager.GetMinPotRitBB());
+        SetupTopPart2ToolTip(rit, AppStringKey.AppStaticConfig_RitMultipleTimes_TableSpecInfo_MinPotToolTipText, (float)TableDataManager.GetMinPotRitBB());
 
         if (TableDataManager.IsUpperThresholdPotRITApplicable())
         {
-            SetupTopPart3ToolTip(rit, AppStringKey.RITUpperThresholdPotSizeToolTip,
-                TableDataManager.GetUpperThresholdPotRITBB());
+            SetupTopPart3ToolTip(rit, AppStringKey.AppStaticConfig_RitMultipleTimes_TableSpecInfo_UpperThresholdToolTipText,
+                (float)TableDataManager.GetUpperThresholdPotRITBB());
         }
 
         switch (TableDataManager.GetRitType())
         {
-            case InteractiveRITOption.OFF:
+            case InteractiveRITOption.RunOnce:
 
                 SetBottomIRITDescription();
 
                 break;
-            case InteractiveRITOption.ONCE:
-                var runItTwice = LanguageModule.GetTranslatedValue(AppStringKey.RunItTwice);
+            case InteractiveRITOption.RunItTwice:
+                var runItTwice = LanguageModule.GetTranslatedValue(AppStringKey.AppStaticConfig_RitMultipleTimes_TableSpecInfo_RITCompulsoryTwiceDescription);
                 rit.SetBottomPartDescription(runItTwice);
                 break;
-            case InteractiveRITOption.AUTO:
-                var runItTwiceAuto = LanguageModule.GetTranslatedValue(AppStringKey.RunItTwiceNow);
+            case InteractiveRITOption.RunItTwicePlusOne:
+                var runItTwiceAuto = LanguageModule.GetTranslatedValue(AppStringKey.AppStaticConfig_RitMultipleTimes_TableSpecInfo_RITCompulsoryTwicePlusOneDescription);
                 rit.SetBottomPartDescription(runItTwiceAuto);
 
                 break;
@@ -147,12 +145,12 @@ public class TableSpecificationComponent : MonoBehaviour
         var ritText = string.Empty;
         
         if (TableDataManager.InteractiveRitOptions == null || TableDataManager
-                .InteractiveRitOptions.Contains((int)InteractiveRITOption.OFF))
+                .InteractiveRitOptions.Contains((int)InteractiveRITOption.RunOnce))
         {
-            ritText = LanguageModule.GetTranslatedValue(AppStringKey.RingTablesOnlyRITIsSupported) ?? "";
+            ritText = LanguageModule.GetTranslatedValue(AppStringKey.AppStaticConfig_RitMultipleTimes_TableSpecInfo_InteractiveRITOnceDescription) ?? "";
         }
 
-        if (TableDataManager.InteractiveRitOptions == null || TableDataManager.InteractiveRitOptions.Contains((int)InteractiveRITOption.ONCE))
+        if (TableDataManager.InteractiveRitOptions == null || TableDataManager.InteractiveRitOptions.Contains((int)InteractiveRITOption.RunItTwice))
         {
             if (!string.IsNullOrEmpty(ritText))
             {
@@ -160,30 +158,30 @@ public class TableSpecificationComponent : MonoBehaviour
                 // paragraphs.
                 ritText += "\n<size=10><color=#FFFFFF00>0</color></size>\n";
             }
-            var displayText = LanguageModule.GetTranslatedValue(AppStringKey.PlayersCanOptToRITItOnce);
+            var displayText = LanguageModule.GetTranslatedValue(AppStringKey.AppStaticConfig_RitMultipleTimes_TableSpecInfo_InteractiveRITTwiceDescription);
             ritText += displayText;
         }
 
-        if (TableDataManager.InteractiveRitOptions == null || TableDataManager.InteractiveRitOptions.Contains((int)InteractiveRITOption.AUTO))
+        if (TableDataManager.InteractiveRitOptions == null || TableDataManager.InteractiveRitOptions.Contains((int)InteractiveRITOption.RunItTwicePlusOne))
         {
             if (!string.IsNullOrEmpty(ritText))
             {
                 ritText += "\n<size=10><color=#FFFFFF00>0</color></size>\n";
             }
-            var displayText = LanguageModule.GetTranslatedValue(AppStringKey.PlayersCanOptToRITItTwice);
+            var displayText = LanguageModule.GetTranslatedValue(AppStringKey.AppStaticConfig_RitMultipleTimes_TableSpecInfo_InteractiveRITTwicePlusOneDescription);
             ritText += displayText;
         }
 
-        var layoutOnceElseBoth = LanguageModule.GetTranslatedValue(AppStringKey.ExclamationMark) + "once";
+        var layoutOnceElseBoth = LanguageModule.GetTranslatedValue(AppStringKey.AppStaticConfig_RitMultipleTimes_TableSpecInfo_InteractiveRITEndDescription) + "once";
 
         // With exactly two options and OFF not among them, which means ONCE and AUTO, the closing
         // line reads "it twice"; otherwise it reads "once".
-        if (TableDataManager.InteractiveRitOptions != null && !TableDataManager.InteractiveRitOptions.Contains((int)InteractiveRITOption.OFF) && TableDataManager.InteractiveRitOptions.Count == 2)
+        if (TableDataManager.InteractiveRitOptions != null && !TableDataManager.InteractiveRitOptions.Contains((int)InteractiveRITOption.RunOnce) && TableDataManager.InteractiveRitOptions.Count == 2)
         {
-            layoutOnceElseBoth = LanguageModule.GetTranslatedValue(AppStringKey.ExclamationMark)+ "it twice";
+            layoutOnceElseBoth = LanguageModule.GetTranslatedValue(AppStringKey.AppStaticConfig_RitMultipleTimes_TableSpecInfo_InteractiveRITEndDescription)+ "it twice";
         }
         
-        var displayTextLayout = LanguageModule.GetTranslatedValue(AppStringKey.RITIsSupportedOnThisTable);
+        var displayTextLayout = LanguageModule.GetTranslatedValue(AppStringKey.AppStaticConfig_RitMultipleTimes_TableSpecInfo_InteractiveRITStartDescription);
 
         var bottomDescription = displayTextLayout + "\n<size=10><color=#FFFFFF00>0</color></size>\n" + 
                                 ritText + "\n<size=10><color=#FFFFFF00>0</color></size>\n" + 

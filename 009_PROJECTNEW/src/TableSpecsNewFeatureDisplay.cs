@@ -22,7 +22,7 @@ public class TableSpecsNewFeatureDisplay : MonoBehaviour
     private void CheckRedDotIndicatorVisibilityCondition()
     {
         if (TableDataManager.ShowNewTagOnEVChopIsApplicable() &&
-            featureType == CashFeatureType.EVChop &&
+            featureType == CashFeatureType.EV &&
             !TableDataManager.IsEVNewTagRevealed())
         {
             // Subscribes only while the tag is still unrevealed; OnDisable removes the
@@ -40,7 +40,7 @@ public class TableSpecsNewFeatureDisplay : MonoBehaviour
     public void OnExpandFeatureDescription()
     {
         if (TableDataManager.ShowNewTagOnEVChopIsApplicable() &&
-            featureType == CashFeatureType.EVChop &&
+            featureType == CashFeatureType.EV &&
             !TableDataManager.IsEVNewTagRevealed())
         {
             // Hides the red dot but keeps the "new" tags for this viewing, then saves the revealed
@@ -76,7 +76,7 @@ public class TableSpecsNewFeatureDisplay : MonoBehaviour
     {
         // On collapse after the reveal, both the dot and the tags are hidden.
         if (TableDataManager.ShowNewTagOnEVChopIsApplicable() &&
-            featureType == CashFeatureType.EVChop &&
+            featureType == CashFeatureType.EV &&
             TableDataManager.IsEVNewTagRevealed())
         {
             NewFeatureIndicators(false, false);

@@ -1,6 +1,5 @@
 using _PROJECT_NEW.Components;
 using _PROJECT_NEW.Components.Player_Component;
-using _PROJECT_NEW.Prefabs.Components.TableEventHandler.UserState;
 using _PROJECT_NEW.Scripts;
 using _PROJECT_NEW.Scripts.Composition;
 using _PROJECT_NEW.Scripts.LobbyUtils;
@@ -8,12 +7,10 @@ using _PROJECT_NEW.Scripts.LobbyUtils.Models;
 using _PROJECT_NEW.Scripts.State.AppStaticConfig;
 using _PROJECT_NEW.Scripts.TableEventHandlers;
 using _PROJECT_NEW.Scripts.UnityUtils;
-using _TABLE_SCOPED.Scripts.Audio;
 using ElveFen.Overlays;
 using DG.Tweening;
 using GameUtilities;
 using InputUtil;
-using NorneVel.UI;
 using SyteNia;
 using System.Collections;
 using System.Collections.Generic;
@@ -319,8 +316,7 @@ public class ThrowablePopupComponent : MonoBehaviour, ICloseableOverlay
                 // Server enabled more non-Recents categories than the prefab provides grids for -
                 // just skip the extras rather than throwing.
                 UnityLogger.Instance.Log(
-                    $"Server enabled more throwable categories ({gridIndex}) than the prefab provides grids for; skipping the rest.",
-                    shouldThrowExceptionAlso: false);
+                    $"Server enabled more throwable categories ({gridIndex}) than the prefab provides grids for; skipping the rest.");
                 break;
             }
 
@@ -738,7 +734,7 @@ public class ThrowablePopupComponent : MonoBehaviour, ICloseableOverlay
             spectatorOverlay.SetActive(!isSeated);
             if (!isSeated && spectatorOverlayText != null)
             {
-                LanguageModule.Translate(spectatorOverlayText, AppStringKey.Spectate_User);
+                LanguageModule.Translate(spectatorOverlayText, AppStringKey.Throwables_OnlyActivePlayers);
             }
         }
 
@@ -770,8 +766,8 @@ public class ThrowablePopupComponent : MonoBehaviour, ICloseableOverlay
         if (!(isAICMember == true) && lockedThrowable.Contains(emojiPlayable.Id))
         {
             AppStringKey secondaryButtonTextKey = TableDataManager.IsShowJoinNowAIC()
-                                                      ? AppStringKey.Join_Now
-                                                      : AppStringKey.Learn_More__Capital_;
+                                                      ? AppStringKey.Common_JoinNowLabel
+                                                      : AppStringKey.Common_OkayLabel;
             System.Action secondaryAction = TableDataManager.IsShowJoinNowAIC()
                                                 ? () =>
                                                   {
@@ -781,8 +777,8 @@ public class ThrowablePopupComponent : MonoBehaviour, ICloseableOverlay
                                                 : PopupManager.HidePopUp;
             PopupManager.ShowPopUp(PopupManager.ShowPopUpOnLockedEmojiThrowables("throwable",
                                                                                  secondaryButtonTextKey,
-                                                                                 AppStringKey.Available_to_premium_members,
-                                                                                 AppStringKey.By_upgrading),
+                                                                                 AppStringKey.ThreeBet_ExclusiveThrowables_Title,
+                                                                                 AppStringKey.ThreeBet_ExclusiveThrowables_DescriptionText),
                                    null, null, secondaryAction, null, false, true, true, true, true, false, null, null, true);
 
             return;

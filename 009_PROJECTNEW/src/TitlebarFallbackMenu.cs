@@ -1,23 +1,17 @@
-using ElveFen.Replay.Scripts;
 using CustomTitlebar;
 using _PROJECT_NEW.Prefabs.Components.TableEventHandler;
-using _PROJECT_NEW.Prefabs.Components.TableEventHandler.Models.Decorators;
 using _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI;
 using _PROJECT_NEW.Scripts.Composition;
 using _PROJECT_NEW.Scripts.LobbyUtils;
 using _PROJECT_NEW.Scripts.LobbyUtils.Params;
-using _PROJECT_NEW.Scripts.LobbyUtils.Providers;
 using _PROJECT_NEW.Scripts.UnityUtils;
-using _PROJECT_NEW.Scripts.Utils;
 using DG.Tweening;
 using PBClient;
 using NorneVel;
 using NorneVel.TableEvents.Model;
-using NorneVel.TableEvents.Model.Configuration;
 using Sentry;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEventListeners;
 
 /// <summary>
 /// Title bar buttons drawn inside the table window when the native custom title bar is not loaded.

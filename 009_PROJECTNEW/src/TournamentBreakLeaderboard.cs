@@ -9,7 +9,7 @@ using _PROJECT_NEW.Scripts.LobbyUtils;
 using _PROJECT_NEW.Scripts.LobbyUtils.Models;
 using _PROJECT_NEW.Scripts.UnityUtils;
 using NorneVel.TableEvents.Model;
-using NorneVel.TourneyLobbyEvents.Model.TourneyRankListBean;
+using static NorneVel.TourneyLobbyEvents.Model.TourneyRankListBean;
 using SkiaSharp;
 using UnityEngine;
 using UnityEngine.UI;
@@ -591,9 +591,9 @@ public class TournamentBreakLeaderboard : MonoBehaviour
     /// <summary>
     /// Produces the stack in two Taxonomy formats, the second in parentheses.
     /// </summary>
-    private static string FormatStack(double chips)
+    private static string FormatStack(decimal chips)
     {
-        return $"{chips.Taxonomy(Conversions.CURRENCY.INTERNATIONAL)} ({chips.Taxonomy(Conversions.CURRENCY.INTERNATIONAL, false, false, "DEFAULT", false, false)})";
+        return $"{((double)chips).Taxonomy(Conversions.CURRENCY.INTERNATIONAL)} ({((double)chips).Taxonomy(Conversions.CURRENCY.INTERNATIONAL, false, false, "DEFAULT", false, false)})";
     }
 
     /// <summary>

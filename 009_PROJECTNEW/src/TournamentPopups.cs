@@ -131,11 +131,11 @@ public class TournamentPopups : GenericMonoSingleton<TournamentPopups>
                 return;
             }
             
-            AppStringKey appStringKey = AppStringKey.MTT_WFBP;
+            AppStringKey appStringKey = AppStringKey.BubbleProtectionConfig_BubbleIconToolTip;
             
             if(isBubbleProtected)
             {
-                appStringKey = AppStringKey.MTT_WFBP_BUBBLE_PROTECT;
+                appStringKey = AppStringKey.BubbleProtectionConfig_BubbleShieldToolTip;
             }
             bubbleIconToolTipListener.SetLocalizedKey(appStringKey);
         }

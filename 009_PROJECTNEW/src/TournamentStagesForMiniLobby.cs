@@ -1,14 +1,8 @@
 using System;
 using _PROJECT_NEW.Scripts.UnityUtils;
-using _PROJECT_NEW.Scripts.UnityUtils.AssetLoad;
-using _PROJECT_NEW.Scripts.UnityUtils.Enums;
-using _PROJECT_NEW.Scripts.UnityUtils.PrefabUtils;
 using DG.Tweening;
-using PBMain;
 using TMPro;
-using _PROJECT_NEW.Scripts.LobbyUtils.CentrifugeResponseUtils.GameNotificationResponse;
 using NorneVel.TourneyLobbyEvents.Model;
-using PokerPlayer.Scripts.UnityUtils.THUD.Announcements.TournamentLateRegistration;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;
 

@@ -227,7 +227,7 @@ public class TransactionModalComponent : MonoBehaviour
         onShowWaitlistModal += ShowWaitListModal;
         onUpdatePracticeChips += UpdateBalance;
 
-        SyteNia.LanguageModule.Translate(addCashButtonText, AppStringKey.LABEL_BUYIN_ADD_CASH);
+        SyteNia.LanguageModule.Translate(addCashButtonText, AppStringKey.TransactionConstant_AddCash);
         // This first listener is replaced by RegisterAddCashEvents each time a flow opens, since
         // that method removes all listeners first.
         addCashButton.onClick.AddListener(RedirectOnAddCash);
@@ -258,7 +258,7 @@ public class TransactionModalComponent : MonoBehaviour
             Conversions.CURRENCY.INTERNATIONAL
         );
         balanceAmountText.SetText(_balance);
-        SyteNia.LanguageModule.Translate(addCashButtonText, AppStringKey.LABEL_CLAIM);
+        SyteNia.LanguageModule.Translate(addCashButtonText, AppStringKey.TransactionConstant_Claimed);
         addCashButton.interactable = false;
         TableDataManager.isPracticeChipsClaimed = true;
     }
@@ -314,12 +314,12 @@ public class TransactionModalComponent : MonoBehaviour
         {
             var isPracticeChipsClaimed = TableDataManager.isPracticeChipsClaimed;
             addCashButton.interactable = !isPracticeChipsClaimed;
-            SyteNia.LanguageModule.Translate(addCashButtonText, isPracticeChipsClaimed ? AppStringKey.LABEL_CLAIM : AppStringKey.LABEL_CLAIM_CHIPS);
+            SyteNia.LanguageModule.Translate(addCashButtonText, isPracticeChipsClaimed ? AppStringKey.TransactionConstant_Claimed : AppStringKey.TransactionConstant_ClaimChips);
             addCashButton.onClick.AddListener(OnClaimChips);
         }
         else
         {
-            SyteNia.LanguageModule.Translate(addCashButtonText, AppStringKey.LABEL_BUYIN_ADD_CASH);
+            SyteNia.LanguageModule.Translate(addCashButtonText, AppStringKey.TransactionConstant_AddCash);
             addCashButton.onClick.AddListener(RedirectOnAddCash);
         }
     }
@@ -332,12 +332,12 @@ public class TransactionModalComponent : MonoBehaviour
         if (TableDataManager.IsPracticeGame())
         {
             var isPracticeChipsClaimed = TableDataManager.isPracticeChipsClaimed;
-            SyteNia.LanguageModule.Translate(addCashButtonText, isPracticeChipsClaimed ? AppStringKey.LABEL_CLAIM : AppStringKey.LABEL_CLAIM_CHIPS);
+            SyteNia.LanguageModule.Translate(addCashButtonText, isPracticeChipsClaimed ? AppStringKey.TransactionConstant_Claimed : AppStringKey.TransactionConstant_ClaimChips);
             return OnClaimChips;
         }
         else
         {
-            SyteNia.LanguageModule.Translate(addCashButtonText, AppStringKey.LABEL_BUYIN_ADD_CASH);
+            SyteNia.LanguageModule.Translate(addCashButtonText, AppStringKey.TransactionConstant_AddCash);
             return RedirectOnAddCash;
         }
     }
@@ -539,13 +539,13 @@ public class TransactionModalComponent : MonoBehaviour
     {
         if (TableDataManager.IsKPoker)
         {
-            return AppStringKey.LABEL_TABLE_INFO_NLHOLDEM_BLIND_K_FORMAT;
+            return AppStringKey.Common_KPokerTableNameWithBlinds;
         }
         if (TableDataManager.IsShortDeck())
         {
-            return AppStringKey.LABEL_TABLE_INFO_NLHOLDEM_BLIND_FORMAT_SD;
+            return AppStringKey.Common_Texas6PlusTableNameWithBlinds;
         }
-        return AppStringKey.LABEL_TABLE_INFO_NLHOLDEM_BLIND_FORMAT;
+        return AppStringKey.Common_TableNameWithBlindsLabel;
     }
     void OnSliderValueChanged(float value)
     {
@@ -596,7 +596,7 @@ public class TransactionModalComponent : MonoBehaviour
     {
         switch (activeType)
         {
-            case ModalType.BuyIn: _PROJECT_NEW.Scripts.TableEventHandlers.ReserveSeatHandler.ReserveSeat(_seatId, isReserveSeat: false);
+            case ModalType.BuyIn: _PROJECT_NEW.Scripts.TableEventHandlers.ReserveSeatHandler.ReserveSeat(_seatId, reserve: false);
                 break;
             case ModalType.Waitlist: _PROJECT_NEW.Scripts.TableEventHandlers.WaitingListHandler.JoinWaitingList(false, 0m); break;
         }
@@ -739,7 +739,7 @@ public class TransactionModalComponent : MonoBehaviour
         {
             if (passwordProtectedTableInputHandler != null)
             {
-                passwordProtectedTableInputHandler.ShowError(AppStringKey.LABEL_SRC_INVALID_PASSWORD);
+                passwordProtectedTableInputHandler.ShowError(AppStringKey.TransactionComponent_InvitecodeError_6012);
             }
             return;
         }
@@ -754,7 +754,7 @@ public class TransactionModalComponent : MonoBehaviour
         if (bean.errorCode == 6013)
         {
             _PROJECT_NEW.Overlays.NotificationHandler.ShowNotification(
-                SyteNia.LanguageModule.GetTranslatedValue(AppStringKey.LABEL_TABLE_IS_PASSWORD_PROTECTED),
+                SyteNia.LanguageModule.GetTranslatedValue(AppStringKey.TransactionComponent_InvitecodeRequiredError),
                 GenericNotificationComponent.NotificationType.Error);
             return;
         }
@@ -797,7 +797,7 @@ public class TransactionModalComponent : MonoBehaviour
 
         ToggleAcceptButton();
         SyteNia.LanguageModule.ClearFromLanguageMap(acceptButtonText);
-        SyteNia.LanguageModule.Translate(acceptButtonText, AppStringKey.LABEL_BUYIN);
+        SyteNia.LanguageModule.Translate(acceptButtonText, AppStringKey.TransactionConstant_BuyIn);
 
         closeButton.gameObject.SetActive(true);
         acceptButton.RemoveAllListeners();
@@ -933,7 +933,7 @@ public class TransactionModalComponent : MonoBehaviour
         ToggleAcceptAndCancelButtons(true);
 
         SyteNia.LanguageModule.ClearFromLanguageMap(acceptButtonText);
-        SyteNia.LanguageModule.Translate(acceptButtonText, AppStringKey.CONTINUE);
+        SyteNia.LanguageModule.Translate(acceptButtonText, AppStringKey.Common_JoinWaitlist);
 
         acceptButton.RemoveAllListeners();
         acceptButton.AddListener(OnJoinWaitListClicked);
@@ -1024,7 +1024,7 @@ public class TransactionModalComponent : MonoBehaviour
         AddAmountInputField.SetActive(true);
 
         SyteNia.LanguageModule.ClearFromLanguageMap(acceptButtonText);
-        SyteNia.LanguageModule.Translate(acceptButtonText, AppStringKey.LABEL_SRC_TOP_UP);
+        SyteNia.LanguageModule.Translate(acceptButtonText, AppStringKey.TransactionConstant_TopUp);
         closeButton.gameObject.SetActive(true);
         acceptButton.RemoveAllListeners();
         minMaxAmountSlider.onValueChanged.RemoveAllListeners();
@@ -1087,7 +1087,7 @@ public class TransactionModalComponent : MonoBehaviour
                 break;
             case 6013:
                 _PROJECT_NEW.Overlays.NotificationHandler.ShowNotification(
-                    SyteNia.LanguageModule.GetTranslatedValue(AppStringKey.LABEL_TABLE_IS_PASSWORD_PROTECTED),
+                    SyteNia.LanguageModule.GetTranslatedValue(AppStringKey.TransactionComponent_InvitecodeRequiredError),
                     GenericNotificationComponent.NotificationType.Error);
                 break;
             default:
@@ -1117,39 +1117,39 @@ public class TransactionModalComponent : MonoBehaviour
                 case 500:
                     errorPopupConfig.titleTextKey = GetTitleKey();
                     errorPopupConfig.titleParam = GetTitleArgs();
-                    errorPopupConfig.descriptionTextKey = AppStringKey.SWW_SOMETHING_NOT_RIGHT;
-                    errorPopupConfig.actionButton1.buttonTextKey = AppStringKey.LABEL_EMPTY_STATES_BUTTON_OK;
+                    errorPopupConfig.descriptionTextKey = AppStringKey.GameEngine_GameSomethingWentWrong500;
+                    errorPopupConfig.actionButton1.buttonTextKey = AppStringKey.TransactionConstant_OkLabel;
                     break;
                 case 5008:
                     errorPopupConfig.titleTextKey = GetTitleKey();
                     errorPopupConfig.titleParam = GetTitleArgs();
-                    errorPopupConfig.descriptionTitleTextKey = AppStringKey.LABEL_INSUFFICIENT_CHIPS;
-                    errorPopupConfig.descriptionTextKey = AppStringKey.LABEL_INSUFFICIENT_CHIPS_MSG;
+                    errorPopupConfig.descriptionTitleTextKey = AppStringKey.GameEngine_GameReserveSeat5008;
+                    errorPopupConfig.descriptionTextKey = AppStringKey.GameEngineMessages_Topup_BalanceLessThanMinBuyin;
                     errorPopupConfig.descriptionTextParam = new object[] { _balance };
                     if (TableDataManager.IsPracticeGame())
                     {
                         var isPracticeChipsClaimed = TableDataManager.isPracticeChipsClaimed;
-                        errorPopupConfig.actionButton1.buttonTextKey = isPracticeChipsClaimed ? AppStringKey.LABEL_CLAIM : AppStringKey.LABEL_CLAIM_CHIPS;
+                        errorPopupConfig.actionButton1.buttonTextKey = isPracticeChipsClaimed ? AppStringKey.TransactionConstant_Claimed : AppStringKey.TransactionConstant_ClaimChips;
                         actionButtonClickSideFx = OnClaimChips;
                     }
                     else
                     {
-                        errorPopupConfig.actionButton1.buttonText = SyteNia.LanguageModule.GetTranslatedValue(AppStringKey.LABEL_BUYIN_ADD_CASH, "Add Cash");
-                        errorPopupConfig.actionButton1.buttonTextKey = AppStringKey.LABEL_BUYIN_ADD_CASH;
+                        errorPopupConfig.actionButton1.buttonText = SyteNia.LanguageModule.GetTranslatedValue(AppStringKey.TransactionConstant_AddCash, "Add Cash");
+                        errorPopupConfig.actionButton1.buttonTextKey = AppStringKey.TransactionConstant_AddCash;
                         actionButtonClickSideFx = RedirectOnAddCash;
                     }
                     break;
                 case 5013:
-                    errorPopupConfig.titleTextKey = AppStringKey.LABEL_SRC_TOP_UP;
-                    errorPopupConfig.descriptionTextKey = AppStringKey.RELOAD_MSG;
-                    errorPopupConfig.actionButton1.buttonTextKey = AppStringKey.RELOAD;
+                    errorPopupConfig.titleTextKey = AppStringKey.TransactionConstant_TopUp;
+                    errorPopupConfig.descriptionTextKey = AppStringKey.GameEngine_GameTopup5013;
+                    errorPopupConfig.actionButton1.buttonTextKey = AppStringKey.TransactionConstant_OkLabel;
                     break;
                 case 5014:
-                    errorPopupConfig.titleTextKey = AppStringKey.LABEL_SRC_TOP_UP;
-                    errorPopupConfig.descriptionTitleTextKey = AppStringKey.NEW_RELOAD_CHIPS_REQ;
-                    errorPopupConfig.descriptionTextKey = AppStringKey.NEW_RELOAD_CHIPS_REQ_MSG;
-                    errorPopupConfig.actionButton1.buttonTextKey = AppStringKey.LABEL_SRC_TOP_UP;
-                    errorPopupConfig.secondaryActionButton.buttonTextKey = AppStringKey.CANCEL_CAP;
+                    errorPopupConfig.titleTextKey = AppStringKey.TransactionConstant_TopUp;
+                    errorPopupConfig.descriptionTitleTextKey = AppStringKey.GameEngine_GameTopup5014;
+                    errorPopupConfig.descriptionTextKey = AppStringKey.GameEngine_GameTopupDescription5014;
+                    errorPopupConfig.actionButton1.buttonTextKey = AppStringKey.TransactionConstant_TopUp;
+                    errorPopupConfig.secondaryActionButton.buttonTextKey = AppStringKey.TransactionConstant_CancelLabel;
                     errorPopupConfig.showSecondaryButton = true;
                     // The primary button asks the server for a fresh top-up load. The reply then
                     // reopens this pop-up in top-up mode.
@@ -1203,12 +1203,12 @@ public class TransactionModalComponent : MonoBehaviour
 
         ErrorText.SetActive(true);
         SyteNia.LanguageModule.ClearFromLanguageMap(errorText);
-        SyteNia.LanguageModule.Translate(errorText, AppStringKey.LABEL_INSUFFICIENT_CHIPS, FontStyleKey.NONE);
+        SyteNia.LanguageModule.Translate(errorText, AppStringKey.GameEngine_GameReserveSeat5008, FontStyleKey.NONE);
         ToggleAcceptAndCancelButtons(true);
         acceptButton.RemoveAllListeners();
         acceptButton.AddListener(OnCancelClicked);
         SyteNia.LanguageModule.ClearFromLanguageMap(acceptButtonText);
-        SyteNia.LanguageModule.Translate(acceptButtonText, AppStringKey.CANCEL);
+        SyteNia.LanguageModule.Translate(acceptButtonText, AppStringKey.TransactionConstant_CancelLabel);
         RegisterAddCashEvents();
         Players?.GetPlayerBySeatNo(_seatId - 1)?.SetPlayerState(_PROJECT_NEW.Components.Player_Component.PlayerComponent.PlayerState.Empty);
     }
@@ -1221,12 +1221,12 @@ public class TransactionModalComponent : MonoBehaviour
         ErrorText.SetActive(true);
         ToggleAcceptAndCancelButtons(true);
         SyteNia.LanguageModule.ClearFromLanguageMap(acceptButtonText);
-        SyteNia.LanguageModule.Translate(acceptButtonText, AppStringKey.CANCEL);
+        SyteNia.LanguageModule.Translate(acceptButtonText, AppStringKey.TransactionConstant_CancelLabel);
         acceptButton.RemoveAllListeners();
         acceptButton.AddListener(PlayButtonTapSound);
         acceptButton.AddListener(Hide);
         SyteNia.LanguageModule.ClearFromLanguageMap(errorText);
-        SyteNia.LanguageModule.Translate(errorText, AppStringKey.TEMP_EMPTY_MSG, FontStyleKey.NONE);
+        SyteNia.LanguageModule.Translate(errorText, AppStringKey.EmptyHolder, FontStyleKey.NONE);
     }
 
     void Error102_ShowSeatReserved()
@@ -1235,12 +1235,12 @@ public class TransactionModalComponent : MonoBehaviour
         ErrorText.SetActive(true);
         ToggleAcceptAndCancelButtons(true);
         SyteNia.LanguageModule.ClearFromLanguageMap(acceptButtonText);
-        SyteNia.LanguageModule.Translate(acceptButtonText, AppStringKey.CANCEL);
+        SyteNia.LanguageModule.Translate(acceptButtonText, AppStringKey.TransactionConstant_CancelLabel);
         acceptButton.RemoveAllListeners();
         acceptButton.AddListener(PlayButtonTapSound);
         acceptButton.AddListener(Hide);
         SyteNia.LanguageModule.ClearFromLanguageMap(errorText);
-        SyteNia.LanguageModule.Translate(errorText, AppStringKey.MSG_SEAT_RESERVED, FontStyleKey.NONE);
+        SyteNia.LanguageModule.Translate(errorText, AppStringKey.GameEngine_GameSeatReserved102, FontStyleKey.NONE);
     }
 
     void Error500_ShowSomethingWentWrong()
@@ -1249,12 +1249,12 @@ public class TransactionModalComponent : MonoBehaviour
         ErrorText.SetActive(true);
         ToggleAcceptAndCancelButtons(true);
         SyteNia.LanguageModule.ClearFromLanguageMap(acceptButtonText);
-        SyteNia.LanguageModule.Translate(acceptButtonText, AppStringKey.CANCEL);
+        SyteNia.LanguageModule.Translate(acceptButtonText, AppStringKey.TransactionConstant_CancelLabel);
         acceptButton.RemoveAllListeners();
         acceptButton.AddListener(PlayButtonTapSound);
         acceptButton.AddListener(Hide);
         SyteNia.LanguageModule.ClearFromLanguageMap(errorText);
-        SyteNia.LanguageModule.Translate(errorText, AppStringKey.SWW_SOMETHING_NOT_RIGHT, FontStyleKey.NONE);
+        SyteNia.LanguageModule.Translate(errorText, AppStringKey.GameEngine_GameSomethingWentWrong500, FontStyleKey.NONE);
     }
 
     /// <summary>
@@ -1282,7 +1282,7 @@ public class TransactionModalComponent : MonoBehaviour
         });
 
         SyteNia.LanguageModule.ClearFromLanguageMap(acceptButtonText);
-        SyteNia.LanguageModule.Translate(acceptButtonText, AppStringKey.CANCEL);
+        SyteNia.LanguageModule.Translate(acceptButtonText, AppStringKey.TransactionConstant_CancelLabel);
         SyteNia.LanguageModule.ClearFromLanguageMap(errorText);
         errorText.SetText(message);
     }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using PokerUI.Scripts.UI.Theme;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

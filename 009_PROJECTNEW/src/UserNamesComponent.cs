@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using NorneVel.TableEvents.Model;
 using UnityEngine;
 using _PROJECT_NEW.Prefabs.Components;
-using _PROJECT_NEW.Prefabs.Windows.Table;
 
 public class UserNamesComponent : MonoBehaviour
 {

@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI.Winner;
+using static _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI.Winner;
 using _PROJECT_NEW.Scripts;
 using _PROJECT_NEW.Scripts.LobbyUtils;
 using _PROJECT_NEW.Scripts.LobbyUtils.Models;
@@ -81,7 +81,7 @@ public class WinnerModalComponent : MonoBehaviour
         {
             winnerPopupType = WinnerPopupType.BIG_POT;
             CoroutineHandler.RunCoroutine(ShowModal(selfWinnerData != null ? selfWinnerData.displayableHandStrength : 0, 
-                AppStringKey.ui_big_win_message_7, 
+                AppStringKey.PopupConstant_WinnerBigPot, 
                 winnerInfo.cumulativePotAmount,
                 minWinInBBByGameId,
                 winnerPopupType));
@@ -97,7 +97,7 @@ public class WinnerModalComponent : MonoBehaviour
                     winnerPopupType = WinnerPopupType.BIG_HAND_STRENGTH;
 
                     CoroutineHandler.RunCoroutine(ShowModal(selfWinnerData.displayableHandStrength, 
-                        AppStringKey.ui_big_win_message_8, 
+                        AppStringKey.PopupConstant_WinnerBigHandStrength, 
                         winnerInfo.cumulativePotAmount, 
                         minWinInBBByGameId,
                         winnerPopupType));
@@ -144,10 +144,10 @@ public class WinnerModalComponent : MonoBehaviour
         LanguageModule.ClearFromLanguageMap(congratulationText);
         LanguageModule.ClearFromLanguageMap(handStrengthText);
 
-        LanguageModule.Translate(congratulationText, AppStringKey.ui_table_win_title, FontStyleKey.NONE);
+        LanguageModule.Translate(congratulationText, AppStringKey.Common_ModalWinnerText, FontStyleKey.NONE);
         // A big-pot popup shows the BB threshold in the hand-strength field even if the user's
         // hand is known.
-        if (handStrengthKey != AppStringKey.NONE && message != AppStringKey.ui_big_win_message_7)
+        if (handStrengthKey != AppStringKey.EmptyHolder && message != AppStringKey.PopupConstant_WinnerBigPot)
         {
             LanguageModule.Translate(handStrengthText, handStrengthKey);
             SetTrophyImage(winnerNormal);
@@ -178,7 +178,7 @@ public class WinnerModalComponent : MonoBehaviour
     {
         backgroundButton.interactable = false;
         yield return popupDelay;
-        LanguageModule.Translate(congratulationText, AppStringKey.ui_splash_pot_hit, FontStyleKey.NONE);
+        LanguageModule.Translate(congratulationText, AppStringKey.AppStaticConfig_SplashThePotConfig_MegaSplashWinnerPopUp_ModalWinnerText, FontStyleKey.NONE);
         SetTrophyImage(winnerSplashThePot);
         gameTypeSplashText.SetText(TableDataManager.GameName);
         potValueText.text = potValue.Taxonomy();

@@ -108,7 +108,7 @@ namespace SyteNia
 
         public static string GetTranslatedValue(this AppStringKey key, string defaultValue = "", params object[] args)
         {
-            var translated = LocalisationServices.Strings.Get((int)key);
+            var translated = LocalisationServices.Strings.Get((int)key, null);
             if (translated == null)
             {
                 return defaultValue;

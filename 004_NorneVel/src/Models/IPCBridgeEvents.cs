@@ -42,7 +42,8 @@ namespace NorneVel.Models
         public enum TableLayoutType
         {
             Tile = 0,
-            Cascade = 1
+            Cascade = 1,
+            Original = 2
         }
     }
 }

@@ -61,10 +61,15 @@ namespace NorneVel.Utils
             _loggingMethod(fullMessage);
         }
 
+        /// <summary>
+        /// isHandled only tells the reader that the caller has dealt with the condition logged;
+        /// it does not change the output.
+        /// </summary>
         public void LogWithFunctionName(
             string? message,
             [CallerMemberName] string callerFunction = "",
-            bool allowInProd = false
+            bool allowInProd = false,
+            bool isHandled = false
         )
         {
             _captureTrace?.Invoke(LogSeverity.Debug, message ?? string.Empty, false);
@@ -100,7 +105,7 @@ namespace NorneVel.Utils
             (_errorLogger ?? _loggingMethod)(fullMessage);
         }
 
-        public void Error(string message, bool sendTrace = false)
+        public void Error(string message, bool sendTrace = false, bool isHandled = false)
         {
             _captureTrace?.Invoke(LogSeverity.Error, message, sendTrace);
 

@@ -5,9 +5,9 @@ using System.Text.RegularExpressions;
 
 namespace NorneVel.Utils
 {
-    public class BaseUtils
+    public static class BaseUtils
     {
-        public static bool IsStringNotNullOrEmpty(string data)
+        public static bool IsStringNotNullOrEmpty(this string data)
         {
             return (!string.IsNullOrEmpty(data) && !string.IsNullOrWhiteSpace(data));
         }
@@ -15,12 +15,12 @@ namespace NorneVel.Utils
         /// <summary>
         /// Any Json.NET exception from serialization propagates to the caller.
         /// </summary>
-        public static string ConvertToString<T>(T data)
+        public static string ConvertToString<T>(this T data)
         {
             return JsonConvert.SerializeObject(data);
         }
 
-        public static T ConvertToClassType<T>(string data)
+        public static T ConvertToClassType<T>(this string data)
         {
             return JsonConvert.DeserializeObject<T>(data);
         }
@@ -29,7 +29,7 @@ namespace NorneVel.Utils
         /// Returns default(T) (null for reference types) on bad JSON instead of throwing, and logs
         /// it with the trace flag set.
         /// </summary>
-        public static T SafeConvertToClassType<T>(string data)
+        public static T SafeConvertToClassType<T>(this string data)
         {
             try
             {
@@ -70,7 +70,7 @@ namespace NorneVel.Utils
             return 21;
         }
 
-        public static string ConvertToUnderscoreCase(string str)
+        public static string ConvertToUnderscoreCase(this string str)
         {
             if (string.IsNullOrEmpty(str))
             {

@@ -5,7 +5,6 @@ using PBBridge.MainLobby.Models;
 using NorneVel.Models;
 using PelleMex;
 using NorneVel.TableEvents.Model;
-using Sfs2X.Exceptions;
 using Newtonsoft.Json;
 
 namespace PBBridge.MainLobby

@@ -46,7 +46,7 @@ public static class TableLayoutManager
         {
             switch (tableLayoutRequest.TableLayoutType)
             {
-                case IPCBridgeEvents.TableLayoutType.Tiled:
+                case IPCBridgeEvents.TableLayoutType.Tile:
                 case IPCBridgeEvents.TableLayoutType.Original:
 
                     // Without ForceTile, a request is only honoured once a tiled layout has been
@@ -173,7 +173,7 @@ public static class TableLayoutManager
 
             // Original requests stop after the positions are gathered; only Tiled goes on to move
             // windows.
-            if (_tableLayoutRequest == null || _tableLayoutRequest.TableLayoutType != IPCBridgeEvents.TableLayoutType.Tiled)
+            if (_tableLayoutRequest == null || _tableLayoutRequest.TableLayoutType != IPCBridgeEvents.TableLayoutType.Tile)
             {
                 return;
             }

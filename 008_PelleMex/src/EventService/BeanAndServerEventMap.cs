@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BountyWinnerBean = NorneVel.TableEvents.Model.BountyWinnerBean;
 
 namespace PelleMex.EventService
 {

@@ -45,7 +45,8 @@ namespace PelleMex.Utils
             }
         }
         
-        private readonly string[] pingEndpoints = new[] { "8.8.8.8", "1.1.1.1", "208.67.222.222" }; // Google, Cloudflare, OpenDNS
+        private readonly string[] pingEndpoints = Environment.GetEnvironmentVariable("PELLEMEX_PING_TARGETS")?.Split(',') // comma-separated override, e.g. 127.0.0.1
+            ?? new[] { "8.8.8.8", "1.1.1.1", "208.67.222.222" }; // Google, Cloudflare, OpenDNS
         private readonly int pingTimeout = 2000; // 2 seconds
         private readonly int pingInterval = 5000; // 5 seconds
         

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using DG.Tweening;
 using Deform;
-using DTT.ProceduralUI;
 using UnityEngine;
 
 namespace CardSqueeze

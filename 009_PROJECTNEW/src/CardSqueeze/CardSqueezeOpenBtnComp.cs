@@ -1,6 +1,5 @@
 using System;
 using DG.Tweening;
-using DTT.ProceduralUI;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -78,7 +78,7 @@ namespace CardSqueeze
             this.onHideCallback = onHideCallback;
 
             LanguageModule.ClearFromLanguageMap(titleText);
-            LanguageModule.Translate(titleText,AppStringKey.CARD_SQUEEZE_POPUP_TITLE_001, FontStyleKey.TEXT_PRIMARY_DYNAMIC, false, cardsCount);
+            LanguageModule.Translate(titleText,AppStringKey.CardSqueeze_HintMessage, FontStyleKey.TEXT_PRIMARY_DYNAMIC, false, cardsCount);
             
             // The lambda captures the parameter, not the field, so the close button keeps calling
             // the callback passed to this Show call. Listeners are only removed on destroy, so

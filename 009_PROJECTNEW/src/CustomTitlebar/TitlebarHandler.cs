@@ -14,6 +14,7 @@ using _PROJECT_NEW.Scripts.LobbyUtils.Models;
 using _PROJECT_NEW.Scripts.UnityUtils;
 using _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI;
 using SyteDor;
+using VGExtension;
 
 namespace CustomTitlebar
 {

@@ -1,12 +1,9 @@
-using PBLocalisation;
-using Script.Overlay;
 using Sentry;
 using SkiaSharp.Unity;
 using UnityEngine;
 using UnityEngine.UI;
 using Utils;
 using _PROJECT_NEW.Scripts.Composition;
-using _PROJECT_NEW.Scripts.Overlays;
 using _PROJECT_NEW.Scripts.UnityUtils;
 
 namespace TournamentComponents

@@ -1,5 +1,4 @@
 using NorneVel.TableEvents.Model;
-using PBLocalisation;
 using TMPro;
 using UnityEngine;
 using Utils;

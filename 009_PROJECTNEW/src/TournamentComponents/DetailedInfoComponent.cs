@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Utils;
 using NorneVel.TourneyLobbyEvents.Model;
-using TournyBlindSchedulerModels;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -259,21 +258,21 @@ namespace TournamentComponents
             isBreakRunning = dynamicLobbyDataBean.isTourneyOnBreak ?? false;
             if (isBreakRunning)
             {
-                SyteNia.LanguageModule.Translate(nextBreakValue, AppStringKey.WARMUP_CHAT, FontStyleKey.NONE);
+                SyteNia.LanguageModule.Translate(nextBreakValue, AppStringKey.TournamentConstant_OnBreakMiniLobbyMessage, FontStyleKey.NONE);
             }
             else
             {
-                SyteNia.LanguageModule.Translate(nextBreakValue, AppStringKey.TOURNEY_NEXT_BREAK_IN_MINUTES, timeInMinutes >= 0? timeInMinutes : 0);
+                SyteNia.LanguageModule.Translate(nextBreakValue, AppStringKey.TournamentConstant_NextBreakStartsInText, args: timeInMinutes >= 0? timeInMinutes : 0);
             }
 
             // Past the finish level, the level shown is capped at the multi-day finish level.
             if (TableDataManager.CheckCurrentLevelLessEqualToFinishLevel(_currentLevel))
             {
-                SyteNia.LanguageModule.Translate(levelValue, AppStringKey.TOURNEY_INFO_LEVEL, _currentLevel);
+                SyteNia.LanguageModule.Translate(levelValue, AppStringKey.Common_LevelLabel, args: _currentLevel);
             }
             else
             {
-                SyteNia.LanguageModule.Translate(levelValue, AppStringKey.TOURNEY_INFO_LEVEL, TableDataManager.GetMultiDayFinishLevel());
+                SyteNia.LanguageModule.Translate(levelValue, AppStringKey.Common_LevelLabel, args: TableDataManager.GetMultiDayFinishLevel());
             }
 
 
@@ -332,7 +331,7 @@ namespace TournamentComponents
             }
             
             int nextPrizeRank = dynamicLobbyDataBean.nextPrizeRank ?? 0;
-            SyteNia.LanguageModule.Translate(nextPrizeRankValue, AppStringKey.NEXT_PRIZE_RANK, nextPrizeRank);
+            SyteNia.LanguageModule.Translate(nextPrizeRankValue, AppStringKey.Common_RankBracketLabel, args: nextPrizeRank);
 
             var uniquePlayerCount = dynamicLobbyDataBean.uniquePlayerCount ?? 0;
             var reEntryRebuyCount = dynamicLobbyDataBean.reentryRebuyCount ?? 0;
@@ -354,7 +353,7 @@ namespace TournamentComponents
                 {
                     reEntrantValue.gameObject.SetActive(true);
                 }
-                SyteNia.LanguageModule.Translate(reEntrantValue, AppStringKey.TOURNEY_INFO_RE_ENTRIES, reEntryRebuyCount);
+                SyteNia.LanguageModule.Translate(reEntrantValue, AppStringKey.Common_ReEntriesLabel, args: reEntryRebuyCount);
             }
             else
             {
@@ -393,7 +392,7 @@ namespace TournamentComponents
             endsAtPanel.gameObject.SetActive(true);
             paidValue.gameObject.SetActive(false);
             paidValuePlaceHolder.gameObject.SetActive(false);
-            playerLeftPlaceHolder.SetText($"({SyteNia.LanguageModule.GetTranslatedValue(AppStringKey.PLAYERS_LEFT)})");
+            playerLeftPlaceHolder.SetText($"({SyteNia.LanguageModule.GetTranslatedValue(AppStringKey.Common_PlayerLeftLabel)})");
             SyteNia.LanguageModule.SetTMP_FontAssetForLanguage(playerLeftPlaceHolder);
             
             bool isPlayerType = TableDataManager.IsMultiDayFinishByPlayerCount();
@@ -411,7 +410,7 @@ namespace TournamentComponents
             try
             {
                 int targetLevel = TableDataManager.GetMultiDayFinishLevel();
-                SyteNia.LanguageModule.Translate(playerSurviveText, AppStringKey.TOURNEY_INFO_SURVIVE, targetLevel);
+                SyteNia.LanguageModule.Translate(playerSurviveText, AppStringKey.TournamentConstant_PlayerMustSurviveTemplate, args: targetLevel);
             }
             catch (Exception e)
             {
@@ -423,7 +422,7 @@ namespace TournamentComponents
         {
             // Negative times and levels past the finish level leave the label as it is.
             if(timeInSeconds >=0 && TableDataManager.CheckCurrentLevelLessEqualToFinishLevel(_currentLevel))
-                nextLevelTime.text = GameUtils.ConvertSecondsToMinutes(timeInSeconds);
+                nextLevelTime.text = GameUtils.ConvertSecondsToMinutes(timeInSeconds, 0);
         }
 
         /// <summary>
@@ -562,13 +561,13 @@ namespace TournamentComponents
 
         public void UpdateRankDetails(string rank)
         {
-            SyteNia.LanguageModule.Translate(rankHeaderText, AppStringKey.RANK);
+            SyteNia.LanguageModule.Translate(rankHeaderText, AppStringKey.Common_RankLabel);
             rankValue.SetText(rank);
         }
 
         public void UpdatePlayersLeftDetails(string leftPlayers)
         {
-            SyteNia.LanguageModule.Translate(rankHeaderText, AppStringKey.PLAYERS_LEFT);
+            SyteNia.LanguageModule.Translate(rankHeaderText, AppStringKey.Common_PlayerLeftLabel);
             rankValue.SetText(leftPlayers);
             playerLeftCountHolder.SetText(leftPlayers);
         }
@@ -579,7 +578,7 @@ namespace TournamentComponents
         /// </summary>
         public void UpdateMyBounties(double? bountyAmount, long? bountyCount)
         {
-            var isMysteryBountyVisible = TableDataManager.TournamentLiveStage >= TableDataManager.TournamentStage.RUNNING && TableDataManager.IsMysteryBountyEnable();
+            var isMysteryBountyVisible = TableDataManager.TournamentLiveStage >= NorneVel.TableEvents.Enums.TournamentStages.TOUR_START && TableDataManager.IsMysteryBountyEnable();
             if (_myBountiesPanel != null)
             {
                 _myBountiesPanel.SetActive(isMysteryBountyVisible);

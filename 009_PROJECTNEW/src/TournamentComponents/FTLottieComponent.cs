@@ -1,13 +1,10 @@
 using DG.Tweening;
-using PBLocalisation;
-using Script.Overlay;
 using Sentry;
 using SkiaSharp.Unity;
 using UnityEngine;
 using UnityEngine.UI;
 using Utils;
 using _PROJECT_NEW.Scripts.Composition;
-using _PROJECT_NEW.Scripts.Overlays;
 using _PROJECT_NEW.Scripts.UnityUtils;
 
 namespace TournamentComponents

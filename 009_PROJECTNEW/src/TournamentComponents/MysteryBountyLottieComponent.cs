@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using _PROJECT_NEW.Components.Player_Component;
-using _PROJECT_NEW.Prefabs.Components.TableEventHandler.Table.Animations;
 using _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI;
 using _PROJECT_NEW.Scripts;
 using _PROJECT_NEW.Scripts.Composition;
@@ -17,7 +16,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Pool;
 using UnityEngine.UI;
-using Utils.Conversions;
+using static Utils.Conversions;
 using VGExtension;
 using static _PROJECT_NEW.Components.Player_Component.PlayerComponent;
 using Debug = UnityEngine.Debug;
@@ -289,16 +288,16 @@ namespace TournamentComponents
             SubscribeEvents(false);
             CancelInvoke();
             blackoutSequence?.Kill();
-            generalHandle?.Stop(destroy: false);
-            reserveHandle?.Stop(destroy: false);
+            generalHandle?.Stop();
+            reserveHandle?.Stop();
             ResetBountyAmountPool();
             foreach (var handle in winnerHandles)
             {
-                handle?.Stop(destroy: false);
+                handle?.Stop();
             }
             foreach (var handle in loserHandles)
             {
-                handle?.Stop(destroy: false);
+                handle?.Stop();
             }
         }
 
@@ -579,19 +578,19 @@ namespace TournamentComponents
             orbRevealCoRoutine = null;
 
             // Handles are deactivated and not destroyed, so the pools can reuse them.
-            generalHandle?.Stop(destroy: false);     generalHandle?.GameObject?.SetActive(false);
-            reserveHandle?.Stop(destroy: false);     reserveHandle?.GameObject?.SetActive(false);
+            generalHandle?.Stop();     generalHandle?.GameObject?.SetActive(false);
+            reserveHandle?.Stop();     reserveHandle?.GameObject?.SetActive(false);
             ResetBountyAmountPool();
 
             // Stop and deactivate any pooled winner / loser handles.
             foreach (var handle in winnerHandles)
             {
-                handle?.Stop(destroy: false);
+                handle?.Stop();
                 handle?.GameObject?.SetActive(false);
             }
             foreach (var handle in loserHandles)
             {
-                handle?.Stop(destroy: false);
+                handle?.Stop();
                 handle?.GameObject?.SetActive(false);
             }
 
@@ -1237,7 +1236,7 @@ namespace TournamentComponents
                     });
 
                     Scoped.Get<SoundComponent>().PlayAudioClip(mysteryBountyLottieType ==
-                        MysteryBountyLottieType.Reveal_Gold ? SoundType.MBWinSound : SoundType.MBWinMilestoneSound, true);
+                        MysteryBountyLottieType.Reveal_Gold ? SoundType.MBGoldenRevealSound : SoundType.MBNormalRevealSound, true);
                     UnityLogger.Instance.Log($"{nameof(MysteryBountyLottieComponent)}: " +
                         $"Playing Reveal lottie, reveal type: {mysteryBountyLottieType}");
                     // The cached WaitForSeconds sets the pace of the reveals, one per set; the
@@ -1280,7 +1279,7 @@ namespace TournamentComponents
                 PlayerComponent player = _playersComponentCache?.GetPlayerByUserId(userId);
                 if (player != null)
                 {
-                    player.ShowWinner(amountWon);
+                    player.ShowWinner(amountWon, false, true);
                 }
             }
         }

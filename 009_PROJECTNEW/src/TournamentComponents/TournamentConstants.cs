@@ -12,58 +12,58 @@ namespace TournamentComponents
     public class TournamentConstants
     {
         // Tournament updates popup and message mapping.
-        public const AppStringKey HandStartPopupMessage = AppStringKey.HAND_START_POPUP_MESSAGE;
-        public const AppStringKey BlindsUpPopupHeader = AppStringKey.BLINDS_UP_POPUP_HEADER;
-        public const AppStringKey HandForHandHeader = AppStringKey.HAND_FOR_HAND_HEADER;
-        public const AppStringKey HandForHandFinalTableHeader = AppStringKey.HAND_FOR_HAND_FINAL_TABLE_HEADER;
-        public const AppStringKey TournamentCancelledHeader = AppStringKey.TOURNAMENT_CANCELLED_HEADER;
-        public const AppStringKey TournamentPausedHeader = AppStringKey.TOURNAMENT_PAUSED_HEADER;
-        public const AppStringKey TableShiftedHeader = AppStringKey.TABLE_SHIFTED_HEADER;
-        public const AppStringKey BlindRollbackHeader = AppStringKey.BLIND_ROLLBACK_HEADER;
-        public const AppStringKey BlindForwardHeader = AppStringKey.BLIND_FORWARD_HEADER;
+        public const AppStringKey HandStartPopupMessage = AppStringKey.TournamentConstant_HandStartPopupMessage;
+        public const AppStringKey BlindsUpPopupHeader = AppStringKey.TournamentConstant_BlindsUpPopupHeader;
+        public const AppStringKey HandForHandHeader = AppStringKey.TournamentConstant_HandForHandHeader;
+        public const AppStringKey HandForHandFinalTableHeader = AppStringKey.TournamentConstant_HandForHandFinalTableHeader;
+        public const AppStringKey TournamentCancelledHeader = AppStringKey.TournamentConstant_TournamentCancelledHeader;
+        public const AppStringKey TournamentPausedHeader = AppStringKey.TournamentConstant_TournamentPausedHeader;
+        public const AppStringKey TableShiftedHeader = AppStringKey.TournamentConstant_TableShiftedHeader;
+        public const AppStringKey BlindRollbackHeader = AppStringKey.TournamentConstant_BlindRollbackHeader;
+        public const AppStringKey BlindForwardHeader = AppStringKey.TournamentConstant_BlindForwardHeader;
 
-        public const AppStringKey DealAcceptedMessage = AppStringKey.DEAL_ACCEPTED_MESSAGE;
+        public const AppStringKey DealAcceptedMessage = AppStringKey.TournamentConstant_DealAcceptedMessage;
 
         // Tournament messages
-        public const AppStringKey TournamentBreakMessage = AppStringKey.TOURNAMENT_BREAK_MESSAGE;
-        public const AppStringKey TournamentFinishedMessgae = AppStringKey.TOURNAMENT_FINISHED_MESSGAE;
-        public const AppStringKey TournamentRebuyMessgae = AppStringKey.TOURNAMENT_REBUY_MESSGAE;
-        public const AppStringKey TournamentCancelledMessgae = AppStringKey.TOURNAMENT_CANCELLED_MESSGAE;
-        public const AppStringKey TournamentPausedMessage = AppStringKey.TOURNAMENT_PAUSED_MESSAGE;
-        public const AppStringKey TournamentShiftedMessage = AppStringKey.TOURNAMENT_SHIFTED_MESSAGE;
-        public const AppStringKey PreBreakMessage = AppStringKey.PRE_BREAK_MESSAGE;
-        public const AppStringKey TablePausedForBalancing = AppStringKey.TABLE_PAUSED_FOR_BALNACING;
+        public const AppStringKey TournamentBreakMessage = AppStringKey.TournamentConstant_TournamentBreakMessage;
+        public const AppStringKey TournamentFinishedMessgae = AppStringKey.TournamentConstant_TournamentFinishedMessgae;
+        public const AppStringKey TournamentRebuyMessgae = AppStringKey.TournamentConstant_TournamentRebuyMessgae;
+        public const AppStringKey TournamentCancelledMessgae = AppStringKey.TournamentConstant_TournamentCancelledMessgae;
+        public const AppStringKey TournamentPausedMessage = AppStringKey.TournamentConstant_TournamentPausedMessage;
+        public const AppStringKey TournamentShiftedMessage = AppStringKey.TournamentConstant_TournamentShiftedMessage;
+        public const AppStringKey PreBreakMessage = AppStringKey.TournamentConstant_PreBreakMessage;
+        public const AppStringKey TablePausedForBalancing = AppStringKey.TournamentConstant_TablePausedForBalancing;
         public const float PopupHideTime = 3f;
 
         // Tournament Action Strings.
-        public const AppStringKey RankText = AppStringKey.RANK;
-        public const AppStringKey InTheMoney = AppStringKey.IN_THE_MONEY;
-        public const AppStringKey HandForHand = AppStringKey.HAND_FOR_HAND;
-        public const AppStringKey LateRegAvailable = AppStringKey.LATE_REG_AVAILABLE;
-        public const AppStringKey LateRegClosed = AppStringKey.LATE_REG_CLOSED;
-        public const AppStringKey Tournament_TABLE = AppStringKey.TOURNAMENT_TABLE;
-        public const AppStringKey Rebuy_Success = AppStringKey.REBUY_SUCCESS;
-        public const AppStringKey PopUpSaveSuccess = AppStringKey.POP_UP_SAVE_SUCCESS;
-        public const AppStringKey Rebuy_Failed = AppStringKey.REBUY_FAILED;
-        public const AppStringKey ITMNotificationMessgae = AppStringKey.I_T_M_NOTIFICATION_MESSGAE;
-        public const AppStringKey ICMPayoutMessage = AppStringKey.ICM_PAYOUT_MESSAGE;
-        public const AppStringKey DealRejectMessage = AppStringKey.DEAL_REJECT_MESSAGE;
-        public const AppStringKey OnBreakMiniLobbyMessage = AppStringKey.ON_BREAK_MINI_LOBBY_MESSAGE;
-        public const AppStringKey WaitingForOtherHands = AppStringKey.WAITING_FOR_OTHER_HANDS;
-        public const AppStringKey RebuyLastLevelMessage = AppStringKey.REBUY_LAST_LEVEL_MESSAGE;
-        public const AppStringKey MultiDayFinalLevelMessage = AppStringKey.MULTI_DAY_FINAL_LEVEL_MESSAGE;
-        public const AppStringKey TournamentPaused = AppStringKey.TOURNAMENT_PAUSED;
-        public const AppStringKey TournamentPausedWithTime = AppStringKey.TOURNAMENT_PAUSED_WITH_TIME;
-        public const AppStringKey PlayerMustSurviveTemplate = AppStringKey.PLAYER_MUST_SURVIVE_TEMPLATE;
-        public const AppStringKey QualifierCompleted = AppStringKey.QUALIFIER_COMPLETED;
+        public const AppStringKey RankText = AppStringKey.TournamentConstant_RankText;
+        public const AppStringKey InTheMoney = AppStringKey.TournamentConstant_InTheMoney;
+        public const AppStringKey HandForHand = AppStringKey.TournamentConstant_HandForHand;
+        public const AppStringKey LateRegAvailable = AppStringKey.TournamentConstant_LateRegAvailable;
+        public const AppStringKey LateRegClosed = AppStringKey.TournamentConstant_LateRegClosed;
+        public const AppStringKey Tournament_TABLE = AppStringKey.TournamentConstant_TournamentTable;
+        public const AppStringKey Rebuy_Success = AppStringKey.TournamentConstant_RebuySuccess;
+        public const AppStringKey PopUpSaveSuccess = AppStringKey.TournamentConstant_WinnerPopupSaved;
+        public const AppStringKey Rebuy_Failed = AppStringKey.TournamentConstant_RebuyFailed;
+        public const AppStringKey ITMNotificationMessgae = AppStringKey.TournamentConstant_ItmNotificationMessgae;
+        public const AppStringKey ICMPayoutMessage = AppStringKey.TournamentConstant_IcmPayoutMessage;
+        public const AppStringKey DealRejectMessage = AppStringKey.TournamentConstant_DealRejectMessage;
+        public const AppStringKey OnBreakMiniLobbyMessage = AppStringKey.TournamentConstant_OnBreakMiniLobbyMessage;
+        public const AppStringKey WaitingForOtherHands = AppStringKey.TournamentConstant_WaitingForOtherHands;
+        public const AppStringKey RebuyLastLevelMessage = AppStringKey.TournamentConstant_RebuyLastLevelMessage;
+        public const AppStringKey MultiDayFinalLevelMessage = AppStringKey.TournamentConstant_MultiDayFinalLevelMessage;
+        public const AppStringKey TournamentPaused = AppStringKey.TournamentConstant_TournamentPaused;
+        public const AppStringKey TournamentPausedWithTime = AppStringKey.TournamentConstant_TournamentPausedWithTime;
+        public const AppStringKey PlayerMustSurviveTemplate = AppStringKey.TournamentConstant_PlayerMustSurviveTemplate;
+        public const AppStringKey QualifierCompleted = AppStringKey.TournamentConstant_QualifierCompleted;
         public const int TicketPrizeId = 8;
 
         // Blind Rollback
-        public const AppStringKey BlindRollBackMessage = AppStringKey.BLIND_ROLLBACK_MESSAGE;
-        public const AppStringKey BlindForwardMessage = AppStringKey.BLIND_FORWARD_MESSAGE;
-        public const AppStringKey BlindRollbackDescription = AppStringKey.BLIND_ROLLBACK_DESCRIPTION;
-        public const AppStringKey BlindRollbackInfoIconTitle = AppStringKey.BLIND_ROLLBACK_INFO_ICON_TITLE;
-        public const AppStringKey BlindRollbackInfoIconButtonText = AppStringKey.BLIND_ROLLBACK_INFO_ICON_BUTTON_TEXT;
+        public const AppStringKey BlindRollBackMessage = AppStringKey.TournamentConstant_BlindRollBackMessage;
+        public const AppStringKey BlindForwardMessage = AppStringKey.TournamentConstant_BlindForwardMessage;
+        public const AppStringKey BlindRollbackDescription = AppStringKey.TournamentConstant_BlindRollbackDescription;
+        public const AppStringKey BlindRollbackInfoIconTitle = AppStringKey.TournamentConstant_BlindRollbackInfoIconTitle;
+        public const AppStringKey BlindRollbackInfoIconButtonText = AppStringKey.TournamentConstant_BlindRollbackInfoIconButtonText;
 
         // Popup Constants
         public const string TitleText = "<size=14><color=#FFFFFF>{0}</color></size>\n" +
@@ -80,7 +80,7 @@ namespace TournamentComponents
                                          "<size=8><color=#FFFFFF00>0</color></size>";
 
         // Ticket
-        public const AppStringKey DefaultTicketNudgeMessage = AppStringKey.TICKET_NUDGE_MESSAGE;
+        public const AppStringKey DefaultTicketNudgeMessage = AppStringKey.TournamentConstant_DefaultTicketNudgeMessage;
 
         public const float AdjustedTextScaleToFitChars = 0.78f;
         /// <summary>

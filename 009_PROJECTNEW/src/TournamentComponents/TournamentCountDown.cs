@@ -208,7 +208,7 @@ namespace TournamentComponents
                 header.gameObject.SetActive(false);
                 skottiePlayer.gameObject.SetActive(true);
                 skottiePlayer.PlayAnimation();
-                Scoped.Get<SoundComponent>().PlayAudioClip(SoundType.ShuffleUpAndDeal, canAudioLoop: true);
+                Scoped.Get<SoundComponent>().PlayAudioClip(SoundType.ShuffleUpAndDeal);
             }
 
         }

@@ -1,10 +1,7 @@
 using DG.Tweening;
 using NorneVel.TableEvents.Model;
-using PBLocalisation;
 using System.Collections;
 using System.Collections.Generic;
-using _PROJECT_NEW.Scripts.EventBus.Signals;
-using NorneVel.StringKeys;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -106,7 +103,7 @@ namespace TournamentComponents
             timer.gameObject.SetActive(dealRunning);
             agreeButton.gameObject.SetActive(!dealRunning);
             rejectButton.gameObject.SetActive(dealRunning);
-            SyteNia.LanguageModule.Translate(bottomMessageText, dealRunning ? AppStringKey.DealInitiated : AppStringKey.TournamentDealMessage);
+            SyteNia.LanguageModule.Translate(bottomMessageText, dealRunning ? AppStringKey.TournamentConstant_DealRejectMessage : AppStringKey.DealMaking_BottomText);
 
             if (dealRunning)
             {

@@ -101,17 +101,17 @@ namespace TournamentComponents
 		/// Localised variant: the message is translated into messageText, then re-read and
 		/// formatted on the next end of frame, and again whenever the language changes.
 		/// </summary>
-		public void ShowPopup(TournamentPopupType popupType, AppStringKey message, string secondaryMessage = "", float duration = 3f, bool hasInfoIcon = false, params object[] args)
+		public void ShowPopup(TournamentPopupType popupType, AppStringKey message, string secondaryMessage = "", float seconds = 3f, bool hasInfoIcon = false, params object[] args)
 		{
             // Coroutines cannot start on an inactive object, so the call is dropped rather than
             // half-configuring the popup.
             if (!gameObject.activeInHierarchy) return;
             useLocalizaton = true;
 			_popUpType = popupType;
-			_hideDuration = duration;			
+			_hideDuration = seconds;			
 			Sprite icon;
 			icons.TryGetValue(popupType,out icon);
-			ConfigurePopup(icon, secondaryMessage, duration, hasInfoIcon);
+			ConfigurePopup(icon, secondaryMessage, seconds, hasInfoIcon);
             ShowInfoPopUpOnHover(popupType);
             messageText.ClearFromLanguageMap();
             LanguageModule.Translate(messageText, message, args:args);
@@ -142,7 +142,7 @@ namespace TournamentComponents
         /// Plain-text variant; any language subscription left by a localised popup is removed so a
         /// language change cannot overwrite this message.
         /// </summary>
-        public void ShowPopup(TournamentPopupType popupType, string message, string secondaryMessage = "", float duration = 3f, bool hasInfoIcon = false)
+        public void ShowPopup(TournamentPopupType popupType, string message, string secondaryMessage = "", float seconds = 3f, bool hasInfoIcon = false)
 		{
             if (!gameObject.activeInHierarchy) return;
             if (useLocalizaton)
@@ -151,10 +151,10 @@ namespace TournamentComponents
             }
             useLocalizaton = false;
             _popUpType = popupType;
-			_hideDuration = duration;
+			_hideDuration = seconds;
 			Sprite icon;
 			icons.TryGetValue(popupType,out icon);
-			ConfigurePopup(icon, secondaryMessage, duration, hasInfoIcon);
+			ConfigurePopup(icon, secondaryMessage, seconds, hasInfoIcon);
             StartCoroutine(SetMessage(message));
             ShowInfoPopUpOnHover(popupType);
         }
@@ -174,17 +174,17 @@ namespace TournamentComponents
                 
                 toolTipWithButtonListener.SetToolTypePlace(ToolTipType.BOTTOM_LEFT);
                 string BlindRollbackToolTipMessage = Utils.StringUtility.ConvertToMultilineText(
-                    LanguageModule.GetTranslatedValue(AppStringKey.OneLevelOfPlayStructureString), 40);
+                    LanguageModule.GetTranslatedValue(AppStringKey.TournamentConstant_BlindRollbackDescription), 40);
 
                 // The transparent "0" lines act as vertical spacers between the title, body and
                 // button.
                 toolTipWithButtonListener.SetMessageText(string.Format(
-                        "<size=14><color=#FFFFFF>{0}</color></size>\n<size=3><color=#FFFFFF00>0</color></size>", LanguageModule.GetTranslatedValue(AppStringKey.WhatHappensString))
+                        "<size=14><color=#FFFFFF>{0}</color></size>\n<size=3><color=#FFFFFF00>0</color></size>", LanguageModule.GetTranslatedValue(AppStringKey.TournamentConstant_BlindRollbackInfoIconTitle))
                          + "\n"
                          + string.Format("<size=12><color=#7A7C7D>{0}</color></size>\n<size=16><color=#FFFFFF00>0</color></size>", BlindRollbackToolTipMessage));
 
                 toolTipWithButtonListener.SetButtonText(
-                        string.Format("{0}\n<size=8><color=#FFFFFF00>0</color></size>", LanguageModule.GetTranslatedValue(AppStringKey.MoreInfoSymbol))
+                        string.Format("{0}\n<size=8><color=#FFFFFF00>0</color></size>", LanguageModule.GetTranslatedValue(AppStringKey.TournamentConstant_BlindRollbackInfoIconButtonText))
                 );
                 toolTipWithButtonListener.SetPositionOffset(true, new Vector2(-15, 27), Vector2.zero);
                 
@@ -243,7 +243,7 @@ namespace TournamentComponents
             headerText.ClearFromLanguageMap();
             LanguageModule.Translate(headerText, header);
             // The header bar is hidden entirely when the type has no header text.
-            headerText.transform.parent.gameObject.SetActive(header != AppStringKey.Empty);
+            headerText.transform.parent.gameObject.SetActive(header != AppStringKey.EmptyHolder);
 
 			if(infoIconImage != null) infoIconImage.gameObject.SetActive(hasInfoIcon);
 			else UnityLogger.Instance.Log($"Class: {GetType().Name} infoIconImage is null");
@@ -296,27 +296,27 @@ namespace TournamentComponents
             switch (popupType)
             {
                 case TournamentPopupType.BlindsUp:
-                        return AppStringKey.BlindsUpString;
+                        return AppStringKey.TournamentConstant_BlindsUpPopupHeader;
                 case TournamentPopupType.HandForHand:
                         // Multi-day qualifier tables show hand-for-hand without a header.
                         if (TableDataManager.IsMultiDayQualifierTable())
-                                return AppStringKey.Empty;
+                                return AppStringKey.EmptyHolder;
                         else
-                                return AppStringKey.HandForHandString;
+                                return AppStringKey.TournamentConstant_HandForHandHeader;
                                 case TournamentPopupType.HandForHandFinalTable:
-                        return AppStringKey.HandForHandFinalTableString;
+                        return AppStringKey.TournamentConstant_HandForHandFinalTableHeader;
                 case TournamentPopupType.TournamentCancelled:
-                        return AppStringKey.TournamentAlertString;
+                        return AppStringKey.TournamentConstant_TournamentCancelledHeader;
                 case TournamentPopupType.TournamentPaused:
-                        return AppStringKey.TournamentPausedString;
+                        return AppStringKey.TournamentConstant_TournamentPausedHeader;
                 case TournamentPopupType.TableShifted:
-                        return AppStringKey.TableShiftTitleString;
+                        return AppStringKey.TournamentConstant_TableShiftedHeader;
                 case TournamentPopupType.BlindRollBack:
-                        return AppStringKey.BlindRollback;
+                        return AppStringKey.TournamentConstant_BlindRollbackHeader;
                 case TournamentPopupType.BlindForward:
-                        return AppStringKey.BlindForward;
+                        return AppStringKey.TournamentConstant_BlindForwardHeader;
                 default:
-                    return AppStringKey.Empty;
+                    return AppStringKey.EmptyHolder;
             }
             
         }

@@ -1,16 +1,13 @@
 using _PROJECT_NEW.Scripts.Composition;
 using _PROJECT_NEW.Scripts.Components.MiniLobbyTheme;
-using _PROJECT_NEW.Scripts.State.AppStateData;
 using _PROJECT_NEW.Scripts.State.AppStaticConfig;
 using _PROJECT_NEW.Scripts.UnityUtils;
-using _PROJECT_NEW.Scripts.Utilities;
 using _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI;
 using NorneVel.TourneyLobbyEvents.Model;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using PBClient.TableEvents.Model;
 using NorneVel.TableEvents.Enums;
 using SyteNia;
 using TMPro;
@@ -104,7 +101,7 @@ namespace TournamentComponents
         public void ShowPopup()
         {
             LanguageModule.ClearFromLanguageMap(levelText);
-            LanguageModule.Translate(levelText, AppStringKey.SWAP_CARDS_NEW_TRAPEZOID, FontStyleKey.ALERT_MESSAGES, false, " ");
+            LanguageModule.Translate(levelText, AppStringKey.Common_LevelLabel, FontStyleKey.ALERT_MESSAGES, false, " ");
             if (currentRank == -1)
             {
                 // With no rank received yet, a seated player sees the rank panel and an unseated
@@ -305,11 +302,11 @@ namespace TournamentComponents
                 // current level.
                 if (TableDataManager.CheckCurrentLevelLessEqualToFinishLevel(_currentLevel))
                 {
-                    LanguageModule.Translate(levelText, AppStringKey.SWAP_CARDS_NEW_TRAPEZOID, FontStyleKey.ALERT_MESSAGES, false, _currentLevel);
+                    LanguageModule.Translate(levelText, AppStringKey.Common_LevelLabel, FontStyleKey.ALERT_MESSAGES, false, _currentLevel);
                 }
                 else
                 {
-                    LanguageModule.Translate(levelText, AppStringKey.SWAP_CARDS_NEW_TRAPEZOID, FontStyleKey.ALERT_MESSAGES, false, TableDataManager.GetMultiDayFinishLevel());
+                    LanguageModule.Translate(levelText, AppStringKey.Common_LevelLabel, FontStyleKey.ALERT_MESSAGES, false, TableDataManager.GetMultiDayFinishLevel());
                 }
             }
 
@@ -348,7 +345,7 @@ namespace TournamentComponents
                     ? Utils.StringUtility.GetFormattedPrizeAmountPSL(dynamicLobbyDataBean.firstPrizeAmount).ToString()
                     :Utils.StringUtility.GetFormattedPrizeAmount(dynamicLobbyDataBean.firstPrizeAmount).ToString();
                 firstPrizeText.SetText(firstPrizeAmount);
-                LanguageModule.Translate(firstPrizeTextComponent, AppStringKey.FIRST_PRIZE, FontStyleKey.ALERT_MESSAGES, false);
+                LanguageModule.Translate(firstPrizeTextComponent, AppStringKey.Common_FirstPrizeLabel, FontStyleKey.ALERT_MESSAGES, false);
             }
 
             lateRegText.SetText(GetTimeDifference(dynamicLobbyDataBean.lateRegistrationEndingTimeStamp.GetValueOrDefault()));
@@ -525,7 +522,7 @@ namespace TournamentComponents
                 {
                     var avatarId = dynamicLobbyDataBean?.topRanks?.Count > 0 ? dynamicLobbyDataBean.topRanks[0]?.avatarId : 0;
                     notificationComponent.SetChipLeaderAvatar(avatarId ?? 0);
-                    string translateText = LanguageModule.GetTranslatedValue(AppStringKey.HAND_CLASSIFICATION_GAME_16);
+                    string translateText = LanguageModule.GetTranslatedValue(AppStringKey.TournamentMiniLobbyNotification_NewChipLeader);
                     // The cooldown starts only if the notification component accepted the notice.
                     if (notificationComponent.ShowNotification(NotificationType.ChipLeaderUpdate, "<gradient>" + chipLeader + "</gradient> " + translateText, null, 3))
                     {
@@ -552,7 +549,7 @@ namespace TournamentComponents
                     // and does not raise a notice.
                     if (currentITMDifference != 0 && currentItmDiff <= paidPlacesAway && !isCooldownActive)
                     {
-                        string translateText = LanguageModule.GetTranslatedValue(AppStringKey.OTHER_ITEMS_DETAILED_VIEW_5);
+                        string translateText = LanguageModule.GetTranslatedValue(AppStringKey.TournamentMiniLobbyNotification_LeftForITM);
                         bool isNotificationShown = notificationComponent.ShowNotification(NotificationType.ITMPlaces, $"<gradient>{currentItmDiff} {(currentItmDiff > 1 ? "PLACES" : "PLACE")}</gradient> {translateText}");
                         notificationComponent.SetITMPlacesLeftText(currentItmDiff);
                         if (isNotificationShown)
@@ -576,7 +573,7 @@ namespace TournamentComponents
                     if (_currentStage == TournamentStagesForMiniLobby.Itm && !(dynamicLobbyDataBean.nextPrizeRank <= 1) && oldPrizeAmount != 0 && !isCooldownActive)
                     {
                         var isTicketAmount = dynamicLobbyDataBean.nextPrizeCoinTypeId == (int)CoinType.TOURNEYTICKET;
-                        var translateText = LanguageModule.GetTranslatedValue(AppStringKey.OTHER_ITEMS_DETAILED_VIEW_7);
+                        var translateText = LanguageModule.GetTranslatedValue(AppStringKey.TournamentMiniLobbyNotification_PayoutLevelUnlocked);
 
                         var finalText = isTicketAmount ? "<gradient><size=75%>           Ticket</size></gradient>" : "<gradient>" + (TableDataManager.IsPslTournament
                             ? Utils.StringUtility.GetFormattedPrizeAmountPSL(dynamicLobbyDataBean.nextPrizeAmount, true)
@@ -643,18 +640,18 @@ namespace TournamentComponents
                     // Crossing into the top 10 gets its own message instead of a rank count.
                     if (currentRank <= 10 && myLastRank > 10)
                     {
-                        string translateText = LanguageModule.GetTranslatedValue(AppStringKey.OTHER_ITEMS_DETAILED_VIEW_6);
+                        string translateText = LanguageModule.GetTranslatedValue(AppStringKey.TournamentMiniLobbyNotification_MovedToTop10Ranks);
                         isNotificationShown = notificationComponent.ShowNotification(NotificationType.RankUp, $"{translateText}");
                     }
                     else
                     {
-                        string translateText = LanguageModule.GetTranslatedValue(AppStringKey.OTHER_ITEMS_DETAILED_VIEW_8);
+                        string translateText = LanguageModule.GetTranslatedValue(AppStringKey.TournamentMiniLobbyNotification_MovedUpToRank);
                         isNotificationShown = notificationComponent.ShowNotification(NotificationType.RankUp, $"{translateText} <gradient>{Math.Abs(myLastRank - currentRank)} RANKS</gradient>");
                     }
                 }
                 else
                 {
-                    string translateText = LanguageModule.GetTranslatedValue(AppStringKey.OTHER_ITEMS_DETAILED_VIEW_9);
+                    string translateText = LanguageModule.GetTranslatedValue(AppStringKey.TournamentMiniLobbyNotification_MovedDownToRank);
                     isNotificationShown = notificationComponent.ShowNotification(NotificationType.RankDown, $"{translateText} <gradient>{Math.Abs(myLastRank - currentRank)} RANKS</gradient>");
                 }
 
@@ -777,15 +774,15 @@ namespace TournamentComponents
             UnityLogger.Instance.Log($"[TournamentNudge] GetRankJumpConfig: config missing, using static fallback for stage={stage}");
             switch (stage)
             {
-                case TournamentStages.LastTable:
+                case TournamentStages.FINAL_TABLE:
                     // On the last table the minimum of 1000 effectively blocks rank notices unless
                     // the field is large enough.
                     return (1000, 0.5f);
-                case TournamentStages.Itm:
+                case TournamentStages.IN_THE_MONEY:
                     return (5, 0.1f);
-                case TournamentStages.Bubble:
+                case TournamentStages.BUBBLE:
                     return (10, 0.1f);
-                case TournamentStages.NonItm:
+                case TournamentStages.LATE_REG_FINISHED:
                     return (20, 0.1f);
                 default:
                     return (20, 0.1f);
@@ -872,7 +869,7 @@ namespace TournamentComponents
                 nextPrizePanel.gameObject.SetActive(false);
                 firstPrizePanel.gameObject.SetActive(false);
                 endTimePanel.gameObject.SetActive(true);
-                LanguageModule.Translate(endPlayerCountText, AppStringKey.SET_STOP_TIME, FontStyleKey.MESSAGE, false, multiDayQualifierTarget.Value);
+                LanguageModule.Translate(endPlayerCountText, AppStringKey.Common_NPlayer, FontStyleKey.MESSAGE, false, multiDayQualifierTarget.Value);
             }
             else
             {
@@ -884,7 +881,7 @@ namespace TournamentComponents
                 }
 
                 var finishLevel = TableDataManager.GetMultiDayFinishLevel();
-                LanguageModule.Translate(firstPrizeTextComponent, AppStringKey.ACCOUNT_FILTERS_2, FontStyleKey.ALERT_MESSAGES, false, finishLevel);
+                LanguageModule.Translate(firstPrizeTextComponent, AppStringKey.Common_LevelLabel, FontStyleKey.ALERT_MESSAGES, false, finishLevel);
 
                 // The room's own finish level is preferred as the map key, falling back to the
                 // level from TableDataManager.

@@ -3,7 +3,6 @@ using System.Text.RegularExpressions;
 using _PROJECT_NEW.Prefabs.Components;
 using _PROJECT_NEW.Scripts;
 using _PROJECT_NEW.Scripts.BridgeUtils;
-using _PROJECT_NEW.Scripts.Hubs.Lobby;
 using _PROJECT_NEW.Scripts.State;
 using _PROJECT_NEW.Scripts.UnityUtils;
 using SyteNia;

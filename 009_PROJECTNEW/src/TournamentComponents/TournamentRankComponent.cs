@@ -6,16 +6,14 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Utils;
-using Utils.Conversions;
+using static Utils.Conversions;
 using VGExtension;
 using _PROJECT_NEW.Scripts.LobbyUtils;
 using _PROJECT_NEW.Scripts.LobbyUtils.Models;
 using _PROJECT_NEW.Scripts.LobbyUtils.Params;
 using _PROJECT_NEW.Scripts.UnityUtils;
 using _PROJECT_NEW.Prefabs.Components.TableEventHandler;
-using _PROJECT_NEW.Overlays.LockingSystem;
 using _PROJECT_NEW.Scripts.Composition;
-using _PROJECT_NEW.Scripts.Composition.DI;
 using System.IO;
 using _PROJECT_NEW.Overlays;
 
@@ -254,13 +252,13 @@ namespace TournamentComponents
             {
                 onlyBountyWonStars.gameObject.SetActive(true);
                 totalPrizeAmountText.colorGradientPreset = onlyBountyPrizeGradient;
-                totalPrizeText.SetText(LanguageModule.GetTranslatedValue(AppStringKey.ITM_BountyPrize, "Bounty Prize"));
+                totalPrizeText.SetText(LanguageModule.GetTranslatedValue(AppStringKey.EndResultPopup_Bounty, "Bounty Prize"));
             }
             else
             {
                 onlyBountyWonStars.gameObject.SetActive(false);
                 totalPrizeAmountText.colorGradientPreset = prizeGradient;
-                totalPrizeText.SetText(LanguageModule.GetTranslatedValue(AppStringKey.ITM_Prize, "Prize"));
+                totalPrizeText.SetText(LanguageModule.GetTranslatedValue(AppStringKey.Common_PrizeLabel, "Prize"));
             }
         }
 
@@ -334,7 +332,7 @@ namespace TournamentComponents
             // shows before the file exists, whether or not the write succeeds.
             ScreenCapture.CaptureScreenshot(Path.Combine(screenshotFolderPath, screenshotFileName));
 
-            NotificationHandler.ShowNotification(LanguageModule.GetTranslatedValue(AppStringKey.ScrnShotSaved, ""));
+            NotificationHandler.ShowNotification(LanguageModule.GetTranslatedValue(AppStringKey.TournamentConstant_WinnerPopupSaved, ""));
         }
 
         private string GetDesktopPath()

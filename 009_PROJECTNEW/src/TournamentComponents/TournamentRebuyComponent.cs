@@ -63,12 +63,12 @@ namespace TournamentComponents
             timerText.text = reBuyTimerBean.time.ToString();
             timerFiller.fillAmount = 1;
             cashToggle.gameObject.SetActive(true);
-            balanceText.text = reBuyTimerBean.balance.Taxonomy(currency: CURRENCY.INTERNATIONAL);
-            buyInText.text = reBuyTimerBean.rebuyAmount.Taxonomy(currency: CURRENCY.INTERNATIONAL);
+            balanceText.text = reBuyTimerBean.balance.Taxonomy(currencyFormat: CURRENCY.INTERNATIONAL);
+            buyInText.text = reBuyTimerBean.rebuyAmount.Taxonomy(currencyFormat: CURRENCY.INTERNATIONAL);
             // Chips are also shown in big blinds, rounded down. For example, 5000 chips at a 200
             // big blind show as 25 BB.
             startingChipsText.text = $"{reBuyTimerBean.rebuyChips} ({Math.Floor(reBuyTimerBean.rebuyChips / TableDataManager.GameBigBlind)}<size={UIConstants.bbDisplaySizeFactor}>BB)";
-            cashAmountText.text = reBuyTimerBean.rebuyAmount.Taxonomy(currency: CURRENCY.INTERNATIONAL);
+            cashAmountText.text = reBuyTimerBean.rebuyAmount.Taxonomy(currencyFormat: CURRENCY.INTERNATIONAL);
 
             List<ReBuyTimerBean.Ticket> ticketsData = reBuyTimerBean.tickets?.ticketsResponseDataList;
             if (ticketsData == null || ticketsData.Count == 0)

@@ -37,22 +37,22 @@ namespace Utils
         /// </summary>
         private  static readonly Dictionary<string, (AppStringKey, int, string)> pokerHandStrengthDict = new()
     {
-        { "", (AppStringKey.empty, -1, "") },
-        { "highcard", (AppStringKey.poker_high_card, 0, "high_card") },
-        { "pair", (AppStringKey.poker_pair, 1, "one_pair") },
-        { "1pair", (AppStringKey.poker_pair, 1, "one_pair") },
-        { "onepair", (AppStringKey.poker_pair, 1, "one_pair") },
-        { "twopair", (AppStringKey.poker_two_pair, 2, "two_pair") },
-        { "2pair", (AppStringKey.poker_two_pair, 2, "two_pair") },
-        { "threeofakind", (AppStringKey.poker_three_of_a_kind, 3, "three_of_a_kind") },
-        { "3ofakind", (AppStringKey.poker_three_of_a_kind, 3, "three_of_a_kind") },
-        { "straight", (AppStringKey.poker_straight, 4, "straight") },
-        { "flush", (AppStringKey.poker_flush, 5, "flush") },
-        { "fullhouse", (AppStringKey.poker_full_house, 6, "full_house") },
-        { "fourofakind", (AppStringKey.poker_four_of_a_kind, 7, "four_of_a_kind") },
-        { "4ofakind", (AppStringKey.poker_four_of_a_kind, 7, "four_of_a_kind") },
-        { "straightflush", (AppStringKey.poker_straight_flush, 8, "straight_flush") },
-        { "royalflush", (AppStringKey.poker_royal_flush, 9, "royal_flush") },
+        { "", (AppStringKey.EmptyHolder, -1, "") },
+        { "highcard", (AppStringKey.HandStrength_HighCard, 0, "high_card") },
+        { "pair", (AppStringKey.HandStrength_OnePair, 1, "one_pair") },
+        { "1pair", (AppStringKey.HandStrength_OnePair, 1, "one_pair") },
+        { "onepair", (AppStringKey.HandStrength_OnePair, 1, "one_pair") },
+        { "twopair", (AppStringKey.HandStrength_TwoPair, 2, "two_pair") },
+        { "2pair", (AppStringKey.HandStrength_TwoPair, 2, "two_pair") },
+        { "threeofakind", (AppStringKey.HandStrength_ThreeOfAKind, 3, "three_of_a_kind") },
+        { "3ofakind", (AppStringKey.HandStrength_ThreeOfAKind, 3, "three_of_a_kind") },
+        { "straight", (AppStringKey.HandStrength_Straight, 4, "straight") },
+        { "flush", (AppStringKey.HandStrength_Flush, 5, "flush") },
+        { "fullhouse", (AppStringKey.HandStrength_FullHouse, 6, "full_house") },
+        { "fourofakind", (AppStringKey.HandStrength_FourOfAKind, 7, "four_of_a_kind") },
+        { "4ofakind", (AppStringKey.HandStrength_FourOfAKind, 7, "four_of_a_kind") },
+        { "straightflush", (AppStringKey.HandStrength_StraightFlush, 8, "straight_flush") },
+        { "royalflush", (AppStringKey.HandStrength_RoyalFlush, 9, "royal_flush") },
     };
 
         /// <summary>
@@ -61,13 +61,13 @@ namespace Utils
         /// </summary>
         private  static readonly Dictionary<string, (AppStringKey, int, string)> shortDeckOverrides = new()
     {
-        { "flush", (AppStringKey.poker_flush, 6, "flush") },
-        { "sixplusflush", (AppStringKey.poker_flush, 6, "flush") },
-        { "fullhouse", (AppStringKey.poker_full_house, 5, "full_house") },
-        { "sixplusfullhouse", (AppStringKey.poker_full_house, 5, "full_house") }
+        { "flush", (AppStringKey.HandStrength_Flush, 6, "flush") },
+        { "sixplusflush", (AppStringKey.HandStrength_Flush, 6, "flush") },
+        { "fullhouse", (AppStringKey.HandStrength_FullHouse, 5, "full_house") },
+        { "sixplusfullhouse", (AppStringKey.HandStrength_FullHouse, 5, "full_house") }
     };
 
-        public static (AppStringKey, int, string) GetFormattedPokerHandStrength(string handStrength)
+        public static (AppStringKey formatedEnum, int handRanking, string fileName) GetFormattedPokerHandStrength(string handStrength)
         {
             // Input is normalised before lookup, so "Two Pair" and "two_pair" both match
             // "twopair". A null input throws here.
@@ -82,7 +82,7 @@ namespace Utils
             return pokerHandStrengthDict.TryGetValue(handStrength, out var value) ? value : pokerHandStrengthDict[""];
         }
 
-        public static (AppStringKey, int, string) GetFormattedPokerHandStrength(int handRank)
+        public static (AppStringKey formatedEnum, int handRanking, string fileName) GetFormattedPokerHandStrength(int handRank)
         {
             // Check overrides first for short deck
             if (TableDataManager.IsShortDeck())
@@ -148,7 +148,7 @@ namespace Utils
             }
         }
 
-        public static string GetAppStaticKey(string comingKey)
+        public static string GetAppStaticKey(this string comingKey)
         {
             // Dots become underscores in the whole key, including any dots inside comingKey.
             // Example: "a.b" gives "appStaticConfig_a_b".
@@ -209,7 +209,7 @@ namespace Utils
             return defaultValue;
         }
 
-        public static string RemoveKLC(string amount)
+        public static string RemoveKLC(this string amount)
         {
             if (string.IsNullOrEmpty(amount)) return "0";
             if (amount.Contains("K"))
@@ -240,7 +240,7 @@ namespace Utils
                 1 => AppStringKey.poker_normal,
                 2 => AppStringKey.poker_turbo,
                 17 => AppStringKey.poker_spin_and_go,
-                18 => AppStringKey.poker_short_deck,
+                18 => AppStringKey.TableName_Texas6,
                 20 => AppStringKey.poker_bounty,
                 21 => AppStringKey.poker_lucky_sevens,
                 _ => AppStringKey.poker_normal,
@@ -256,7 +256,7 @@ namespace Utils
                 1 => (AppStringKey.poker_normal, "#062893"),
                 2 => (AppStringKey.poker_turbo, "#991f19"),
                 17 => (AppStringKey.poker_spin_and_go, "#b67065"),
-                18 => (AppStringKey.poker_short_deck, "#204236"),
+                18 => (AppStringKey.TableName_Texas6, "#204236"),
                 20 => (AppStringKey.poker_bounty, "#204236"),
                 21 => (AppStringKey.poker_lucky_sevens, "#204236"),
                 _ => (AppStringKey.poker_normal, ""),
@@ -266,7 +266,7 @@ namespace Utils
         private  static Dictionary<AppVarient, Dictionary<int, string>> gameTypeColorDict = new ()
     {
         {
-            AppVarient.TorvoNor, new Dictionary<int, string>
+            AppVarient.PS, new Dictionary<int, string>
             {
                 { 1, "#062893" },
                 { 2, "#991f19" },
@@ -277,7 +277,7 @@ namespace Utils
             }
         },
         {
-            AppVarient.TelvaNo, new Dictionary<int, string>
+            AppVarient.CP, new Dictionary<int, string>
             {
                 { 1, "#0F5845" },
                 { 2, "#204487" },
@@ -299,7 +299,7 @@ namespace Utils
                 1 => AppStringKey.poker_normal,
                 2 => AppStringKey.poker_turbo,
                 17 => AppStringKey.poker_spin_and_go,
-                18 => AppStringKey.poker_short_deck,
+                18 => AppStringKey.TableName_Texas6,
                 20 => AppStringKey.poker_bounty,
                 21 => AppStringKey.poker_lucky_sevens,
                 _ => AppStringKey.poker_normal,

@@ -27,6 +27,14 @@ namespace VGExtension
 {
     public static class Extension
     {
+        /// <summary>
+        /// string.Format with the string as the format: "{0}%".Fmt(5) gives "5%".
+        /// </summary>
+        public static string Fmt(this string format, params object[] args)
+        {
+            return string.Format(format, args);
+        }
+
         // removes <color> type blocks in string.
         // returns the original string if no block is present.
         public static string RemoveRichText(this string input)

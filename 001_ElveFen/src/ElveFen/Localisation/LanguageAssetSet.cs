@@ -64,6 +64,13 @@ namespace ElveFen.Localisation
             Arrive();
         }
 
+        /// <summary>The loaded asset at the address, when it is of the asked type.</summary>
+        public bool TryGet<T>(string address, out T asset) where T : UnityEngine.Object
+        {
+            asset = _byAddress.TryGetValue(address, out var found) ? found as T : null;
+            return asset != null;
+        }
+
         public void Release()
         {
             _released = true;

@@ -119,7 +119,7 @@ namespace ElveFen.Localisation
             if (_loader == null)
             {
                 Log($"Language switch to '{languageId}' failed: no asset loader configured; staying on '{CurrentLanguageId}'.");
-                _logger?.Error(SwitchFailedMessage, printDebug: false);
+                _logger?.Error(SwitchFailedMessage, sendTrace: false);
                 return;
             }
 
@@ -261,7 +261,7 @@ namespace ElveFen.Localisation
         {
             request.Set.Release();
             Log($"Language switch to '{request.LanguageId}' failed (staying on '{CurrentLanguageId}'): {error}");
-            _logger?.Error(SwitchFailedMessage, printDebug: false);
+            _logger?.Error(SwitchFailedMessage, sendTrace: false);
         }
 
         private bool Run(Action action, string step)
@@ -283,7 +283,7 @@ namespace ElveFen.Localisation
                 if (_logger != null)
                 {
                     _logger.Log($"Language switch to '{CurrentLanguageId}': {step} threw: {e.Message}", true);
-                    _logger.Error(StepFailedMessage, printDebug: false);
+                    _logger.Error(StepFailedMessage, sendTrace: false);
                     _logger.SendException(e);
                 }
                 else

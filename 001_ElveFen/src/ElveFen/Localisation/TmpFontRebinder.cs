@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ElveFen.Contracts;
-using ElveFen.Contracts.Unity;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -87,7 +86,7 @@ namespace ElveFen.Localisation
                         Logger?.Log(
                             $"'{text.name}' was first seen on language font '{current.name}', which has no " +
                             $"representative driver; tracking it as '{current.name}'.",
-                            isError: false);
+                            allowInProd: false);
                     }
                     else if (driver != current)
                     {
@@ -95,7 +94,7 @@ namespace ElveFen.Localisation
                         Logger?.Log(
                             $"'{text.name}' was first seen on language font '{current.name}'; tracking it " +
                             $"as '{driver.name}'.",
-                            isError: false);
+                            allowInProd: false);
                     }
                 }
 

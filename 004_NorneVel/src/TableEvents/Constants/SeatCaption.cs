@@ -1,15 +1,15 @@
 namespace NorneVel.TableEvents.Constants
 {
     /// <summary>
-    /// Seat state text; WaitingForBlinds is a plain writable field, unlike the rest, which are
-    /// get-only properties.
+    /// Seat state text; Inuse and Sitout are constants, so they can label switch cases, and
+    /// WaitingForBlinds is a plain writable field, unlike the rest, which are get-only properties.
     /// </summary>
     public static class SeatCaption
     {
-        public static string Inuse { get; } = "Inuse";
+        public const string Inuse = "Inuse";
         public static string Muck { get; } = "Muck";
         public static string Reserved { get; } = "Reserved";
-        public static string Sitout { get; } = "Sitout";
+        public const string Sitout = "Sitout";
         public static string Disconnected { get; } = "Disconnected";
         public static string None { get; } = "None";
         public static string WaitingForBlinds = "WaitingForBlinds";

@@ -7,6 +7,8 @@ namespace NorneVel.TableEvents.Enums
     {
         None = 0,
         Positive = 1,
-        Negative = 2
+        Negative = 2,
+        // No file in the tree gives its code; it takes the next number.
+        Dynamic = 3
     }
 }

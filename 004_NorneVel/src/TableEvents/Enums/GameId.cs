@@ -11,5 +11,8 @@ namespace NorneVel.TableEvents.Enums
         TexasSixPlus = 18,
         Plo6 = 20,
         SuperHoldEm = 21,
+        // No file in the tree gives the ids of these two; each takes the next id after the known ones.
+        PLO6Hi_Lo = 22,
+        POKER_GAME_TYPE_FIVEPLUS_DRAW = 23,
     }
 }

@@ -9,6 +9,7 @@ namespace NorneVel.TableEvents.Enums
         Default = -1,
         UserAlreadyLoggedIn = 2,
         LoginWrongPassword = 3,
+        ServerMaintenance = 5,
         ServerFull = 7,
         RoomAlreadyJoined = 19,
         RoomIsFull = 20,
@@ -33,7 +34,13 @@ namespace NorneVel.TableEvents.Enums
         Disconnection = 500,
 
         // Websocket connection failed
-        ConnectionFailed = 501
+        ConnectionFailed = 501,
+
+        // Table allocation outcomes the table client handles; no file in the tree sends them, so
+        // they continue the block above.
+        CobraRetry = 502,
+        CobraTimeOut = 503,
+        CobraNoTables = 504
 
 
     }

@@ -5,6 +5,8 @@ namespace NorneVel.TableEvents.Enums
     /// </summary>
     public enum LobbyId
     {
+        // No lobby; 0 is also default(LobbyId).
+        None = 0,
         RingGame = 1,
         Tournament = 2,
         PrivateTable = 4,

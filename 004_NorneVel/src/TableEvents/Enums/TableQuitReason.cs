@@ -18,6 +18,10 @@ namespace NorneVel.TableEvents.Enums
         DueToTourneyFinished = 10,
         DueToGameTableShift = 11,
         DueToSpectatorIdle = 12,
-        DueToMaxJoinedRooms = 13
+        DueToMaxJoinedRooms = 13,
+        // No file in the tree gives the codes of these three; they continue the numbering.
+        NoMoreTables = 14,
+        ErrorInSeatStatusCheck = 15,
+        MaintenanceError = 16
     }
 }

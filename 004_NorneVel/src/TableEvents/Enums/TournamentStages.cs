@@ -8,6 +8,10 @@ namespace NorneVel.TableEvents.Enums
         TOUR_START = 1,
         LATE_REG_FINISHED = 2,
         IN_THE_MONEY = 3,
-        FINAL_TABLE = 4
+        FINAL_TABLE = 4,
+        // Bubble stages come before IN_THE_MONEY but take the next free numbers, as the four
+        // above keep theirs.
+        BUBBLE = 5,
+        ON_THE_BUBBLE = 6
     }
 }

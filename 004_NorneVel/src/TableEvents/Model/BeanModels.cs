@@ -163,6 +163,12 @@ namespace NorneVel.TableEvents.Model
         public bool? isDoubleRebuyAllowed { get; set; }
         public bool? isAddonAllowed { get; set; }
         public bool? isBountyTournament { get; set; }
+        public int tableSize { get; set; }
+        public string tournamentPrizePool { get; set; }
+        public bool? isTicketEventOn { get; set; }
+        public bool? allowLateRegistration { get; set; }
+        public bool? isFreeRollTournament { get; set; }
+        public bool? isMultiDayTournament { get; set; }
     }
     public class TournamentGameSettingResponse
     {
@@ -227,6 +233,8 @@ namespace NorneVel.TableEvents.Model
         public string userName { get; set; }
         public string userId { get; set; }
         public string serverAddress { get; set; }
+        public int tableSize { get; set; }
+        public NorneVel.TourneyLobbyEvents.Model.TourneyRoomPropertiesBean tournamentLobbyRoomProperties { get; set; }
         public ExtraTurnTimeBean extraTurnTimeResponseData { get; set; }
         public GameInitBean gameInitResponseData { get; set; }
         /// <summary>

@@ -143,6 +143,10 @@ namespace NorneVel.TourneyLobbyEvents.Model
         public Boolean? isKPoker { get; set; }
         public FinalTableFeatures finalTableFeatures { get; set; }
         public Boolean? isMysteryBountyTournament { get; set; }
+        public decimal guaranteeAmountInDollar { get; set; }
+        public bool isTicketEventOn { get; set; }
+        public bool allowLateRegistration { get; set; }
+        public bool isFreeRollTournament { get; set; }
     }
 
     /// <summary>

@@ -1,3 +1,4 @@
+using VGExtension;
 #nullable enable
 using System;
 using System.Collections;
@@ -6,7 +7,6 @@ using System.Linq;
 using DG.Tweening;
 using SkiaSharp.Unity;
 using UnityEngine;
-using SyteDor;
 using _PROJECT_NEW.Scripts.Constants;
 using _PROJECT_NEW.Scripts.UnityUtils;
 using TextAsset = UnityEngine.TextAsset;

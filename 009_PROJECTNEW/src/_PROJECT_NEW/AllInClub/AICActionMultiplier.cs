@@ -11,6 +11,7 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using _PROJECT_NEW.Scripts.State;
 
 namespace _PROJECT_NEW.AllInClub
 {
@@ -198,7 +199,7 @@ namespace _PROJECT_NEW.AllInClub
             // needed, so a targetsMet of "0" or an unparseable value shows normal rakeback.
             bool isRakeBackApplied = isOverRide ? isOverRide : ToTargetsMetInt(targetsMet) > 0;
             
-            LanguageModule.Translate(RakeBack_Title, isRakeBackApplied ? AppStringKey.RakeBackApplied : AppStringKey.NormalRakeBack);
+            LanguageModule.Translate(RakeBack_Title, isRakeBackApplied ? AppStringKey.ThreeBet_ActionMultiplier_Rewards : AppStringKey.ThreeBet_ActionMultiplier_Projected);
             RakeBack_Toggle.isOn = isRakeBackApplied;
             RakeBack_Value.text = $"{rakeBackPercentage}%";
             RakeBack_Value.color = isRakeBackApplied ? TargetCompletedColor : TargetUnCompletedColor;
@@ -223,7 +224,7 @@ namespace _PROJECT_NEW.AllInClub
                     DefaultColor.ToHexString(), //</color>
                     totalTargets, //total
                 };
-                LanguageModule.Translate(TargetProgress_CurrentProgressValue, AppStringKey.TargetProgressValue, FontStyleKey.FS6MidBig, false,  args);
+                LanguageModule.Translate(TargetProgress_CurrentProgressValue, AppStringKey.ThreeBet_ActionMultiplier_Targets, FontStyleKey.FS6MidBig, false,  args);
             }
         }
 
@@ -290,13 +291,13 @@ namespace _PROJECT_NEW.AllInClub
             // FIVEPLUS_DRAW shares the "nlh" key, and all PLO variants share "plo".
             switch (TableDataManager.GetGameId())
             {
-                case GameId.POKER_GAME_TYPE_HOLDEM:
+                case GameId.HoldEm:
                     return "nlh";
-                case GameId.POKER_GAME_TYPE_PLO:
-                case GameId.POKER_GAME_TYPE_PLO5:
-                case GameId.POKER_GAME_TYPE_PLO6:
+                case GameId.Plo4:
+                case GameId.Plo5:
+                case GameId.Plo6:
                     return "plo";
-                case GameId.POKER_GAME_TYPE_SHDECK:
+                case GameId.TexasSixPlus:
                     return "short_deck";
                 case GameId.POKER_GAME_TYPE_FIVEPLUS_DRAW:
                     return "nlh";

@@ -1,4 +1,3 @@
-using GlobalConstants;
 
 namespace _PROJECT_NEW.AllInClub
 {

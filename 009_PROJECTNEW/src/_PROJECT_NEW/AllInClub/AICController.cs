@@ -1,8 +1,6 @@
 using _PROJECT_NEW.Components.Player_Component;
 using _PROJECT_NEW.Overlays;
 using _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI;
-using ElveFen.LobbyClient.Models;
-using _PROJECT_NEW.Overlays.AIC.AicTournament;
 using UnityEngine;
 
 namespace _PROJECT_NEW.AllInClub

@@ -336,7 +336,7 @@ namespace _PROJECT_NEW.AllInClub
             if (isActive)
             {
                 var isShowJoinNow = TableDataManager.IsShowJoinNowAIC();
-                PopupManager.ShowPopUp(PopupManager.GetAICInviteOnlyPopupData(isShowJoinNow ? AppStringKey.LOBBY_JOIN : AppStringKey.OKAY), null,
+                PopupManager.ShowPopUp(PopupManager.GetAICInviteOnlyPopupData(isShowJoinNow ? AppStringKey.Common_JoinNowLabel : AppStringKey.Common_OkayLabel), null,
                     null, () =>
                     {
                         // The join redirect happens only when the join label was shown; otherwise
@@ -359,7 +359,7 @@ namespace _PROJECT_NEW.AllInClub
             if (isActive)
             {
                 var isShowJoinNow = TableDataManager.IsShowJoinNowAIC();
-                PopupManager.ShowPopUp(PopupManager.GetAICPowerUpInfoPopupData(isShowJoinNow ? AppStringKey.LOBBY_JOIN : AppStringKey.OKAY), null,
+                PopupManager.ShowPopUp(PopupManager.GetAICPowerUpInfoPopupData(isShowJoinNow ? AppStringKey.Common_JoinNowLabel : AppStringKey.Common_OkayLabel), null,
                     null, () =>
                 {
                     if (isShowJoinNow)

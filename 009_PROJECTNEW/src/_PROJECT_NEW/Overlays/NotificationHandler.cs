@@ -1,7 +1,5 @@
 using _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI;
 using _PROJECT_NEW.Scripts.Composition;
-using NorneVel.Logger;
-using NorneVel.TableEvents.Enum;
 using NorneVel.TableEvents.Model;
 using SyteNia;
 using UnityEngine;
@@ -67,7 +65,7 @@ namespace _PROJECT_NEW.Overlays
                 double roundedBalance = System.Math.Round(balanceToCashOut, 2);
                 // Amounts that round to 0.00 BB are not shown.
                 if (roundedBalance > 0)
-                    ShowNotification(LanguageModule.GetTranslatedValue(AppStringKey.OFFLOADING_PLUS_STACK_SIZE, string.Empty, new object[] { roundedBalance }));
+                    ShowNotification(LanguageModule.GetTranslatedValue(AppStringKey.GameEngineMessages_OffloadChips_OffloadChipsAway, string.Empty, new object[] { roundedBalance }));
             }
         }
     }

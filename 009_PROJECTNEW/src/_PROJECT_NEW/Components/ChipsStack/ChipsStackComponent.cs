@@ -54,7 +54,7 @@ namespace _PROJECT_NEW.Components.ChipsStack
         private void ConvertStacks()
         {
             // Shown in big blinds only, with the big-blind suffix scaled by bbDisplaySizeFactor.
-            amount.text = refAmount.Taxonomy(Utils.Conversions.CURRENCY.INTERNATIONAL, bbOnly: true, bbDisplaySizeFactor: bbDisplaySizeFactor);
+            amount.text = refAmount.Taxonomy(Utils.Conversions.CURRENCY.INTERNATIONAL, forceBB: true, bbDisplayScale: bbDisplaySizeFactor);
             TriggerOnAmountChange();
         }
 
@@ -83,7 +83,7 @@ namespace _PROJECT_NEW.Components.ChipsStack
         {
             // Stored so a later display-mode change re-formats this pot.
             refAmount = potAmount;
-            amount.text = refAmount.Taxonomy(Utils.Conversions.CURRENCY.INTERNATIONAL,bbOnly:true,bbDisplaySizeFactor: bbDisplaySizeFactor);
+            amount.text = refAmount.Taxonomy(Utils.Conversions.CURRENCY.INTERNATIONAL,forceBB:true,bbDisplayScale: bbDisplaySizeFactor);
             TriggerOnAmountChange();
 
             stackingArea.UpdateStacks(potAmount, TableDataManager.GameBigBlind);

@@ -4,12 +4,12 @@ using _PROJECT_NEW.Scripts.LobbyUtils;
 using _PROJECT_NEW.Scripts.TableEventHandlers;
 using NorneVel.TableEvents.Model;
 using SyteNia;
-using SyteNia.Localisation;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Utils;
 using VGExtension;
+using Composition = _PROJECT_NEW.Scripts.Composition;
 using Object = UnityEngine.Object;
 
 namespace _PROJECT_NEW.Components.EVCashout
@@ -54,10 +54,10 @@ namespace _PROJECT_NEW.Components.EVCashout
         {
             if (currentEVChopBean != null)
             {
-                SetPotValueText(currentEVChopBean.potAmount.Taxonomy(Conversions.CURRENCY.INTERNATIONAL, true, false, bbDisplayScale, true) ?? "");
+                SetPotValueText(((double)currentEVChopBean.potAmount).Taxonomy(Conversions.CURRENCY.INTERNATIONAL, true, false, bbDisplayScale, true) ?? "");
                 // Here the payout is formatted with "30%", while UpdateEvCashOutUi uses
                 // bbDisplayScale.
-                SetAcceptButtonValueText("(" + currentEVChopBean.payOut.Taxonomy(Conversions.CURRENCY.INTERNATIONAL, true, false, "30%", true) + ")");
+                SetAcceptButtonValueText("(" + ((double)currentEVChopBean.payOut).Taxonomy(Conversions.CURRENCY.INTERNATIONAL, true, false, "30%", true) + ")");
             }
         }
 
@@ -114,8 +114,8 @@ namespace _PROJECT_NEW.Components.EVCashout
             }
             if (evChopBean.showOption)
             {
-                SetPotValueText(evChopBean.potAmount.Taxonomy(Conversions.CURRENCY.INTERNATIONAL, true, false, bbDisplayScale, true) ?? "");
-                SetAcceptButtonValueText("(" + evChopBean.payOut.Taxonomy(Conversions.CURRENCY.INTERNATIONAL, true, false, bbDisplayScale, true) + ")");
+                SetPotValueText(((double)evChopBean.potAmount).Taxonomy(Conversions.CURRENCY.INTERNATIONAL, true, false, bbDisplayScale, true) ?? "");
+                SetAcceptButtonValueText("(" + ((double)evChopBean.payOut).Taxonomy(Conversions.CURRENCY.INTERNATIONAL, true, false, bbDisplayScale, true) + ")");
 
                 ToggleEVCashoutPanel(true);
                 currentEVChopBean = evChopBean;
@@ -146,7 +146,7 @@ namespace _PROJECT_NEW.Components.EVCashout
         {
             if (messageBean.isShowMessage)
             {
-                var tagLine = LanguageModule.GetTranslatedValue(AppStringKey.H_CGWC_EV_TAG_LINE);
+                var tagLine = LanguageModule.GetTranslatedValue(AppStringKey.AppStaticConfig_EvcashoutConfig_TableMessage);
                 Composition.Scoped.Get<InfoToastComponent>().SetToastInfoTextWithTimer(tagLine,
                     messageBean.data,
                     evChopSprite); 

@@ -96,7 +96,7 @@ namespace _PROJECT_NEW.Components.Leaderboard
                             userId = leaderboardUser.UserId.Value,
                             rank = leaderboardUser.Rank.Value,
                             userName = leaderboardUser.Username,
-                            coins = leaderboardUser.Points.Value,
+                            coins = (float)leaderboardUser.Points.Value,
                             prize = !string.IsNullOrEmpty(leaderboardUser.Prize) &&
                                     double.TryParse(leaderboardUser.Prize,
                                         NumberStyles.AllowDecimalPoint | NumberStyles.AllowLeadingWhite |
@@ -139,7 +139,7 @@ namespace _PROJECT_NEW.Components.Leaderboard
             {
                 rank = userData.Rank ?? -1,
                 userName = userData.Username,
-                coins = userData.Points.GetValueOrDefault(),
+                coins = (float)userData.Points.GetValueOrDefault(),
                 prize = !string.IsNullOrEmpty(userData.Prize) && double.TryParse(userData.Prize,
                     NumberStyles.AllowDecimalPoint | NumberStyles.AllowLeadingWhite |
                     NumberStyles.AllowTrailingWhite | NumberStyles.AllowLeadingSign | NumberStyles.AllowTrailingSign,

@@ -11,6 +11,7 @@ using _PROJECT_NEW.Scripts.UnityUtils.LobbyEventResponseModels;
 using UnityEngine;
 using UnityEngine.UI;
 using VGExtension;
+using Utils;
 
 namespace _PROJECT_NEW.Components.Leaderboard
 
@@ -372,7 +373,7 @@ namespace _PROJECT_NEW.Components.Leaderboard
             // instead.
             if (!isLeaderBoardInitialized)
             {
-                NotificationHandler.ShowNotification(LanguageModule.GetTranslatedValue(AppStringKey.Loading_Leaderboard_Message,
+                NotificationHandler.ShowNotification(LanguageModule.GetTranslatedValue(AppStringKey.LeaderBoardNotification_LoadingLeaderBoardText,
                                       "Loading Leaderboard, please wait..."));
                 return;
             }

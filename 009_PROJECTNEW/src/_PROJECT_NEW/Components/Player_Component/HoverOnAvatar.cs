@@ -129,7 +129,7 @@ namespace _PROJECT_NEW.Components.Player_Component
                 LobbyTrackEventManager.AvatarIDDesktopClicked();
                 GenericMonoSingleton<ScriptReferenceManager>.Instance.gameStatPromptOnHover?.Hide();
                 TableScope.Require<HudStatsView>().ShowDialog(show: true, userId: playerStatsHandler.stats.userId);
-                TableScope.Require<HudStatsView>().SetStatsFromStatsObject(playerStatsHandler.stats, fromPlayer: true);
+                TableScope.Require<HudStatsView>().SetStatsFromStatsObject(playerStatsHandler.stats, resetDropdown: true);
 
                 // The older dialog loads bad-beat data on open; the newer one does not need this
                 // call.

@@ -820,7 +820,7 @@ namespace _PROJECT_NEW.Components.Player_Component
             {
                 case StatusLabel.AllIn:
                     soundComponent.PlayAudioClip(
-                            TableDataManager.IsAllInFold() ? SoundType.AIFPlayerBetSound : SoundType.PlayerBetSound
+                            TableDataManager.IsAllInFold() ? SoundType.PlayerAllInSound : SoundType.PlayerBetSound
                         , true
                         );
                     break;
@@ -835,7 +835,7 @@ namespace _PROJECT_NEW.Components.Player_Component
                     break;
 
                 case StatusLabel.Fold:
-                    soundComponent.PlayAudioClip(TableDataManager.IsAllInFold() ? SoundType.PlayerFoldAIFSound : SoundType.PlayerFoldSound, true);
+                    soundComponent.PlayAudioClip(TableDataManager.IsAllInFold() ? SoundType.PlayerFoldDealerSound : SoundType.PlayerFoldSound, true);
                     break;
             }
         }
@@ -1534,10 +1534,10 @@ namespace _PROJECT_NEW.Components.Player_Component
 
             if (TableDataManager.UsersData.msg.ContainsKey(userId.ToString()))
             {
-                NorneVel.TableEvents.Model.Type tempUserData = TableDataManager.UsersData.msg[userId.ToString()];
+                global::Type tempUserData = TableDataManager.UsersData.msg[userId.ToString()];
                 // The game id prefix selects the variant stats. Unknown prefixes fall back to
                 // Hold'em.
-                NorneVel.TableEvents.Model.Stats gameData = gamePrefix switch
+                global::Stats gameData = gamePrefix switch
                 {
                     "1" => tempUserData.Holdem,
                     "2" => tempUserData.Plo4,

@@ -84,7 +84,7 @@ namespace _PROJECT_NEW.Components.Player_Component {
             if (isOwner) {
                 this.emojiBtn.onClick.AddListener(delegate {
                     OverlayAccess.Open<EmojiPanelComponent>(
-                        UIOverlayName.EmojiPanel,
+                        UIOverlayName.EmojiPicker,
                         () => Scoped.Get<Emoji>().EmojiPanel,
                         (panel) => panel.TogglePanel()
                     );
@@ -98,7 +98,7 @@ namespace _PROJECT_NEW.Components.Player_Component {
                     }
 
                     OverlayAccess.Open<ThrowablePopupComponent>(
-                        UIOverlayName.ThrowablePopup,
+                        UIOverlayName.ThrowablePicker,
                         () => Scoped.Get<Emoji>().ThrowablePopup,
                         popup => {
                             popup.toSeatUser = infoUsername;

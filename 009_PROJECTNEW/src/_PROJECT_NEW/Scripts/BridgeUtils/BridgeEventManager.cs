@@ -122,7 +122,7 @@ namespace _PROJECT_NEW.Scripts.BridgeUtils
                     // Connection params and the loading message are set before the reload so the
                     // reloaded scene joins the new room.
                     GameState.RoomConnectionParams = new ConnectionParams(serverAddress, roomName);
-                    TableDataManager.ReloadingSceneTextKey = AppStringKey.SceneLoadMessage_SwitchingTable;
+                    TableDataManager.ReloadingSceneTextKey = AppStringKey.Common_ShiftNewTableLabel;
                     Scoped.Get<EventResponseHandler>().ReloadCurrentScene();
                     break;
                 case "get_table_position":

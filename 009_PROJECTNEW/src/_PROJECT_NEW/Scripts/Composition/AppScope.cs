@@ -2,7 +2,7 @@ using _PROJECT_NEW.Scripts.UnityUtils;
 using ElveFen.Contracts;
 using ElveFen.DependencyInjection;
 using LottiePlayer_Animation;
-using CalbeTro;
+using PBNamedPipe;
 
 namespace _PROJECT_NEW.Scripts.Composition
 {

@@ -60,7 +60,7 @@ namespace _PROJECT_NEW.Scripts.Composition
             // A local named like the field; this prewarms the table's spawner, not the attached
             // one.
             var spawner = TableScope.GetOrNull<OverlaySpawner>();
-            spawner?.PreWarm(OverlayPhase.Table);
+            spawner?.PreWarm(OverlayPhase.PreWarmOnLoad);
         }
         
         // Runs the queued actions; anything queued while they run waits for the next frame.

@@ -15,7 +15,7 @@ namespace _PROJECT_NEW.Scripts.Composition
         /// Caches a slot per requested type; destroyed slots compare equal to null and are found
         /// again.
         /// </summary>
-        private readonly Dictionary<Type, OverlaySlot> slotsByType = new();
+        private readonly Dictionary<System.Type, OverlaySlot> slotsByType = new();
 
         private OverlaySlot[] slots;
 

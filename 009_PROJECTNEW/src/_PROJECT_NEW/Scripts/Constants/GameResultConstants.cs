@@ -12,9 +12,9 @@ namespace _PROJECT_NEW.Scripts.Constants
         /// </summary>
         public const string WINNINGS_TRANSFER_LIMIT_INFO = "If your current stack goes above 300 Big Blinds ( ₹3,000), you can transfer the extra winnings to your wallet without having to leave seat";
 
-        public const AppStringKey OFFLOAD = AppStringKey.offload;
+        public const AppStringKey OFFLOAD = AppStringKey.GameResultDrawer_GameResultTab_Offloaded;
 
-        public const AppStringKey SPLASH = AppStringKey.splash;
+        public const AppStringKey SPLASH = AppStringKey.AppStaticConfig_SplashThePotConfig_TableSpecInfo_FeatureName;
 
         /// <summary>
         /// Format string for string.Format: {0} is the share split among active players and {1} is

@@ -5,27 +5,24 @@ namespace _PROJECT_NEW.Scripts.Constants
 /// </summary>
 public static class HUDStatsConstantsKeys
 {
-    public const AppStringKey Description_VPIP = AppStringKey.HUD_Description_VPIP;
+    public const AppStringKey Description_VPIP = AppStringKey.HudStatsConstant_InfoPanel_DescriptionVpip;
 
-    public const AppStringKey Description_PFR = AppStringKey.HUD_Description_PFR;
+    public const AppStringKey Description_PFR = AppStringKey.HudStatsConstant_InfoPanel_DescriptionPfr;
 
-    public const AppStringKey Description_Steal = AppStringKey.HUD_Description_Steal;
+    public const AppStringKey Description_Steal = AppStringKey.HudStatsConstant_InfoPanel_DescriptionSteal;
 
-    public const AppStringKey Description_CheckRaise = AppStringKey.HUD_Description_CheckRaise;
+    public const AppStringKey Description_CheckRaise = AppStringKey.HudStatsConstant_InfoPanel_DescriptionCheckRaise;
 
-    /// <summary>
-    /// This key and FoldToThreeBet's have no "Description_" part in their names, unlike the others.
-    /// </summary>
-    public const AppStringKey Description_ThreeBet = AppStringKey.HUD_ThreeBet;
+    public const AppStringKey Description_ThreeBet = AppStringKey.HudStatsConstant_InfoPanel_DescriptionThreeBet;
 
-    public const AppStringKey Description_FoldToThreeBet = AppStringKey.HUD_FoldToThreeBet;
+    public const AppStringKey Description_FoldToThreeBet = AppStringKey.HudStatsConstant_InfoPanel_DescriptionFoldToThreeBet;
 
-    public const AppStringKey Description_Cbet = AppStringKey.HUD_Description_CBet;
+    public const AppStringKey Description_Cbet = AppStringKey.HudStatsConstant_InfoPanel_DescriptionCbet;
     
-    public const AppStringKey Description_FoldToCbet = AppStringKey.HUD_Description_FoldToCbet;
+    public const AppStringKey Description_FoldToCbet = AppStringKey.HudStatsConstant_InfoPanel_DescriptionFoldToCbet;
 
-    public const AppStringKey Description_WSD = AppStringKey.HUD_Description_WSD;
+    public const AppStringKey Description_WSD = AppStringKey.HudStatsConstant_InfoPanel_DescriptionWsd;
 
-    public const AppStringKey Description_WTSD = AppStringKey.HUD_Description_WTSD;
+    public const AppStringKey Description_WTSD = AppStringKey.HudStatsConstant_InfoPanel_DescriptionWtsd;
 }
 }

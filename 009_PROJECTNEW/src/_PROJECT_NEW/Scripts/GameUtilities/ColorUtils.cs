@@ -19,7 +19,7 @@ namespace _PROJECT_NEW.Scripts.GameUtilities
         /// Tries the color, then the fallback, and returns black if neither parses, so it never
         /// throws on bad input.
         /// </summary>
-        public static Color ParseColor(this string color, string fallbackColor) =>
+        public static Color ParseColor(this string color, string fallbackColor = null) =>
             ColorUtility.TryParseHtmlString(color, out var parsedColor)
                 ? parsedColor
                 : ColorUtility.TryParseHtmlString(fallbackColor, out parsedColor)

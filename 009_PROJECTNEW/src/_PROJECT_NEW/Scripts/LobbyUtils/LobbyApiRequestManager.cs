@@ -5,7 +5,7 @@ using _PROJECT_NEW.Scripts.LobbyUtils.Params;
 using _PROJECT_NEW.Scripts.UnityUtils;
 using Assets._PROJECT_NEW.Scripts.LobbyUtils;
 using Newtonsoft.Json.Linq;
-using BellaVel;
+using PBClient;
 using UnityEngine;
 
 namespace _PROJECT_NEW.Scripts.LobbyUtils

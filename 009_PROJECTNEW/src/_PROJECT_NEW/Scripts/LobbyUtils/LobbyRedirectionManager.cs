@@ -6,7 +6,7 @@ using Assets._PROJECT_NEW.Scripts.LobbyUtils.Params;
 using _PROJECT_NEW.Scripts.LobbyUtils.Params;
 using _PROJECT_NEW.Scripts.LobbyUtils.Params.Models;
 using Newtonsoft.Json;
-using BellaVel;
+using PBClient;
 using UnityEngine;
 
 namespace _PROJECT_NEW.Scripts.LobbyUtils

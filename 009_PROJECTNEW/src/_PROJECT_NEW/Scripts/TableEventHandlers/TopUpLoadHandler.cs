@@ -2,7 +2,7 @@ namespace _PROJECT_NEW.Scripts.TableEventHandlers
 {
     public class TopUpLoadHandler : BaseEventHandler
     {
-        public static void TopUpLoadRequest(bool isOverride)
+        public static void TopUpLoadRequest(bool isOverride = false)
         {
             // isOverride is passed straight through to the server.
             var topupRequestt = new { isOverride };

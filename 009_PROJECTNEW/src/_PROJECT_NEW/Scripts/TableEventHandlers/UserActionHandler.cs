@@ -6,9 +6,9 @@ namespace _PROJECT_NEW.Scripts.TableEventHandlers
     {
         public static void UserAction(ActionId userAction, float? potValue)
         {
-            // potValue is only sent for BET; every other action, or a null value, sends 0.
-            // Example: CALL with 50 sends 0, BET with null sends 0.
-            var userActionRequest = new { userAction, potValue = userAction == ActionId.BET ? potValue ?? default : default };
+            // potValue is only sent for a bet (ActionId.Raise); every other action, or a null value,
+            // sends 0. Example: Call with 50 sends 0, Raise with null sends 0.
+            var userActionRequest = new { userAction, potValue = userAction == ActionId.Raise ? potValue ?? default : default };
             Send("game.user_action", userActionRequest);
         }
         

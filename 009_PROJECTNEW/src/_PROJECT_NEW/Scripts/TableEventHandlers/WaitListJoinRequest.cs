@@ -72,7 +72,7 @@ namespace _PROJECT_NEW.Scripts.TableEventHandlers
                 Scoped.Get<GenericNotificationComponent>()
                     .Show(toastMsg,
                         GenericNotificationComponent.NotificationType.Maintenance,
-                        message: "");
+                        titleText: "");
             }
         }
     }

@@ -4,7 +4,7 @@ namespace _PROJECT_NEW.Scripts.TableEventHandlers
 {
     public class WaitingListHandler : BaseEventHandler
     {
-        public static void JoinWaitingList(bool joinWaitingList, decimal? buyInAmount)
+        public static void JoinWaitingList(bool joinWaitingList, decimal? buyInAmount = null)
         {
             var waitListRequest = new { joinWaitingList, buyInAmount };
             Send("game.waiting_list", waitListRequest);

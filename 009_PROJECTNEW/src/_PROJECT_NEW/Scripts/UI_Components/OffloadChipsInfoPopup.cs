@@ -25,8 +25,8 @@ namespace _PROJECT_NEW.Scripts.UI_Components
             // Cleared first so the old language-map binding does not overwrite the formatted text.
             descriptionText.ClearFromLanguageMap();
             descriptionText.Translate(
-                AppStringKey.Offload_chips_info_description,
-                FontStyleKey.None,
+                AppStringKey.AppStaticConfig_ChipsOffloadConfig_ChipsOffloadInfo_Description,
+                FontStyleKey.NONE,
                 false,
                 offloadThreshold);
         }

@@ -6,30 +6,19 @@ using _PROJECT_NEW.ElveFen.Utility.SkillScoreBoard;
 using _PROJECT_NEW.Scripts.Composition;
 using _PROJECT_NEW.Scripts.Components;
 using _PROJECT_NEW.Scripts.Components.MiniLobbyTheme;
-using _PROJECT_NEW.Scripts.Components.Operations;
-using _PROJECT_NEW.Scripts.Components.Operations.List.CurrentTables;
-using _PROJECT_NEW.Scripts.Components.Operations.List.LeaderBoard;
-using _PROJECT_NEW.Scripts.PlayerNotes;
 using _PROJECT_NEW.Scripts.SpecialPlayerTag;
 using _PROJECT_NEW.Scripts.State;
 using _PROJECT_NEW.Scripts.State.AppStaticConfig;
-using _PROJECT_NEW.Scripts.TrophyCabinet;
 using _PROJECT_NEW.Scripts.UnityUtils.LobbyEventResponseModels;
 using _PROJECT_NEW.Components.CgwcStandings;
 using _PROJECT_NEW.Components.Leaderboard;
-using _PROJECT_NEW.Scripts.AllInClub;
 using _PROJECT_NEW.AllInClub;
-using _PROJECT_NEW.Scripts.QuickPlayLobby;
-using _PROJECT_NEW.ElveFen.Features.AIC.Scripts;
 using Newtonsoft.Json;
 using PBClient;
-using NorneVel.DataManager.Model.HudStats;
-using NorneVel.DataManager.Components.HudStats;
-using NorneVel.Home.Widgets.HudStats;
 using NorneVel.Utils;
 using SyteNia;
-using PBSerializationService;
 using NorneVel.TourneyLobbyEvents.Model;
+using _PROJECT_NEW.Scripts.SkillScoreStats;
 
 namespace _PROJECT_NEW.Scripts.UnityUtils
 {
@@ -112,7 +101,7 @@ namespace _PROJECT_NEW.Scripts.UnityUtils
 
                     SeldeFen.Instance.Log("HUD STATS " + msg.ConvertToString());
                     // Not wrapped in a try, so malformed JSON throws out of Handle to the caller.
-                    var response = JsonConvert.DeserializeObject<Dictionary<string, HudStatsData>>(
+                    var response = JsonConvert.DeserializeObject<Dictionary<string, Type>>(
                         $"{msg}");
                     Scoped.Get<EventResponseHandler>()
                         .UpdateGameStatsResponse(response);
@@ -241,7 +230,7 @@ namespace _PROJECT_NEW.Scripts.UnityUtils
                         data.TryGetValue("msg", out msg);
                         // Only JsonException is caught here; a failure of another type propagates
                         // to the caller.
-                        TableDataManager.AppStaticConfig = $"{msg}".ConvertToClassType<AppStaticConfig>();
+                        TableDataManager.AppStaticConfig = $"{msg}".ConvertToClassType<AppStaticConfig.AppStaticConfig>();
                         TableDataManager.OnAppStaticConfigLoaded?.Invoke();
                     }
                     catch (JsonException e)

@@ -2,12 +2,8 @@ using _PROJECT_NEW.Components.Player_Component;
 using _PROJECT_NEW.Overlays;
 using _PROJECT_NEW.Prefabs.Components;
 using _PROJECT_NEW.Scripts;
-using _PROJECT_NEW.Scripts.Composition.Presenters.TotalPosition;
 using _PROJECT_NEW.Scripts.Composition;
-using _PROJECT_NEW.Scripts.NonTablePostV2;
-using _PROJECT_NEW.Scripts.NonTableView.View;
 using _PROJECT_NEW.Scripts.SpecialPlayerTag;
-using _PROJECT_NEW.Scripts.SR.Scripts.UI.NonTable;
 using _PROJECT_NEW.Scripts.UnityUtils.LobbyEventResponseModels;
 using Assets._PROJECT_NEW.Scripts.UnityUtils.LobbyEventResponseModels;
 using ElveFen.Localisation;
@@ -133,7 +129,7 @@ namespace _PROJECT_NEW.Scripts.UnityUtils
                             // notification for 3 seconds.
                             NotificationHandler.ShowNotification(
                                 SyteNia.LanguageModule.GetTranslatedValue(myTicketsConfig.TableNudgeMessage
-                                    .GetInAppStaticFormat(AppStringKey.RUSH_YOUR_TURN))
+                                    .GetInAppStaticFormat(AppStringKey.AppStaticConfig_MyTicketsConfig_TableNudgeMessage))
                                 , GenericNotificationComponent.NotificationType.Tickets, 3f);
                         }
                         else if(myTicketsConfig.ShowBackendMessage && !string.IsNullOrEmpty(ticketDetails?.Message))
@@ -144,7 +140,7 @@ namespace _PROJECT_NEW.Scripts.UnityUtils
                         else
                         {
                             NotificationHandler.ShowNotification(SyteNia.LanguageModule.GetTranslatedValue(
-                                    AppStringKey.RUSH_YOUR_TURN)
+                                    AppStringKey.AppStaticConfig_MyTicketsConfig_TableNudgeMessage)
                                 , GenericNotificationComponent.NotificationType.Tickets, 3f);
                         }
                     }

@@ -1,5 +1,4 @@
 using System;
-using _PROJECT_NEW.Scripts.SmartFox.Scripts.ExtensionEvents;
 using ElveFen.Contracts;
 using NorneVel.Utils;
 using Sentry;
@@ -71,23 +70,22 @@ namespace _PROJECT_NEW.Scripts.UnityUtils
         }
 
         /// <summary>
-        /// Maps severities to Sentry. INFO is recorded as a Warning breadcrumb. WARN becomes an
-        /// Error-level event only when sendTrace is set; otherwise it is an Error breadcrumb. Other
-        /// severities are ignored.
+        /// Maps severities to Sentry. Warning is recorded as a Warning breadcrumb. Error becomes an
+        /// Error-level event only when sendTrace is set; otherwise it is an Error breadcrumb.
         /// </summary>
         private static void CaptureTrace(LogSeverity severity, string message, bool sendTrace)
         {
             switch (severity)
             {
-                case LogSeverity.DEBUG:
+                case LogSeverity.Debug:
                     SentrySdk.AddBreadcrumb(message, null, null, null, BreadcrumbLevel.Debug);
                     break;
-                case LogSeverity.INFO:
+                case LogSeverity.Warning:
                 {
                     SentrySdk.AddBreadcrumb(message, null, null, null, BreadcrumbLevel.Warning);
                     break;
                 }
-                case LogSeverity.WARN:
+                case LogSeverity.Error:
                     if(sendTrace)
                         SentrySdk.CaptureMessage(message, SentryLevel.Error);
                     else

@@ -88,7 +88,7 @@ namespace _PROJECT_NEW.Scripts.UnityUtils
             LobbyApiRequestManager.FetchTableInitData();
             LobbyApiRequestManager.FetchAppLanguageConfig();
             
-            TableLayoutsController.SendTileTableRequest(ignorePartialData: false);
+            TableLayoutsController.SendTileTableRequest(force: false);
         }
 
         public void OnDisconnected()

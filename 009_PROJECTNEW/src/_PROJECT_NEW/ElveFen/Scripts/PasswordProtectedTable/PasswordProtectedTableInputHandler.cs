@@ -94,7 +94,7 @@ namespace _PROJECT_NEW.ElveFen.Scripts.PasswordProtectedTable
             // keep the content at six letters or digits at most.
             if (code.Length < CodeLength)
             {
-                ShowError(AppStringKey.PasswordProtected_Field_Mandatory);
+                ShowError(AppStringKey.TransactionComponent_InvitecodeRequiredError);
                 return false;
             }
 

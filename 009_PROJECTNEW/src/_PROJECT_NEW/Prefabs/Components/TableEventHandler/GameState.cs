@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using _PROJECT_NEW.Components.Player_Component;
 using _PROJECT_NEW.Scripts.UnityUtils;
-using NorneVel.Helpers;
 using NorneVel.Models;
 using NorneVel.TableEvents;
 using NorneVel.TableEvents.Constants;

@@ -38,7 +38,7 @@ namespace _PROJECT_NEW.Scripts.Components.MiniLobbyTheme
         /// their prefab sprites.
         /// </summary>
         private static bool IsThemeChangingActive =>
-            TableDataManager.CurrentTournamentStage != default(TournamentStages);
+            TableDataManager.CurrentTournamentStage != default;
 
         private static bool IsLiveStage(TournamentStages stage) =>
             IsThemeChangingActive && TableDataManager.TournamentLiveStage == stage;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using _PROJECT_NEW.ElveFen.Features.Ingress.Config;
-using _PROJECT_NEW.ElveFen.Features.Tournament.DefaultBetSize;
 using JetBrains.Annotations;
 using Newtonsoft.Json;
 

@@ -1,4 +1,3 @@
-using _PROJECT_NEW.Scripts.UnityUtils.Sutras;
 using _PROJECT_NEW.Scripts.LobbyUtils.Models;
 
 namespace Assets._PROJECT_NEW.Scripts.LobbyUtils.Params

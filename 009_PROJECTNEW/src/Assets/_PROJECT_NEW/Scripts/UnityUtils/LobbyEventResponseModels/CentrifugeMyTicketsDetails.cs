@@ -1,4 +1,3 @@
-using Assets._PROJECT_NEW.Scripts.UnityUtils.Sutras;
 using _PROJECT_NEW.Scripts.UnityUtils.LobbyEventResponseModels;
 using Newtonsoft.Json;
 

@@ -49,10 +49,10 @@ namespace _PROJECT_NEW.ElveFen.Features.FastTrack.Scripts
 
             switch (messageBean.messageID)
             {
-                case GameMessages.KICKED:
+                case GameMessages.FastTrackNormalPlayerKicked:
                     ShowKickedPanel(messageBean.message, messageBean.locId);
                     break;
-                case GameMessages.SEAT_ALLOTTED:
+                case GameMessages.FastTrackPlayerSeatAlloted:
                     // The seat message appears only for players who were offered fast track.
                     if (_isFastTrackEligible)
                     {
@@ -67,10 +67,10 @@ namespace _PROJECT_NEW.ElveFen.Features.FastTrack.Scripts
         {
             var content = new InfoPanelContent
             {
-                header = AppStringKey.VIP_PROMOTION_DIALOG_TITLE,
-                title = AppStringKey.CONNECTION_FAILED_TITLE,
-                description = AppStringKey.YOU_HAVE_BEEN_KICKED,
-                okButton = AppStringKey.BUTTON_TEXT_OK
+                header = AppStringKey.FastTrack_KickedPlayerInfo_Header,
+                title = AppStringKey.FastTrack_KickedPlayerInfo_Title,
+                description = AppStringKey.FastTrack_KickedPlayerInfo_Description,
+                okButton = AppStringKey.FastTrack_KickedPlayerInfo_Okay
             };
 
             // The server message replaces the default text only when no locId came with it.

@@ -3,7 +3,7 @@ using _PROJECT_NEW.ElveFen.Features.FastTrack;
 using _PROJECT_NEW.Scripts;
 using _PROJECT_NEW.Scripts.UI_Components;
 using _PROJECT_NEW.Scripts.UnityUtils;
-using UserPrefs;
+using static UserPrefs;
 using UnityEngine;
 
 namespace _PROJECT_NEW.ElveFen.Features.FastTrack.Scripts

@@ -12,19 +12,19 @@ namespace _PROJECT_NEW.ElveFen.Features.Ingress.Localisation
         private static readonly Dictionary<string, AppStringKey> Map =
             new Dictionary<string, AppStringKey>(StringComparer.OrdinalIgnoreCase)
             {
-                { "common.casinoLabel", AppStringKey.Common_casino_label },
-                { "common.liveCasinoLabel", AppStringKey.Common_live_casino_label },
-                { "common.sportsBookLabel", AppStringKey.Common_sports_book_label },
-                { "common.marketsLabel", AppStringKey.Common_markets_label },
-                { "common.viewAll", AppStringKey.Common_view_all },
+                { "common.casinoLabel", AppStringKey.Common_CasinoLabel },
+                { "common.liveCasinoLabel", AppStringKey.Common_LiveCasinoLabel },
+                { "common.sportsBookLabel", AppStringKey.Common_SportsBookLabel },
+                { "common.marketsLabel", AppStringKey.Common_MarketsLabel },
+                { "common.viewAll", AppStringKey.Common_ViewAll },
 
-                { "game.blackjack-classic", AppStringKey.Game_blackjack_classic },
-                { "game.pokerrush-classic", AppStringKey.Game_pokerrush_classic },
-                { "game.colorgame-classic", AppStringKey.Game_colorgame_classic },
-                { "game.deadflip-classic", AppStringKey.Game_deadflip_classic },
+                { "game.blackjack-classic", AppStringKey.Ingress_Uniques_Games_Blackjack },
+                { "game.pokerrush-classic", AppStringKey.Ingress_Uniques_Games_PokerRush },
+                { "game.colorgame-classic", AppStringKey.Ingress_Uniques_Games_ColorGame },
+                { "game.deadflip-classic", AppStringKey.Ingress_Uniques_Games_DeadFlip },
 
-                { "game.hilo-classic", AppStringKey.Game_hilo_classic },
-                { "game.crash-hazardrun", AppStringKey.Game_crash_hazardrun },
+                { "game.hilo-classic", AppStringKey.Ingress_Uniques_Games_HiLo },
+                { "game.crash-hazardrun", AppStringKey.Ingress_Uniques_Games_HazardRun },
             };
 
 

@@ -116,7 +116,7 @@ namespace _PROJECT_NEW.ElveFen.Features.MinVPIP.Scripts
         //  mid-hand kick — TABLE_MESSAGE / VIOLATE_MIN_VPIP_REQ (14)
         private void OnTableMessage(MessageBean messageBean)
         {
-            if (messageBean != null && messageBean.messageID == GameMessages.VIOLATE_MIN_VPIP_REQ)
+            if (messageBean != null && messageBean.messageID == GameMessages.VPIPCriteriaNotMatched)
             {
                 ShowMinVPIPUserKickedOutPopUp(true);
             }
@@ -260,9 +260,9 @@ namespace _PROJECT_NEW.ElveFen.Features.MinVPIP.Scripts
             }
 
             PopupManager.ShowPopUp(
-                data: PopupManager.GetMinVPIPKickedOutPopupData(),
-                onButton1Click: () => { PopupManager.HidePopUp(); },
-                onButton2Click: () =>
+                popupData: PopupManager.GetMinVPIPKickedOutPopupData(),
+                primaryButtonHandler: () => { PopupManager.HidePopUp(); },
+                dangerButtonHandler: () =>
                 {
                     PopupManager.HidePopUp();
                     ConfirmQuitWithoutNotify();
@@ -280,10 +280,10 @@ namespace _PROJECT_NEW.ElveFen.Features.MinVPIP.Scripts
             }
 
             PopupManager.ShowPopUp(
-                data: PopupManager.GetMinVPIPKickedUserJoinPopupData(
+                popupData: PopupManager.GetMinVPIPKickedUserJoinPopupData(
                     new MinVPIPState.BanRemainingText(banRemaining)),
-                onButton1Click: null,
-                onButton2Click: () => { PopupManager.HidePopUp(); });
+                primaryButtonHandler: null,
+                dangerButtonHandler: () => { PopupManager.HidePopUp(); });
         }
     }
 }

@@ -29,7 +29,7 @@ namespace _PROJECT_NEW.ElveFen.Features.MinVPIP.Scripts
             // BanInterval is multiplied by 60 into seconds; an interval of 90 reads "1 hour 30
             // minutes".
             var banInterval = new MinVPIPState.BanRemainingText(MinVPIPState.BanInterval * 60L);
-            LanguageModule.Translate(pointsText, AppStringKey.Virtualpip_Wait_Info, default(FontStyleKey), false, banInterval);
+            LanguageModule.Translate(pointsText, AppStringKey.AppStaticConfig_MinVPIPConfig_InfoPopup_PointsText, default(FontStyleKey), false, banInterval);
         }
     }
 }

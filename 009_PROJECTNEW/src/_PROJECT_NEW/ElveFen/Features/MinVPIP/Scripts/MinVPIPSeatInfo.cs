@@ -54,7 +54,7 @@ namespace _PROJECT_NEW.ElveFen.Features.MinVPIP.Scripts
 
             var gameId = TableDataManager.GetGameId();
             var offset = new Vector2(
-                gameId == GameId.PLO6 ? config.XPosPlo6 : 0f,
+                gameId == GameId.Plo6 ? config.XPosPlo6 : 0f,
                 config.YPosAll);
 
             ((RectTransform)transform).anchoredPosition = _authoredPosition + offset;

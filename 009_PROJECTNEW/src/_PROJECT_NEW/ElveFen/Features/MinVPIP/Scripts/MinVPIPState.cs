@@ -79,12 +79,12 @@ namespace _PROJECT_NEW.ElveFen.Features.MinVPIP.Scripts
 
         private static AppStringKey HourKey(int hours)
         {
-            return hours == 1 ? AppStringKey.Parameter_SpecialBet_Hour : AppStringKey.Parameter_SpecialBet_Hours;
+            return hours == 1 ? AppStringKey.AppStaticConfig_MinVPIPConfig_JoinPopup_HourText : AppStringKey.AppStaticConfig_MinVPIPConfig_JoinPopup_HoursText;
         }
 
         private static AppStringKey MinuteKey(int minutes)
         {
-            return minutes == 1 ? AppStringKey.Parameter_VPIP_Min : AppStringKey.Parameter_VPIP_Mins;
+            return minutes == 1 ? AppStringKey.AppStaticConfig_MinVPIPConfig_JoinPopup_MinText : AppStringKey.AppStaticConfig_MinVPIPConfig_JoinPopup_MinsText;
         }
 
         /// <summary>

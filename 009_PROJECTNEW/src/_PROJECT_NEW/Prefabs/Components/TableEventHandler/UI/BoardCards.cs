@@ -174,7 +174,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
 
         private void ToastRabitUsed(string usedBy)
         {
-            var rabitToastText = LanguageModule.GetTranslatedValue(AppStringKey.RabbitUsedToast, "{0} used Rabbit", usedBy);
+            var rabitToastText = LanguageModule.GetTranslatedValue(AppStringKey.RabbitConfig_RabbitUsedMsgInfo, "{0} used Rabbit", usedBy);
              Scoped.Get<InfoToastComponent>().SetToastInfoText(rabitToastText);
         }
         
@@ -222,8 +222,8 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
         private IEnumerator WaitToDisableRabbitCard()
         {
             yield return _durationToShowRabbitCard;
-            playersComponent.mainBoardOpenCards.ToggleRabbitCard(false, isShowAnimation: false);
-            playersComponent.secondBoardOpenCards.ToggleRabbitCard(false, isShowAnimation: false);
+            playersComponent.mainBoardOpenCards.ToggleRabbitCard(false, isAnimEnabled: false);
+            playersComponent.secondBoardOpenCards.ToggleRabbitCard(false, isAnimEnabled: false);
             playerButtonsController.ToggleRabbitPanel(false);
         }
         

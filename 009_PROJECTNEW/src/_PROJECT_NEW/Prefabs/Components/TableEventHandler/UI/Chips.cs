@@ -71,12 +71,12 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
 
         public void ShowRITIcon(RitInfoBean ritDetail)
         {
-            if (ritDetail.runId == InteractiveRITOption.RIT_YES)
+            if (ritDetail.runId == InteractiveRITOption.RunItTwice)
             {
                 RunItTwice.ShowRIT();
             }
             
-            if (ritDetail.runId == InteractiveRITOption.RIT_PLUS_ONE)
+            if (ritDetail.runId == InteractiveRITOption.RunItTwicePlusOne)
             {
                 RunItTwice.ShowRITPlusOne();
             }

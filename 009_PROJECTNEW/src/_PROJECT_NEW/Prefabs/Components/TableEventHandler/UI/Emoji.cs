@@ -35,7 +35,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
             var playerComponent = playersComponent.GetPlayerComponent(seatId);
             if (playerComponent == null) return;
             
-            OverlayAccess.Use(UIOverlayName.EmojiPanel, () => EmojiPanel,
+            OverlayAccess.Use(UIOverlayName.EmojiPicker, () => EmojiPanel,
                                                   panel => panel.ShowEmojiAtPosition(playerComponent, emojiBean.smilyId));
         }
         
@@ -44,7 +44,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
             var playerComponent = playersComponent.GetCurrentPlayerComponent();
             if (playerComponent == null) return;
             
-            OverlayAccess.Use(UIOverlayName.EmojiPanel, () => EmojiPanel,
+            OverlayAccess.Use(UIOverlayName.EmojiPicker, () => EmojiPanel,
                                                   panel => panel.ShowEmojiAtPosition(playerComponent, smilyId));
         }
 
@@ -70,7 +70,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
 
             if (areThrowablesMuted) return;
             
-            OverlayAccess.Use(UIOverlayName.ThrowablePopup, () => ThrowablePopup,
+            OverlayAccess.Use(UIOverlayName.ThrowablePicker, () => ThrowablePopup,
                                                   popup => popup.ShowThrowableLocal(toPlayer, fromPlayer, throwableBean.objectId));
         }
 
@@ -79,8 +79,8 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
         /// </summary>
         public void UnlockAICContent(bool isAICMember)
         {
-            OverlayAccess.Use(UIOverlayName.ThrowablePopup, () => ThrowablePopup, popup => popup.UnlockAICContent(isAICMember));
-            OverlayAccess.Use(UIOverlayName.EmojiPanel, () => EmojiPanel, panel => panel.UnlockAICContent(isAICMember));
+            OverlayAccess.Use(UIOverlayName.ThrowablePicker, () => ThrowablePopup, popup => popup.UnlockAICContent(isAICMember));
+            OverlayAccess.Use(UIOverlayName.EmojiPicker, () => EmojiPanel, panel => panel.UnlockAICContent(isAICMember));
         }
 
         #endregion Public Methods

@@ -1,17 +1,14 @@
 using System;
 using _PROJECT_NEW.Scripts.Composition;
-using _PROJECT_NEW.Scripts.EventManager;
 using _PROJECT_NEW.Scripts.LobbyUtils;
 using _PROJECT_NEW.Scripts.Models;
-using _PROJECT_NEW.Prefabs.Popups;
 using _PROJECT_NEW.Scripts.TableEventHandlers;
 using ElveFen.Overlays;
 using NorneVel.TableEvents.Model;
 using NorneVel.TableEvents.Enums;
 using UnityEngine;
-using Utils.Conversions;
+using static Utils.Conversions;
 using VGExtension;
-using static _PROJECT_NEW.CommonNavigations.CommonScreenNavigator;
 
 namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
 {
@@ -55,9 +52,8 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
         {
             PopupManager.ShowPopUp(
                 PopupManager.GetCGWCPopupData(),
-                onPopupHiddenActions: () => { PopupManager.HidePopUp(); },
-                popupText: null,
-                hasOKButton: false);
+                dangerButtonHandler: () => { PopupManager.HidePopUp(); },
+                primaryButtonState: false);
         }
 
         public void ShowTableMenu(MenuType type)
@@ -115,8 +111,8 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
         public void ShowProfitLossData(UserProfitLossBean userProfitLossBean)
         {
             OverlayAccess.Open(
-                UIOverlayName.UIResultsPanel,
-                resolver: () => GameResultsPanel,
+                UIOverlayName.GameResults,
+                legacy: () => GameResultsPanel,
                 onReady: panel => panel.Show(userProfitLossBean));
         }
 
@@ -124,7 +120,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
         {
             // Hides the panel only if it is already open, so calling this with no panel shown does
             // nothing.
-            if (OverlayAccess.TryGet(UIOverlayName.UIResultsPanel, () => GameResultsPanel, out var panel))
+            if (OverlayAccess.TryGet(UIOverlayName.GameResults, () => GameResultsPanel, out var panel))
                 panel.Hide(false);
         }
 
@@ -142,151 +138,151 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
             var tableSpecification = new TableSpecification
             {
                 AntiBanking = CreateFeatureSpecification(
-                    AppStringKey.KEY_APPSPECIFICATION_ANTIBANKING_TIME,
+                    AppStringKey.AppStaticConfig_AntibankingConfig_TableSpecInfo_FeatureName,
                     roomProperties.antiBankingTime > 0,
-                    AppStringKey.KEY_APPSPECIFICATION_ANTIBANKING_TIME_DESC,
+                    AppStringKey.AppStaticConfig_AntibankingConfig_TableSpecInfo_DescriptionText,
                     new SpecsTopPartLayout
                     {
-                        Title = AppStringKey.KEY_APPSPECIFICATION_MINUTES,
+                        Title = AppStringKey.AppStaticConfig_AntibankingConfig_TableSpecInfo_TimeText,
                         Description = roomProperties.antiBankingTime > 0
                             ? $"{roomProperties.antiBankingTime} mins"
                             : string.Empty
                     }),
 
                 CGWC = CreateFeatureSpecification(
-                    AppStringKey.KEY_TABLE_SPEC_GAME_INTEGRITY_STATEMENT,
+                    AppStringKey.AppStaticConfig_Cgwc_TableSpecInfo_FeatureName,
                     roomProperties.restrictedTableData?.isCgwc ?? default,
-                    AppStringKey.KEY_TABLE_SPEC_GSC_DESCRIPTION),
+                    AppStringKey.AppStaticConfig_Cgwc_TableSpecInfo_DescriptionText),
 
                 RIT = CreateFeatureSpecification(
-                    AppStringKey.KEY_APPSPECIFICATION_RIT,
-                    roomProperties.runId == InteractiveRITOption.AlwaysRun ||
+                    AppStringKey.AppStaticConfig_RitMultipleTimes_TableSpecInfo_FeatureName,
+                    roomProperties.runId == InteractiveRITOption.RunItTwice ||
                     roomProperties.interactiveRitTime != null ||
-                    roomProperties.runId == InteractiveRITOption.Auto,
-                    AppStringKey.KEY_MESSAGE_TERMSBANNERTEXT,
+                    roomProperties.runId == InteractiveRITOption.RunItTwicePlusOne,
+                    AppStringKey.AppStaticConfig_RitMultipleTimes_TableSpecInfo_InteractiveRITStartDescription,
                     new SpecsTopPartLayout
                     {
-                        Title = AppStringKey.KEY_TABLESPECSRITTABLETYPE,
+                        Title = AppStringKey.AppStaticConfig_RitMultipleTimes_TableSpecInfo_TableTypeText,
                         Description = TableDataManager.RitTableType()
                     },
                     new SpecsTopPartLayout
                     {
-                        Title = AppStringKey.KEY_INTERACTIVE_RIT_STAGE,
+                        Title = AppStringKey.AppStaticConfig_EvcashoutConfig_TableSpecInfo_MinimumPotText,
                         Description = TableDataManager.IsInteractiveRIT()
                             ? $"{(float)TableDataManager.GetMinPotRitBB()}BB"
                             : string.Empty
                     },
                     new SpecsTopPartLayout
                     {
-                        Title = AppStringKey.KEY_INTERACTIVE_RIT_THRESHOLD,
+                        Title = AppStringKey.AppStaticConfig_EvcashoutConfig_TableSpecInfo_UpperThresholdText,
                         Description = TableDataManager.IsInteractiveRIT()
                             ? $"{(float)TableDataManager.GetUpperThresholdPotRITBB()}BB"
                             : string.Empty
                     }),
 
                 Offload = CreateFeatureSpecification(
-                    AppStringKey.KEY_TABLE_SPEC_OFFLOAD_CHIPS_FEATURE,
+                    AppStringKey.AppStaticConfig_ChipsOffloadConfig_TableSpecInfo_FeatureName,
                     offloadChipsEnabled,
-                    AppStringKey.KEY_TABLE_SPEC_OFFLOAD_CHIPS_DESCRIPTION,
+                    AppStringKey.AppStaticConfig_ChipsOffloadConfig_TableSpecInfo_DescriptionText,
                     new SpecsTopPartLayout
                     {
-                        Title = AppStringKey.KEY_TABLE_SPEC_OFFLOAD_CHIPS_THRESHOLD,
+                        Title = AppStringKey.AppStaticConfig_ChipsOffloadConfig_TableSpecInfo_WinTransferLimits,
                         Description =
                             $"{(TableDataManager.IsAllInFold() ? (double?)TableDataManager.OffloadingChipsThresholdValueInBBAOF : TableDataManager.OffloadingChipsThresholdValueInBBCashGame)}BB"
                     }),
 
                 MustShow = CreateFeatureSpecification(
-                    AppStringKey.KEY_MUSTSHOW,
+                    AppStringKey.AppStaticConfig_MustShowConfig_TableSpecInfo_FeatureName,
                     roomProperties.isMustShowEnabled ?? default,
-                    AppStringKey.KEY_MUSTSHOW_DESCRIPTION),
+                    AppStringKey.AppStaticConfig_MustShowConfig_TableSpecInfo_DescriptionText),
 
                 Ante = CreateFeatureSpecification(
-                    AppStringKey.KEY_TABLE_SPEC_ANTE_FEATURE,
+                    AppStringKey.AppStaticConfig_AnteConfig_TableSpecInfo_FeatureName,
                     roomProperties.ante > 0,
-                    AppStringKey.KEY_EMPTY,
+                    AppStringKey.EmptyHolder,
                     new SpecsTopPartLayout
                     {
-                        Title = AppStringKey.KEY_ANTE,
+                        Title = AppStringKey.AppStaticConfig_AnteConfig_TableSpecInfo_AmountText,
                         Description = roomProperties.ante.Taxonomy(CURRENCY.INTERNATIONAL, false, false,
-                            formatting: "DEFAULT", true, false)
+                            bbDisplayScale: "DEFAULT", true, false)
                     }),
 
                 Straddle = CreateFeatureSpecification(
-                    AppStringKey.KEY_TABLE_SPEC_STRADDLE_FEATURE,
+                    AppStringKey.AppStaticConfig_StraddleConfig_TableSpecInfo_FeatureName,
                     roomProperties.isStraddle,
-                    AppStringKey.KEY_TABLE_SPEC_STRADDLE_DESCRIPTION),
+                    AppStringKey.AppStaticConfig_StraddleConfig_TableSpecInfo_DescriptionText),
 
                 BombPot = CreateFeatureSpecification(
-                    AppStringKey.KEY_TABLE_SPEC_BOMBPOT_FEATURE,
+                    AppStringKey.AppStaticConfig_BombPotConfig_TableSpecInfo_FeatureName,
                     roomProperties.isBombpot ?? default,
-                    AppStringKey.KEY_TABLE_SPEC_BOMBPOT_DESCRIPTION,
+                    AppStringKey.AppStaticConfig_BombPotConfig_TableSpecInfo_DescriptionText,
                     new SpecsTopPartLayout
                     {
-                        Title = AppStringKey.KEY_TABLE_SPEC_BOMBPOT_INTERVAL,
+                        Title = AppStringKey.AppStaticConfig_BombPotConfig_TableSpecInfo_FrequencyText,
                         Description = roomProperties.handsInBombpot != null
                             ? $"Every {roomProperties.handsInBombpot} hands"
                             : string.Empty
                     },
                     new SpecsTopPartLayout
                     {
-                        Title = AppStringKey.KEY_TABLE_SPEC_BOMBPOT_ANTE,
+                        Title = AppStringKey.AppStaticConfig_BombPotConfig_TableSpecInfo_AnteText,
                         Description = roomProperties.minAnte != null && roomProperties.maxAnte != null
                             ? $"{roomProperties.minAnte}-{roomProperties.maxAnte}BB"
                             : string.Empty
                     }),
 
                 EvCashout = CreateFeatureSpecification(
-                    AppStringKey.KEY_TABLE_SETTINGS_OPTION8_TEXT_2,
+                    AppStringKey.AppStaticConfig_EvcashoutConfig_TableSpecInfo_FeatureName,
                     roomProperties.evChopAllowed,
-                    AppStringKey.KEY_TABLE_SETTINGS_OPTION8_TEXT_3,
+                    AppStringKey.AppStaticConfig_EvcashoutConfig_TableSpecInfo_DescriptionText,
                     new SpecsTopPartLayout
                     {
-                        Title = AppStringKey.KEY_TABLESPECSRITTHRESHOLD,
+                        Title = AppStringKey.AppStaticConfig_EvcashoutConfig_TableSpecInfo_MinimumPotText,
                         Description = roomProperties.evChopAllowed
                             ? $"{TableDataManager.GetMinPotEvChopBB()}BB"
                             : string.Empty
                     },
                     new SpecsTopPartLayout
                     {
-                        Title = AppStringKey.KEY_TABLESPECSRITTHRESHOLDEVCHOP,
+                        Title = AppStringKey.AppStaticConfig_EvcashoutConfig_TableSpecInfo_UpperThresholdText,
                         Description = roomProperties.evChopAllowed
                             ? $"{TableDataManager.GetUpperThresholdPotEVChopBB()}BB"
                             : string.Empty
                     }),
 
                 NoLimp = CreateFeatureSpecification(
-                    AppStringKey.KEY_TABLE_SPEC_NO_LIMP_FEATURE,
+                    AppStringKey.AppStaticConfig_NoLimpConfig_TableSpecInfo_FeatureName,
                     roomProperties.isNoLimp ?? default,
-                    AppStringKey.KEY_TABLE_SPEC_NO_LIMP_DESCRIPTION),
+                    AppStringKey.AppStaticConfig_NoLimpConfig_TableSpecInfo_DescriptionText),
 
                 KPoker = CreateFeatureSpecification(
-                    AppStringKey.KEY_CASHGAME_KPOKER,
+                    AppStringKey.AppStaticConfig_KPokerConfig_TableSpecInfo_FeatureName,
                     roomProperties.isKPoker ?? TableDataManager.IsKPoker,
-                    AppStringKey.KEY_TABLE_SPEC_KPOKER_DESCRIPTION),
+                    AppStringKey.AppStaticConfig_KPokerConfig_TableSpecInfo_DescriptionText),
 
                 DynamicRakeBattleCap = CreateFeatureSpecification(
-                    AppStringKey.KEY_TABLE_SPEC_DYNAMIC_RAKE_BATTLE_CAP,
+                    AppStringKey.TableSpecs_BattleCap_FeatureName,
                     dynamicRakeBattleCapEnabled,
-                    AppStringKey.KEY_TABLE_SPEC_DYNAMIC_RAKE_BATTLE_CAP_DESC),
+                    AppStringKey.TableSpecs_BattleCap_DescriptionText),
 
                 MinVPIP = CreateFeatureSpecification(
-                    AppStringKey.KEY_TABLESPECMINVPIP,
+                    AppStringKey.AppStaticConfig_MinVPIPConfig_TableSpecInfo_FeatureName,
                     roomProperties != null &&
                     roomProperties.isSessionMinVPIPEnabledWithBanInterval is true,
-                    AppStringKey.KEY_TABLESPECMINVPIPDESC,
+                    AppStringKey.AppStaticConfig_MinVPIPConfig_TableSpecInfo_DescriptionText,
                     new SpecsTopPartLayout
                     {
-                        Title = AppStringKey.KEY_TABLESPECMINVPIPTITLERESTRICTED,
+                        Title = AppStringKey.AppStaticConfig_MinVPIPConfig_TableSpecInfo_SessionRuleTitle,
                         Description =
                             SpecsDescription.Localised(
-                                AppStringKey.KEY_TABLESPECMINVPIPVALUERESTRICTED,
+                                AppStringKey.AppStaticConfig_MinVPIPConfig_TableSpecInfo_SessionDescriptionText,
                                 string.Format("{0}%", roomProperties.sessionVPIPPercentage ?? 0),
                                 roomProperties.sessionVPIPHandCountThreshold ?? 0)
                     },
                     new SpecsTopPartLayout
                     {
-                        Title = AppStringKey.KEY_TABLESPECMINVPIPTITLEUNRESTRICTED,
-                        Description = AppStringKey.KEY_TABLESPECMINVPIPVALUEUNRESTRICTED
+                        Title = AppStringKey.AppStaticConfig_MinVPIPConfig_TableSpecInfo_ConsequenceTitle,
+                        Description = AppStringKey.AppStaticConfig_MinVPIPConfig_TableSpecInfo_ConsequenceDescriptionText
                     })
             };
 
@@ -313,12 +309,12 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
             TableDataManager.IsSplashThePotEnabled = state;
 
             var specsInfo = CreateFeatureSpecification(
-                AppStringKey.KEY_WAIT_TIME_TABLE_SETTINGS_SPLASH,
+                AppStringKey.AppStaticConfig_SplashThePotConfig_TableSpecInfo_FeatureName,
                 state,
-                AppStringKey.KEY_SPLASH_THE_POT_DESC,
+                AppStringKey.AppStaticConfig_SplashThePotConfig_TableSpecInfo_DescriptionText,
                 new SpecsTopPartLayout
                 {
-                    Title = AppStringKey.KEY_SPLASH_THE_POT_WAIT_FOR_BIG_PERCENT,
+                    Title = AppStringKey.AppStaticConfig_SplashThePotConfig_TableSpecInfo_SharedSplashText,
                     Description = state ? $"{TableDataManager.SplashSharedBonusPercentage} %" : string.Empty
                 }
             );
@@ -366,7 +362,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
             if (chatSettings.muteAllChats && !isSelfMessage) return;
 
             OverlayAccess.Use<ChatPanelComponent>(
-                UIOverlayName.ChatUIPanel,
+                UIOverlayName.ChatPanel,
                 panel => panel.WriteMessageToPanel(chatBean));
 
             if (chatBean.chatBubble && !chatSettings.hideChatBubbles)

@@ -1,7 +1,4 @@
 using _PROJECT_NEW.Components.Player_Component;
-using _PROJECT_NEW.Components.TableComponents.HUD;
-using _PROJECT_NEW.Components.TournamentComponents;
-using _PROJECT_NEW.Components.UIBonusButtonComponent;
 using _PROJECT_NEW.Scripts.Composition;
 using _PROJECT_NEW.Scripts.LobbyUtils;
 using _PROJECT_NEW.Scripts.UnityUtils;
@@ -10,6 +7,7 @@ using NorneVel.TableEvents.Model;
 using NorneVel.TableEvents.Utils;
 using UnityEngine;
 using VGExtension;
+using TournamentComponents;
 
 namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
 {
@@ -145,7 +143,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
             // is passed so the delay can follow the faster easing.
             var delay = HoleCardFaceCheck.GetVerifyDelaySeconds(
                 cardValues.Length,
-                GameUtils.GetEaseSpeedInPerformanceMode() > 0,
+                GameUtils.GetEaseSpeedInPerformanceMode(1f) > 0,
                 AnimConstants.NextCardStagger,
                 AnimConstants.DealFlightDuration,
                 AnimConstants.CardShowDownFlipSpeed);

@@ -19,10 +19,10 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
             AppLevelEvents.OnTableMessage?.Invoke(messageBean);
             switch (messageBean.messageID)
             {
-                case GameMessages.MAINTENANCE:
+                case GameMessages.ServerMaintenance:
                     NotificationHandler.ShowNotification(messageBean.message, GenericNotificationComponent.NotificationType.Maintenance, 5f, "Server Maintenance");
                     break;
-                case GameMessages.EV_PLAYERS_LIST:
+                case GameMessages.EvChop:
                     GenericMonoSingleton<ScriptReferenceManager>.Instance.EVCashoutComponent.ShowToastMessageForEVDecision(messageBean);
                     break;
                 case GameMessages.OFFLOAD_SUCCESS:
@@ -49,7 +49,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
                 // whole bean.
                 case GameMessages.INDIVIDUAL_INSTANT_RUNOUT:
                 case GameMessages.RIT_LEADERBOARD_WINNER:
-                case GameMessages.RUN_IT_TWICE:
+                case GameMessages.InteractiveRit:
                 case GameMessages.RIT_LEADERBOARD_INFO:
                 case GameMessages.FTUE_CHIPS_CLAIMED_POPUP:
                     GenericMonoSingleton<ScriptReferenceManager>.Instance.InteractiveRITUI.ToggleInfoToast(messageBean);

@@ -63,7 +63,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
         /// </summary>
         public void HandleSitOut(SitOutBean sitOutBean)
         {
-            if (sitOutBean.msgId == SitOutType.SEAT_BACK_ACK)
+            if (sitOutBean.msgId == SitOutType.AutoSitOut)
             {
                 GameState.IsCurrentPlayerAutoSitOut = true;
                 playerButtonsController.ToggleJoinNowPanel(true);

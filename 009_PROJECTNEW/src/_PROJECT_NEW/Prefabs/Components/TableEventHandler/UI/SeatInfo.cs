@@ -9,7 +9,6 @@ using _PROJECT_NEW.Components;
 using _PROJECT_NEW.Components.Player_Component;
 using _PROJECT_NEW.Scripts;
 using _PROJECT_NEW.Scripts.Composition;
-using _PROJECT_NEW.Services.ABTesting;
 using _PROJECT_NEW.Scripts.State.AppStaticConfig;
 using _PROJECT_NEW.Scripts.UnityUtils;
 
@@ -223,7 +222,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
                 var playerComponent = GetPlayerBySeatId(user.seatId);
                 if (playerComponent != null)
                 {
-                    playerComponent.ToggleActivePlayerHolder(Vector3.one);
+                    playerComponent.ToggleActivePlayerHolder(Vector3.one, AnimConstants.easeInSpeed);
                 }
             }
         }

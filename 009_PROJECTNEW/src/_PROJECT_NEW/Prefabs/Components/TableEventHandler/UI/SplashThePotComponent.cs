@@ -4,7 +4,6 @@ using _PROJECT_NEW.Scripts;
 using _PROJECT_NEW.Scripts.Composition;
 using _PROJECT_NEW.Scripts.LobbyUtils;
 using _PROJECT_NEW.Scripts.LobbyUtils.Models;
-using PBClient.TableHandling.TableComponents.Popups.PopupHandler;
 using NorneVel.TableEvents.Model;
 using UnityEngine;
 using VGExtension;

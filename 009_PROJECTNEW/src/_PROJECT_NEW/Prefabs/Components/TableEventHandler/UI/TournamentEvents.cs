@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using _PROJECT_NEW.Components.Player_Component;
-using _PROJECT_NEW.Prefabs.Components.Player_Component;
 using _PROJECT_NEW.Scripts.LobbyUtils;
 using _PROJECT_NEW.Scripts.LobbyUtils.Models;
 using _PROJECT_NEW.Overlays;
@@ -12,7 +11,6 @@ using CustomTitlebar;
 using DG.Tweening;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using PBClient.NamedPipes;
 using NorneVel;
 using NorneVel.TableEvents.Constants;
 using NorneVel.TableEvents.Enums;
@@ -22,7 +20,7 @@ using SyteNia;
 using UnityEngine;
 using Utils;
 using VGExtension;
-using static _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI.TournamentComponents.TournamentMessageData;
+using static TournamentComponents.TournamentMessageData;
 
 namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
 {
@@ -82,15 +80,15 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
             var message = nameCount switch
             {
                 1 => LanguageModule.GetTranslatedValue(
-                    AppStringKey.key_special_bounty_triggered, "", winnerNames[0], formattedAmount),
+                    AppStringKey.TournamentMiniLobbyNotification_WonGoldenBounty_SinglePlayer, "", winnerNames[0], formattedAmount),
                 2 => LanguageModule.GetTranslatedValue(
-                    AppStringKey.key_special_bounty_triggered_two, "", winnerNames[0], winnerNames[1],
+                    AppStringKey.TournamentMiniLobbyNotification_WonGoldenBounty_TwoPlayerPlayer, "", winnerNames[0], winnerNames[1],
                     formattedAmount),
                 _ => LanguageModule.GetTranslatedValue(
-                    AppStringKey.key_special_bounty_triggered_multiple, "", nameCount, formattedAmount)
+                    AppStringKey.TournamentMiniLobbyNotification_WonGoldenBounty_MultiPlayerPlayer, "", nameCount, formattedAmount)
             };
             notificationComponent.ShowNotification(TournamentComponents.NotificationType.SpecialBountyAlert, message,
-                seconds: 3f);
+                duration: 3f);
         }
 
         public void GameReady(GameReadyBean gameReadyBean)
@@ -99,7 +97,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
 
         public void UpdateBlinds(UpdateBlindsBean updateBlindsBean)
         {
-            Scoped.Get<SoundComponent>().PlayAudioClip(SoundType.BlindsUp, ignoreSilentMode: true);
+            Scoped.Get<SoundComponent>().PlayAudioClip(SoundType.BlindsUp, isTableEvent: true);
 
             TableDataManager.GameBigBlind = updateBlindsBean.bigBlind;
             TableDataManager.GameSmallBlind = updateBlindsBean.smallBlind;
@@ -129,7 +127,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
                 var messagePopup = string.Empty;
                 if (updateBlindsBean.isRebuyLastlevel)
                 {
-                    messagePopup = LanguageModule.GetTranslatedValue(AppStringKey.key_blinds_up_rebuy_next_blind);
+                    messagePopup = LanguageModule.GetTranslatedValue(AppStringKey.TournamentConstant_RebuyLastLevelMessage);
                 }
 
                 // The multi-day last-level text replaces the rebuy text, unless that multi-day
@@ -140,8 +138,8 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
                     // Uses the configured key when the game table config exists, and the built-in
                     // key if that lookup is missing or returns null.
                     messagePopup = (gameTable != null
-                        ? LanguageModule.GetTranslatedValue(gameTable.MultiDayLastLevel.GetInAppStaticFormat(AppStringKey.key_blinds_up_mtt_next_blind))
-                        : null) ?? LanguageModule.GetTranslatedValue(AppStringKey.key_blinds_up_mtt_next_blind);
+                        ? LanguageModule.GetTranslatedValue(gameTable.MultiDayLastLevel.GetInAppStaticFormat(AppStringKey.TournamentConstant_MultiDayFinalLevelMessage))
+                        : null) ?? LanguageModule.GetTranslatedValue(AppStringKey.TournamentConstant_MultiDayFinalLevelMessage);
                 }
 
 
@@ -247,7 +245,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
                 // bubble.
                 var popupType = handForHandBean.isHandForHandFinalTable && !handForHandBean.multiDayQualifierBubble
                     ? TournamentComponents.TournamentPopupType.HandForHandFinalTable
-                    : TournamentComponents.TournamentPopupType.HandForHandGamePaused;
+                    : TournamentComponents.TournamentPopupType.HandForHand;
                 var summaryKeyTreatement = AppStringKey.key_table_pause_msg_hand_for_hand;
 
                 TournamentComponents.TournamentGenericPopup.Instance.ShowPopup(popupType, summaryKeyTreatement);
@@ -279,16 +277,16 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
                         if (TableDataManager.ParentTourneyDetails == null)
                         {
                             TournamentComponents.TournamentGenericPopup.Instance.ShowPopup(
-                                TournamentComponents.TournamentPopupType.Finished, AppStringKey.key_multiday_table_closed, null, -1f);
+                                TournamentComponents.TournamentPopupType.Finished, AppStringKey.TournamentConstant_QualifierCompleted, null, -1f);
                             Scoped.Get<EventResponseHandler>().ClearTable(TournamentComponents.TableClosedType.TournamentQualified); // For backward compatibility
                         }
                         else
                         {
                             
-                            string prefix = LanguageModule.GetTranslatedValue(AppStringKey.key_multiday_table_closed_with_parent_info) ;
+                            string prefix = LanguageModule.GetTranslatedValue(AppStringKey.TournamentConstant_WillResumeOn) ;
                             var message = $"{TableDataManager.ParentTourneyDetails.tournamentName} {prefix} {GameUtils.ConvertTimestampToLocalTime(TableDataManager.ParentTourneyDetails.startTime.ToString())}";
                             TournamentComponents.TournamentGenericPopup.Instance.ShowPopup(
-                                TournamentComponents.TournamentPopupType.Finished, AppStringKey.key_multiday_table_closed, message, -1f);
+                                TournamentComponents.TournamentPopupType.Finished, AppStringKey.TournamentConstant_QualifierCompleted, message, -1f);
                             Scoped.Get<EventResponseHandler>().ClearTable(TournamentComponents.TableClosedType.TournamentQualified); // For backward compatibility   
                         }
                     }
@@ -352,7 +350,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
                         if (!isMBEnabled && isItmLottieFeatureEnabledLocal && !GameState.IsRankPopupActive)
                         {
                             bubbleLottieComponent.StopLottie();
-                            itmLottieComponent.ShowLottie();
+                            itmLottieComponent.ShowLottie(true);
                         }
                         else
                         {
@@ -360,17 +358,17 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
                             // used; otherwise a known localisation id wins over the raw server
                             // text.
                             var message = TableDataManager.IsMysteryBountyShowYouAreInITMEnabled()
-                                ? LanguageModule.GetTranslatedValue(AppStringKey.key_you_are_in_itm)
+                                ? LanguageModule.GetTranslatedValue(AppStringKey.TournamentMiniLobbyNotification_InTheMoneyGoldenBounty)
                                 : (tournamentMessageBean.locId is { } locId && GameEngineLocalizationSupport.TournamentTableMessage.TryGetValue(locId, out var keypress)
                                     ? LanguageModule.GetTranslatedValue(keypress)
                                     : tournamentMessageBean.message);
                             notificationComponent.ShowNotification(TournamentComponents.NotificationType.InTheMoney, message);
-                            Scoped.Get<SoundComponent>().PlayAudioClip(SoundType.UserRewardAchievementSound, ignoreSilentMode: true);
+                            Scoped.Get<SoundComponent>().PlayAudioClip(SoundType.UserRewardAchievementSound, isTableEvent: true);
                         }
                     }
                     // The stage advances to ITM on every table, multi-day qualifiers included,
                     // even though they show no ITM message.
-                    AdvanceTournamentStage(TournamentStages.ITMAchieved);
+                    AdvanceTournamentStage(TournamentStages.IN_THE_MONEY);
                     break;
                 }
                 case TourneyGameMessages.congratulationTicket:
@@ -379,7 +377,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
                     if (string.IsNullOrEmpty(tournamentMessageBean.message))
                     {
                         TournamentComponents.TournamentGenericPopup.Instance.ShowPopup(
-                            TournamentComponents.TournamentPopupType.TournamentCancelled, AppStringKey.key_tournament_cancelled);
+                            TournamentComponents.TournamentPopupType.TournamentCancelled, AppStringKey.TournamentConstant_TournamentCancelledMessgae);
                     }
                     else
                     {
@@ -425,14 +423,14 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
                     break;
                 case TourneyGameMessages.starPlayerRegistration:
                 {
-                    string msg = LanguageModule.GetTranslatedValue(AppStringKey.key_someone_registered);
+                    string msg = LanguageModule.GetTranslatedValue(AppStringKey.TournamentMiniLobbyNotification_JoinedTournament);
                     notificationComponent.ShowNotification(TournamentComponents.NotificationType.StarPlayerRegistration,
                         "<gradient>" + tournamentMessageBean.userName + "</gradient> " + msg);
 
                     break;
                 }
                 case TourneyGameMessages.tournamentPaused:
-                    TournamentComponents.TournamentGenericPopup.Instance.ShowPopup(TournamentComponents.TournamentPopupType.TournamentPaused, AppStringKey.key_tournament_paused);
+                    TournamentComponents.TournamentGenericPopup.Instance.ShowPopup(TournamentComponents.TournamentPopupType.TournamentPaused, AppStringKey.TournamentConstant_TournamentPausedMessage);
                     break;
                 case TourneyGameMessages.tournamentResumed:
                     break;
@@ -440,7 +438,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
                 case TourneyGameMessages.forHandTable:
                      TournamentComponents.TournamentGenericPopup.Instance.ShowPopup(
                     TournamentComponents.TournamentPopupType.HandForHand,
-                    AppStringKey.key_hand_for_hand_in_progress, null, -1f);
+                    AppStringKey.TournamentConstant_HandForHand, null, -1f);
                         break;   
                 case TourneyGameMessages.tournamentBreakScheduled:
                 {
@@ -463,12 +461,12 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
                     // A resume location means the admin scheduled the break, and the location goes
                     // into the message as given.
                     if (!string.IsNullOrEmpty(tableData.ResumeLocation) ){ // scheduled breaks message need to be here , send by admin
-                        var adminStaticMsg = LanguageModule.GetTranslatedValue(AppStringKey.key_tourney_pause_at);
+                        var adminStaticMsg = LanguageModule.GetTranslatedValue(AppStringKey.TournamentConstant_TournamentPaused);
                         var messg = $"{adminStaticMsg} {time}";
                         messg = messg + $" in {tableData.ResumeLocation}.";
                         TournamentComponents.TournamentGenericPopup.Instance.ShowPopup(TournamentComponents.TournamentPopupType.TournamentPaused, messg, seconds: -1);
                     }else{ // else it's scheduled by the user itself 
-                        TournamentComponents.TournamentGenericPopup.Instance.ShowPopup(TournamentComponents.TournamentPopupType.TournamentPaused, AppStringKey.key_tournament_will_pause_at, string.Empty, seconds: -1, format: time);
+                        TournamentComponents.TournamentGenericPopup.Instance.ShowPopup(TournamentComponents.TournamentPopupType.TournamentPaused, AppStringKey.TournamentConstant_TournamentPausedWithTime, string.Empty, seconds: -1, args: time);
                     }
                     // Marks the pause notice as shown so HidePauseTournamentMessage clears it when
                     // the break begins.
@@ -484,7 +482,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
                         break;
 
                     bool isBlindRollback = tournamentMessageBean.blindRollback == true;
-                    var messageKey = isBlindRollback ? AppStringKey.key_blind_rolledBack : AppStringKey.key_blind_rolledForward;
+                    var messageKey = isBlindRollback ? AppStringKey.TournamentConstant_BlindRollBackMessage : AppStringKey.TournamentConstant_BlindForwardMessage;
                     var popupType = isBlindRollback ? TournamentComponents.TournamentPopupType.BlindRollBack : TournamentComponents.TournamentPopupType.BlindForward;
 
                     // Shown with no timeout, along with the average stack in big blinds.
@@ -492,10 +490,10 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
                     break;
                 }
                 case TourneyGameMessages.acceptedPlayerRegisteredToThisTable:
-                    AdvanceTournamentStage(TournamentStages.PlayersListened);
+                    AdvanceTournamentStage(TournamentStages.TOUR_START);
                     break;
                 case TourneyGameMessages.ongoingPlayerRegisteredToThisTable:
-                    AdvanceTournamentStage(TournamentStages.PlayersOngoing);
+                    AdvanceTournamentStage(TournamentStages.LATE_REG_FINISHED);
                     break;
                 case TourneyGameMessages.finalTableBreak:
                 {
@@ -504,7 +502,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
                     bool isLottieEnabledLocal = isLottieEnabled ?? default;
                     // With the final-table lottie enabled the felt is not changed here; the break
                     // handler loads the final-table theme after a delay instead.
-                    AdvanceTournamentStage(TournamentStages.FinalTableBreak, !isLottieEnabledLocal);
+                    AdvanceTournamentStage(TournamentStages.FINAL_TABLE, !isLottieEnabledLocal);
                     break;
                 }
                 case TourneyGameMessages.bubbleLottiePlay:
@@ -515,7 +513,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
                     // off when the config value is missing.
                     if (!isBubbleLottieFeatureEnabled.GetValueOrDefault() || itmLottieComponent.IsPlaying) break;
                     UnityLogger.Instance.Log($"TournamentEvents: Bubble lottie play triggered from case : {tournamentMessageBean.messageID.ToString()}");
-                    bubbleLottieComponent.ShowLottie();
+                    bubbleLottieComponent.ShowLottie(true);
                     break;
                 }
                 case TourneyGameMessages.itmLottieHide:
@@ -625,7 +623,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
 
         private void SetRankForTicket(TournamentMessageBean tournamentMessageBean, bool isTopRank)
         {
-            tournamentRankManager.SetInTheMoneyRank(tournamentMessageBean, isTickets: true);
+            tournamentRankManager.SetInTheMoneyRank(tournamentMessageBean, isTicket: true);
         }
 
         private void SetMultiDay(TournamentMessageBean tournamentMessageBean, bool isTopRank)
@@ -720,7 +718,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
                     playersComponent.CurrentDealer .ShowDealerIcon(playersComponent.playersCount);
                     break;
                 case "BEFORE_START":
-                    TournamentComponents.TournamentGenericPopup.Instance.ShowPopup(TournamentComponents.TournamentPopupType.PreBreak, AppStringKey.key_pre_tournament_break);
+                    TournamentComponents.TournamentGenericPopup.Instance.ShowPopup(TournamentComponents.TournamentPopupType.PreBreak, AppStringKey.TournamentConstant_PreBreakMessage);
                     break;
                 default:
                     TournamentComponents.TournamentGenericPopup.Instance.HidePopup(TournamentComponents.TournamentPopupType.Default);
@@ -808,7 +806,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
                             player.SetStatus("WaitingForReBuy");
                         }
                         // The top-up popup is shown again for every other pending seat.
-                        TournamentComponents.TournamentGenericPopup.Instance.ShowPopup(TournamentComponents.TournamentPopupType.Rebuy, AppStringKey.key_other_player_top_up);
+                        TournamentComponents.TournamentGenericPopup.Instance.ShowPopup(TournamentComponents.TournamentPopupType.Rebuy, AppStringKey.TournamentConstant_TournamentRebuyMessgae);
                     }
                 }
             }
@@ -831,11 +829,11 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
             if (reBuyBean.message.Contains("Success"))
             {
                 LobbyTrackEventManager.ReBuySuccessful(new AutoRebuyGAParam(TableDataManager.TourneyEntryFee, TableDataManager.GameName, TableDataManager.ListType));
-                NotificationHandler.ShowNotification(LanguageModule.GetTranslatedValue(AppStringKey.key_rebuy_successful), GenericNotificationComponent.NotificationType.Success);
+                NotificationHandler.ShowNotification(LanguageModule.GetTranslatedValue(AppStringKey.TournamentConstant_RebuySuccess), GenericNotificationComponent.NotificationType.Success);
             }
             else if (reBuyBean.message.Contains("Fail"))
             {
-                NotificationHandler.ShowNotification(LanguageModule.GetTranslatedValue(AppStringKey.key_auto_rebuy_failed), GenericNotificationComponent.NotificationType.Error);
+                NotificationHandler.ShowNotification(LanguageModule.GetTranslatedValue(AppStringKey.TournamentConstant_RebuyFailed), GenericNotificationComponent.NotificationType.Error);
             }
         }
 
@@ -866,7 +864,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
                 if (!TableDataManager.IsTournamentFinalTable)
                 {
                     TableDataManager.IsTournamentFinalTable =
-                        (preHandStartInfoBean.tournamentCurrentStage == TournamentStages.FinalTableBreak);
+                        (preHandStartInfoBean.tournamentCurrentStage == TournamentStages.FINAL_TABLE);
                 }
 
                 if (preHandStartInfoBean.tournamentCurrentStage != null)
@@ -899,7 +897,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
         {
             if (TableDataManager.TourneyThemeProperties != null && TableDataManager.TourneyThemeProperties.Stage != null)
             {
-                TableDataManager.TourneyThemeProperties.Stage.TryGetValue(TournamentStages.FinalTableBreak,
+                TableDataManager.TourneyThemeProperties.Stage.TryGetValue(TournamentStages.FINAL_TABLE,
                     out int currentTournamentStage);
                 TableDataManager.CurrentTournamentStage = currentTournamentStage;
                 ThemeComponent.LoadTableTheme();

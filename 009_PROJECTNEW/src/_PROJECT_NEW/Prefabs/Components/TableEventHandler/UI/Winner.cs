@@ -8,15 +8,9 @@ using UnityEngine.Serialization;
 using Utils;
 using VGExtension;
 using _PROJECT_NEW.Components.Player_Component;
-using _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI.RIT.InteractiveRIT;
-using _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI.RIT.RITIcon;
-using _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI.Winner_Component.Extra_Stuff;
-using _PROJECT_NEW.Scripts.AnalyticsAndTracking.LobbyAnalytics;
 using _PROJECT_NEW.Scripts.Composition;
 using _PROJECT_NEW.Scripts.LobbyUtils;
 using _PROJECT_NEW.Scripts.State;
-using _PROJECT_NEW.Scripts.TableUtils.TableSizeUtils;
-using _PROJECT_NEW.Scripts.Utils;
 using NorneVel.Utils;
 
 namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI

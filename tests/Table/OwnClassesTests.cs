@@ -1,0 +1,132 @@
+extern alias TableClient;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+using ChatUnreadIndicator = TableClient::ChatUnreadIndicator;
+using RiverCardSqueezeComp = TableClient::RiverCardSqueezeComp;
+
+namespace Tests.Table
+{
+    /// <summary>
+    /// Rules of the table's own components that a player's job rests on: the unread mark of
+    /// spectator chat (receive chat) and the river card peel (card squeeze).
+    /// </summary>
+    public class OwnClassesTests
+    {
+        [Fact]
+        public void SpectatorChatIsMarkedUnreadOnlyWhileTheChatWindowIsNotViewed()
+        {
+            var badge = new GameObject("badge");
+            var host = new GameObject("chatButton");
+            host.SetActive(false);
+            var indicator = host.AddComponent<ChatUnreadIndicator>();
+            typeof(ChatUnreadIndicator).GetField("unreadBadge", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(indicator, badge);
+            host.SetActive(true);
+
+            try
+            {
+                Assert.False(badge.activeSelf);
+                indicator.OnSpectatorChatReceived();
+                Assert.True(badge.activeSelf);
+
+                // Opening the window clears the mark, and chat read as it arrives sets none.
+                indicator.SetChatWindowViewing(true);
+                Assert.False(badge.activeSelf);
+                indicator.OnSpectatorChatReceived();
+                Assert.False(badge.activeSelf);
+
+                indicator.SetChatWindowViewing(false);
+                indicator.OnSpectatorChatReceived();
+                Assert.True(badge.activeSelf);
+            }
+            finally
+            {
+                Object.Destroy(host);
+                Object.Destroy(badge);
+                EngineLoop.RunFrames(1);
+            }
+        }
+
+        [Fact]
+        public void RiverCardOpensPastTheRevealThresholdAndSettlesBackShortOfIt()
+        {
+            // A 400 x 400 panel at the screen origin: the card spans x -90..90 and y -126..126.
+            var panelObject = new GameObject("panel", typeof(RectTransform));
+            var panel = (RectTransform)panelObject.transform;
+            panel.sizeDelta = new Vector2(400f, 400f);
+            var rig = new GameObject("rig").AddComponent<RiverCardSqueezeComp>();
+            rig.ConfigureHost(null, panel);
+            int revealed = 0, released = 0;
+            rig.OnFullyRevealed.AddListener(() => revealed++);
+            rig.OnPeekReleased.AddListener(() => released++);
+
+            try
+            {
+                // Only a press near a side grabs the card.
+                Assert.False(rig.TryBeginPeek(new Vector2(0f, 0f)));
+                Assert.False(rig.TryBeginPeek(new Vector2(150f, 0f)));
+
+                // Peeled from the left edge to the middle (0.44 of the card) and let go: it lies flat again.
+                Assert.True(rig.TryBeginPeek(new Vector2(-80f, 0f)));
+                rig.UpdatePeek(new Vector2(0f, 0f));
+                Assert.InRange(rig.PeekNormalized, 0.4f, 0.5f);
+                rig.EndPeek();
+                EngineLoop.RunFrames(30);
+                Assert.Equal(0f, rig.PeekNormalized);
+                Assert.Equal((1, 0), (released, revealed));
+
+                // Peeled past the 0.6 threshold: the release finishes the peel on its own, once.
+                Assert.True(rig.TryBeginPeek(new Vector2(-80f, 0f)));
+                rig.UpdatePeek(new Vector2(60f, 0f));
+                rig.EndPeek();
+                Assert.True(rig.IsAutoCompleting);
+                Assert.False(rig.TryBeginPeek(new Vector2(-80f, 0f)));
+                Assert.True(EngineLoop.RunUntil(() => rig.IsFullyRevealed, 60));
+                Assert.Equal((2, 1), (released, revealed));
+
+                // Scrubbing the revealed card back for a look leaves it revealed.
+                Assert.True(rig.TryBeginPeek(new Vector2(-80f, 0f)));
+                Assert.True(rig.IsReviewScrubbing);
+                rig.UpdatePeek(new Vector2(10f, 0f));
+                Assert.True(rig.PeekNormalized < 1f);
+                rig.EndPeek();
+                EngineLoop.RunFrames(30);
+                Assert.Equal(1f, rig.PeekNormalized);
+                Assert.Equal((2, 1), (released, revealed));
+            }
+            finally
+            {
+                Object.Destroy(rig.gameObject);
+                Object.Destroy(panelObject);
+                EngineLoop.RunFrames(1);
+            }
+        }
+
+        [Fact]
+        public void OpenButtonAndTimeoutRevealTheRiverWithoutADrag()
+        {
+            var rig = new GameObject("rig").AddComponent<RiverCardSqueezeComp>();
+            int started = 0, revealed = 0;
+            rig.OnAutoRevealStarted.AddListener(() => started++);
+            rig.OnFullyRevealed.AddListener(() => revealed++);
+
+            try
+            {
+                // A timeout gives no time: the card opens at once.
+                rig.BeginAutoReveal(RiverCardSqueezeComp.PeekAnchor.Left, 0f);
+                Assert.True(rig.IsFullyRevealed);
+                Assert.Equal(180f, rig.CurrentBendAngle);
+
+                // A second reveal of an open card starts nothing.
+                rig.BeginAutoReveal(RiverCardSqueezeComp.PeekAnchor.Left, 1.5f);
+                Assert.Equal((1, 1), (started, revealed));
+            }
+            finally
+            {
+                Object.Destroy(rig.gameObject);
+                EngineLoop.RunFrames(1);
+            }
+        }
+    }
+}
