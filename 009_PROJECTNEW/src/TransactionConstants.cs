@@ -32,7 +32,7 @@ public class TransactionConstants
         public const AppStringKey Error5008 = AppStringKey.GameEngine_GameReserveSeat5008;
         public const AppStringKey Error_InviteCodeRequired = AppStringKey.TransactionComponent_InvitecodeRequiredError;
         public const AppStringKey Error6012 = AppStringKey.TransactionComponent_InvitecodeError_6012;
-        public const AppStringKey Error6011 = AppStringKey.Error6011;
+        public static readonly AppStringKey Error6011 = AppStringKey.Error6011;
         public const AppStringKey Error6013 = AppStringKey.TransactionComponent_InvitecodeRequiredError;
 
     }

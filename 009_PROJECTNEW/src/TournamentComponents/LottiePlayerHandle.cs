@@ -2,7 +2,6 @@ using System;
 using _PROJECT_NEW.Scripts.UnityUtils;
 using Sentry.Unity;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.Events;
 using static TournamentComponents.MysteryBountyLottieComponent;
 

@@ -46,6 +46,7 @@ namespace DG.Tweening
 
         /// <summary>Kills the tweens whose target is this component; returns how many.</summary>
         public static int DOKill(this Component target, bool complete = false) => DOTween.Kill(target, complete);
+        public static bool IsTweening(this Component target, bool alsoCheckIfIsPlaying = false) => DOTween.IsTweening(target, alsoCheckIfIsPlaying);
 
         private static TweenerCore<Vector3, Vector3, VectorOptions> LocalMove(Transform target, Vector3 endValue, float duration, int axis, bool snapping) =>
             DOTween.Create(() => target.localPosition, v => target.localPosition = v, endValue, duration, PluginSet.Vector3, new VectorOptions { axis = axis, snapping = snapping }, target);

@@ -139,6 +139,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public Material[] materials { get; set; } = new Material[0];
+        public Bounds bounds { get; set; }
     }
 
     public class MeshRenderer : Renderer { }
