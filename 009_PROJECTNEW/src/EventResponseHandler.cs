@@ -789,7 +789,7 @@ public class EventResponseHandler : GenericMonoSingleton<EventResponseHandler>, 
                 TableClosedPopup.TogglePopup(true);
                 break;
 
-            // Timeouts on an already-closed table have nothing to retry against.
+            // Connection-state codes on an already-closed table have nothing to retry against.
             case LoadingErrorCode.Disconnection:
             case LoadingErrorCode.PingReceived:
             case LoadingErrorCode.PingDropped:

@@ -12,6 +12,7 @@ namespace TableClientHost
         public static void Main(string[] args)
         {
             TableScene.Load();
+            Pointer.ListenOnStandardInput();
             EngineLoop.RunUntilQuit();
         }
     }

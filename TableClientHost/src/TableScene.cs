@@ -1,6 +1,8 @@
 using _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI;
 using _PROJECT_NEW.Scripts.Composition;
 using Kirurobo;
+using NorneVel.TableEvents.Enums;
+using NorneVel.TableEvents.Utils;
 using SkiaSharp.Unity;
 using TMPro;
 using UnityEngine;
@@ -57,7 +59,10 @@ namespace TableClientHost
                 ("loaderStatusText", SceneObjects.Text(loaderObject, "StatusText")),
                 ("LottiePlayerText", SceneObjects.Child(loaderObject, "LoadingText").AddComponent<SkottiePlayerV2>()));
 
-            PlayersComponent players = SceneObjects.Add<PlayersComponent>(SceneObjects.Child(table, "Players"));
+            GameObject spotLight = SceneObjects.Child(table, "SpotLightLayer");
+            spotLight.AddComponent<CanvasGroup>();
+            spotLight.AddComponent<Image>();
+            PlayersComponent players = Players(table, spotLight);
             PlayerButtonsController playerButtons = SceneObjects.Add<PlayerButtonsController>(SceneObjects.Child(table, "PlayerButtons"));
             TableComponentAnim tableAnim = SceneObjects.Add<TableComponentAnim>(SceneObjects.Child(table, "TableComponentAnim"));
             TableOptionsController tableOptions = SceneObjects.Add<TableOptionsController>(SceneObjects.Child(table, "TableOptions"));
@@ -65,11 +70,30 @@ namespace TableClientHost
                 ("nativeOverlayManager", SceneObjects.Add<NativeOverlayManager>(SceneObjects.Child(table, "NativeOverlayManager"))),
                 ("playerButtonsController", playerButtons),
                 ("playersComponent", players),
-                ("bankChipsComponent", SceneObjects.Add<BankChipsComponent>(SceneObjects.Child(table, "BankChips"))),
+                ("bankChipsComponent", BankChips(table)),
                 ("tableOptionsController", tableOptions),
                 ("loaderComponent", loader),
                 ("splashThePotComponent", SceneObjects.Add<SplashThePotComponent>(SceneObjects.Child(table, "SplashThePot"))),
                 ("tableComponentAnim", tableAnim));
+            // The table's event handlers and panels that table init reaches.
+            SceneObjects.Add<Game>(SceneObjects.Child(table, "Game"));
+            SceneObjects.Add<SeatInfo>(SceneObjects.Child(table, "SeatInfo"));
+            SceneObjects.Add<GameModal>(SceneObjects.Child(table, "GameModal"));
+            SceneObjects.Add<HoleCards>(SceneObjects.Child(table, "HoleCards"));
+            SceneObjects.Add<BoardCards>(SceneObjects.Child(table, "BoardCards"));
+            SceneObjects.Add<UserAction>(SceneObjects.Child(table, "UserAction"));
+            SceneObjects.Add<Chips>(SceneObjects.Child(table, "Chips"));
+            SceneObjects.Add<Messages>(SceneObjects.Child(table, "Messages"));
+            SceneObjects.Add<Winner>(SceneObjects.Child(table, "Winner"));
+            SceneObjects.Add<Emoji>(SceneObjects.Child(table, "Emoji"));
+            SceneObjects.Add<PlayerSeatingControl>(SceneObjects.Child(table, "PlayerSeatingControl"));
+            SceneObjects.Add<TournamentEvents>(SceneObjects.Child(table, "TournamentEvents"));
+            SceneObjects.Add<OffloadChipsComponent>(SceneObjects.Child(table, "OffloadChips"));
+            SceneObjects.Add<HudStatsView>(SceneObjects.Child(table, "HudStats"));
+            SceneObjects.Add<GameTableRulesComponent>(SceneObjects.Child(table, "GameTableRules"));
+            SceneObjects.Add<EmojiPanelComponent>(SceneObjects.Child(table, "EmojiPanel"));
+            SceneObjects.Add<HandHistoryMenu>(SceneObjects.Child(table, "HandHistoryMenu"));
+            SceneObjects.Add<TableMenuIcons>(SceneObjects.Child(table, "TableMenuIcons"));
             SceneObjects.Add<ScriptReferenceManager>(SceneObjects.Child(table, "ScriptReferenceManager"),
                 ("playersComponent", players),
                 ("playerButtonsController", playerButtons),
@@ -84,6 +108,51 @@ namespace TableClientHost
                 ("textStyleOverrides", SceneObjects.Asset<LocaleTextStyleOverridesConfig>(("overrides", new System.Collections.Generic.List<LocaleTextStyleOverridesConfig.LanguageOverrideEntry>()))));
 
             SceneObjects.ActivateRoots();
+        }
+
+        /// <summary>The seats: one layout per table size from 2 to 8 seats, and the seat prefab.</summary>
+        private static PlayersComponent Players(GameObject table, GameObject spotLight)
+        {
+            GameObject playersObject = SceneObjects.Child(table, "Players");
+            var seatHolders = new System.Collections.Generic.List<GameObject>();
+            for (int size = 2; size <= 8; size++)
+            {
+                GameObject layout = SceneObjects.Child(playersObject, "Seats" + size);
+                for (int seat = 0; seat < size; seat++) SceneObjects.Child(layout, "Seat" + seat);
+                seatHolders.Add(layout);
+            }
+            GameObject seatPrefab = SceneObjects.Prefab("Player");
+            SceneObjects.Add<_PROJECT_NEW.Components.Player_Component.PlayerComponent>(seatPrefab,
+                ("dealCardsComponent", DealtCards(seatPrefab)));
+            return SceneObjects.Add<PlayersComponent>(playersObject,
+                ("spotLightLayerTransform", spotLight.transform),
+                ("playersHolderGO", SceneObjects.Child(playersObject, "PlayersHolder")),
+                ("playerComponentPrefab", seatPrefab),
+                ("seatHolders", seatHolders));
+        }
+
+        /// <summary>A seat's hole cards: for each game, a holder with one card image per hole card.</summary>
+        private static DealCardsComponent DealtCards(GameObject seat)
+        {
+            var parents = new System.Collections.Generic.Dictionary<GameId, RectTransform>();
+            var cards = new System.Collections.Generic.Dictionary<GameId, System.Collections.Generic.List<Image>>();
+            GameObject holder = SceneObjects.Child(seat, "HoleCards");
+            foreach (GameId game in System.Enum.GetValues<GameId>())
+            {
+                GameObject gameCards = SceneObjects.Child(holder, game.ToString());
+                parents[game] = (RectTransform)gameCards.transform;
+                cards[game] = new System.Collections.Generic.List<Image>();
+                for (int i = 0; i < Cards.GetNumberOfCards((int)game); i++) cards[game].Add(SceneObjects.Child(gameCards, "Card" + i).AddComponent<Image>());
+            }
+            return SceneObjects.Part<DealCardsComponent>(seat, "DealCards", ("holeCardsForAllGameIds", cards), ("holeCardsParentForAllGameIds", parents));
+        }
+
+        private static BankChipsComponent BankChips(GameObject table)
+        {
+            GameObject bankChips = SceneObjects.Child(table, "BankChips");
+            GameObject totalPot = SceneObjects.Child(bankChips, "TotalPot");
+            totalPot.AddComponent<HorizontalLayoutGroup>();
+            return SceneObjects.Add<BankChipsComponent>(bankChips, ("totalPotAmount", SceneObjects.Text(totalPot, "TotalPotAmount")));
         }
     }
 }

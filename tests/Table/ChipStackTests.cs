@@ -1,12 +1,22 @@
+extern alias TableClient;
 using System.Linq;
+using System.Reflection;
 using Stacking;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
+using ChipComponent = TableClient::_PROJECT_NEW.Components.ChipsStack.Chip;
+using ChipPool = TableClient::_PROJECT_NEW.Components.ChipsStack.ChipPool;
+using ChipSpriteMapping = TableClient::ChipSpriteMapping;
+using StackingArea = TableClient::_PROJECT_NEW.Components.ChipsStack.StackingArea;
+using TableDataManager = TableClient::TableDataManager;
 
 namespace Tests.Table
 {
     /// <summary>
     /// The pot and bet chip stacks: StackingArea.UpdateStacks(amount, bigBlind) asks
-    /// ChipStackHelper.GetStacks(amount, bigBlind) with the default stack count and height (2 x 10).
+    /// ChipStackHelper.GetStacks(amount, bigBlind) with the default stack count and height (2 x 10)
+    /// and draws one pooled chip per chip, with the sprite of its denomination.
     /// </summary>
     public class ChipStackTests
     {
@@ -15,12 +25,43 @@ namespace Tests.Table
                 .Select(s => string.Join(" ", s.ChipsList.Select(c => $"{c.Denominator}x{c.Count}")))
                 .ToArray();
 
-        [Fact]
-        public void SampleAmountIsSplitLargestFirstOverTwoStacks()
-        {
-            var group = ChipStackHelper.GetStacks(7526, 10);
+        private static void SetField(object target, string name, object value) =>
+            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 
-            Assert.Equal(new[] { "5000x1 1000x2 100x3", "100x2 10x3" }, Describe(group));
+        [Fact]
+        public void StackingAreaDrawsTheSampleAmountLargestChipFirst()
+        {
+            TableDataManager.GameBigBlind = 10;
+
+            // The chip prefab and its pool, as the table scene holds them.
+            var chipPrefab = new GameObject("Chip", typeof(RectTransform));
+            SetField(chipPrefab.AddComponent<ChipComponent>(), "chipImage", chipPrefab.AddComponent<Image>());
+            new GameObject("ChipPool").AddComponent<ChipPool>().chipUIPrefab = chipPrefab;
+
+            // Classic chip sprites, one per denomination in big blinds, named after the chip value at a big blind of 10.
+            var mapping = ScriptableObject.CreateInstance<ChipSpriteMapping>();
+            mapping.denominationSpritesClassic = new[] { 1.0, 5.0, 10.0, 100.0, 500.0 }
+                .Select(bb =>
+                {
+                    var sprite = Sprite.Create(new Texture2D(1, 1, TextureFormat.RGBA32, false), new Rect(0, 0, 1, 1), Vector2.zero);
+                    sprite.name = (bb * 10).ToString();
+                    return new ChipSpriteMapping.DenominationSprite { Denomination = bb, ChipSprite = sprite };
+                })
+                .ToArray();
+
+            var areaObject = new GameObject("StackingArea", typeof(RectTransform));
+            areaObject.SetActive(false);
+            var area = areaObject.AddComponent<StackingArea>();
+            area.stacksTransforms = new[] { new GameObject("Stack1").transform, new GameObject("Stack2").transform };
+            SetField(area, "chipSpriteData", mapping);
+            areaObject.SetActive(true);
+
+            area.UpdateStacks(7526, 10f);
+
+            string Chips(Transform stack) => string.Join(" ",
+                Enumerable.Range(0, stack.childCount).Select(i => stack.GetChild(i).GetComponent<Image>().sprite.name));
+            Assert.Equal("5000 1000 1000 100 100 100", Chips(area.stacksTransforms[0]));
+            Assert.Equal("100 100 10 10 10", Chips(area.stacksTransforms[1]));
         }
 
         [Theory]

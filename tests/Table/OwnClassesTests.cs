@@ -2,17 +2,26 @@ extern alias TableClient;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using CustomTitlebarNative;
+using TMPro;
+using BreakTimerPopup = TableClient::TournamentComponents.Bubble.BreakTimerPopup;
 using ChatUnreadIndicator = TableClient::ChatUnreadIndicator;
 using RiverCardSqueezeComp = TableClient::RiverCardSqueezeComp;
+using TitlebarHandler = TableClient::CustomTitlebar.TitlebarHandler;
+using WindowCloseConfirmation = TableClient::WindowCloseConfirmation;
 
 namespace Tests.Table
 {
     /// <summary>
     /// Rules of the table's own components that a player's job rests on: the unread mark of
-    /// spectator chat (receive chat) and the river card peel (card squeeze).
+    /// spectator chat (receive chat), the river card peel (card squeeze), the break countdown
+    /// (tournament breaks) and the native title bar (title and close).
     /// </summary>
     public class OwnClassesTests
     {
+        private static void SetField(object target, string name, object value) =>
+            target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
+
         [Fact]
         public void SpectatorChatIsMarkedUnreadOnlyWhileTheChatWindowIsNotViewed()
         {
@@ -20,8 +29,7 @@ namespace Tests.Table
             var host = new GameObject("chatButton");
             host.SetActive(false);
             var indicator = host.AddComponent<ChatUnreadIndicator>();
-            typeof(ChatUnreadIndicator).GetField("unreadBadge", BindingFlags.NonPublic | BindingFlags.Instance)
-                .SetValue(indicator, badge);
+            SetField(indicator, "unreadBadge", badge);
             host.SetActive(true);
 
             try
@@ -126,6 +134,76 @@ namespace Tests.Table
             {
                 Object.Destroy(rig.gameObject);
                 EngineLoop.RunFrames(1);
+            }
+        }
+
+        [Fact]
+        public void BreakCountdownShowsMinutesAndSecondsAndClosesAtZero()
+        {
+            var host = new GameObject("breakTimer");
+            host.SetActive(false);
+            var breakTimer = host.AddComponent<BreakTimerPopup>();
+            var popup = new GameObject("popup");
+            popup.SetActive(false);
+            var timeText = new GameObject("time").AddComponent<TextMeshProUGUI>();
+            SetField(breakTimer, "popup", popup);
+            SetField(breakTimer, "headerText", new GameObject("header").AddComponent<TextMeshProUGUI>());
+            SetField(breakTimer, "timeText", timeText);
+
+            try
+            {
+                breakTimer.ShowTournametBreakPopup(70);
+                Assert.True(popup.activeSelf);
+                Assert.Equal("01:10", timeText.text);
+
+                // A new break restarts the countdown from its own time.
+                breakTimer.ShowFTBreakPopup(2);
+                Assert.Equal("00:02", timeText.text);
+                EngineLoop.RunFrames(65);
+                Assert.Equal("00:01", timeText.text);
+                Assert.True(EngineLoop.RunUntil(() => !popup.activeSelf, 90));
+
+                breakTimer.ShowDealBreakPopup(0);
+                Assert.False(popup.activeSelf);
+            }
+            finally
+            {
+                Object.Destroy(host);
+                Object.Destroy(popup);
+                Object.Destroy(timeText.gameObject);
+                EngineLoop.RunFrames(1);
+            }
+        }
+
+        [Fact]
+        public void TitleBarShowsThePlainTitleAndItsCloseButtonQuitsTheTable()
+        {
+            // Program start as the engine runs it, from a bar freshly put on the window.
+            EngineLoop.RunFrames(1);
+            TitlebarHandler.Cleanup();
+            NativeTitlebar.InitTitlebar();
+            TitlebarHandler.Initialize();
+            EngineLoop.QuitRequested = false;
+
+            try
+            {
+                TitlebarHandler.SetTitle("<b>NLH</b> 10/20");
+                Assert.Equal("NLH 10/20", NativeTitlebar.Title);
+
+                NativeTitlebar.PressButton("minimize");
+                Assert.False(EngineLoop.QuitRequested);
+                NativeTitlebar.PressButton("close");
+                Assert.True(EngineLoop.QuitRequested);
+
+                // Quitting takes the bar off the window: a late press reaches nothing.
+                EngineLoop.QuitRequested = false;
+                NativeTitlebar.PressButton("close");
+                Assert.False(EngineLoop.QuitRequested);
+            }
+            finally
+            {
+                EngineLoop.QuitRequested = false;
+                WindowCloseConfirmation.isQuitting = false;
             }
         }
     }

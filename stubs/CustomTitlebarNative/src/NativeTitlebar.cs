@@ -13,7 +13,7 @@ namespace CustomTitlebarNative
         private static bool _attached;
 
         public static string Title { get; private set; } = "";
-        public static bool IsMaximized { get; private set; }
+        private static bool _maximized;
 
         /// <summary>Puts the custom bar on the process window; true once it is on.</summary>
         public static bool InitTitlebar()
@@ -33,7 +33,7 @@ namespace CustomTitlebarNative
         /// <summary>Toggles between maximised and restored, as the bar's own maximise button does.</summary>
         public static void MaximizeWindow()
         {
-            lock (Gate) IsMaximized = !IsMaximized;
+            lock (Gate) _maximized = !_maximized;
         }
 
         public static void SetTitlebarButtonVisible(int button, bool visible)
