@@ -125,10 +125,32 @@ namespace TableClientHost
             SceneObjects.Add<_PROJECT_NEW.Components.Player_Component.PlayerComponent>(seatPrefab,
                 ("dealCardsComponent", DealtCards(seatPrefab)));
             return SceneObjects.Add<PlayersComponent>(playersObject,
+                ("mainBoardOpenCards", BoardCards(table, "MainBoard")),
+                ("secondBoardOpenCards", BoardCards(table, "SecondBoard")),
+                ("thirdBoardOpenCards", BoardCards(table, "ThirdBoard")),
                 ("spotLightLayerTransform", spotLight.transform),
                 ("playersHolderGO", SceneObjects.Child(playersObject, "PlayersHolder")),
                 ("playerComponentPrefab", seatPrefab),
                 ("seatHolders", seatHolders));
+        }
+
+        /// <summary>A board: three flop cards, the turn and the river.</summary>
+        private static OpenCards BoardCards(GameObject table, string name)
+        {
+            GameObject board = SceneObjects.Child(table, name);
+            var flop = new RectTransform[3];
+            var flopImages = new Image[3];
+            var flopHighlights = new CardHighlight[3];
+            for (int i = 0; i < flop.Length; i++)
+            {
+                GameObject card = SceneObjects.Child(board, "Flop" + i);
+                flop[i] = (RectTransform)card.transform;
+                flopImages[i] = card.AddComponent<Image>();
+                flopHighlights[i] = SceneObjects.Part<CardHighlight>(card, "Highlight");
+            }
+            return SceneObjects.Part<OpenCards>(board, "OpenCards", ("flopCards", flop), ("flopCardImages", flopImages), ("flopCardHighlights", flopHighlights),
+                ("turnCard", (RectTransform)SceneObjects.Child(board, "Turn").transform),
+                ("riverCard", (RectTransform)SceneObjects.Child(board, "River").transform));
         }
 
         /// <summary>A seat's hole cards: for each game, a holder with one card image per hole card.</summary>
