@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI;
 using _PROJECT_NEW.Scripts.Composition;
 using Kirurobo;
@@ -94,7 +95,16 @@ namespace TableClientHost
             SceneObjects.Add<EmojiPanelComponent>(SceneObjects.Child(table, "EmojiPanel"));
             SceneObjects.Add<HandHistoryMenu>(SceneObjects.Child(table, "HandHistoryMenu"));
             SceneObjects.Add<TableMenuIcons>(SceneObjects.Child(table, "TableMenuIcons"));
+            SceneObjects.Add<TableChipButtons>(SceneObjects.Child(table, "TableChipButtons"));
+            SceneObjects.Add<TableOverlayButtons>(SceneObjects.Child(table, "TableOverlayButtons"));
+            SceneObjects.Add<TitlebarFallbackMenu>(SceneObjects.Child(table, "TitlebarFallbackMenu"));
+            SceneObjects.Add<FraudComp.FraudHandlingComp>(SceneObjects.Child(table, "FraudHandling"));
+            GameObject leaderboardIcon = SceneObjects.Child(table, "LeaderboardIconBG");
+            leaderboardIcon.AddComponent<Image>();
+            LeaderBoardGamification leaderboard = SceneObjects.Add<LeaderBoardGamification>(SceneObjects.Child(table, "LeaderBoardGamification"),
+                ("leaderboardIconBG", (RectTransform)leaderboardIcon.transform));
             SceneObjects.Add<ScriptReferenceManager>(SceneObjects.Child(table, "ScriptReferenceManager"),
+                ("LeaderBoardGamification", leaderboard),
                 ("playersComponent", players),
                 ("playerButtonsController", playerButtons),
                 ("tableComponentAnim", tableAnim));
@@ -105,7 +115,7 @@ namespace TableClientHost
             SceneObjects.Add<AppInitializer>(initializer,
                 ("fPSDisplayManager", SceneObjects.Add<FPSDisplayManager>(fps, ("fpsText", SceneObjects.Text(fps, "FPSText")))),
                 ("UserCredentials", credentials ?? SceneObjects.Asset<CredentialsSO>()),
-                ("textStyleOverrides", SceneObjects.Asset<LocaleTextStyleOverridesConfig>(("overrides", new System.Collections.Generic.List<LocaleTextStyleOverridesConfig.LanguageOverrideEntry>()))));
+                ("textStyleOverrides", SceneObjects.Asset<LocaleTextStyleOverridesConfig>(("overrides", new List<LocaleTextStyleOverridesConfig.LanguageOverrideEntry>()))));
 
             SceneObjects.ActivateRoots();
         }
@@ -114,7 +124,7 @@ namespace TableClientHost
         private static PlayersComponent Players(GameObject table, GameObject spotLight)
         {
             GameObject playersObject = SceneObjects.Child(table, "Players");
-            var seatHolders = new System.Collections.Generic.List<GameObject>();
+            var seatHolders = new List<GameObject>();
             for (int size = 2; size <= 8; size++)
             {
                 GameObject layout = SceneObjects.Child(playersObject, "Seats" + size);
@@ -153,18 +163,26 @@ namespace TableClientHost
                 ("riverCard", (RectTransform)SceneObjects.Child(board, "River").transform));
         }
 
-        /// <summary>A seat's hole cards: for each game, a holder with one card image per hole card.</summary>
+        /// <summary>A seat's hole cards: for each game, a holder with one card per hole card.</summary>
         private static DealCardsComponent DealtCards(GameObject seat)
         {
-            var parents = new System.Collections.Generic.Dictionary<GameId, RectTransform>();
-            var cards = new System.Collections.Generic.Dictionary<GameId, System.Collections.Generic.List<Image>>();
+            var parents = new Dictionary<GameId, RectTransform>();
+            var cards = new Dictionary<GameId, List<Image>>();
             GameObject holder = SceneObjects.Child(seat, "HoleCards");
             foreach (GameId game in System.Enum.GetValues<GameId>())
             {
                 GameObject gameCards = SceneObjects.Child(holder, game.ToString());
                 parents[game] = (RectTransform)gameCards.transform;
-                cards[game] = new System.Collections.Generic.List<Image>();
-                for (int i = 0; i < Cards.GetNumberOfCards((int)game); i++) cards[game].Add(SceneObjects.Child(gameCards, "Card" + i).AddComponent<Image>());
+                cards[game] = new List<Image>();
+                for (int i = 0; i < Cards.GetNumberOfCards((int)game); i++)
+                {
+                    // A card: its holder with the highlight, the card image, and the image's face.
+                    GameObject cardHolder = SceneObjects.Child(gameCards, "Card" + i);
+                    SceneObjects.Add<CardHighlight>(cardHolder);
+                    GameObject image = SceneObjects.Child(cardHolder, "Image");
+                    SceneObjects.Child(image, "Face");
+                    cards[game].Add(image.AddComponent<Image>());
+                }
             }
             return SceneObjects.Part<DealCardsComponent>(seat, "DealCards", ("holeCardsForAllGameIds", cards), ("holeCardsParentForAllGameIds", parents));
         }

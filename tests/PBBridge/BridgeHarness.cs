@@ -100,15 +100,8 @@ namespace Tests.PBBridge
             return (client, received);
         }
 
-        public static void WaitUntil(Func<bool> condition, string what, int timeoutMs = 10000)
-        {
-            var deadline = DateTime.UtcNow.AddMilliseconds(timeoutMs);
-            while (!condition())
-            {
-                if (DateTime.UtcNow > deadline) throw new TimeoutException("Timed out waiting for " + what);
-                Thread.Sleep(20);
-            }
-        }
+        public static void WaitUntil(Func<bool> condition, string what, int timeoutMs = 10000) =>
+            Tests.PelleMex.ConnectorHarness.WaitUntil(condition, what, timeoutMs);
 
         public void Dispose()
         {

@@ -55,13 +55,17 @@ namespace Tests.TableStart
                 RunFramesUntil(() => harness.Requests.Any(r => (string)r["t"] == "ext" && (string)r["cmd"] == "game.game_alldata"), "the table's data request");
 
                 harness.Server.HandleLine($"game.game_alldata room={harness.Table} {{\"userName\":\"alice\",\"userId\":\"7\",\"gameHandId\":\"1001\",\"initTimeStamp\":\"1\","
-                    + $"\"roomProperties\":{{\"roomName\":\"{harness.Table}\",\"miniGameTypeId\":1,\"gameType\":\"Cash\",\"smallBlind\":1,\"bigBlind\":2,\"minBuyIn\":40,\"maxBuyIn\":200}},"
+                    + $"\"roomProperties\":{{\"roomName\":\"{harness.Table}\",\"miniGameTypeId\":1,\"gameType\":\"Cash\",\"smallBlind\":1,\"bigBlind\":2,\"minBuyIn\":40,\"maxBuyIn\":200,\"maxSize\":6}},"
                     + "\"tourneyTableProperties\":{},\"seatInfoRsponseData\":{\"seatResponseDataList\":[]}}");
                 RunFramesUntil(() => GameState.TableInitialised, "table-init");
                 Assert.Equal(harness.Table, TableDataManager.RoomName);
                 Assert.Equal("alice", TableDataManager.UserName);
                 Assert.Equal(2f, TableDataManager.GameBigBlind);
                 Assert.Equal("1001", GameState.GameHandId);
+
+                // A seat update takes the same path: the seated player joins the table's player list.
+                harness.Server.HandleLine($"game.seatInfo room={harness.Table} {{\"seatResponseDataList\":[{{\"seatId\":1,\"userName\":\"bob\",\"userId\":2,\"userChips\":150}}]}}");
+                RunFramesUntil(() => GameState.GetPlayerList().Any(user => user.userName == "bob" && user.seatId == 1), "the seat update");
 
                 // A player's click goes back the same way: the sit-out toggle's request reaches the server for this room.
                 GameObject.Find("Table/TableOptions/sitOutButton").GetComponent<Toggle>().isOn = true;

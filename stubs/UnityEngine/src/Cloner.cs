@@ -165,6 +165,17 @@ namespace UnityEngine
                 result = list;
                 return true;
             }
+            if (vt.IsGenericType && vt.GetGenericTypeDefinition() == typeof(Dictionary<,>))
+            {
+                // Dictionaries of serialized-by-plug-in components (Odin) survive a copy too.
+                Type[] kv = vt.GetGenericArguments();
+                var dict = (IDictionary)Activator.CreateInstance(vt);
+                foreach (DictionaryEntry entry in (IDictionary)value)
+                    if (TryCopy(entry.Key, kv[0], null, map, depth + 1, out object k) && k != null)
+                        dict[k] = TryCopy(entry.Value, kv[1], null, map, depth + 1, out object e) ? e : null;
+                result = dict;
+                return true;
+            }
             if (vt.IsValueType) return true;
             if (vt.IsDefined(typeof(SerializableAttribute), false) && !vt.IsAbstract && vt.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
                 && (vt.Namespace == null || !vt.Namespace.StartsWith("System", StringComparison.Ordinal)))
