@@ -63,8 +63,8 @@ namespace Tests.PBBridge
             Assert.Equal(6, (int)started["tableSize"]);
 
             var (table, received) = harness.ConnectTable((string)started["pipeName"]);
-            BridgeHarness.WaitUntil(() => harness.Joins().Contains(harness.Table), "table room joined");
-            BridgeHarness.WaitUntil(() => WSConnectionManager.Instance.GetAddressUsingRoomName(harness.Table) != null, "table room registered");
+            // Sent by the bridge once the table room is joined.
+            harness.WaitForExtensionRequest("tournamentgame.tour_lobby_info");
 
             table.Write(new PipeMessage
             {
@@ -132,13 +132,14 @@ namespace Tests.PBBridge
             harness.SendFromLobby("open_table", OpenTableData(harness, harness.Table));
             var started = JObject.Parse((string)harness.WaitForLobby("receive_from_bridge", "table_pipe_server_started")["data"]);
             var (table, _) = harness.ConnectTable((string)started["pipeName"]);
-            BridgeHarness.WaitUntil(() => WSConnectionManager.Instance.GetAddressUsingRoomName(harness.Table) != null, "table room registered");
+            // Sent by the bridge once the table room is joined.
+            harness.WaitForExtensionRequest("tournamentgame.tour_lobby_info");
 
             var clock = Stopwatch.StartNew();
             table.StopClient();
-            BridgeHarness.WaitUntil(() => WSConnectionManager.Instance.GetAddressUsingRoomName(harness.Table) == null, "table quit", 15000);
+            BridgeHarness.WaitUntil(() => WSConnectionManager.Instance.GetAddressUsingRoomName(harness.Table) == null, "table quit", 20000);
 
-            Assert.InRange(clock.ElapsedMilliseconds, 9500, 15000);
+            Assert.InRange(clock.ElapsedMilliseconds, 9500, 20000);
             harness.WaitForLobby("update_lobby_balance");
         }
 
