@@ -82,8 +82,8 @@ namespace Tests.PBBridge
         }
 
         /// <summary>
-        /// A pipe client playing the table: it connects to the pipe the bridge reported and
-        /// announces itself as the table client does.
+        /// A pipe client playing the table: it connects to the pipe the bridge reported, announces
+        /// itself as the table client does, and waits for the bridge to join the table's room.
         /// </summary>
         public (PipeClient Client, ConcurrentQueue<PipeMessage> Received) ConnectTable(string pipeName)
         {
@@ -97,6 +97,9 @@ namespace Tests.PBBridge
                 EventName = "send_to_bridge",
                 Data = new Dictionary<string, object> { { "event_type", "table_initialized" }, { "data", "" } },
             });
+            // The bridge joins the table's room once it has read that message on its side of the
+            // pipe, so from here on it can also write down the pipe.
+            WaitUntil(() => Joins().Contains(Table), "the bridge joining the table's room");
             return (client, received);
         }
 
