@@ -111,14 +111,7 @@ namespace Tests.PBBridge
             TableManager.Instance.QuitAllTables();
             LobbyPipeManager.Instance.StopPipeClient();
             Lobby.StopAsync().Wait();
-            if (WSConnectionManager.Instance.GetConnector(Address) is SfsBaseConnector connector)
-            {
-                connector.CancelReconnect();
-                connector.RemoveAllListeners();
-                connector.DisposePingPongDropTimer();
-                connector.DisposeTimerForNetworkMonitor();
-                connector.DisconnectConnector();
-            }
+            Tests.PelleMex.ConnectorHarness.StopConnector(Address);
             Server.Dispose();
             File.Delete(_roomsFile);
         }

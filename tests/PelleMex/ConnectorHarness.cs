@@ -88,9 +88,12 @@ namespace Tests.PelleMex
             }
         }
 
-        public void Dispose()
+        /// <summary>
+        /// Stops the connector of that address for good: no reconnect, timers or listeners left.
+        /// </summary>
+        public static void StopConnector(string address)
         {
-            if (WSConnectionManager.Instance.GetConnector(Address) is SfsBaseConnector connector)
+            if (WSConnectionManager.Instance.GetConnector(address) is SfsBaseConnector connector)
             {
                 connector.CancelReconnect();
                 connector.RemoveAllListeners();
@@ -98,6 +101,11 @@ namespace Tests.PelleMex
                 connector.DisposeTimerForNetworkMonitor();
                 connector.DisconnectConnector();
             }
+        }
+
+        public void Dispose()
+        {
+            StopConnector(Address);
             WSConnectionManager.RemoveFromAddressesFailedAfterAuthRetry(Address);
             Server.Dispose();
             File.Delete(roomsFile);
