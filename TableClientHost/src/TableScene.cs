@@ -7,6 +7,7 @@ using NorneVel.TableEvents.Utils;
 using SkiaSharp.Unity;
 using TMPro;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 namespace TableClientHost
@@ -19,9 +20,19 @@ namespace TableClientHost
     /// </summary>
     public static class TableScene
     {
+        private static CredentialsSO sceneCredentials;
+
+        /// <summary>Builds the scene now, and again on each scene load, as the engine does.</summary>
         /// <param name="credentials">The scene's credentials asset (the fallback server address and
         /// room when the command line has none); an empty one when null.</param>
         public static void Load(CredentialsSO credentials = null)
+        {
+            if (sceneCredentials == null) SceneManager.sceneLoaded += (scene, mode) => Build(sceneCredentials);
+            sceneCredentials = credentials ?? SceneObjects.Asset<CredentialsSO>();
+            Build(sceneCredentials);
+        }
+
+        private static void Build(CredentialsSO credentials)
         {
             // Composition roots: the app scope holds the app-wide services, the table scope is its child.
             GameObject appScopeObject = SceneObjects.Root("AppScope");
@@ -114,7 +125,7 @@ namespace TableClientHost
             GameObject fps = SceneObjects.Child(initializer, "FPSDisplay");
             SceneObjects.Add<AppInitializer>(initializer,
                 ("fPSDisplayManager", SceneObjects.Add<FPSDisplayManager>(fps, ("fpsText", SceneObjects.Text(fps, "FPSText")))),
-                ("UserCredentials", credentials ?? SceneObjects.Asset<CredentialsSO>()),
+                ("UserCredentials", credentials),
                 ("textStyleOverrides", SceneObjects.Asset<LocaleTextStyleOverridesConfig>(("overrides", new List<LocaleTextStyleOverridesConfig.LanguageOverrideEntry>()))));
 
             SceneObjects.ActivateRoots();
@@ -182,6 +193,7 @@ namespace TableClientHost
                     GameObject image = SceneObjects.Child(cardHolder, "Image");
                     SceneObjects.Child(image, "Face");
                     cards[game].Add(image.AddComponent<Image>());
+                    image.AddComponent<Button>();
                 }
             }
             return SceneObjects.Part<DealCardsComponent>(seat, "DealCards", ("holeCardsForAllGameIds", cards), ("holeCardsParentForAllGameIds", parents));

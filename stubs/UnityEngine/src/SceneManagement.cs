@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: UnityEngine.SceneManagement (one active scene; the start program builds its objects).
 using System;
+using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
@@ -14,6 +15,12 @@ namespace UnityEngine.SceneManagement
         public bool IsValid() => handle != 0;
     }
 
+    public enum LoadSceneMode
+    {
+        Single,
+        Additive,
+    }
+
     public static class SceneManager
     {
         private static Scene active = new Scene { handle = 1, index = 0 };
@@ -22,9 +29,12 @@ namespace UnityEngine.SceneManagement
 
         public static event Action<Scene> sceneUnloaded;
 
+        /// <summary>After a load: the start program builds the loaded scene's objects here.</summary>
+        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+
         public static Scene GetActiveScene() => active;
 
-        /// <summary>At the end of the frame: objects not kept with DontDestroyOnLoad are destroyed and the scene becomes active.</summary>
+        /// <summary>At the end of the frame: objects not kept with DontDestroyOnLoad are destroyed, the scene becomes active and sceneLoaded builds it.</summary>
         public static void LoadScene(int sceneBuildIndex) => pendingLoad = sceneBuildIndex;
 
         internal static void ProcessPendingLoad()
@@ -36,6 +46,7 @@ namespace UnityEngine.SceneManagement
             EngineLoop.DestroySceneObjects();
             active = new Scene { handle = nextHandle++, index = index };
             sceneUnloaded?.Invoke(old);
+            sceneLoaded?.Invoke(active, LoadSceneMode.Single);
         }
 
         internal static void Reset()
