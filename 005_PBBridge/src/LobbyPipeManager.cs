@@ -13,6 +13,7 @@ using System;
 using System.IO.Pipes;
 using NorneVel;
 using PBBridge.Diagnostics;
+using PBBridge.TableLayout;
 
 namespace PBBridge
 {
@@ -149,6 +150,21 @@ namespace PBBridge
                         break;
                     case IPCLobbyEvents.FocusTable:
                         TableManager.Instance.SendMessageToPipe(IPCTableEvents.FocusTable, GetString(data, LobbyPipeConstants.RoomName), null);
+                        break;
+                    case IPCLobbyEvents.OgeTableLayoutRequestReceived:
+                        TableLayoutManager.OgeTableLayoutRequest(data);
+                        break;
+                    case IPCLobbyEvents.OgeTablePositionsReceived:
+                        TableLayoutManager.OgeTablePositionReceived(data);
+                        break;
+                    // The lobby's message is the table's FraudMessage {action, action_details}; each
+                    // open table shows it as a detected fraud.
+                    case IPCLobbyEvents.FraudMessage:
+                        TableManager.Instance.SendMessageToAllTablePipes("received_from_bridge", new Dictionary<string, object>
+                        {
+                            { IPCBridgeEvents.Params.EventType, IPCBridgeEvents.Events.FraudDetected },
+                            { IPCBridgeEvents.Params.Data, BaseUtils.ConvertToString(data) }
+                        });
                         break;
                     default:
                         PipeLogger.Instance.Log($"Unknown lobby event - {pipeMessage?.EventName}");

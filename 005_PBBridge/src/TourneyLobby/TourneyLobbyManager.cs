@@ -331,10 +331,8 @@ namespace PBBridge.TourneyLobby
                 return;
             var tableBean = new TourneyAutoOpenTablesBean {tableList = tourneyTables};
             var cmdBean = ServerEventTransformer.CreateCmdBean("tournamentlobby.auto_open_tables", connectionParams.RoomName, tableBean);
-            // This calls the two-argument overload with a literal command name as roomName. The
-            // overload itself adds "receive_from_tournament_lobby" again.
             if (cmdBean != null)
-                SendCmdMessageToLobby("receive_from_tournament_lobby", cmdBean);
+                SendCmdMessageToLobby(connectionParams.RoomName, cmdBean);
         }
         
         /// <summary>

@@ -70,6 +70,7 @@ namespace PelleMex.EventService
             {"lobby.join_private_table", typeof(NorneVel.TableEvents.Model.JoinPrivateTableBean)},
             {"lobby.private_config_info", typeof(NorneVel.TableEvents.Model.PrivateTableConfig)},
             {"tournamentlobby.tournament_details", typeof(NorneVel.TourneyLobbyEvents.Model.TourneyDetailsBean)},
+            {"tournamentlobby.tournament_message", typeof(NorneVel.TableEvents.Model.TournamentMessageBean)},
             {"tournamentlobby.tournament_status", typeof(NorneVel.TourneyLobbyEvents.Model.TourneyStatusBean)},
             {"tournamentlobby.prize_list", typeof(NorneVel.TourneyLobbyEvents.Model.TourneyPrizeListBean)},
             {

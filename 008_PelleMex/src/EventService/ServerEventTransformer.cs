@@ -614,7 +614,8 @@ namespace PelleMex.EventService{
                                 {
                                     ["serverAddress"] = serverAddress,
                                     ["roomName"] = roomObj["roomName"],
-                                    ["lobbyId"] = roomObj["lobbyId"]
+                                    ["lobbyId"] = roomObj["lobbyId"],
+                                    ["toAutoOpen"] = roomObj["toAutoOpen"]
                                 };
                                 
                                 JObject roomPropertiesObj = roomObj["roomProperties"] as JObject;
