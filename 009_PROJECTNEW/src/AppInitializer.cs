@@ -204,6 +204,7 @@ public class AppInitializer : MonoBehaviour
         UnityLogger.Instance.Log($"Table is running on version : {appVersion} in {CliArgs.GetAppEnvironment()} mode");
         
         TableDataManager.RoomName = TableEventHandler.GameState.RoomConnectionParams.RoomName;
+        TableDataManager.RoomId = TableDataManager.RoomName;
         TableDataManager.IsSuspectedFraud = CliArgs.IsSuspectedFraud();
         var pipeName = CliArgs.GetPipeName();
 

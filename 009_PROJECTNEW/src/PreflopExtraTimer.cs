@@ -71,6 +71,7 @@ public class PreflopExtraTimer : MonoBehaviour
 
   public void ToggleVisibility(bool value)
   {
+    gameObject.SetActive(value);
   }
 
 

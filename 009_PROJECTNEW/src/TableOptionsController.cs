@@ -16,6 +16,7 @@ using UnityEngine.UI;
 public class TableOptionsController : MonoBehaviour
 {
     [SerializeField] private Toggle straddleButton;
+    [SerializeField] private Toggle runItTwiceButton;
     [SerializeField] private Toggle autoOffloadButton;
     [SerializeField] private Toggle autoRebuyButton;
     [SerializeField] private Toggle sitOutButton;
@@ -51,8 +52,7 @@ public class TableOptionsController : MonoBehaviour
         // A static event, so it must be removed in OnDestroy or the destroyed instance would keep
         // receiving it.
         SeatInfo.onUserSeated += DisableSitoutToggle;
-        // Auto-offload starts hidden and has no value-changed listener here, so its handler is
-        // never wired by this class.
+        // Auto-offload starts hidden.
         autoOffloadButton?.gameObject.SetActive(false);
     }
 
@@ -69,6 +69,8 @@ public class TableOptionsController : MonoBehaviour
     private void OnEnable()
     {
         straddleButton.onValueChanged.AddListener(OnStraddleBtnClick);
+        runItTwiceButton.onValueChanged.AddListener(OnRunItTwiceBtnClick);
+        autoOffloadButton.onValueChanged.AddListener(OnAutoOffloadBtnClick);
         autoRebuyButton.onValueChanged.AddListener(OnAutoRebuyButtonClick);
         sitOutButton.onValueChanged.AddListener(OnSitOutBtnClick);
         sitOutAllTablesNextHand.onValueChanged.AddListener(OnSitOutAllTablesNextHandBtnClick);
@@ -115,6 +117,8 @@ public class TableOptionsController : MonoBehaviour
     private void OnDisable()
     {
         straddleButton.onValueChanged.RemoveListener(OnStraddleBtnClick);
+        runItTwiceButton.onValueChanged.RemoveListener(OnRunItTwiceBtnClick);
+        autoOffloadButton.onValueChanged.RemoveListener(OnAutoOffloadBtnClick);
         autoRebuyButton.onValueChanged.RemoveListener(OnAutoRebuyButtonClick);
         sitOutButton.onValueChanged.RemoveListener(OnSitOutBtnClick);
         sitOutAllTablesNextHand.onValueChanged.RemoveListener(OnSitOutAllTablesNextHandBtnClick);
@@ -183,10 +187,15 @@ public class TableOptionsController : MonoBehaviour
 
     public void ToggleRunItTwiceButton(bool isActive)
     {
+        if (runItTwiceButton != null && runItTwiceButton.gameObject != null)
+        {
+            runItTwiceButton.gameObject.SetActive(isActive);
+        }
     }
     
     public void UpdateRunItTwiceBtnToggle(bool isOn)
     {
+        runItTwiceButton.SetIsOnWithoutNotify(isOn);
     }
 
     public void ToggleSitOutButtons(bool isActive)

@@ -73,12 +73,23 @@ namespace Tests.Table
             Assert.Equal(new[] { first, second }, Describe(ChipStackHelper.GetStacks(amount, 10)));
         }
 
+        [Fact]
+        public void ChipsRoundedIntoTheStackSpaceStillAddUpToTheAmount()
+        {
+            // 23 chips by the greedy split at a float big blind, as StackingArea passes it; rounding brings them to 20.
+            float bigBlind = 0.02f;
+            var group = ChipStackHelper.GetStacks(835.98, bigBlind);
+
+            Assert.InRange(group.ChipStackList.Sum(s => s.ChipsList.Sum(c => c.Denominator * c.Count)), 835.98 - bigBlind, 835.98 + bigBlind);
+        }
+
         [Theory]
         [InlineData(999990)]    // 30 chips by the greedy split
         [InlineData(250000010)] // 26 chips, 25 of them the largest
-        public void ChipsBeyondTheStackSpaceAreRoundedIntoIt(double amount)
+        [InlineData(4724.4, 0.001f)] // 35 chips, 26 after rounding: capped at 20 of the largest
+        public void ChipsBeyondTheStackSpaceAreRoundedIntoIt(double amount, float bigBlind = 10)
         {
-            var group = ChipStackHelper.GetStacks(amount, 10);
+            var group = ChipStackHelper.GetStacks(amount, bigBlind);
 
             Assert.Equal(2, group.ChipStackList.Length);
             Assert.All(group.ChipStackList, s => Assert.InRange(s.ChipsList.Sum(c => c.Count), 1, 10));

@@ -193,10 +193,10 @@ namespace Stacking
                 long upperCount = denominatorCountList[i];
                 double upperDenominator = denominatorList[i];
                 long lowerCount = denominatorCountList[i - 1];
-                long lowerDenominator = denominatorCountList[i - 1];
+                double lowerDenominator = denominatorList[i - 1];
 
                 double upperTotal = upperCount * upperDenominator;
-                long lowerTotal = lowerCount * lowerDenominator;
+                double lowerTotal = lowerCount * lowerDenominator;
 
                 if (upperTotal / lowerTotal > 0.5d)
                 {
@@ -210,11 +210,11 @@ namespace Stacking
             if (denominatorCountList.Sum() > totalStackSpace)
             {
                 denominatorCountList[0] = totalStackSpace;
-            }
 
-            for (int i = 1; i > denominatorCountList.Length; i++)
-            {
-                denominatorCountList[i] = 0;
+                for (int i = 1; i < denominatorCountList.Length; i++)
+                {
+                    denominatorCountList[i] = 0;
+                }
             }
 
             return StackAllChips(denominatorList,

@@ -83,7 +83,7 @@ namespace _PROJECT_NEW.Scripts.UnityUtils
                         if (possibleUserIds.Length == 0)
                             break;
 
-                        TableDataManager.GetUserDataFromApi(possibleUserIds);
+                        TableDataManager.GetUserDataFromApi(possibleUserIds, true);
                         break;
                     }
 

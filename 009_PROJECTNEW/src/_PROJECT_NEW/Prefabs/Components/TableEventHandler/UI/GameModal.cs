@@ -380,6 +380,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
 
         public void HandleEnabledAutoBuyOut(OffloadChipsBean offloadChipsBean)
         {
+            GameState.IsAutoBuyoutEnabled = offloadChipsBean.autoBuyoutEnabled;
         }
 
         public void UpdateTopUpArrow(TransactionWinningBean transactionWinningBean)
