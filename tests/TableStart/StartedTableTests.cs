@@ -1,92 +1,21 @@
 extern alias TableClient;
-extern alias TableClientHost;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Newtonsoft.Json.Linq;
-using PBClient;
-using Tests.PBBridge;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using CredentialsSO = TableClient::CredentialsSO;
 using GameState = TableClient::_PROJECT_NEW.Prefabs.Components.TableEventHandler.GameState;
 using PlayersComponent = TableClient::PlayersComponent;
-using TableScene = TableClientHost::TableClientHost.TableScene;
-using TableSettingsComponent = TableClient::TableSettingsComponent;
 
 namespace Tests.TableStart
 {
     /// <summary>
-    /// What a started table sends and keeps: each test starts the table as TableStartTests does
-    /// (the start program's scene on a bridge's table pipe, then the server's table data).
+    /// What a started table sends and keeps: each test starts the table through its real chain (StartedTable).
     /// </summary>
     public class StartedTableTests
     {
-        private sealed class StartedTable : IDisposable
-        {
-            public readonly BridgeHarness Harness = new BridgeHarness();
-
-            public StartedTable()
-            {
-                try
-                {
-                    ResetTableStatics();
-                    Harness.SendFromLobby("open_table", new Dictionary<string, object>
-                    {
-                        { "serverIp", Harness.Address }, { "roomName", Harness.Table }, { "tableSize", 6 }, { "theme", "default" }, { "lobbyId", 1 },
-                    });
-                    Harness.WaitForLobby("receive_from_bridge", "table_pipe_server_started");
-                    var credentials = ScriptableObject.CreateInstance<CredentialsSO>();
-                    credentials.serverIP = Harness.Address;
-                    credentials.roomName = Harness.Table;
-                    TableScene.Load(credentials);
-                    RunFramesUntil(() => Harness.Requests.Any(r => (string)r["cmd"] == "game.game_alldata"), "the table's data request");
-                    Harness.Server.HandleLine($"game.game_alldata room={Harness.Table} {{\"userName\":\"alice\",\"userId\":\"7\",\"gameHandId\":\"1001\",\"initTimeStamp\":\"1\","
-                        + $"\"roomProperties\":{{\"roomName\":\"{Harness.Table}\",\"miniGameTypeId\":1,\"gameType\":\"Cash\",\"smallBlind\":1,\"bigBlind\":2,\"minBuyIn\":40,\"maxBuyIn\":200,\"maxSize\":6}},"
-                        + "\"tourneyTableProperties\":{},\"seatInfoRsponseData\":{\"seatResponseDataList\":[]}}");
-                    RunFramesUntil(() => GameState.TableInitialised, "table-init");
-                }
-                catch
-                {
-                    Dispose();
-                    throw;
-                }
-            }
-
-            /// <summary>The first message the table sent the lobby (through the bridge) that matches.</summary>
-            public Dictionary<string, object> WaitForTableToLobby(Func<Dictionary<string, object>, bool> match, string what)
-            {
-                Dictionary<string, object> found = null;
-                RunFramesUntil(() => (found = Harness.LobbyMessages.Where(m => m.EventName == "receive_from_table")
-                    .Select(m => (Dictionary<string, object>)m.Data).FirstOrDefault(match)) != null, what);
-                return found;
-            }
-
-            public static void RunFramesUntil(Func<bool> done, string what)
-            {
-                var deadline = DateTime.UtcNow.AddSeconds(15);
-                Assert.True(EngineLoop.RunUntil(() => done() || DateTime.UtcNow > deadline) && done(), "Timed out waiting for " + what);
-            }
-
-            /// <summary>The table's statics outlive its scene, as in one table process; each test starts a new table.</summary>
-            private static void ResetTableStatics()
-            {
-                EngineLoop.Reset();
-                GameState.RoomConnectionParams = null;
-                GameState.isSceneReloading = false;
-                typeof(TableSettingsComponent).GetField("tableSettings", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-            }
-
-            public void Dispose()
-            {
-                ResetTableStatics();
-                UnityPipeManager.Instance.StopUnityPipeClient();
-                Harness.Dispose();
-            }
-        }
-
         [Fact]
         public void LobbyHudStatsRefresh_FetchesTheKnownUsersAgain()
         {
