@@ -81,6 +81,19 @@ namespace Tests.PBBridge
             return found.Data as Dictionary<string, object>;
         }
 
+        /// <summary>The lobby's open_table data for a room on this harness's server.</summary>
+        public Dictionary<string, object> OpenTableData(string room, int lobbyId = 3) => new()
+        {
+            { "serverIp", Address }, { "roomName", room }, { "tableSize", 6 }, { "theme", "default" }, { "lobbyId", lobbyId },
+        };
+
+        /// <summary>The lobby opens the harness's table, and a pipe client playing the table connects to the pipe the bridge reported.</summary>
+        public (PipeClient Client, ConcurrentQueue<PipeMessage> Received) OpenTable()
+        {
+            SendFromLobby("open_table", OpenTableData(Table));
+            return ConnectTable((string)JObject.Parse((string)WaitForLobby("receive_from_bridge", "table_pipe_server_started")["data"])["pipeName"]);
+        }
+
         /// <summary>
         /// A pipe client playing the table: it connects to the pipe the bridge reported, announces
         /// itself as the table client does, and waits for the bridge to join the table's room.

@@ -15,11 +15,6 @@ namespace Tests.PBBridge
 {
     public class BridgeTests
     {
-        private static Dictionary<string, object> OpenTableData(BridgeHarness harness, string room) => new()
-        {
-            { "serverIp", harness.Address }, { "roomName", room }, { "tableSize", 6 }, { "theme", "default" }, { "lobbyId", 3 },
-        };
-
         [Fact]
         public void Init_ConnectsToLobbyPipe_LogsInToMainLobbyAndJoinsLobby()
         {
@@ -57,7 +52,7 @@ namespace Tests.PBBridge
         {
             using var harness = new BridgeHarness();
 
-            harness.SendFromLobby("open_table", OpenTableData(harness, harness.Table));
+            harness.SendFromLobby("open_table", harness.OpenTableData(harness.Table));
             var started = JObject.Parse((string)harness.WaitForLobby("receive_from_bridge", "table_pipe_server_started")["data"]);
             Assert.Equal(harness.Table, (string)started["pipeName"]);
             Assert.Equal(6, (int)started["tableSize"]);
@@ -94,7 +89,7 @@ namespace Tests.PBBridge
             squatter.Start();
             try
             {
-                harness.SendFromLobby("open_table", OpenTableData(harness, harness.Table));
+                harness.SendFromLobby("open_table", harness.OpenTableData(harness.Table));
                 var started = JObject.Parse((string)harness.WaitForLobby("receive_from_bridge", "table_pipe_server_started")["data"]);
                 Assert.Matches(new Regex($"^\\d{{6}}_{harness.Table}$"), (string)started["pipeName"]);
                 Assert.Equal(harness.Table, (string)started["RoomName"]);
@@ -129,9 +124,7 @@ namespace Tests.PBBridge
         public void LostTableClient_IsQuitOnlyAfterItsGracePeriod()
         {
             using var harness = new BridgeHarness();
-            harness.SendFromLobby("open_table", OpenTableData(harness, harness.Table));
-            var started = JObject.Parse((string)harness.WaitForLobby("receive_from_bridge", "table_pipe_server_started")["data"]);
-            var (table, _) = harness.ConnectTable((string)started["pipeName"]);
+            var (table, _) = harness.OpenTable();
             // Sent by the bridge once the table room is joined.
             harness.WaitForExtensionRequest("tournamentgame.tour_lobby_info");
 
@@ -148,9 +141,7 @@ namespace Tests.PBBridge
         {
             using var harness = new BridgeHarness();
             harness.SendFromLobby("open_table", new Dictionary<string, object> { { "roomName", harness.Table }, { "tableSize", "six" } });
-            harness.SendFromLobby("open_table", OpenTableData(harness, harness.Table));
-            var started = JObject.Parse((string)harness.WaitForLobby("receive_from_bridge", "table_pipe_server_started")["data"]);
-            var (table, received) = harness.ConnectTable((string)started["pipeName"]);
+            var (table, received) = harness.OpenTable();
 
             harness.SendFromLobby("replace_table", new Dictionary<string, object>
             {

@@ -2,7 +2,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
-using PBNamedPipe.H.Pipes;
 using PBNamedPipe.Model;
 using Xunit;
 
@@ -13,16 +12,6 @@ namespace Tests.PBBridge
     /// </summary>
     public class LobbyEventTests
     {
-        private static (PipeClient Table, ConcurrentQueue<PipeMessage> Received) OpenTable(BridgeHarness harness)
-        {
-            harness.SendFromLobby("open_table", new Dictionary<string, object>
-            {
-                { "serverIp", harness.Address }, { "roomName", harness.Table }, { "tableSize", 6 }, { "theme", "default" }, { "lobbyId", 3 },
-            });
-            var started = JObject.Parse((string)harness.WaitForLobby("receive_from_bridge", "table_pipe_server_started")["data"]);
-            return harness.ConnectTable((string)started["pipeName"]);
-        }
-
         private static Dictionary<string, object> WaitForBridgeEvent(ConcurrentQueue<PipeMessage> received, string eventType)
         {
             PipeMessage found = null;
@@ -53,7 +42,7 @@ namespace Tests.PBBridge
         public void OgeLayoutEvents_AskTheTablesForPositions_ThenPlaceThem()
         {
             using var harness = new BridgeHarness();
-            var (table, received) = OpenTable(harness);
+            var (table, received) = harness.OpenTable();
 
             harness.SendFromLobby("oge_table_layout_request_received", new Dictionary<string, object>
             {
@@ -79,7 +68,7 @@ namespace Tests.PBBridge
         public void FraudMessage_ReachesTheOpenTableAsFraudDetected()
         {
             using var harness = new BridgeHarness();
-            var (table, received) = OpenTable(harness);
+            var (table, received) = harness.OpenTable();
 
             harness.SendFromLobby("fraud_message", new Dictionary<string, object>
             {

@@ -31,10 +31,7 @@ namespace Tests.TableStart
             try
             {
                 ResetTableStatics();
-                Harness.SendFromLobby("open_table", new Dictionary<string, object>
-                {
-                    { "serverIp", Harness.Address }, { "roomName", Harness.Table }, { "tableSize", 6 }, { "theme", "default" }, { "lobbyId", 1 },
-                });
+                Harness.SendFromLobby("open_table", Harness.OpenTableData(Harness.Table, 1));
                 Harness.WaitForLobby("receive_from_bridge", "table_pipe_server_started");
                 var credentials = ScriptableObject.CreateInstance<CredentialsSO>();
                 credentials.serverIP = Harness.Address;
