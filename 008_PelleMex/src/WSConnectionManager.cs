@@ -162,10 +162,9 @@ namespace PelleMex
             CallbackDelegate.ConnectorCallback connectorCallback = null)
         {
             var baseSfsConnector = new SfsBaseConnector(connectionParams, connectorCallback);
-            // InitSfs is started before the connector is in the map. A lookup by address in that
-            // short window finds nothing.
-            baseSfsConnector.InitSfs();
+            // The connector is in the map before InitSfs starts, so a fast login can find it by address.
             AddConnector(connectionParams.Address, baseSfsConnector);
+            baseSfsConnector.InitSfs();
         }
 
         public WSBaseConnector GetConnector(string address)
