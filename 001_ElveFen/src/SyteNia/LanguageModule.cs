@@ -151,6 +151,11 @@ namespace SyteNia
 
         public static void ApplyTextStyleOverride(this TMP_Text textComp, AppStringKey key)
         {
+            if (!initialsed)
+            {
+                Init();
+            }
+
             LocaleTextStyleOverridesConfig localeTextStyleOverridesConfig = LocalisationServices.TextStyleOverrides;
             // English never takes an override; it restores the original size and spacing captured
             // before the first override.
