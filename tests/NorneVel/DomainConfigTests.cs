@@ -37,6 +37,15 @@ namespace Tests.NorneVel
             Assert.Equal("old.com:1", DomainUtil.TransformWithWorkingDomain("old.com:1", "", list));
             Assert.Equal("old.com:1", DomainUtil.TransformWithWorkingDomain("old.com:1", "work.test", DomainUtil.ParseUrlsToReplace("work.test")));
         }
+
+        [Fact]
+        public void TransformWithWorkingDomain_LeavesUrlOnWorkingDomainThatContainsListedHost()
+        {
+            var list = DomainUtil.ParseUrlsToReplace("old.com");
+            Assert.Equal("game.old.com:9933", DomainUtil.TransformWithWorkingDomain("game.old.com:9933", "game.old.com", list));
+            Assert.Equal("old.com.br:9933", DomainUtil.TransformWithWorkingDomain("old.com.br:9933", "old.com.br", list));
+            Assert.Equal("old.com.br:9933", DomainUtil.TransformWithWorkingDomain("old.com:9933", "old.com.br", list));
+        }
     }
 
     public class BaseUtilsTests

@@ -51,9 +51,11 @@ namespace NorneVel.Utils
 
             // Entries are escaped so dots match literally. On overlapping entries, the alternative
             // listed first wins at a given position.
-            string pattern = string.Join("|", domainsToReplace.Select(Regex.Escape));
+            // The working domain is matched too, first, and kept as is, so a listed domain inside it
+            // is not rewritten.
+            string pattern = string.Join("|", domainsToReplace.Prepend(workingDomain).Select(Regex.Escape));
             // Replaces every match anywhere in the URL, path and query included.
-            return Regex.Replace(url, pattern, (_) => workingDomain, RegexOptions.IgnoreCase);
+            return Regex.Replace(url, pattern, (match) => match.Value.Equals(workingDomain, StringComparison.OrdinalIgnoreCase) ? match.Value : workingDomain, RegexOptions.IgnoreCase);
         }
     }
 }
