@@ -82,6 +82,29 @@ namespace Tests.PBBridge
         }
 
         [Fact]
+        public void RefusedTakeSeat_TellsTheLobbyTheTableIsObservedAgain()
+        {
+            using var harness = new BridgeHarness();
+            var (table, _) = harness.OpenTable();
+            List<string> States() => harness.LobbyMessages.Where(m => m.EventName == "receive_from_bridge")
+                .Select(m => (Dictionary<string, object>)m.Data)
+                .Where(d => (string)d["event_type"] == "table_activity_state")
+                .Select(d => (string)JObject.Parse((string)d["data"])["state"]).ToList();
+
+            harness.Server.HandleLine($"game.game_alldata room={harness.Table} {{\"seatInfoRsponseData\":{{\"seatResponseDataList\":[]}}}}");
+            BridgeHarness.WaitUntil(() => States().SequenceEqual(new[] { "OBSERVING" }), "observing after init");
+            table.Write(new PipeMessage
+            {
+                EventName = "send_extension_event_to_connector", RequestId = "game.take_Seat",
+                Data = new Dictionary<string, object> { { "request_data", new Dictionary<string, object> { { "seatId", 2 } } } },
+            });
+            BridgeHarness.WaitUntil(() => States().Count == 2, "waitlisted while the request is in flight");
+            harness.Server.HandleLine($"game.take_Seat room={harness.Table} {{\"isSeated\":false}}");
+            BridgeHarness.WaitUntil(() => States().SequenceEqual(new[] { "OBSERVING", "WAITLISTED", "OBSERVING" }), "observing after the refusal");
+            table.StopClient();
+        }
+
+        [Fact]
         public void OpenTable_WhenThePipeNameIsTaken_ServesTheTableUnderAPrefixedName()
         {
             using var harness = new BridgeHarness();

@@ -70,7 +70,7 @@ namespace PBBridge.Diagnostics
                     var takeSeatBean = BaseUtils.SafeConvertToClassType<TakeSeatBean>(beanData);
                     if (takeSeatBean == null || !takeSeatBean.isSeated)
                     {
-                        return null;
+                        return Report(activity);
                     }
 
                     activity.IsSeated = true;
