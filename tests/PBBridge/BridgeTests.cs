@@ -5,7 +5,9 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using Newtonsoft.Json.Linq;
 using NorneVel.Models;
+using NorneVel.TableEvents.Model;
 using PBBridge;
+using PBBridge.TableChat;
 using PBNamedPipe.H.Pipes;
 using PBNamedPipe.Model;
 using PelleMex;
@@ -102,6 +104,19 @@ namespace Tests.PBBridge
             harness.Server.HandleLine($"game.take_Seat room={harness.Table} {{\"isSeated\":false}}");
             BridgeHarness.WaitUntil(() => States().SequenceEqual(new[] { "OBSERVING", "WAITLISTED", "OBSERVING" }), "observing after the refusal");
             table.StopClient();
+        }
+
+        [Fact]
+        public void TableChatIds_StayUniqueAndRising_WhenServerMessageIdsMeetSyntheticOnes()
+        {
+            var room = "chat-ids-" + Process.GetCurrentProcess().Id;
+            var ids = new[]
+            {
+                TableChatStore.AppendEmoji(room, new EmojiBean { userName = "bob", smilyId = 1 }).id,
+                TableChatStore.AppendChat(room, new ChatBean { userName = "bob", message = "hi", messageId = 1 }).id,
+                TableChatStore.AppendChat(room, new ChatBean { userName = "bob", message = "hi", messageId = 1 }).id,
+            };
+            Assert.Equal(ids.Distinct().OrderBy(id => id), ids);
         }
 
         [Fact]

@@ -382,11 +382,13 @@ namespace PBBridge.TableChat
                 // A missing seatId becomes 0, which is neither a real seat nor a spectator marker.
                 var sender = ResolveSender(state, bean.userName, bean.avatarNumber, bean.seatId.GetValueOrDefault(),
                     bean.isSpectator);
-                // A server messageId above zero is used as is; otherwise a synthetic id is taken.
-                // Mixing the two can give duplicate ids within one room.
+                // A server messageId is used when it is above every id issued so far; otherwise
+                // the next synthetic id is taken, so ids within one room stay unique and rising.
+                var id = Math.Max(bean.messageId.GetValueOrDefault(), state.NextSyntheticId);
+                state.NextSyntheticId = id + 1;
                 var entry = new TableChatEntryBean
                 {
-                    id = bean.messageId > 0 ? bean.messageId.Value : state.NextSyntheticId++,
+                    id = id,
                     chatMessageId = bean.chatMessageId,
                     kind = "text",
                     userName = sender.UserName,
