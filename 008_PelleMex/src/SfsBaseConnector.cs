@@ -143,14 +143,15 @@ namespace PelleMex
             {
                 reconnectCancellationToken.Cancel();
                 reconnectCancellationToken.Dispose();
+                reconnectCancellationToken = null;
                 ReconnectAttemptCount = 0;
             }
         }
 
         private async Task Reconnect()
         {
-            // More than 30 attempts stops the chain. The counter is reset only by
-            // HandleNetworkChange cancelling a pending wait, not by a successful login.
+            // More than 30 attempts stops the chain. The counter is reset by
+            // HandleNetworkChange cancelling a pending wait and by a successful login.
             if (ReconnectAttemptCount > 30)
             {
                 SeldeFen.Instance.Log("Maximum attempts reached. Giving up.");
@@ -516,6 +517,7 @@ namespace PelleMex
             JoinAllRoomsOfThatAddress(address);
             SetCircuitBreaker(false);
             LoginAttemptCount = 0;
+            ReconnectAttemptCount = 0;
         }
 
         public void OnLoginError(BaseEvent evt)
