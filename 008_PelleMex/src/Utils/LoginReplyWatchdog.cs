@@ -23,7 +23,7 @@ namespace PelleMex.Utils
 
         /// <summary>
         /// Each Arm takes a new number; a tick fires only while _armedGeneration still equals it,
-        /// so ticks queued before a Disarm or re-Arm are ignored.
+        /// so ticks queued before a Disarm are ignored; a running timer marks ticks queued before a re-Arm.
         /// </summary>
         private int _generation;
         private int _armedGeneration = -1;
@@ -97,7 +97,9 @@ namespace PelleMex.Utils
             int attempt;
             lock (_lock)
             {
-                if (_disposed || _armedGeneration != _generation) return;
+                // A one-shot tick clears Enabled before raising Elapsed, so a tick seen while the
+                // timer is running again belongs to an earlier arm.
+                if (_disposed || _armedGeneration != _generation || _timer.Enabled) return;
                 _armedGeneration = -1;
                 // _timeouts is claimed under the lock so two racing ticks get distinct attempt
                 // numbers.
