@@ -25,7 +25,7 @@ namespace PelleMex.Utils
         /// <summary>
         /// Accepts <c>host:port</c>, <c>tls://host:port</c> / <c>ssl://host:port</c> / <c>tcps://host:port</c>,
         /// and bracketed IPv6 (<c>tls://[::1]:9933</c>).
-        /// TLS is picked when the host is one of the configured TLS domains and left off otherwise.
+        /// TLS is picked when the scheme asks for it or the host is one of the configured TLS domains, and left off otherwise.
         /// </summary>
         public static SfsEndpoint Parse(string address)
         {
@@ -37,7 +37,7 @@ namespace PelleMex.Utils
                     || uri.Scheme.Equals("ssl", StringComparison.OrdinalIgnoreCase)
                     || uri.Scheme.Equals("tcps", StringComparison.OrdinalIgnoreCase)))
             {
-                return new SfsEndpoint(uri.Host, uri.Port, UsesTls(uri.Host), uri.Host);
+                return new SfsEndpoint(uri.Host, uri.Port, true, uri.Host);
             }
 
             // LastIndexOf lets an unbracketed IPv6 address keep its colons: "::1:9933" gives host
