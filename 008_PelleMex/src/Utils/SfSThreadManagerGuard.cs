@@ -82,28 +82,34 @@ namespace PelleMex.Utils
 
             // Takes the same monitor the pump thread holds, so clearing running cannot slip
             // between the pump's check and its wait.
+            Thread? inThread;
+            Thread? outThread;
             lock (threadManager)
             {
                 // running is cleared before the joins; otherwise the pump would never exit and
                 // each join would time out.
                 RunningField!.SetValue(threadManager, false);
+                Monitor.PulseAll(threadManager);
 
-                var inThread = InThreadField!.GetValue(threadManager) as Thread;
-                var outThread = OutThreadField!.GetValue(threadManager) as Thread;
+                inThread = InThreadField!.GetValue(threadManager) as Thread;
+                outThread = OutThreadField!.GetValue(threadManager) as Thread;
+            }
 
-                // Joins run while the monitor is held, so a pump thread that needs this monitor to
-                // exit cannot finish until the 2000 ms timeout.
-                JoinUnlessCurrent(inThread);
-                JoinUnlessCurrent(outThread);
+            // Joins run after the monitor is released, so a woken pump thread can reacquire it
+            // and exit.
+            JoinUnlessCurrent(inThread);
+            JoinUnlessCurrent(outThread);
 
+            lock (threadManager)
+            {
                 // Fields are cleared even when a join timed out, so the SDK loses its reference to
                 // a thread that may still be running.
                 InThreadField.SetValue(threadManager, null);
                 OutThreadField.SetValue(threadManager, null);
-
-                SeldeFen.Instance.LogWithFunctionName(
-                    $"SFS ThreadManager stopped before disconnect (in: {Describe(inThread)}, out: {Describe(outThread)})", "StopThreads", true);
             }
+
+            SeldeFen.Instance.LogWithFunctionName(
+                $"SFS ThreadManager stopped before disconnect (in: {Describe(inThread)}, out: {Describe(outThread)})", "StopThreads", true);
         }
 
         private static string Describe(Thread? thread)
