@@ -73,7 +73,7 @@ namespace PelleMex
 
         /// <summary>
         /// This function is used to create a connection with the server using the given connection parameters.
-        /// If there is no existing connection map for the address or no callback is given,
+        /// If there is no existing connection map for the address,
         /// attempt to create a new connection to join the rooms.
         /// </summary>
         /// <param name="user">User Session</param>
@@ -91,12 +91,14 @@ namespace PelleMex
                 CancelPendingDisconnect(connectionParams.Address);
 
                 var connector = GetConnector(connectionParams.Address);
-                // Reuse needs both an existing connector and a callback. With no callback, a new
-                // connector is built even if one exists, and AddConnector's TryAdd leaves the old
-                // map entry in place.
-                if (connector != null && connectorCallback != null)
+                // An existing connector is reused; the callback is registered only when one is
+                // given.
+                if (connector != null)
                 {
-                    connector.AddCallbackDelegate(connectionParams.RoomName, connectorCallback);
+                    if (connectorCallback != null)
+                    {
+                        connector.AddCallbackDelegate(connectionParams.RoomName, connectorCallback);
+                    }
 
                     var sfsConnector = (SfsBaseConnector)connector;
                     sfsConnector.AddToAddressAndRoomJoiningMaps(connectionParams);
@@ -702,9 +704,8 @@ namespace PelleMex
                     var value = GetConnector(serverAddressPair.Key);
                     if (value == null)
                     {
-                        // This returns instead of skipping, so the remaining addresses are not
-                        // retried. The Clear below still runs, dropping them all.
-                        return;
+                        // Addresses with no connector are skipped; the Clear below still runs.
+                        continue;
                     }
 
                     if (value.GetType() != typeof(SfsBaseConnector))
