@@ -14,8 +14,8 @@ public abstract class AbstractAnimation : MonoBehaviour
 
     private void Update()
     {
-        // Never set back to null when the animation ends, so IsFinished stays false for a
-        // coroutine run, and turns true only on the next Update if StartCoroutine returned null.
+        // Never set back to null when the animation ends, so for a coroutine run IsFinished is set
+        // by the run itself, and turns true here on the next Update if StartCoroutine returned null.
         if (_animationCoroutine == null)
             _isFinished = true;
     }
@@ -27,12 +27,21 @@ public abstract class AbstractAnimation : MonoBehaviour
     public void Play(bool withAnimation = true)
     {
         if (withAnimation)
-            _animationCoroutine = StartCoroutine(PlayAnimation());
+        {
+            _isFinished = false;
+            _animationCoroutine = StartCoroutine(RunAnimation());
+        }
         else
         {
             PlayInstant();
             _isFinished = true;
         }
+    }
+
+    private IEnumerator RunAnimation()
+    {
+        yield return PlayAnimation();
+        _isFinished = true;
     }
 
     protected abstract IEnumerator PlayAnimation();
