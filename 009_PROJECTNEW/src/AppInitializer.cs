@@ -230,7 +230,7 @@ public class AppInitializer : MonoBehaviour
 
         // Client setup runs off the main thread so the frame is not blocked; completion is
         // dispatched back to the main thread.
-        Task.Run(() =>
+        var initTask = Task.Run(() =>
         {
             PBClientApplication.Instance.Init(
                 connectionParams,
@@ -238,10 +238,15 @@ public class AppInitializer : MonoBehaviour
                 pipeMessageHandler,
                 eventResponseHandler
             );
-        }).ContinueWith(_ =>
+        });
+        initTask.ContinueWith(t =>
+        {
+            UnityLogger.Instance.Error("Error in client initialization : " + t.Exception?.GetBaseException().Message);
+        }, TaskContinuationOptions.OnlyOnFaulted);
+        initTask.ContinueWith(_ =>
         {
             return UnityMainThreadDispatcher.Dispatch(OnTableInitialized);
-        });
+        }, TaskContinuationOptions.OnlyOnRanToCompletion);
     }
 
     private void OnTableInitialized()
