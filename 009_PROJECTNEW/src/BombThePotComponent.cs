@@ -53,23 +53,21 @@ public class BombThePotComponent : MonoBehaviour
         TableDataManager.isBombpotHand = bombThePotBean.isBombpotHand;
         TableDataManager.IsBombPotInducesDoubleBoardHand = bombThePotBean.bombpotInducesDoubleBoard;
 
+        // With no hand id the flags and icon are set but no intro plays.
+        var isIntroShown = bombThePotBean.gameHandId != null && ShowBombThePotAnim();
+
         // The count is raised by the popup itself when it wakes, so the limit holds across hands
         // and sessions for this user.
-        if (TableDataManager.AppStaticConfig != null &&
+        if (!isIntroShown &&
+            TableDataManager.AppStaticConfig != null &&
             TableDataManager.AppStaticConfig.BombThePotConfig != null &&
             UserPrefs.CurrentUserPrefData != null &&
             UserPrefs.CurrentUserPrefData.currentBombThePotInfoPopupShowCount <
             TableDataManager.AppStaticConfig.BombThePotConfig.rulesModalMaxOpenCount)
         {
-            // The popup is instantiated before the animation, and ShowView destroys the current
-            // view, so when both run in one call the animation replaces the popup at once.
+            // ShowView destroys the current view, so the popup is only shown automatically when the
+            // intro did not take the view.
             ShowInfoPopup();
-        }
-
-        // With no hand id the flags and icon are set but no intro plays.
-        if (bombThePotBean.gameHandId != null)
-        {
-            ShowBombThePotAnim();
         }
     }
 
@@ -90,7 +88,7 @@ public class BombThePotComponent : MonoBehaviour
         return !TableDataManager.IsFixedBombPotTable() || (showAnimation == null || showAnimation.Value == true);
     }
 
-    private void ShowBombThePotAnim()
+    private bool ShowBombThePotAnim()
     {
         var scriptReferenceManagerInstance = GenericMonoSingleton<ScriptReferenceManager>.Instance;
         if (scriptReferenceManagerInstance != null &&
@@ -99,12 +97,13 @@ public class BombThePotComponent : MonoBehaviour
             // Once the board is open the intro is skipped, for example when joining mid-hand.
             if (scriptReferenceManagerInstance.playersComponent.mainBoardOpenCards.IsBoardOpen)
             {
-                return;
+                return false;
             }
         }
 
         var useNewAnimation = TableDataManager.AppStaticConfig?.BombThePotConfig?.useNewAnimation ?? false;
         ShowView(useNewAnimation ? bombThePotAnimPrefabObject : bombThePotAnimLegacyPrefabObject);
+        return true;
     }
 
     private void ShowInfoPopup(bool forceShow = false)
