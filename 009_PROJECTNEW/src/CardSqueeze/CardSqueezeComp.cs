@@ -58,6 +58,7 @@ namespace CardSqueeze
 
         public void ShowCardSqueeze(string[] cardValues, bool isInFocus, Action onHideCallback, Sprite tableBGSPrite = null)
         {
+            CancelAutoHide();
             cardsCount = cardValues.Length;
             IsCardPanelVisible = true;
             currentTableBGSprite = tableBGSPrite;
