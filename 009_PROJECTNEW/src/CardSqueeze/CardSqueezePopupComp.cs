@@ -81,8 +81,9 @@ namespace CardSqueeze
             LanguageModule.Translate(titleText,AppStringKey.CardSqueeze_HintMessage, FontStyleKey.TEXT_PRIMARY_DYNAMIC, false, cardsCount);
             
             // The lambda captures the parameter, not the field, so the close button keeps calling
-            // the callback passed to this Show call. Listeners are only removed on destroy, so
-            // each Show adds another one.
+            // the callback passed to this Show call. Earlier listeners are removed first, so
+            // only the latest Show's callback runs.
+            closeButton.onClick.RemoveAllListeners();
             closeButton.onClick.AddListener(() => onHideCallback?.Invoke());
 
             // The limiter is consulted only when the config flag is off, so a show is counted just
