@@ -289,6 +289,9 @@ namespace CardSqueeze
             // so the camera is pointed at the new one here.
             BuildRenderTexture();
             if (_camera != null) _camera.targetTexture = _renderTexture;
+            // Forces at least one render into the new texture even while the card is at rest.
+            _lastRenderedAngle = float.NaN;
+            _settledFrames = 0;
         }
 
         private void Update()
