@@ -20,6 +20,7 @@ namespace CardSqueeze
         private RenderTexture currentRenderTexture;
         private CardSqueeze3DMeshComp currentCardSqueeze3DMeshComp;
         private System.Action onHideCallback;
+        private object subscribedDragComp;
 
         protected override void OnDestroy()
         {
@@ -98,12 +99,16 @@ namespace CardSqueeze
 
             base.SetCardHideCallBack(onHideCallback);
 
-            // Each call instantiates another mesh and adds more handlers to cardDragComp;
-            // ResetState destroys only the mesh it currently holds.
+            // Each call replaces the mesh it holds; handlers are added to a given cardDragComp once
+            // and read the current mesh and hide callback from the fields.
+            if (currentCardSqueeze3DMeshComp != null)
+                Destroy(currentCardSqueeze3DMeshComp.gameObject);
             currentCardSqueeze3DMeshComp = Instantiate(card3DMeshPrefabObject).GetComponent<CardSqueeze3DMeshComp>();
 
+            if (ReferenceEquals(subscribedDragComp, cardDragComp)) return;
+            subscribedDragComp = cardDragComp;
             cardDragComp.onDragging += (value) => currentCardSqueeze3DMeshComp.OnUpdateBendValue(value);
-            cardDragComp.onCardUp += onHideCallback;
+            cardDragComp.onCardUp += () => this.onHideCallback?.Invoke();
             cardDragComp.onDragStart += () => cardSqueezePopupComp.OnDrag();
         }
 
