@@ -19,19 +19,19 @@ public class ColorConstants
     public static Color CardsOutsBackgroundColor = new Color(0.06f, 0.23f, 0.39f, 1f);
     public static Color ZeroAlphaWhiteColor = new Color(1, 1, 1, 0); 
     /// <summary>
-    /// Color takes 0..1 channels, so 0..255 values like these go past 1; they are instance fields,
+    /// Values are given as 0..255 bytes through Color32; they are instance fields,
     /// so each ColorConstants object has its own copy.
     /// </summary>
-    public UnityEngine.Color VPIP_COLOR = new UnityEngine.Color(44f, 186f, 149f, 255f);
-    public UnityEngine.Color PFR_COLOR = new UnityEngine.Color(242f, 64f, 76f, 255f);
-    public UnityEngine.Color THREE_BET_COLOR = new UnityEngine.Color(51f, 174f, 255f, 255f);
-    public UnityEngine.Color CBET_COLOR = new UnityEngine.Color(244f, 140f, 62f, 255f);
+    public UnityEngine.Color VPIP_COLOR = new UnityEngine.Color32(44, 186, 149, 255);
+    public UnityEngine.Color PFR_COLOR = new UnityEngine.Color32(242, 64, 76, 255);
+    public UnityEngine.Color THREE_BET_COLOR = new UnityEngine.Color32(51, 174, 255, 255);
+    public UnityEngine.Color CBET_COLOR = new UnityEngine.Color32(244, 140, 62, 255);
     
     /// <summary>
     /// These strings are put into text as written.
     /// </summary>
-    public const string WINNINGS_COLOR_RED = "</color = #DD5E4D>";
-    public const string WINNINGS_COLOR_GREEN = "</color = #30A828>";
+    public const string WINNINGS_COLOR_RED = "<color=#DD5E4D>";
+    public const string WINNINGS_COLOR_GREEN = "<color=#30A828>";
 
     public static string yellow = "#FFC533"; 
     public static string red = "#F2404C";
@@ -330,6 +330,7 @@ public static class TableSettingsComponent
 
         // An empty or missing list keeps the presets already stored, but betSize is always
         // replaced, even by null.
+        tableSettings.bettingOptions ??= new BettingOptionsData();
         if (bettingOptions.openingBetSize != null && bettingOptions.openingBetSize.Length > 0)
             tableSettings.bettingOptions.openingBetSize = bettingOptions.openingBetSize;
 
@@ -345,6 +346,7 @@ public static class TableSettingsComponent
     {
         if (bettingOptions == null) return;
 
+        tableSettings.tournamentBettingOptions ??= new TournamentBettingOptions();
         if (bettingOptions.openingBetSize is { Length: > 0 })
             tableSettings.tournamentBettingOptions.openingBetSize = bettingOptions.openingBetSize;
 
