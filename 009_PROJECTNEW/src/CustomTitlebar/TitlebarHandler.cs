@@ -41,9 +41,9 @@ namespace CustomTitlebar
         private const uint SWP_NOMOVE = 0x0002;
         private const uint SWP_NOACTIVATE = 0x0010;
         /// <summary>
-        /// -3 cast to uint, the HWND_NOTOPMOST handle value used by SetWindowPos.
+        /// -2 cast to uint, the HWND_NOTOPMOST handle value used by SetWindowPos.
         /// </summary>
-        private const uint HWND_NOTOPMOST = unchecked((uint)-3);
+        private const uint HWND_NOTOPMOST = unchecked((uint)-2);
         private const int SW_RESTORE = 9;
         
         /// <summary>
@@ -193,8 +193,8 @@ namespace CustomTitlebar
                 // Processes without a main window are skipped.
                 if (process.MainWindowHandle != IntPtr.Zero)
                 {
-                    ShowWindow(process.MainWindowHandle, SW_RESTORE);
-                    SetForegroundWindow(process.MainWindowHandle);
+                    SetWindowPos(process.MainWindowHandle, new IntPtr(unchecked((int)HWND_NOTOPMOST)), 0, 0, 0, 0,
+                        SWP_NOSIZE | SWP_NOMOVE | SWP_NOACTIVATE);
                 }
             }
         }
