@@ -120,16 +120,13 @@ public class DebugWindow : MonoBehaviour
         {
             if (string.IsNullOrEmpty(searchText) || line.Contains(searchText, StringComparison.OrdinalIgnoreCase))
             {
-                // Error and exception lines appear only while the Errors toggle is on, in red;
-                // other lines always appear.
+                // Error and exception lines always appear, in red;
+                // other lines appear only while the Errors toggle is off.
                 if (line.Contains("ERROR", StringComparison.OrdinalIgnoreCase) || line.Contains("EXCEPTION", StringComparison.OrdinalIgnoreCase))
                 {
-                    if (showErrorsOnly)
-                    {
-                        filteredLogs += $"<color=red>{line}</color>\n";
-                    }
+                    filteredLogs += $"<color=red>{line}</color>\n";
                 }
-                else
+                else if (!showErrorsOnly)
                 {
                     filteredLogs += $"{line}\n";
                 }
