@@ -27,7 +27,7 @@ public class Debug_PlayerComponent : MonoBehaviour
         new int[] { 0, 1, 2, 3, 4, 5, 6, 7 }
     };
 
-    [Range(2, 8)]
+    [SerializeField] [Range(2, 8)]
     private int playerCount = 2;
     private PlayerComponent.PlayerState playerState;
     [SerializeField] private string status = "call";
