@@ -383,6 +383,8 @@ public class GameResultsPanelComponent : MonoBehaviour, ICloseableOverlay
     {
         // Opening takes 0.15 s and closing 0.1 s; fade and slide share this duration.
         var ts = toggleValue ? 0.15f : 0.1f;
+        canvasGroup.DOKill();
+        mainHolderRectTransform.DOKill();
         canvasGroup.DOFade(toggleValue ? 1 : 0, ts).OnComplete(()=>
         {
             if (!toggleValue)
@@ -390,8 +392,8 @@ public class GameResultsPanelComponent : MonoBehaviour, ICloseableOverlay
                 // Disable the empty state component and then set the appropriate
                 // title/state since those don't update when the panel is being faded out
                 SetEmptyStateActive(false);
-                // Deactivation waits for the fade to finish; a Show during the fade-out can be
-                // switched off when it completes.
+                // Deactivation waits for the fade to finish; a Show during the fade-out kills
+                // this tween first, so it is not switched off.
                 gameObject.SetActive(false);
             }
         });
