@@ -144,8 +144,8 @@ public static class GameUtils
 
     private static string GetDesktopPath()
     {
-        // The Desktop folder is assumed to sit inside the Personal folder.
-        return Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Desktop";
+        // The Desktop folder is resolved by the platform.
+        return Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
     }
     
     public static int GetTopPlayerIndex(int playerCount)
