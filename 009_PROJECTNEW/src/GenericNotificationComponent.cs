@@ -91,6 +91,7 @@ public class GenericNotificationComponent : GenericMonoSingleton<GenericNotifica
         // panel shows.
         CheckForFrameDropButton();
         CheckForTicketsRedirectButton();
+        notificationPanel.DOKill();
         notificationPanel.gameObject.SetActive(true);
         isManuallyClosed = false;
 
@@ -320,8 +321,8 @@ public class GenericNotificationComponent : GenericMonoSingleton<GenericNotifica
 
     private void CheckForTicketsRedirectButton()
     {
-        // Nothing here turns the redirect button off for other types, so it stays on after a
-        // Tickets toast.
+        // The redirect button shows only for Tickets, which also hides the close button.
+        redirectButton.SetActive(_notificationType == NotificationType.Tickets);
         if (_notificationType != NotificationType.Tickets)
             return;
         redirectButton.SetActive(true);
