@@ -380,9 +380,9 @@ public class HudStatsView : SerializedMonoBehaviour, ISkillScoreDataLoaded, IClo
 	/// </summary>
 	public void SetPlayerBadges(List<int> playerBadges)
 	{
-		foreach (Transform child in playerBadgesHolder)
+		for (int i = playerBadgesHolder.childCount - 1; i >= 0; i--)
 		{
-			DestroyImmediate(child.gameObject);
+			DestroyImmediate(playerBadgesHolder.GetChild(i).gameObject);
 		}
 
 		if (playerBadges == null)
