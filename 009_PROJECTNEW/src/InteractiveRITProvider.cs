@@ -182,7 +182,7 @@ public class InteractiveRITUI : MonoBehaviour
         if (ritData.data == null)
         {
             string playerName = ritData.message.Split(' ')[0];
-            string infoToastRitMessage = ConstructRITTableMessage(false, playerName, 0, ritData.messageID);
+            string infoToastRitMessage = ConstructRITTableMessage(null, playerName, 0, ritData.messageID);
             Scoped.Get<InfoToastComponent>().ShowAnimatedToastInfoText(infoToastRitMessage);
             return;
         }
