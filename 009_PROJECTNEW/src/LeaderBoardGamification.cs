@@ -233,7 +233,7 @@ public class LeaderBoardGamification : MonoBehaviour
             // Truncates rather than rounds so the shown prize never exceeds the real one, e.g.
             // "12.349" becomes 12.34 and then "12.34"; InvariantCulture keeps "." as the decimal
             // separator whatever the device locale.
-            var truncated = Math.Truncate(double.Parse(winner.P, CultureInfo.InvariantCulture) * 100) / 100;
+            var truncated = Math.Truncate(decimal.Parse(winner.P, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture) * 100) / 100;
             string formattedDecimal = truncated.ToString("F2", CultureInfo.InvariantCulture);
             leaderboardIconRank1WinnerNudge.ShowLeaderboardIconNudge(winner.Username+" "+
                                                                      SyteNia.LanguageModule.GetTranslatedValue(LeaderboardUiAppStringKeyValues.LeaderboardCongratulations), 
