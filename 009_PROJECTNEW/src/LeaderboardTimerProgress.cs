@@ -87,6 +87,7 @@ public class LeaderboardTimerProgress : MonoBehaviour
     public void StartLeaderboardTimerAnimation(float timerTotalDuration, float elapsedTimerDuration, float delayBeforeShow, Action finishCallback)
     {
         InitCanvasGroup();
+        canvasGroup.DOKill();
         canvasGroup.alpha = 0;
         progressBar.gameObject.SetActive(true);
         imageToMove.gameObject.SetActive(true);
