@@ -34,6 +34,7 @@ public class LoaderComponent : MonoBehaviour
     private FontStyleKey loaderFontStyleKey;
     CanvasGroup mainCanvasGroup;
     WaitForSeconds waitForLoaderMessageChange;
+    Tween fadeOutTween;
 
     [SerializeField]
     private SkottiePlayerV2 LottiePlayerText;
@@ -93,6 +94,12 @@ public class LoaderComponent : MonoBehaviour
         // never restart the fade tweens.
         if(loaderObject.activeInHierarchy == toggleValue)
         {
+            if(toggleValue && fadeOutTween != null && fadeOutTween.IsActive())
+            {
+                fadeOutTween.Kill();
+                Anim(statusTextKey);
+                return;
+            }
             if(toggleValue)
             {
                 SetStatusText(statusTextKey);
@@ -167,7 +174,7 @@ public class LoaderComponent : MonoBehaviour
     {
         // Deactivation and the logo and content resets wait for the fade-out. Text and handler
         // cleanup happen at once.
-        mainCanvasGroup.DOFade(0f, AnimConstants.easeInSpeed).OnComplete(() =>
+        fadeOutTween = mainCanvasGroup.DOFade(0f, AnimConstants.easeInSpeed).OnComplete(() =>
         {
             loaderObject.SetActive(false);
             logoRectTransform.anchoredPosition = new Vector2(0, -200f);
