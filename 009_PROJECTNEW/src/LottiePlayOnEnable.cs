@@ -31,6 +31,7 @@ public class LottiePlayOnEnable : MonoBehaviour
         // Without autoClose nothing listens for the finish, so OnComplete is never invoked.
         if (autoClose)
         {
+            skottiePlayer.OnAnimationFinished -= OnAnimationFinished;
             skottiePlayer.OnAnimationFinished += OnAnimationFinished;
         }
     }
