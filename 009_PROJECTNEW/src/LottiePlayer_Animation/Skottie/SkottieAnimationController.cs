@@ -126,7 +126,7 @@ namespace LottiePlayer_Animation.Skottie
 
             // Cleanup waits a frame rather than destroying the player from inside its own
             // completion callback.
-            StartCoroutine(DeferredCleanup_Emoji(key));
+            StartCoroutine(DeferredCleanup_Emoji(key, instance));
         }
 
         public void ForceStopALL_Emoji()
@@ -163,10 +163,11 @@ namespace LottiePlayer_Animation.Skottie
             }
         }
 
-        private IEnumerator DeferredCleanup_Emoji(string key)
+        private IEnumerator DeferredCleanup_Emoji(string key, SkottieInstance instance)
         {
             yield return null;
-            Cleanup_Emojis(key);
+            if (activeInstances_Emojis.TryGetValue(key, out SkottieInstance current) && current == instance)
+                Cleanup_Emojis(key);
         }
 
         // ================ Throwables ===================
@@ -263,7 +264,7 @@ namespace LottiePlayer_Animation.Skottie
                 return;
             }
 
-            StartCoroutine(DeferredCleanup_Throwables(key));
+            StartCoroutine(DeferredCleanup_Throwables(key, instance));
         }
 
         public void ForceStopALL_Throwable()
@@ -297,10 +298,15 @@ namespace LottiePlayer_Animation.Skottie
             }
         }
 
-        private IEnumerator DeferredCleanup_Throwables(string key)
+        private IEnumerator DeferredCleanup_Throwables(string key, SkottieInstance instance)
         {
             yield return null;
+            if (!activeInstances_Throwables.TryGetValue(key, out SkottieInstance current) || current != instance)
+                yield break;
+            // A newer throwable still loading on this key keeps its pending entry.
+            bool hasPending = pendingThrowables.TryGetValue(key, out int pending);
             Cleanup_Throwable(key);
+            if (hasPending) pendingThrowables[key] = pending;
         }
 
         private void OnDestroy()
