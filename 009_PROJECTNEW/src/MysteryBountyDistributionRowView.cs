@@ -138,6 +138,7 @@ public class MysteryBountyDistributionRowView : DynamicScrollObject<MysteryBount
         // Winner panels start hidden; SetSpecialBountyWinners shows them and hides the count text.
         _singleWinnerContainer?.SetActive(false);
         _multiWinnerContainer?.SetActive(false);
+        _countText.gameObject.SetActive(true);
     }
 
     private void SetAlpha(Graphic graphic, float alpha)
