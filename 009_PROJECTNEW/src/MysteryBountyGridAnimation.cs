@@ -73,9 +73,9 @@ public class MysteryBountyGridAnimation : MonoBehaviour
          GridCellAnimations[i].PlayAnimation(cell, AnimationDuration, i*0.015f);
       }
       // The fade begins 4s after the title finishes (0.8 + 4 = 4.8s with defaults). The final true
-      // makes the delay ignore Time.timeScale. This delayed call is not stored, so StopAnimation
-      // cannot cancel it.
-      DOVirtual.DelayedCall(AnimationDuration + 4f, () =>
+      // makes the delay ignore Time.timeScale. This delayed call is stored, so StopAnimation
+      // can cancel it.
+      _gridAnimationCloseTween = DOVirtual.DelayedCall(AnimationDuration + 4f, () =>
       {
          _gridAnimationCloseTween = CanvasGroup.DOFade(0, 1f).SetEase(Ease.InSine).OnComplete(() =>
          {
