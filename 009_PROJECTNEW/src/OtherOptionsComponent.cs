@@ -137,9 +137,9 @@ public class OtherOptionsComponent : MonoBehaviour
 
     private void UpdateChatSettings()
     {
-        // Saves under the name in CurrentUserPrefData, which must not be null here, and then sends
-        // the settings to every table.
-        UserPrefs.UpdateChatSettings(UserPrefs.CurrentUserPrefData.userName, chatSettings);
+        // Saves under the name in CurrentUserPrefData, or the table user name when there are no
+        // prefs yet, and then sends the settings to every table.
+        UserPrefs.UpdateChatSettings(UserPrefs.CurrentUserPrefData?.userName ?? TableDataManager.UserName, chatSettings);
         BridgeEventManager.SendChatSettingsToAllTables();
     }
 
