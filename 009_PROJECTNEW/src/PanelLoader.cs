@@ -18,6 +18,11 @@ public class PanelLoader : MonoBehaviour
             _duration = 1f;
         }
 
+        if (_tween != null && _tween.IsActive())
+        {
+            _tween.Kill(false);
+        }
+
         // FastBeyond360 with incremental loops adds a full turn each cycle, so the spin never
         // snaps back to zero.
         _tween = loader.DORotate(new Vector3(0f, 0f, _rotationAmount), _duration, RotateMode.FastBeyond360)
