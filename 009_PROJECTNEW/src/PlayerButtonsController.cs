@@ -1338,7 +1338,7 @@ public class PlayerButtonsController : MonoBehaviour
                     isOpeningBetSizeOptionUsed = postflopBigBlind;
                     // On a non-opening street the pot used for percentages becomes potRaiseValue
                     // instead of totalPot.
-                    potValue = userTurnBean.potRaiseValue.Value;
+                    potValue = userTurnBean.potRaiseValue ?? potValue;
                 }
             }
             else
