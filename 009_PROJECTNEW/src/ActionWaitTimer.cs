@@ -102,6 +102,7 @@ public class ActionWaitTimer : MonoBehaviour
 		onFinish?.Invoke();
 		timerBackImage.gameObject.SetActive(value: false);
 		timerFrontImage.gameObject.SetActive(value: false);
+		timerFillEdgeImage.transform.DOKill();
 		timerFillEdgeImage.transform.localScale = new Vector3(timerFillEdgeDefaultSize, timerFillEdgeDefaultSize, timerFillEdgeDefaultSize);
 		showTimerCoroutine = null;
 		PlayerTurnTimerClockUI.playerTurnTimerClockUI.ToggleClockState(false);

@@ -151,6 +151,7 @@ public class PlayerTimerComponent : MonoBehaviour
         timerFrontImage.gameObject.SetActive(false);
 
         //Reset the filledge to default scale.
+        timerFillEdgeImage.transform.DOKill();
         timerFillEdgeImage.transform.localScale = new Vector3(timerFillEdgeDefaultSize, timerFillEdgeDefaultSize, timerFillEdgeDefaultSize);
 
         // Cleared so HideTimer does not try to stop a finished coroutine.
