@@ -124,7 +124,7 @@ public class PlayerTurnTimerClockUI : MonoBehaviour
 
         clockExpandedObject.SetActive(false);
         compHolderHLG.spacing = normalCompHolderSpacing;
-        clockObjectLayoutElement.DOPreferredSize(new Vector2(normalClockTimerW, extendedClockTimerW),
+        clockObjectLayoutElement.DOPreferredSize(new Vector2(normalClockTimerW, normalClockTimerW),
             AnimConstants.easeInSpeed);
     }
 }
