@@ -175,7 +175,7 @@ internal abstract class PokerHandConstants
             Rank = "10<sup>t h</sup>",
             Cards = new List<string>
             {
-                "AH", "6D", "3C", "6S", "8C"
+                "AH", "6D", "3C", "JS", "8C"
             },
             Availability = new List<bool>
             {
@@ -337,7 +337,7 @@ internal abstract class PokerHandConstants
             Rank = "10<sup>t h</sup>",
             Cards = new List<string>
             {
-                "AH", "6D", "7C", "6S", "8C"
+                "AH", "6D", "7C", "JS", "8C"
             },
             Availability = new List<bool>
             {
