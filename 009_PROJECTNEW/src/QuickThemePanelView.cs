@@ -140,6 +140,8 @@ public class QuickThemePanelView : MonoBehaviour
                 GetCurrentAppliedTheme();
             }
         }
+
+        HandleKeyboardInput();
     }
 
     void HandleRightClick()
