@@ -94,8 +94,8 @@ public class ResourceDownloader
     
     /// <summary>
     /// Starts or restarts a PNG or JPG download. A second call for the same URL cancels the first,
-    /// and the first caller then gets no callback. On failure the callback receives the default
-    /// table sprite.
+    /// and the first caller then gets no callback. An empty URL or a thrown error gives the callback
+    /// the default table sprite; a failed download or an undecodable image gives it null.
     /// </summary>
     public static async void DownloadImage(string url, Action<Sprite> callback)
     {
@@ -141,10 +141,9 @@ public class ResourceDownloader
         }
         finally
         {
-            // Remove and dispose only if the entry is still present. After a restart the newer
-            // call owns the entry, so this branch may remove and dispose the newer CTS instead of
-            // its own.
-            if (_activeDownloads.ContainsKey(url))
+            // Remove and dispose only if the entry is still this call's own. After a restart the
+            // newer call owns the entry, so it is left in place.
+            if (_activeDownloads.TryGetValue(url, out var activeCts) && activeCts == cts)
             {
                 _activeDownloads.Remove(url);
                 cts.Dispose();
