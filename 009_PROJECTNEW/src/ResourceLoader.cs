@@ -169,7 +169,7 @@ public sealed class ResourcesResourceProvider : IResourceProvider
             if (unloadAfterHandEnd)
             {
                 // Unlike LoadSprite, this adds the asset even when it is null; UnloadAll then
-                // passes that null to UnloadAsset.
+                // skips that null.
                 loadedResources.Add(textAsset);
             }
 
@@ -198,8 +198,8 @@ public sealed class ResourcesResourceProvider : IResourceProvider
             GameObject asset = Resources.Load<GameObject>(path);
             if (unloadAfterHandEnd)
             {
-                // Resources.UnloadAsset cannot unload GameObjects, so a tracked prefab can fail
-                // when UnloadAll runs.
+                // Resources.UnloadAsset cannot unload GameObjects, so UnloadAll skips a tracked
+                // prefab.
                 loadedResources.Add(asset);
             }
 
@@ -254,7 +254,9 @@ public sealed class ResourcesResourceProvider : IResourceProvider
     {
         for (int i = 0; i < loadedResources.Count; i++)
         {
-            Resources.UnloadAsset(loadedResources[i]);
+            var resource = loadedResources[i];
+            if (resource != null && !(resource is GameObject))
+                Resources.UnloadAsset(resource);
         }
 
         loadedResources.Clear();
