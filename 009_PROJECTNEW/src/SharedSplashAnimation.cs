@@ -27,6 +27,7 @@ public class SharedSplashAnimation : MonoBehaviour
     #region PRIVATE_VARIABLES
     
     private Coroutine _splashOffloadAnimationCoroutine;
+    private Action _offloadOnComplete;
 
     #endregion PRIVATE_VARIABLES
 
@@ -64,6 +65,13 @@ public class SharedSplashAnimation : MonoBehaviour
     private void OnFinishOffloadAnimation(string arg0)
     {
         splashOffloadAnimationSkottie.gameObject.SetActive(false);
+    }
+
+    private void OnOffloadAnimationComplete()
+    {
+        Action callback = _offloadOnComplete;
+        _offloadOnComplete = null;
+        callback?.Invoke();
     }
 
     #endregion PRIVATE_METHODS
@@ -141,12 +149,10 @@ public class SharedSplashAnimation : MonoBehaviour
         SetupLottieInUI();
         splashOffloadAnimationSkottie.PlayAnimation();
 
-        // This handler is added on every call and never removed, so onComplete from earlier calls
-        // also fires on later completions.
-        splashOffloadAnimationSkottie.OnAnimationComplete += () =>
-        {
-            onComplete?.Invoke();
-        };
+        // A single handler stays subscribed and invokes only the latest onComplete once.
+        _offloadOnComplete = onComplete;
+        splashOffloadAnimationSkottie.OnAnimationComplete -= OnOffloadAnimationComplete;
+        splashOffloadAnimationSkottie.OnAnimationComplete += OnOffloadAnimationComplete;
 
         // Activation and sound wait one frame after playback is requested.
         yield return null;
