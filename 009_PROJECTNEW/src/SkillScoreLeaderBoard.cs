@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using DTT.Utils.Extensions;
 using TMPro;
 using UnityEngine;
@@ -102,14 +103,14 @@ public class SkillScoreLeaderBoard : BaseSkillScoreLeaderboardBase
                 Username = user.Username,
                 Points = user.Points,
                 Location = user.Location,
-                Prize = double.Parse(user.Prize).Taxonomy()
+                Prize = ParsePrize(user.Prize).Taxonomy()
             };
             poyUser.Img = user.Img ?? 1;
             poyUser.RankJump = user.RankJump;
             poyUser.ScoreJump = user.ScoreJump;
 
             // The current player is matched by username, not by user id.
-            if (user.Username == _poyLeaderboardUserInfo.CurrentUserData.Username)
+            if (user.Username == _poyLeaderboardUserInfo.CurrentUserData?.Username)
             {
                 hasUser = true;
             }
@@ -130,7 +131,7 @@ public class SkillScoreLeaderBoard : BaseSkillScoreLeaderboardBase
 
         // A player who is ranked but missing from the returned page is appended with their server
         // rank, so the last row can jump in rank.
-        if (!hasUser && _poyLeaderboardUserInfo.CurrentUserData.Rank > 0)
+        if (!hasUser && _poyLeaderboardUserInfo.CurrentUserData != null && _poyLeaderboardUserInfo.CurrentUserData.Rank > 0)
         {
              var user = _poyLeaderboardUserInfo.CurrentUserData;
              var currentUser = new PoyUser
@@ -140,13 +141,19 @@ public class SkillScoreLeaderBoard : BaseSkillScoreLeaderboardBase
                  Username = user.Username,
                  Points = user.Points,
                  Location = user.Location,
-                 Prize = double.Parse(user.Prize).Taxonomy()
+                 Prize = ParsePrize(user.Prize).Taxonomy()
              };
              currentUser.Img = user.Img ?? 1;
              currentUser.RankJump = user.RankJump;
              currentUser.ScoreJump = user.ScoreJump;
              _userList.Add(currentUser);
         }
+    }
+
+    private static double ParsePrize(string prize)
+    {
+        double.TryParse(prize, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var value);
+        return value;
     }
 
     /// <summary>
