@@ -5,8 +5,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Recycled row. Every field is rewritten on each update, except the prize, which keeps the
-/// previous text when the new prize is empty.
+/// Recycled row. Every field is rewritten on each update; the prize is cleared when the new
+/// prize is empty.
 /// </summary>
 public class SkillScoreLeaderboardItem : DynamicScrollObject<PoyUser>
 {
@@ -44,6 +44,10 @@ public class SkillScoreLeaderboardItem : DynamicScrollObject<PoyUser>
         if (!string.IsNullOrEmpty(item.Prize))
         {
             prizeText.text = $"{item.Prize}";
+        }
+        else
+        {
+            prizeText.text = string.Empty;
         }
 
         scoreText.text = $"{item.Points}";

@@ -13,7 +13,7 @@ public class SkillScoreLeaderboardPlayerData : MonoBehaviour
     [SerializeField] private TMP_Text prizeText;
 
     /// <summary>
-    /// Like the list rows, an empty prize keeps the previous text.
+    /// Like the list rows, an empty prize clears the text.
     /// </summary>
     public void SetData(PoyUser user)
     {
@@ -23,6 +23,10 @@ public class SkillScoreLeaderboardPlayerData : MonoBehaviour
         if (!string.IsNullOrEmpty(user.Prize))
         {
             prizeText.text = user.Prize;
+        }
+        else
+        {
+            prizeText.text = string.Empty;
         }
     }
 }
