@@ -99,7 +99,7 @@ public class SoundComponent : GenericMonoSingleton<SoundComponent>
             return;
         CheckAndSetRef();
         audioSource.PlayOneShot(soundFileSO.soundDict[soundType],
-            overrideVolume >= 0 ? overrideVolume : audioSource.volume);
+            overrideVolume >= 0 ? overrideVolume : 1f);
     }
 
     public void PlayAudioClipWithDelay(SoundType soundType, float delay)
