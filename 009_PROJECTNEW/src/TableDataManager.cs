@@ -304,9 +304,9 @@ public class TableDataManager
     {
         if (GameId == null) return;
 
-        // A fetch is skipped when any one of the requested ids is already cached, even if the
-        // others are not. Use forceFetch to fetch them anyway.
-        var userDataExists = UsersData.msg != null && pUserIds.Any(u => UsersData.msg.ContainsKey(u));
+        // A fetch is skipped only when every requested id is already cached. Use forceFetch to
+        // fetch them anyway.
+        var userDataExists = UsersData.msg != null && pUserIds.All(u => UsersData.msg.ContainsKey(u));
 
         if (!userDataExists || forceFetch)
             LobbyApiRequestManager.FetchHudStats(GetHudStatsParams(pUserIds, GetSavedHudStatsTimePeriod(),
