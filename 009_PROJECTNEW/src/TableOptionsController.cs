@@ -284,9 +284,9 @@ public class TableOptionsController : MonoBehaviour
     public void OnAutoRebuyButtonClick(bool isSelected)
     {
         PlayButtonTapSound();
-        // When the responsible gaming check returns true, the toggle is reverted silently and no
-        // rebuy request or tracking event is sent.
-        if (ScriptReferenceManager.Instance.ResponsibleGamingManager.CheckResponsibleGaming())
+        // When enabling and the responsible gaming check returns true, the toggle is reverted
+        // silently and no rebuy request or tracking event is sent.
+        if (isSelected && ScriptReferenceManager.Instance.ResponsibleGamingManager.CheckResponsibleGaming())
         {
             autoRebuyButton.SetIsOnWithoutNotify(false);
             return;
