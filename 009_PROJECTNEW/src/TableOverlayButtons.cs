@@ -197,9 +197,10 @@ public class TableOverlayButtons : MonoBehaviour
         else
         {
             ChatButton.transform.SetParent(OptionsButton.transform.parent);
-            // Put back just before the options button; when that button is at index 0 this gives
-            // -1.
-            var index = OptionsButton.transform.GetSiblingIndex() - 1;
+            // Put back just before the options button. Moved to the end first, as SetParent does
+            // not move it when it is already a child there, so the options index is not shifted.
+            ChatButton.transform.SetAsLastSibling();
+            var index = OptionsButton.transform.GetSiblingIndex();
             ChatButton.transform.SetSiblingIndex(index);
         }
     }
