@@ -19,6 +19,7 @@ public static class ThemeComponent
     private static int currentChipsTheme = -1;
     private static string currentTableTheme;
     private static string currentCardBackTheme;
+    private static string requestedCardBackTheme;
     private static string currentCardFrontTheme;
     private static Sprite _tableSprite;
     private static Dictionary<string, Sprite> cardBackThemesDict = new Dictionary<string, Sprite>();
@@ -113,12 +114,15 @@ public static class ThemeComponent
 
         string remoteUrl = FindRemoteUrlForCachePath(cacheUrl);
         UnityLogger.Instance.Log($"ForceReloadTableTheme -> Loading theme after Electron download: {cacheUrl}, remoteUrl: {remoteUrl}");
-        // LoadTableResource clears or sets this on its own paths; clearing first keeps a failed
-        // reload from leaving the old url marked as applied.
-        currentTableTheme = null; // Clear guard so LoadTableResource can apply the new theme
+        // Recorded before the load, as in LoadTableTheme; LoadTableResource clears it when the
+        // cache file cannot be loaded, so a failed reload does not stay marked as applied.
+        currentTableTheme = cacheUrl;
         LoadTableResource(cacheUrl, true, remoteUrl, () =>
         {
-            currentTableTheme = cacheUrl;
+            if (currentTableTheme != cacheUrl)
+            {
+                return;
+            }
             UnityLogger.Instance.Log($"ForceReloadTableTheme -> Theme loaded successfully: {currentTableTheme}");
             if (_tableSprite != null)
             {
@@ -275,6 +279,13 @@ public static class ThemeComponent
             UnityLogger.Instance.Log($"LoadTableResource -> Loading image from cache: {url}");
             ResourceDownloader.LoadImageFromFile(url, (sprite, reason) =>
             {
+                if (currentTableTheme != url)
+                {
+                    UnityLogger.Instance.Log($"LoadTableResource -> Ignoring stale table response: {url}");
+                    ResourceDownloader.DestroyOwnedSprite(sprite);
+                    callback?.Invoke();
+                    return;
+                }
                 if (sprite != null)
                 {
                     UnityLogger.Instance.Log("LoadTableResource -> Image loaded from cache successfully");
@@ -306,6 +317,13 @@ public static class ThemeComponent
             UnityLogger.Instance.Log($"LoadTableResource -> Downloading image from url: {url}");
             ResourceDownloader.DownloadImage(url, (sprite) =>
             {
+                if (currentTableTheme != url)
+                {
+                    UnityLogger.Instance.Log($"LoadTableResource -> Ignoring stale table response: {url}");
+                    ResourceDownloader.DestroyOwnedSprite(sprite);
+                    callback?.Invoke();
+                    return;
+                }
                 if (sprite != null)
                 {
                     UnityLogger.Instance.Log($"LoadTableResource -> Image downloaded from url successfully");
@@ -333,6 +351,7 @@ public static class ThemeComponent
             callback?.Invoke();
             return;
         }
+        requestedCardBackTheme = themeName;
         if (currentCardBackTheme == themeName)
         {
             callback?.Invoke();
@@ -375,12 +394,19 @@ public static class ThemeComponent
         {
             ResourceLoader.LoadSprite(AppConstants.elveFenCardBackThemeDir + "/" + resourceName, (sprite) =>
             {
-                // On a failed load the callback is never invoked.
+                // On a failed load the callback is still invoked.
                 if (sprite == null)
                 {
+                    callback?.Invoke();
                     return;
                 }
                 AddSpriteToDict(ref cardBackThemesDict, ref resourceName, ref sprite);
+                if (resourceName != requestedCardBackTheme)
+                {
+                    ReleaseCardBack(resourceName);
+                    callback?.Invoke();
+                    return;
+                }
                 LoadCardBackTheme(resourceName, callback);
 
             }, false);
@@ -391,9 +417,16 @@ public static class ThemeComponent
             {
                 if (sprite == null)
                 {
+                    callback?.Invoke();
                     return;
                 }
                 AddSpriteToDict(ref cardBackThemesDict, ref resourceName, ref sprite);
+                if (resourceName != requestedCardBackTheme)
+                {
+                    ReleaseCardBack(resourceName);
+                    callback?.Invoke();
+                    return;
+                }
                 LoadCardBackTheme(resourceName, callback);
 
             }, false);
