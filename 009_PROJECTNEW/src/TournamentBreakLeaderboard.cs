@@ -1044,7 +1044,7 @@ public class TournamentBreakLeaderboard : MonoBehaviour
 
         AddListeners();
 
-        if (TableDataManager.TourneyRankList == null || TableDataManager.TourneyRankList.rankList.Count == 0)
+        if (TableDataManager.TourneyRankList?.rankList == null || TableDataManager.TourneyRankList.rankList.Count == 0)
         {
             BridgeEventManager.SendPrizeListRequest();
             BridgeEventManager.SendRankListRequest();
