@@ -1249,7 +1249,8 @@ namespace TournamentComponents
             }
             else
             {
-                yield return null;// avoid running this if there no winnings for mystery bounty.
+                yield return null;// no reveal runs when there are no winnings for mystery bounty; only the cleanup does.
+                OnMysteryBountyRevealComplete();
             }
         }
 
