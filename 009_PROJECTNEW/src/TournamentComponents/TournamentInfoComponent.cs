@@ -124,11 +124,14 @@ namespace TournamentComponents
         private void OnEnable()
         {
             AppLevelEvents.OnStackChange += ConvertStacks;
+            // A cooldown cut short by OnDisable is run again, so isCooldownActive is cleared.
+            if (isCooldownActive)
+                StartCoolDownTimer();
         }
 
         /// <summary>
-        /// Stopping the cooldown coroutine here can leave isCooldownActive true until it is
-        /// restarted.
+        /// Stopping the cooldown coroutine here leaves isCooldownActive true until OnEnable runs
+        /// the cooldown again.
         /// </summary>
         private void OnDisable()
         {
@@ -713,10 +716,10 @@ namespace TournamentComponents
             // Defaults to true without config, so rank 1 is left to the chip leader notice.
             bool showChipLeaderChanged = stageConfig?.ShowChipLeaderChanged ?? true;
 
-            // Rank notices are skipped while a cooldown runs, for a busted user, for rank 0, and
+            // Rank notices are skipped while a cooldown runs, for a busted user, for a rank of 0 or less, and
             // before a previous positive rank exists. Rank 1 is also skipped when chip leader
             // notices are on, since the chip leader notice already covers it.
-            if (_isUserBursted || currentRank == 0 || isCooldownActive || (currentRank == 1 && showChipLeaderChanged) || myLastRank <= 0)
+            if (_isUserBursted || currentRank <= 0 || isCooldownActive || (currentRank == 1 && showChipLeaderChanged) || myLastRank <= 0)
             {
                 UnityLogger.Instance.Log($"[TournamentNudge] ShouldShowRank: skipped | bursted={_isUserBursted} rank={currentRank} stage={GetLiveTournamentStage()} cooldown={isCooldownActive} lastRank={myLastRank}");
                 return false;
