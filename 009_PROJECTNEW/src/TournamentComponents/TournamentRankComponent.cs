@@ -112,9 +112,9 @@ namespace TournamentComponents
                 if (!isBurstOut)
                 {
                     HandleAmountWinning(tournamentMessageBean);
-                    // prize!.Value throws when prize is null. The cast to int drops the fraction,
+                    // A null prize is tracked as 0. The cast to int drops the fraction,
                     // so 12.75 is tracked as 12.
-                    LobbyTrackEventManager.TournamentWinningsCredited(new WinningsCreditedGAParams(TableDataManager.TourneyEntryFee, tournamentMessageBean.tournamentName, TableDataManager.ListType, (int)tournamentMessageBean.prize!.Value));
+                    LobbyTrackEventManager.TournamentWinningsCredited(new WinningsCreditedGAParams(TableDataManager.TourneyEntryFee, tournamentMessageBean.tournamentName, TableDataManager.ListType, (int)(tournamentMessageBean.prize ?? 0)));
                 }
                 else if (isBurstOut)
                 {
