@@ -135,6 +135,7 @@ namespace TournamentComponents
         {
             // Rows are turned off and queued instead of destroyed, and AddTicketData reuses them
             // before creating new ones.
+            ticketPool.Clear();
             for (int i = 0; i < ticketDataContainer.childCount; i++)
             {
                 GameObject ticketData = ticketDataContainer.GetChild(i).gameObject;
