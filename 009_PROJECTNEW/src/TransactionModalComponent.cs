@@ -880,6 +880,7 @@ public class TransactionModalComponent : MonoBehaviour
 
         if (userBalanceBean.balance < _minBuyIn)
         {
+            activeType = ModalType.None;
             Error5008_ShowInsufficientBalance();
 
             ToggleLayout();
@@ -1078,8 +1079,8 @@ public class TransactionModalComponent : MonoBehaviour
             case 5008:
                 ShowEmptyStateErrorPopUp(beanErrorCode);
                 break;
-            case 102: Error102_ShowSeatReserved(); break;
-            case 103: Error103_ShowTableLimitExceeded(); break;
+            case 102: Error102_ShowSeatReserved(); ToggleLayout(true); break;
+            case 103: Error103_ShowTableLimitExceeded(); ToggleLayout(true); break;
             case 6011:
                 _PROJECT_NEW.Overlays.NotificationHandler.ShowNotification(
                     SyteNia.LanguageModule.GetTranslatedValue(AppStringKey.LABEL_NO_MATCHING_SEATS_FOUND),
@@ -1190,8 +1191,8 @@ public class TransactionModalComponent : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows balance and error only, and frees the seat locally. GetPlayerBySeatNo is called with
-    /// _seatId minus one.
+    /// Shows balance and error only; in the buy-in flow it also frees the seat locally.
+    /// GetPlayerBySeatNo is called with _seatId minus one.
     /// </summary>
     void Error5008_ShowInsufficientBalance()
     {
@@ -1210,7 +1211,8 @@ public class TransactionModalComponent : MonoBehaviour
         SyteNia.LanguageModule.ClearFromLanguageMap(acceptButtonText);
         SyteNia.LanguageModule.Translate(acceptButtonText, AppStringKey.TransactionConstant_CancelLabel);
         RegisterAddCashEvents();
-        Players?.GetPlayerBySeatNo(_seatId - 1)?.SetPlayerState(_PROJECT_NEW.Components.Player_Component.PlayerComponent.PlayerState.Empty);
+        if (activeType == ModalType.BuyIn)
+            Players?.GetPlayerBySeatNo(_seatId - 1)?.SetPlayerState(_PROJECT_NEW.Components.Player_Component.PlayerComponent.PlayerState.Empty);
     }
     /// <summary>
     /// Error views reuse the accept button as a cancel button that plays the sound and hides.
