@@ -157,6 +157,7 @@ public class TrophyCabinet : MonoBehaviour, ITrophyCabinet
             return;
         }
 
+        loader.IsShowLoader(false);
         NoDataAvailable();
     }
 
