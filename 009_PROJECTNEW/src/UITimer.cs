@@ -124,10 +124,11 @@ public class UITimer : MonoBehaviour
     {
         // Cleared before the callback so a callback can call StartTimer again.
         isTimerRunning = false;
-        OnTimerEnded?.Invoke();
-        // Cleared after the call so each StartTimer fires its callback only once.
+        Action callback = OnTimerEnded;
+        // Cleared before the call so each StartTimer fires its callback only once.
         OnTimerEnded = null;
-        Hide();
+        callback?.Invoke();
+        if (!isTimerRunning) Hide();
     }
 
     public void Hide()
