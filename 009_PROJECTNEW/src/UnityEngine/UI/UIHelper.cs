@@ -38,12 +38,12 @@ namespace UnityEngine.UI
                     }
                     else {
                         // If the conversion fails, the element is shown where it already was.
-                        if (parentCanvas != null && RectTransformUtility.ScreenPointToLocalPointInRectangle(
+                        if (parentCanvas != null && RectTransformUtility.ScreenPointToWorldPointInRectangle(
                                 parentCanvas.GetComponent<RectTransform>(),
                                 Input.mousePosition,
                                 parentCanvas.worldCamera,
-                                out Vector2 localPoint)) {
-                            _tempPosition.x = localPoint.x;
+                                out Vector3 worldPoint)) {
+                            _tempPosition.x = worldPoint.x;
                             rectTransform.position = _tempPosition;
                         }
                     }
