@@ -147,9 +147,9 @@ public class UserChipsComponent : MonoBehaviour
 
     public void ReturnChips()
     {
-        // Only moves the return stack to the player's stack; the animation coroutine is not
-        // started here.
+        // Moves the return stack to the player's stack, then starts the animation coroutine.
         returnableChipsStackParent.anchoredPosition = playerChipsStackTransform.anchoredPosition;
+        StartCoroutine(ReturnChipsCoroutine());
     }
 
     private IEnumerator ReturnChipsCoroutine()
