@@ -37,6 +37,7 @@ namespace Tests.Table
         [InlineData(CURRENCY.GAME_STACK, 1234567, "12.35L")]
         [InlineData(CURRENCY.GAME_STACK, 12345, "12,345")]                 // 4-5 digits keep commas
         [InlineData(CURRENCY.INTERNATIONAL_SHORT, 1234.56, "1.23K")]
+        [InlineData(CURRENCY.INTERNATIONAL_SHORT, -1.5, "-1.5")]                // one sign
         public void OtherCurrencies(CURRENCY currency, double value, string expected)
         {
             Assert.Equal(expected, Format(currency, value));

@@ -601,6 +601,8 @@ namespace Utils
                         break;
                 }
 
+                // Avoid repeated negative sign
+                tempValue = tempValue.TrimStart('-');
                 return (isNegative ? "-" : "") + tempValue;
             }
             catch
