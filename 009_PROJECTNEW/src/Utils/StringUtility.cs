@@ -120,9 +120,9 @@ namespace Utils
         public static string DisplayInIndianFormat(object value, bool addIndianSymbol = true)
         {
             if (!addIndianSymbol)
-                return string.Format(indianCultureInfo, "{0:#,##,##,###}", value);
+                return string.Format(indianCultureInfo, "{0:#,##,##,##0}", value);
 
-            return AddCurrencySymbol(string.Format(indianCultureInfo, "{0:#,##,##,###}", value));
+            return AddCurrencySymbol(string.Format(indianCultureInfo, "{0:#,##,##,##0}", value));
         }
 
         public static string ToPosition(int number)
@@ -222,12 +222,12 @@ namespace Utils
             else if (amount.Contains("Cr"))
             {
                 float crores = TryParseFloat(amount.Replace("Cr", ""));
-                return (crores * 1e7f).ToString(CultureInfo.InvariantCulture);
+                return ((decimal)(crores * 1e7f)).ToString(CultureInfo.InvariantCulture);
             }
             else if (amount.Contains("L"))
             {
                 float lakhs = TryParseFloat(amount.Replace("L", ""));
-                return (lakhs * 1e5f).ToString(CultureInfo.InvariantCulture);
+                return ((decimal)(lakhs * 1e5f)).ToString(CultureInfo.InvariantCulture);
             }
             // Text with no suffix is returned unchanged and is not checked for being numeric.
             return amount;
