@@ -75,21 +75,22 @@ namespace VGExtension
         {
             if (rectTransform == null) return;
 
-            var size        = rectTransform.anchorMin;
+            var size        = ((RectTransform)rectTransform.parent).rect.size;
             var deltaPivot  = rectTransform.anchorMin - min;
             Vector3 deltaPosition = new Vector3(deltaPivot.x * size.x, deltaPivot.y * size.y);
             rectTransform.anchorMin = min;
-            rectTransform.localPosition -=  deltaPosition;
+            rectTransform.offsetMin += (Vector2)deltaPosition;
         }
 
         public static void SetAnchorMax(this RectTransform rectTransform, Vector2 max)
         {
             if (rectTransform == null) return;
 
-            var size        = rectTransform.anchorMax;
+            var size        = ((RectTransform)rectTransform.parent).rect.size;
             var deltaPivot  = rectTransform.anchorMax - max;
             Vector3 deltaPosition = new Vector3(deltaPivot.x * size.x, deltaPivot.y * size.y);
             rectTransform.anchorMax = max;
+            rectTransform.offsetMax += (Vector2)deltaPosition;
         }
 
         public static void Rebuild(this RectTransform rectTransform)
@@ -279,6 +280,7 @@ namespace VGExtension
             {
                 existingCts.Cancel();
                 buttonCooldownTokens.Remove(button);
+                button.interactable = true;
             }
         }
 
