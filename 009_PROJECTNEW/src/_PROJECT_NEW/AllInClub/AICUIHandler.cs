@@ -616,8 +616,8 @@ namespace _PROJECT_NEW.AllInClub
 
                 if (TryParsePowerUpEndTime(endTime, out var timerEndTime))
                 {
+                    ToggleActivateButtonText(false);
                     SetMenuPowerUpPopupTimer(timerEndTime);
-                    return;
                 }
             }
             else ToggleActivateButtonText(true);
