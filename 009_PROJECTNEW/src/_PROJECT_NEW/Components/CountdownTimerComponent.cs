@@ -75,6 +75,7 @@ namespace _PROJECT_NEW.Components
           
             if (hasEnded)
             {
+                isTimerRunning = false;
                 timerText.text = "";
                 return;
             }
