@@ -63,6 +63,17 @@ namespace Tests.TableStart
         }
 
         [Fact]
+        public void DealerCardsOfAHandWithoutRunItTwice_OpenTheMainBoard()
+        {
+            using var table = new StartedTable();
+            table.Harness.Server.HandleLine($"game.dealer_cards room={table.Harness.Table} {{\"dealerCards\":{{\"FLOP\":["
+                + "{\"suit\":\"hearts\",\"value\":\"ace\"},{\"suit\":\"spades\",\"value\":\"king\"},{\"suit\":\"clubs\",\"value\":\"two\"}]}}");
+
+            var board = GameObject.Find("Table/Players").GetComponent<PlayersComponent>().mainBoardOpenCards;
+            StartedTable.RunFramesUntil(() => board.IsBoardOpen, "the flop on the main board");
+        }
+
+        [Fact]
         public void RunItTwiceAndAutoOffloadToggles_SendTheirRequests()
         {
             using var table = new StartedTable();

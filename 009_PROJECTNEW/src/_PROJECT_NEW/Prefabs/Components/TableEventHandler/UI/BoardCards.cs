@@ -80,14 +80,14 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
             var roundToOpenCards = 5;
             // The run-it-twice boards are taken as incomplete when either flop or turn is missing
             // or empty.
-            var isNoCardsOnFirstRITArray = dealerCardsBean.dealerCardsRit.FLOP == null || dealerCardsBean.dealerCardsRit.TURN == null ||
+            var isNoCardsOnFirstRITArray = dealerCardsBean.dealerCardsRit?.FLOP == null || dealerCardsBean.dealerCardsRit.TURN == null ||
                 (!(dealerCardsBean.dealerCardsRit.FLOP.Count > 0) || !(dealerCardsBean.dealerCardsRit.TURN.Count > 0));
 
-            if (isNoCardsOnFirstRITArray && dealerCardsBean.dealerCardsRit.TURN is { Count: > 0 })
+            if (isNoCardsOnFirstRITArray && dealerCardsBean.dealerCardsRit?.TURN is { Count: > 0 })
             {
                 roundToOpenCards = 2;
             }
-            else if (isNoCardsOnFirstRITArray && dealerCardsBean.dealerCardsRit.RIVER is { Count: > 0 })
+            else if (isNoCardsOnFirstRITArray && dealerCardsBean.dealerCardsRit?.RIVER is { Count: > 0 })
             {
                 roundToOpenCards = 1;
             }
