@@ -69,11 +69,11 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
                 .CheckResponsibleGaming(reserveSeatBean.errorCode)) return;
 
             // In all-in-or-fold, a balance at or above the max buy-in seats the player at once
-            // with the whole balance, skipping the dialog. With a max of 100 and a balance of 150,
-            // TakeSeat receives 150.
+            // with the max buy-in, skipping the dialog. With a max of 100 and a balance of 150,
+            // TakeSeat receives 100.
             if (TableDataManager.IsAllInFold() && reserveSeatBean.balance >= TableDataManager.MaxBuyIn)
             {
-                TakeSeatHandler.TakeSeat(reserveSeatBean.seatId, (decimal)reserveSeatBean.balance);
+                TakeSeatHandler.TakeSeat(reserveSeatBean.seatId, (decimal)TableDataManager.MaxBuyIn);
                 LobbyTrackEventManager.SeatSelected();
                 return;
             }
