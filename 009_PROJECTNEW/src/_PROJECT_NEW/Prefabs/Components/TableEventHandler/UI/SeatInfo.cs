@@ -201,6 +201,10 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
                 yield return StartCoroutine(playersComponent.RearrangePlayersSeating(playerLocal,
                     () => OnShuffleCompleted(playerLocal),true));
             }
+            else
+            {
+                yield return null;
+            }
 
             var playerList = GameState.GetPlayerList();
             foreach (var user in users)
