@@ -65,7 +65,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
                         : userTurnBean.extraTurnTime;
                     playersComponent.extraTimerComponent.Show(extraTime.ToString());
 
-                    if (TableSettingsComponent.CurrentTableSettings.game.shouldHighlightWindowAnimation)
+                    if (TableSettingsComponent.CurrentTableSettings.game?.shouldHighlightWindowAnimation ?? false)
                     {
                         GameBorderEffectHandler.gameBorderEffectHandler.Toggle(true);
                     }
