@@ -40,7 +40,7 @@ namespace _PROJECT_NEW.Scripts.MemoryOptimization
         /// </summary>
         private bool _isCleanupRunning;
         /// <summary>
-        /// RunCleanup waits while this is true, and nothing shown here clears it.
+        /// RunCleanup waits while this is true; GCCollectNow clears it once its collection returns.
         /// </summary>
         private bool _isGcCollectRunning;
 
@@ -111,6 +111,8 @@ namespace _PROJECT_NEW.Scripts.MemoryOptimization
             // Ignored while a cleanup or another collection is already marked as running.
             if (_isCleanupRunning || _isGcCollectRunning) return;
             _isGcCollectRunning = true;
+            System.GC.Collect();
+            _isGcCollectRunning = false;
         }
 
         /// <summary>
