@@ -55,6 +55,13 @@ namespace _PROJECT_NEW.Scripts.SkillScoreStats
             _isInitialized = true;
         }
 
+        private void OnEnable()
+        {
+            if (SkillScoreCardInterface == null) return;
+            SkillScoreCardInterface.OnCardStateChanged -= OnExternalFlipRequest;
+            SkillScoreCardInterface.OnCardStateChanged += OnExternalFlipRequest;
+        }
+
         private void OnDisable()
         {
             if (SkillScoreCardInterface != null)
