@@ -71,6 +71,12 @@ namespace _PROJECT_NEW.Scripts.SpecialPlayerTag
                                   _powerUpFace == powerUpIcon;
 
             BadgeImage.sprite = badgeSprite;
+            if (_powerUpFace != powerUpIcon)
+            {
+                // The outgoing power-up face is left upright and enabled, so it is not left
+                // hidden or tilted.
+                RestoreFace(_powerUpFace, true);
+            }
             _powerUpFace = powerUpIcon;
             gameObject.SetActive(true);
             // An unchanged player and power-up state returns early so a flip that is mid-turn
