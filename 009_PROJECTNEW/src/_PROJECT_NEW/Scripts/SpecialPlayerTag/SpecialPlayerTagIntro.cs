@@ -52,6 +52,8 @@ namespace _PROJECT_NEW.Scripts.SpecialPlayerTag
         private bool _isFinishing;
         private bool _isFadeRequested;
         private Action _onPanelFinished;
+        private Vector2 _nameRestPosition;
+        private bool _hasNameRestPosition;
 
         public bool IsPlaying { get; private set; }
 
@@ -119,7 +121,12 @@ namespace _PROJECT_NEW.Scripts.SpecialPlayerTag
                 iconImage.transform.localScale = Vector3.zero;
             }
             RectTransform nameRect = tagNameText == null ? null : tagNameText.rectTransform;
-            Vector2 nameRestPosition = nameRect == null ? Vector2.zero : nameRect.anchoredPosition;
+            if (nameRect != null && !_hasNameRestPosition)
+            {
+                _nameRestPosition = nameRect.anchoredPosition;
+                _hasNameRestPosition = true;
+            }
+            Vector2 nameRestPosition = _nameRestPosition;
             if (nameRect != null)
             {
                 tagNameText.text = SpecialPlayerTagManager.GetBadgeName(userId);
