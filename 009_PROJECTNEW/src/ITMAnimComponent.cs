@@ -54,9 +54,9 @@ public class ITMAnimComponent : MonoBehaviour
             chips.transform.localScale = initialChipScale;
             
             // With the feature flag on, chips start at a fixed local point; otherwise they start
-            // at this object's world position, used as the local position. The seatID must be a
-            // valid index into playerComponents.
-            chips.AnimateITMChip((TableDataManager.AppStaticConfig?.TournamentConfig?.itmLottie?.featureEnabled ?? false) ? initialCenterChipPosition : transform.position, playersComponent.playerComponents[id].gameObject.transform.position);
+            // at this object's own position (local zero). The seatID must be a valid index into
+            // playerComponents.
+            chips.AnimateITMChip((TableDataManager.AppStaticConfig?.TournamentConfig?.itmLottie?.featureEnabled ?? false) ? initialCenterChipPosition : Vector3.zero, playersComponent.playerComponents[id].gameObject.transform.position);
             yield return delayForNextChips;
         }
     }
