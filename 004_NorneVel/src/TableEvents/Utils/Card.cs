@@ -77,13 +77,13 @@ namespace NorneVel.TableEvents.Utils
         /// </summary>
         public static List<string> GetFormattedCards(List<Card> cards)
         {
-            List<string> s = new List<string>();
+            List<string> formattedCards = new List<string>();
             foreach (Card card in cards) {
                 var formattedValue = GetRank(card.value);
                 var formattedSuit = GetSuit(card.suit);
-                s.Add(formattedValue+formattedSuit);
+                formattedCards.Add(formattedValue+formattedSuit);
                 }
-            return s;
+            return formattedCards;
         }
         /* This method is used to get count of cards for each Game */
         public static int GetNumberOfCards(int gameId)
