@@ -36,17 +36,17 @@ namespace ElveFen.Localisation
 
                 // Positional by key index; keys the file lacks stay null and fall back to English
                 // in Get.
-                var values0 = new string[table.KeyCount];
+                var parsedValues = new string[table.KeyCount];
                 foreach (var kv in flat)
                 {
                     var name = LocalisationJson.ToEnumName(kv.Key);
                     if (table.TryGetIndex(name, out var index))
                     {
-                        values0[index] = kv.Value;
+                        parsedValues[index] = kv.Value;
                     }
                 }
 
-                values = values0;
+                values = parsedValues;
                 return true;
             }
             catch (Exception e)
