@@ -205,8 +205,7 @@ namespace SyteNia
                 var canvasGo = textComp?.canvas?.gameObject;
 
                 // Some text has incorrect font sizes in localized images, so apply scaling factor specifically for those.
-                var scaleFactor = canvasGo != null && canvasGo.CompareTag("desktop-gametable-canvas") ? 3f : 1f;
-                return scaleFactor;
+                return canvasGo != null && canvasGo.CompareTag("desktop-gametable-canvas") ? 3f : 1f;
             }
             catch (Exception)
             {
