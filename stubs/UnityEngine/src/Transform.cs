@@ -233,7 +233,7 @@ namespace UnityEngine
         {
             Rect p = ParentRect();
             if (!(parentTransform is RectTransform)) return Vector2.zero;
-            Vector2 anchor = Vector2.Lerp(anchorMinValue, anchorMaxValue, 0f) + Vector2.Scale(anchorMaxValue - anchorMinValue, pivotValue);
+            Vector2 anchor = anchorMinValue + Vector2.Scale(anchorMaxValue - anchorMinValue, pivotValue);
             return p.position + Vector2.Scale(anchor, p.size);
         }
 
