@@ -13,9 +13,8 @@ using WindowCloseConfirmation = TableClient::WindowCloseConfirmation;
 namespace Tests.Table
 {
     /// <summary>
-    /// Rules of the table's own components that a player's job rests on: the unread mark of
-    /// spectator chat (receive chat), the river card peel (card squeeze), the break countdown
-    /// (tournament breaks) and the native title bar (title and close).
+    /// Rules of the table's own components that a player relies on: the unread mark of spectator
+    /// chat, the river card peel, the break countdown and the native title bar (title and close).
     /// </summary>
     public class OwnClassesTests
     {
