@@ -626,7 +626,7 @@ namespace PBBridge
             // send nothing to the table.
             if((string)evt.Params["reason"] == ClientDisconnectionReason.UNKNOWN)
             {
-                SendLoaderMessageToTable(connectionParams, true, extraMessage, true, (LoadingErrorCode)LoadingErrorCode.Disconnection);
+                SendLoaderMessageToTable(connectionParams, true, extraMessage, true, LoadingErrorCode.Disconnection);
             }
         }
 

@@ -412,7 +412,7 @@ namespace PBBridge.TourneyLobby
         
         private void JoinTableHandler(ConnectionParams connectionParams, CmdBean cmdBean)
         {
-            var joinMyTableBean = BaseUtils.ConvertToClassType<JoinMyTableBean>(cmdBean.BeanData as string);
+            var joinMyTableBean = BaseUtils.ConvertToClassType<JoinMyTableBean>(cmdBean.BeanData);
             // A join for a tournament that excludes the configured partner is dropped completely.
             // The lobby is not told either.
             if (ConnectionConfig.PartnerId.HasValue && joinMyTableBean != null)
