@@ -505,15 +505,13 @@ namespace PelleMex
         private Room GetRoomByAddressAndRoomName(string address, string roomName)
         {
             var connector = GetConnectorByAddress(address);
-            var room = connector?.GetRoomByName(roomName);
-            return room;
+            return connector?.GetRoomByName(roomName);
         }
 
         private Room GetRoomByName(string roomName)
         {
             var connector = GetConnectorByRoomName(roomName);
-            var room = connector?.GetRoomByName(roomName);
-            return room;
+            return connector?.GetRoomByName(roomName);
         }
 
         public bool HasSfsRoom(string roomName)
@@ -596,8 +594,7 @@ namespace PelleMex
         public RoomVariable GetRoomVariable(string roomName, string variableName)
         {
             var room = GetSfsRoom(roomName);
-            var roomVariable = room?.GetVariable(variableName);
-            return roomVariable;
+            return room?.GetVariable(variableName);
         }
 
         public UserVariable GetUserVariable(User user, string variableName)
@@ -871,10 +868,8 @@ namespace PelleMex
             {
                 // The maps are read here without their locks. A concurrent change can throw, and
                 // the catch then returns the entries collected so far.
-                foreach (var (key, value) in _connectorMap)
+                foreach (var (serverAddress, connector) in _connectorMap)
                 {
-                    var serverAddress = key;
-                    var connector = value;
                     if (serverAddress == null)
                         continue;
 
@@ -898,9 +893,8 @@ namespace PelleMex
                     var roomsToJoin = ((SfsBaseConnector)connector).GetRoomsToJoin();
                     if (roomsToJoin != null && roomsToJoin.Count > 0)
                     {
-                        foreach (var (roomKey, joinRoomParam) in roomsToJoin)
+                        foreach (var (roomName, joinRoomParam) in roomsToJoin)
                         {
-                            var roomName = roomKey;
                             // Queued rooms are reported as InProgress once a join request is
                             // underway, otherwise as InQueue.
                             var joinState = joinRoomParam.IsRoomJoinInProgress ? "InProgress" : "InQueue";

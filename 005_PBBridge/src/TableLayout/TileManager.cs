@@ -210,8 +210,7 @@ public class TileManager
             MinimumWidth,
             minimumHeight);
         tileLayoutConfig.SetOverlap(xOverlap2, yOverlap2);
-        var n = numberOfColumns1 * numberOfRows1;
-        return (n, tileLayoutConfig);
+        return (numberOfColumns1 * numberOfRows1, tileLayoutConfig);
     }
 
     private static TileLayoutConfig? GetTileLayoutConfig(int screenWidth, int screenHeight, int numberOfTables,

@@ -223,7 +223,6 @@ namespace PelleMex.EventService{
                     var tournamentThemeBean = JsonConvert.DeserializeObject<TournamentThemeBean>(tournamentThemeVariable.GetStringValue());
                     initBean.tournamentThemeBean = tournamentThemeBean;
                     if (tournamentThemeVariable != null && tournamentThemeBean != null) {
-                        var temp = tournamentThemeBean.CurrentStage;
                         // The theme's CurrentStage is a key into the Stage map; a stage name
                         // missing from the map leaves tournamentCurrentStage at its default.
                         if (tournamentThemeBean.Stage.TryGetValue(tournamentThemeBean.CurrentStage, out int currentStateInt)) {
@@ -245,7 +244,6 @@ namespace PelleMex.EventService{
                 if (tournamentThemeVariableGS != null) {
                     var tournamentThemeBean = JsonConvert.DeserializeObject<TournamentThemeBean>(tournamentThemeVariableGS.GetStringValue());
                     if (tournamentThemeBean != null) {
-                        var _ = tournamentThemeBean.CurrentStage;
                         if (tournamentThemeBean.Stage.TryGetValue(tournamentThemeBean.CurrentStage, out int currentStateInt)) {
                             gameStartBean.tournamentCurrentStage = currentStateInt;
                         }
@@ -312,11 +310,9 @@ namespace PelleMex.EventService{
                 // 1 or less leaves levels unchanged.
                 if (startBlindLevelId > 1) {
                     if (currentBlindLevel != null) {
-                        var _ = currentBlindLevel.tournamentLevel;
                         currentBlindLevel.tournamentLevel = currentBlindLevel.tournamentLevel - (startBlindLevelId - 1);
                     }
                     if (nextBlindLevel != null) {
-                        var _ = nextBlindLevel.tournamentLevel;
                         nextBlindLevel.tournamentLevel = nextBlindLevel.tournamentLevel - (startBlindLevelId - 1);
                     }
                 }
