@@ -46,7 +46,7 @@ namespace PelleMex
             this._connectionParams = connectionParams;
             AddToAddressAndRoomJoiningMaps(connectionParams);
             _loginReplyWatchdog = new LoginReplyWatchdog(
-                40000, 3,
+                WSConfig.LoginReplyTimeoutInMillis, WSConfig.MaxLoginReplyTimeoutRetries,
                 OnLoginReplyTimeout, OnLoginReplyTimeoutGiveUp);
         }
 
@@ -56,7 +56,7 @@ namespace PelleMex
         /// </summary>
         private bool IsCircuitBreakerActive() {
             if (circuitBreaker.isActive) {
-                if ((DateTime.Now - circuitBreaker.timestamp).TotalSeconds > 60) {
+                if ((DateTime.Now - circuitBreaker.timestamp).TotalSeconds > WSConfig.CircuitBreakerActiveTime) {
                     circuitBreaker.isActive = false; // Reset after 60 seconds
                     return false;
                 }
@@ -172,7 +172,7 @@ namespace PelleMex
                 if (ReconnectAttemptCount > 15) 
                 {
                     int exponentialBackoff = ReconnectAttemptCount - 15;
-                    delay = Math.Min(1000 * Math.Pow(2, exponentialBackoff), 64000);
+                    delay = Math.Min(WSConfig.EbInitialDelay * Math.Pow(2, exponentialBackoff), WSConfig.MaxDelay);
                     int randomComponent = new Random().Next(0, (int)delay);
                     delay = 3000 + delay + randomComponent;
                 }
@@ -338,7 +338,7 @@ namespace PelleMex
             // the first ping-pong arrives, and it runs as a one-shot 10s timer that each ping
             // restarts.
             if (_pingPongDropCheckTimer != null) return;
-            _pingPongDropCheckTimer = new Timer(10000);
+            _pingPongDropCheckTimer = new Timer(WSConfig.PingTimeOutInMillis);
             _pingPongDropCheckTimer.AutoReset = false;
             _pingPongDropCheckTimer.Elapsed += OnPingPongTimeOut;
         }

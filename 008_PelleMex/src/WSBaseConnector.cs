@@ -113,7 +113,7 @@ namespace PelleMex
         protected void EnableLagMonitor()
         {
             // Enables lag monitoring with a 3-second interval and 2 samples per average.
-            _sfsClient?.EnableLagMonitor(true, 3, 2);
+            _sfsClient?.EnableLagMonitor(true, WSConfig.PingIntervalInSeconds, 2);
         }
 
         private ConfigData GetSfsConfig()

@@ -366,11 +366,11 @@ namespace PelleMex
                 _pendingDisconnects[address] = cts;
             }
 
-            SeldeFen.Instance.LogWithFunctionName($"Scheduling disconnect in {2000}ms for {address}");
+            SeldeFen.Instance.LogWithFunctionName($"Scheduling disconnect in {WSConfig.DisconnectDelayMs}ms for {address}");
             // The delay is cancellable through cts so a CreateConnector for the same address
             // within 2000 ms keeps the connector alive. OnlyOnRanToCompletion means a cancelled
             // delay never runs the teardown.
-            Task.Delay(2000, cts.Token)
+            Task.Delay(WSConfig.DisconnectDelayMs, cts.Token)
                 .ContinueWith(_ =>
                 {
                     lock (_createConnectorLock)
