@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using NorneVel.Exceptions;
 using NorneVel.Models;
+using NorneVel.TableEvents.Enums;
 using NorneVel.Utils;
 using PelleMex.Utils;
 using Sfs2X.Core;
@@ -69,7 +70,7 @@ namespace PelleMex
             circuitBreaker.isActive = isActive;
             circuitBreaker.timestamp = DateTime.Now;
             if (isActive) {
-                CallAllRoomCallbacks("circuti_breaker_active", null, 38);
+                CallAllRoomCallbacks("circuti_breaker_active", null, (int)LoadingErrorCode.CircuitBreak);
             }
         }
         
@@ -528,7 +529,7 @@ namespace PelleMex
             // Error code 38, or more than 5 failed logins, trips the breaker and stops retrying.
             // Because the counter is checked before it is incremented, the breaker trips on the
             // 7th consecutive failure.
-            if (loginError.ErrorCode == 38 || LoginAttemptCount > 5)
+            if (loginError.ErrorCode == (int)LoadingErrorCode.CircuitBreak || LoginAttemptCount > 5)
             {
                 SetCircuitBreaker(true);
                 DisconnectConnector(false, loginError.ErrorMessage);
@@ -630,10 +631,10 @@ namespace PelleMex
         {
             // 499 means the ping was lost and 498 means it came back. Room callbacks use these
             // codes to tell the two states apart.
-            int eventConstant = 499;
+            int eventConstant = (int)LoadingErrorCode.PingDropped;
             if (pingReceived)
             {
-                eventConstant = 498;
+                eventConstant = (int)LoadingErrorCode.PingReceived;
             }
             
             CallAllRoomCallbacks("server_ping", null, eventConstant);
@@ -814,7 +815,7 @@ namespace PelleMex
                     // Error code 19 is handled as an already-joined room and is treated as
                     // success. Game data is requested so the table state is fetched even though no
                     // join event arrived, and the room is then dropped from the pending map.
-                    if (errorCode.HasValue && errorCode.Value == 19)
+                    if (errorCode.HasValue && errorCode.Value == (int)LoadingErrorCode.RoomAlreadyJoined)
                     {
                         Room localRoom = GetRoomByName(connectionParams.RoomName);
                         SeldeFen.Instance.LogWithFunctionName(
@@ -837,8 +838,8 @@ namespace PelleMex
                         // Retries up to 3 times per room. Code 22 is never retried. Once retries
                         // run out, or on code 22, the entry is removed from the map so the queue
                         // can move on; the hasFailed flag is passed but not read.
-                        if (joinRoomParam.RetryCount < 3 &&
-                            (!errorCode.HasValue || errorCode.Value != 22)) {
+                        if (joinRoomParam.RetryCount < JoinRoomParam.MaxRetryCount &&
+                            (!errorCode.HasValue || errorCode.Value != (int)LoadingErrorCode.RoomDoesNotExist)) {
                             ++joinRoomParam.RetryCount;
                             WSConnectionManager.Instance.JoinRoom(connectionParams, HandleRoomJoinCallback);
                         }

@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
 using NorneVel;
 using NorneVel.Models;
+using NorneVel.TableEvents.Enums;
 using NorneVel.Utils;
 using Sfs2X;
 using Sfs2X.Core;
@@ -131,7 +132,7 @@ namespace PelleMex
             
             // Code 19 is treated as "room already joined", so the room is still recorded as joined
             // even though the callback below reports an error.
-            if (errorCode != null && 19.ToString().Equals(errorCode.ToString()))
+            if (errorCode != null && ((int)LoadingErrorCode.RoomAlreadyJoined).ToString().Equals(errorCode.ToString()))
             {
                 SeldeFen.Instance.LogWithFunctionName($"Room already joined - error code: {errorCode} - connection params: {_connectionParams}");
                 WSConnectionManager.Instance.AddRoom(_connectionParams!.RoomName, _connectionParams.Address);

@@ -266,7 +266,7 @@ namespace PBBridge.TourneyLobby
         {
             // Only error code 19 is treated as the room being usable anyway, so the full data
             // fetch still runs. All other join errors are ignored here.
-            if (errorCode == 19)
+            if (errorCode == (int)LoadingErrorCode.RoomAlreadyJoined)
                 SingleTourneyDataRequests(connectionParams.RoomName);
         }
 

@@ -3,6 +3,7 @@ using Sfs2X.Core;
 using Sfs2X.Entities.Data;
 using System.Text;
 using NorneVel.Models;
+using NorneVel.TableEvents.Enums;
 
 namespace PelleMex.Utils
 {
@@ -40,12 +41,12 @@ namespace PelleMex.Utils
             if (sessionExpired == null)
             {
                 // A missing error code maps to -1 with session-expired false.
-                return new LoginError(-1, "Oops! Something seems to be off. Please try again in sometime", false);
+                return new LoginError((int)LoadingErrorCode.Default, "Oops! Something seems to be off. Please try again in sometime", false);
             }
             
             var error = "Oops! Something seems to be off. Please try again in sometime";
             // Code 7 gets the seat-availability message; every other code keeps the generic one.
-            if (sessionExpired.Item1 == 7)
+            if (sessionExpired.Item1 == (int)LoadingErrorCode.ServerFull)
             {
                 error = "No seats available. Please chose another stake or try again in sometime";    
             }
@@ -62,7 +63,7 @@ namespace PelleMex.Utils
             var sfsCode = Convert.ToInt32(errorCode);
             // The bool reports a session problem; the int is passed through unchanged as the error
             // code.
-            var expired = sfsCode is 3 or 21; // 3 = invalid session, 21 = different room session
+            var expired = sfsCode is (int)LoadingErrorCode.LoginWrongPassword or (int)LoadingErrorCode.LoginSessionExpired; // 3 = invalid session, 21 = different room session
             return new Tuple<int, bool>(sfsCode, expired);
         }
     }
