@@ -49,7 +49,7 @@ namespace PBBridge
             PipeLogger.Instance.LogWithFunctionName("Stopping bridge client");
             // Stops the inner pipe client directly; the empty connect and disconnect overrides
             // above do not react to it.
-            _pipeManager.StopClient();
+            _pipeClient.StopClient();
         }
     }
 

@@ -31,7 +31,7 @@ namespace PBClient
 
         public void StopUnityPipeClient()
         {
-            _pipeManager?.StopClient();
+            _pipeClient?.StopClient();
         }
     }
 }

@@ -13,7 +13,7 @@ namespace PBNamedPipe
     /// </summary>
     public abstract class ClientPipeManager
     {
-        protected PipeClient _pipeManager;
+        protected PipeClient _pipeClient;
         protected ConnectionParams _connectionParams;
 
         protected virtual void OnConnectedToServer()
@@ -29,7 +29,7 @@ namespace PBNamedPipe
         /// </summary>
         public void StartPipeClient(ConnectionParams connectionParams, IPipeMessageHandler pipeMessageHandler, string pipeName)
         {
-            _pipeManager?.StopClient();
+            _pipeClient?.StopClient();
             _connectionParams = connectionParams;
             var client = new PipeClient(pipeName);
             client.Connected += (_, _) =>
@@ -46,7 +46,7 @@ namespace PBNamedPipe
             };
             client.MessageReceived += (_, args) => pipeMessageHandler.ProcessMessage(args.Message);
             client.ExceptionOccurred += exception => PipeLogger.Instance.Error(exception);
-            _pipeManager = client;
+            _pipeClient = client;
             client.Start();
         }
 
@@ -59,12 +59,12 @@ namespace PBNamedPipe
         {
             try
             {
-                if (_pipeManager == null)
+                if (_pipeClient == null)
                 {
                     PipeLogger.Instance.Error($"Pipe client not started, dropped {message.EventName}");
                     return;
                 }
-                _pipeManager.Write(message);
+                _pipeClient.Write(message);
             }
             catch (Exception e)
             {
