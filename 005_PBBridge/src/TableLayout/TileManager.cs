@@ -148,69 +148,67 @@ public class TileManager
             return (numberOfTilesByMinDimension, null);
         }
 
-        // These copies have rows and columns swapped by name: numberOfRows1 counts columns,
-        // numberOfColumns1 counts rows.
-        var numberOfColumns1 = numberOfRows;
-        var numberOfRows1 = numberOfColumns;
+        // Copies of the grid that grow by one row or column when overlap lets one more fit.
+        var rowsWithOverlap = numberOfRows;
+        var columnsWithOverlap = numberOfColumns;
 
-        var calColumns = (numberOfRows1 + 1);
+        var calColumns = (columnsWithOverlap + 1);
         // Overlap needed to fit one more column: e.g. 1920 wide, 4 columns of 560 gives
         // (2240-1920)/3 = 106 px, 18%.
         var xOverlap = ((MinimumWidth * calColumns - screenWidth) / (calColumns - 1));
         var overlapPercentageOnWidth = CalculatePercentage(xOverlap, MinimumWidth);
 
-        var calRows = (numberOfColumns1 + 1);
+        var calRows = (rowsWithOverlap + 1);
         var yOverlap = ConvertToInt(((double)((minimumHeight * calRows) - screenHeight) / (calRows - 1)));
         var overlapPercentageOnHeight = CalculatePercentage(yOverlap, minimumHeight);
 
         var overlapPercentageOnWidthAdjustScreenSize = CalculatePercentage(xOverlap, MinimumWidth);
         var overlapPercentageOnHeightAdjustScreenSize = CalculatePercentage(yOverlap, minimumHeight);
 
-        var xOverlap2 = 0;
-        var yOverlap2 = 0;
+        var appliedXOverlap = 0;
+        var appliedYOverlap = 0;
 
         // Prefers adding a column when the width overlap is the smaller percentage.
-        var wbw = overlapPercentageOnWidthAdjustScreenSize < overlapPercentageOnHeightAdjustScreenSize;
+        var isWidthOverlapSmaller = overlapPercentageOnWidthAdjustScreenSize < overlapPercentageOnHeightAdjustScreenSize;
 
-        if (wbw && overlapPercentageOnWidth < effectiveW)
+        if (isWidthOverlapSmaller && overlapPercentageOnWidth < effectiveW)
         {
-            numberOfRows1++;
-            xOverlap2 = xOverlap;
+            columnsWithOverlap++;
+            appliedXOverlap = xOverlap;
 
-            if (numberOfTables > numberOfRows1 * numberOfColumns1 &&
+            if (numberOfTables > columnsWithOverlap * rowsWithOverlap &&
                 overlapPercentageOnHeight < effectiveH)
             {
-                numberOfColumns1++;
-                yOverlap2 = yOverlap;
+                rowsWithOverlap++;
+                appliedYOverlap = yOverlap;
             }
         }
 
-        if (((numberOfColumns1 == numberOfRows && numberOfRows1 == numberOfColumns) || !wbw) &&
+        if (((rowsWithOverlap == numberOfRows && columnsWithOverlap == numberOfColumns) || !isWidthOverlapSmaller) &&
             overlapPercentageOnHeight < effectiveH)
         {
-            numberOfColumns1++;
-            yOverlap2 = yOverlap;
+            rowsWithOverlap++;
+            appliedYOverlap = yOverlap;
 
-            if (numberOfTables > numberOfRows1 * numberOfColumns1 && overlapPercentageOnWidth < effectiveW)
+            if (numberOfTables > columnsWithOverlap * rowsWithOverlap && overlapPercentageOnWidth < effectiveW)
             {
-                numberOfRows1++;
-                xOverlap2 = xOverlap;
+                columnsWithOverlap++;
+                appliedXOverlap = xOverlap;
             }
         }
 
         // No row or column could be added within the overlap limits, so it falls back to the
         // no-overlap capacity.
-        if (numberOfColumns1 == numberOfRows && numberOfRows1 == numberOfColumns)
+        if (rowsWithOverlap == numberOfRows && columnsWithOverlap == numberOfColumns)
         {
             return (numberOfRows * numberOfColumns, null);
         }
 
-        // Arguments follow the swapped names, so rows and columns land in the right places.
-        var tileLayoutConfig = new TileLayoutConfig(numberOfColumns1, numberOfRows1,
+        var tileLayoutConfig = new TileLayoutConfig(rowsWithOverlap, columnsWithOverlap,
             MinimumWidth,
             minimumHeight);
-        tileLayoutConfig.SetOverlap(xOverlap2, yOverlap2);
-        return (numberOfColumns1 * numberOfRows1, tileLayoutConfig);
+        tileLayoutConfig.SetOverlap(appliedXOverlap, appliedYOverlap);
+        return (rowsWithOverlap * columnsWithOverlap, tileLayoutConfig);
     }
 
     private static TileLayoutConfig? GetTileLayoutConfig(int screenWidth, int screenHeight, int numberOfTables,
