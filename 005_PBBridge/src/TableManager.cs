@@ -226,11 +226,11 @@ namespace PBBridge
             }
         }
 
-        private BasePipeManager GetPipeManager(string pipeName)
+        private BasePipeManager GetPipeManager(string roomName)
         {
             lock (_roomPipeManagerMapLock)
             {
-                _roomPipeManagerMap.TryGetValue(pipeName, out var pipeManager);
+                _roomPipeManagerMap.TryGetValue(roomName, out var pipeManager);
                 return pipeManager;
             }
         }
@@ -620,13 +620,13 @@ namespace PBBridge
             SendLoaderMessageToTable(connectionParams, true, extraMessage, false, code);
         }
 
-        protected override void OnDisconnection(ConnectionParams connectionParams, string extraMessage, BaseEvent evt)
+        protected override void OnDisconnection(ConnectionParams connectionParams, string messageType, BaseEvent evt)
         {
             // Only an UNKNOWN disconnect reason shows the loader with Try Again. Other reasons
             // send nothing to the table.
             if((string)evt.Params["reason"] == ClientDisconnectionReason.UNKNOWN)
             {
-                SendLoaderMessageToTable(connectionParams, true, extraMessage, true, LoadingErrorCode.Disconnection);
+                SendLoaderMessageToTable(connectionParams, true, messageType, true, LoadingErrorCode.Disconnection);
             }
         }
 
@@ -821,8 +821,8 @@ namespace PBBridge
 
                     case "game.seatInfo":
                         SendCmdMessageToTable(connectionParams.RoomName, cmdBean);
-                        var buySeat = BaseUtils.SafeConvertToClassType<SeatInfoBean>(cmdBean.BeanData);
-                        TableChatStore.UpdateSeats(connectionParams.RoomName, buySeat?.seatResponseDataList);
+                        var seatInfo = BaseUtils.SafeConvertToClassType<SeatInfoBean>(cmdBean.BeanData);
+                        TableChatStore.UpdateSeats(connectionParams.RoomName, seatInfo?.seatResponseDataList);
                         SeldeFen.Instance.LogWithFunctionName($"[TableChat] seats known for {connectionParams.RoomName}: {TableChatStore.GetSeatCount(connectionParams.RoomName)}");
                         RefreshRoomRules(connectionParams.RoomName);
                         PushSeatState(connectionParams.RoomName);

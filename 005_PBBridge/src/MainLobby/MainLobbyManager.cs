@@ -95,9 +95,9 @@ namespace PBBridge.MainLobby
                 requestId as string, Cash.RegisteredAddress, Private.RegisteredAddress);
             // FallbackToCash also selects Cash here, so private requests are sent over the cash
             // lobby.
-            var router = target == LobbyTarget.Private ? Private : Cash;
-            SeldeFen.Instance.Log($"Routing '{requestId}' to {router.Kind} lobby (decision: {target})");
-            router.EventReceivedFromLobby(message);
+            var lobby = target == LobbyTarget.Private ? Private : Cash;
+            SeldeFen.Instance.Log($"Routing '{requestId}' to {lobby.Kind} lobby (decision: {target})");
+            lobby.EventReceivedFromLobby(message);
         }
 
         // Disconnects by server address, and is also the teardown path for a connector
@@ -148,10 +148,10 @@ namespace PBBridge.MainLobby
                             { LobbyPipeConstants.ServerIp, connectionParams.Address }
                         };
 
-                        var jgb = BaseUtils.ConvertToClassType<JoinGameBean>(response.BeanData);
+                        var joinGameBean = BaseUtils.ConvertToClassType<JoinGameBean>(response.BeanData);
                         // Only a failed join with error code 5003 removes this lobby's connector,
                         // and that removal happens before the response is forwarded.
-                        if (jgb != null && !jgb.isSuccess && jgb.errorCode == 5003)
+                        if (joinGameBean != null && !joinGameBean.isSuccess && joinGameBean.errorCode == 5003)
                         {
                             WSConnectionManager.Instance.RemoveConnector(connectionParams.Address, true);
                         }

@@ -298,34 +298,34 @@ namespace PBBridge.TourneyLobby
         /// </summary>
         private void HandleAutoOpenTable(ConnectionParams connectionParams, string beanData)
         {
-            var list = JsonConvert.DeserializeObject<UserJoinedRoomsBean>(beanData);
-            if (list?.serverRoomSetMap == null)
+            var userJoinedRooms = JsonConvert.DeserializeObject<UserJoinedRoomsBean>(beanData);
+            if (userJoinedRooms?.serverRoomSetMap == null)
                 return;
             var tourneyTables = new List<TourneyTableInfo>();
-            foreach (var data in list.serverRoomSetMap)
+            foreach (var joinedRoom in userJoinedRooms.serverRoomSetMap)
             {
-                if (data.roomName.Contains("Lobby_TOURNAMENT_") ||
-                    data.lobbyId == 0 ||
-                    data.toAutoOpen == false)
+                if (joinedRoom.roomName.Contains("Lobby_TOURNAMENT_") ||
+                    joinedRoom.lobbyId == 0 ||
+                    joinedRoom.toAutoOpen == false)
                     continue;
                 
                 // Skip if this tournament is excluded for the current partner
                 if (ConnectionConfig.PartnerId.HasValue &&
-                    data.metaData != null)
+                    joinedRoom.metaData != null)
                 {
                     // metaData is a JSON string inside the payload. A malformed value throws out
                     // of this method and reaches the catch in HandleExtensionResponse.
-                    var metaData = JsonConvert.DeserializeObject<TourneyMetaData>(data.metaData);
+                    var metaData = JsonConvert.DeserializeObject<TourneyMetaData>(joinedRoom.metaData);
                     if (metaData?.excludedPartners?.Contains(ConnectionConfig.PartnerId.Value) == true)
                     {
                         SeldeFen.Instance.LogWithFunctionName(
-                            $"Skipping auto-open {data.roomName} - excluded for partner {ConnectionConfig.PartnerId}");
+                            $"Skipping auto-open {joinedRoom.roomName} - excluded for partner {ConnectionConfig.PartnerId}");
                         continue;
                     }
                 }
                 
-                SeldeFen.Instance.LogWithFunctionName($"Lobby event - {data.roomName} {data.tableSize} ");
-                tourneyTables.Add(new TourneyTableInfo(data.serverAddress, data.roomName, data.tableSize));
+                SeldeFen.Instance.LogWithFunctionName($"Lobby event - {joinedRoom.roomName} {joinedRoom.tableSize} ");
+                tourneyTables.Add(new TourneyTableInfo(joinedRoom.serverAddress, joinedRoom.roomName, joinedRoom.tableSize));
             }
             if (tourneyTables.Count <= 0)
                 return;
