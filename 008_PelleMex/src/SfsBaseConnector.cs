@@ -631,13 +631,13 @@ namespace PelleMex
         {
             // 499 means the ping was lost and 498 means it came back. Room callbacks use these
             // codes to tell the two states apart.
-            int eventConstant = (int)LoadingErrorCode.PingDropped;
+            int pingStatusCode = (int)LoadingErrorCode.PingDropped;
             if (pingReceived)
             {
-                eventConstant = (int)LoadingErrorCode.PingReceived;
+                pingStatusCode = (int)LoadingErrorCode.PingReceived;
             }
             
-            CallAllRoomCallbacks("server_ping", null, eventConstant);
+            CallAllRoomCallbacks("server_ping", null, pingStatusCode);
             SetPingReceived(pingReceived);
         }
 
@@ -691,10 +691,10 @@ namespace PelleMex
         }
 
         /// <summary>
-        /// The name mentions success, but this is also the exit path for a join that failed for
-        /// good: the entry is removed and the next join is started.
+        /// The exit path for a join that succeeded or failed for good: the entry is removed and
+        /// the next join is started.
         /// </summary>
-        private void UpdateAddressAndRoomJoiningMapsPostRoomJoinSuccess(ConnectionParams connectionParams, bool hasFailed = false) {
+        private void FinishRoomJoin(ConnectionParams connectionParams, bool hasFailed = false) {
             RemoveRoomFromRoomJoinMap(connectionParams);
             SetRoomJoinInProcess(false, null, connectionParams);
         }
@@ -808,7 +808,7 @@ namespace PelleMex
             switch (messageType)
             {
                 case "room_joined":
-                    UpdateAddressAndRoomJoiningMapsPostRoomJoinSuccess(connectionParams);
+                    FinishRoomJoin(connectionParams);
                     OnRoomJoinSuccess(connectionParams, messageType);
                     break;
                 case "room_join_error":
@@ -825,7 +825,7 @@ namespace PelleMex
                         try {
                             WSConnectionManager.Instance.SendExtensionMessageWithRoomName<object>(
                                 connectionParams.RoomName, "game.game_alldata", null);
-                            UpdateAddressAndRoomJoiningMapsPostRoomJoinSuccess(connectionParams);
+                            FinishRoomJoin(connectionParams);
                             OnRoomJoinSuccess(connectionParams, "room_joined");
                         }
                         catch (Exception e) {
@@ -844,7 +844,7 @@ namespace PelleMex
                             WSConnectionManager.Instance.JoinRoom(connectionParams, HandleRoomJoinCallback);
                         }
                         else {
-                            UpdateAddressAndRoomJoiningMapsPostRoomJoinSuccess(connectionParams, true);
+                            FinishRoomJoin(connectionParams, true);
                         }
                     }
                     break;

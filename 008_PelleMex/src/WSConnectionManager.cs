@@ -680,8 +680,8 @@ namespace PelleMex
                 foreach (var key in _connectorMap.Keys)
                 {
                     _connectorMap.TryGetValue(key, out var sfsBaseConnector);
-                    var attempting = sfsBaseConnector?.IsConnectorConnected();
-                    connectorMapStr.Add(key, attempting);
+                    var isConnected = sfsBaseConnector?.IsConnectorConnected();
+                    connectorMapStr.Add(key, isConnected);
                 }
 
                 SeldeFen.Instance.Log("Address Connection Status->" + BaseUtils.ConvertToString(connectorMapStr));
@@ -698,25 +698,25 @@ namespace PelleMex
                 // Iterate over a copy of the addresses that need to be re-joined
                 foreach (var serverAddressPair in AddressesFailedAfterAuthRetry.ToList())
                 {
-                    var value = GetConnector(serverAddressPair.Key);
-                    if (value == null)
+                    var connector = GetConnector(serverAddressPair.Key);
+                    if (connector == null)
                     {
                         // Addresses with no connector are skipped; the Clear below still runs.
                         continue;
                     }
 
-                    if (value.GetType() != typeof(SfsBaseConnector))
+                    if (connector.GetType() != typeof(SfsBaseConnector))
                     {
                         continue;
                     }
 
                     // Only the first queued room is needed, since one retry reconnects the address
                     // and joins all its queued rooms.
-                    foreach (var roomsToJoin in ((SfsBaseConnector)value)
-                                 .GetRoomsToJoin().Where(roomsToJoin =>
-                                     roomsToJoin.Value.Address == serverAddressPair.Key))
+                    foreach (var roomToJoin in ((SfsBaseConnector)connector)
+                                 .GetRoomsToJoin().Where(roomToJoin =>
+                                     roomToJoin.Value.Address == serverAddressPair.Key))
                     {
-                        RetryConnection(new ConnectionParams(serverAddressPair.Key, roomsToJoin.Key));
+                        RetryConnection(new ConnectionParams(serverAddressPair.Key, roomToJoin.Key));
                         break;
                     }
                 }

@@ -646,16 +646,16 @@ namespace PelleMex.EventService{
         /// <param name="eventParams">The event parameters.</param>
         /// <returns>The extracted data.</returns>
         private static T _getDataFromEvent<T>(Dictionary<string, object> eventParams, string cmd) where T : new() {
-            var result = (SFSObject)eventParams["params"];  // The raw params object
+            var sfsParams = (SFSObject)eventParams["params"];  // The raw params object
             string data;
             // Commands listed in CmdWithDataAsByteArray send the payload as UTF-8 bytes; every
             // other command sends a UTF string.
             if (AnomalyServerEvent.CmdWithDataAsByteArray.ContainsKey(cmd)){
-                ByteArray byteArray = result.GetByteArray("data");
+                ByteArray byteArray = sfsParams.GetByteArray("data");
                 data = Encoding.UTF8.GetString(byteArray.Bytes);
             }
             else{
-                data = result.GetUtfString("data");
+                data = sfsParams.GetUtfString("data");
             }
             // A missing payload is valid only for commands in CmdWithNoData, which get a default
             // instance; for others the FormatException ends the event.
@@ -674,7 +674,7 @@ namespace PelleMex.EventService{
             
             // The hand id travels beside the payload and is written into the JSON so a bean
             // property named gameHandId can pick it up, replacing any value the payload carried.
-            var gameHandId = result.GetUtfString("gameHandId");
+            var gameHandId = sfsParams.GetUtfString("gameHandId");
             if (gameHandId != null)
             {
                 jsonObject["gameHandId"] = gameHandId;

@@ -37,8 +37,8 @@ namespace PelleMex.Utils
 
         public static LoginError? GetErrorMessageFromBaseEvent(BaseEvent evt)
         {
-            var sessionExpired = IsSessionExpired(evt);
-            if (sessionExpired == null)
+            var codeAndExpiry = GetErrorCodeAndSessionExpiry(evt);
+            if (codeAndExpiry == null)
             {
                 // A missing error code maps to -1 with session-expired false.
                 return new LoginError((int)LoadingErrorCode.Default, "Oops! Something seems to be off. Please try again in sometime", false);
@@ -46,14 +46,14 @@ namespace PelleMex.Utils
             
             var error = "Oops! Something seems to be off. Please try again in sometime";
             // Code 7 gets the seat-availability message; every other code keeps the generic one.
-            if (sessionExpired.Item1 == (int)LoadingErrorCode.ServerFull)
+            if (codeAndExpiry.Item1 == (int)LoadingErrorCode.ServerFull)
             {
                 error = "No seats available. Please chose another stake or try again in sometime";    
             }
-            return new LoginError(sessionExpired.Item1, error, sessionExpired.Item2);
+            return new LoginError(codeAndExpiry.Item1, error, codeAndExpiry.Item2);
         }
 
-        private static Tuple<int, bool>? IsSessionExpired(BaseEvent evt)
+        private static Tuple<int, bool>? GetErrorCodeAndSessionExpiry(BaseEvent evt)
         {
             evt.Params.TryGetValue("errorCode", out var errorCode);
             if (errorCode == null)
