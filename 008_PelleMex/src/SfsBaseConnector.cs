@@ -529,7 +529,7 @@ namespace PelleMex
             // Error code 38, or more than 5 failed logins, trips the breaker and stops retrying.
             // Because the counter is checked before it is incremented, the breaker trips on the
             // 7th consecutive failure.
-            if (loginError.ErrorCode == (int)LoadingErrorCode.CircuitBreak || LoginAttemptCount > 5)
+            if (loginError.ErrorCode == (int)LoadingErrorCode.CircuitBreak || LoginAttemptCount > WSConfig.MaxReLoginAttempts)
             {
                 SetCircuitBreaker(true);
                 DisconnectConnector(false, loginError.ErrorMessage);
