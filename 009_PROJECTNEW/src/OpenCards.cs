@@ -1052,7 +1052,6 @@ public class OpenCards : MonoBehaviour
                 // the change is hidden.
                 for (int i = cardsLen - 1; i >= 0; i--)
                 {
-                    var rect = all5CardsRectTransforms[i];
                     var cardHighlight = all5cardsHighlights[i];
                     var cardValue = cardValues[i];
 

@@ -558,18 +558,13 @@ public class PlayersComponent : SerializedMonoBehaviour
 
   public PlayerComponent GetCurrentPlayerComponent()
   {
-    PlayerComponent component = currentPlayerComponent;
-
-    return component;
+    return currentPlayerComponent;
   }
 
   public PlayerComponent GetPlayerComponent(string userName)
   {
-    PlayerComponent component =
-      playerComponents.FirstOrDefault(p =>
-        string.Equals(p.infoUsername, userName, System.StringComparison.OrdinalIgnoreCase));
-
-    return component;
+    return playerComponents.FirstOrDefault(p =>
+      string.Equals(p.infoUsername, userName, System.StringComparison.OrdinalIgnoreCase));
   }
 
   /// <summary>
@@ -580,8 +575,7 @@ public class PlayersComponent : SerializedMonoBehaviour
   {
     if (seatId >= 0 && seatId < playerComponents.Count())
     {
-      PlayerComponent component = playerComponents[seatId];
-      return component;
+      return playerComponents[seatId];
     }
     else
     {
@@ -591,18 +585,14 @@ public class PlayersComponent : SerializedMonoBehaviour
 
   public PlayerComponent GetPlayerBySeatNo(int seatno)
   {
-    PlayerComponent component = playerComponents.FirstOrDefault(p => p.SeatNumber == seatno);
-
-    return component;
+    return playerComponents.FirstOrDefault(p => p.SeatNumber == seatno);
   }
 
   public PlayerComponent GetPlayerByName(string userName)
   {
     // be careful with the use of this you have also use way to handle the GC Memory increasing 
-    PlayerComponent playerComponent = playerComponents.FirstOrDefault(p =>
+    return playerComponents.FirstOrDefault(p =>
       string.Equals(p.infoUsername, userName, System.StringComparison.OrdinalIgnoreCase));
-
-    return playerComponent;
   }
   public PlayerComponent GetPlayerByUserId(int userId)
   {

@@ -8,9 +8,8 @@ public class ScreenShotTaker
     private static string GetDownloadPath()
     {
         // The Downloads folder under the user profile; it is not created if missing.
-        string downloads = Path.Combine(System.Environment.GetFolderPath(
+        return Path.Combine(System.Environment.GetFolderPath(
             System.Environment.SpecialFolder.UserProfile), "Downloads");
-        return downloads;
     }
 
     public static void TakeScreenshot()

@@ -82,14 +82,11 @@ public class SentryConfiguration : ISentryConfiguration
     /// </summary>
     private string GetLogFilePath()
     {
-        string logPath;
         // Personal folder resolves under the user's home, giving
         // home/Library/Logs/Company/Product/Player.log.
         string appDataPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
 
         // Path to Library/Logs/<Company>/<Product>/Player.log
-        logPath = Path.Combine(appDataPath, "Library", "Logs", AppConstants.CompanyName, AppConstants.ProductName, "Player.log");
-
-        return logPath;
+        return Path.Combine(appDataPath, "Library", "Logs", AppConstants.CompanyName, AppConstants.ProductName, "Player.log");
     }
 }

@@ -47,13 +47,11 @@ public readonly struct SpecsDescription
     /// </summary>
     public static implicit operator SpecsDescription(AppStringKey key)
     {
-        var specsDescription = new SpecsDescription(key, null);
-        return specsDescription;
+        return new SpecsDescription(key, null);
     }
 
     public static implicit operator SpecsDescription(string text)
     {
-        var specsDescription = new SpecsDescription(text);
-        return specsDescription;
+        return new SpecsDescription(text);
     }
 }

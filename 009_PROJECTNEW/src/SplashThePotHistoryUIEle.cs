@@ -44,8 +44,6 @@ public class SplashThePotHistoryUIEle : MonoBehaviour
 
     private void SetSplashAmountText()
     {
-        string splashAmountTextToSet = string.Empty;
-        splashAmountTextToSet = Extension.Taxonomy((double)_splashAmount, Utils.Conversions.CURRENCY.INTERNATIONAL, true, false);
-        splashAmountText.text = splashAmountTextToSet;
+        splashAmountText.text = Extension.Taxonomy((double)_splashAmount, Utils.Conversions.CURRENCY.INTERNATIONAL, true, false);
     }
 }

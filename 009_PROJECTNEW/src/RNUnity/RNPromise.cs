@@ -42,8 +42,7 @@ namespace RNUnity
             try
             {
                 // Try to deserialize as RNPromise<T>
-                var retval = Newtonsoft.Json.JsonConvert.DeserializeObject<RNPromise<T>>((string)param);
-                return retval;
+                return Newtonsoft.Json.JsonConvert.DeserializeObject<RNPromise<T>>((string)param);
             }
             catch (Exception ex)
             {

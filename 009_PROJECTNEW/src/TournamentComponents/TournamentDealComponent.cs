@@ -74,8 +74,7 @@ namespace TournamentComponents
         {
             var deadlineTimestamp = startedTime + acceptanceTime; 
             var currentTimestamp = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-            var remainingSeconds = (int)(deadlineTimestamp - currentTimestamp);
-            return remainingSeconds;
+            return (int)(deadlineTimestamp - currentTimestamp);
         }
 
         public void UpdateDealPopUpData(DealDetailsBean dealDetailsBean)

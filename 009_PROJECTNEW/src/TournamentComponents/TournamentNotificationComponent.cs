@@ -62,8 +62,7 @@ namespace TournamentComponents
             {
                 // The hidden position sits 150 past the panel's own width to the left. For
                 // example, width 900 gives x = -1050 and a stroke sweep from -450 to 450.
-                var notificationPosition = new Vector3(-(notificationRect.rect.width + 150), 0, 0);
-                hidePosition = notificationPosition;
+                hidePosition = new Vector3(-(notificationRect.rect.width + 150), 0, 0);
                 strokeTargetPosX = notificationRect.rect.width / 2;
             }
             

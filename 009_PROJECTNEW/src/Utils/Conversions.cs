@@ -140,8 +140,7 @@ namespace Utils
             sb.Append(last3);
 
             // Rebuild final string
-            string final = (isNegative ? "-" : "") + sb + fractionPart;
-            return final;
+            return (isNegative ? "-" : "") + sb + fractionPart;
         }
 
         public static string AddCommasToNumber(int value)

@@ -126,9 +126,8 @@ namespace VGExtension
         public static Vector2 GetPositionRelativeToGivenReference(this RectTransform uiElement, Transform referenceElement)
         {
             Vector3 worldPos = uiElement.position;
-            var mainCanvas = referenceElement.transform;
 
-            return mainCanvas.InverseTransformPoint(worldPos);
+            return referenceElement.InverseTransformPoint(worldPos);
         }
         
         /// <summary>
