@@ -124,9 +124,7 @@ public abstract class ScreenEntityComponent : MonoBehaviour
             return entityIconRectTransform;
         }
 
-        RectTransform spawnObject = Instantiate(entityIconRectTransform) as RectTransform;
-
-        return spawnObject;
+        return Instantiate(entityIconRectTransform);
     }
 
 }

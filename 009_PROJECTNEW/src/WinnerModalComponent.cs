@@ -73,7 +73,7 @@ public class WinnerModalComponent : MonoBehaviour
 
         // Pot in big blinds, e.g. a pot of 3000 at a big blind of 20 gives 150, which meets the
         // default threshold.
-        float potSizeInBb = (float)((float)winnerInfo.cumulativePotAmount / TableDataManager.GameBigBlind);
+        float potSizeInBb = (float)winnerInfo.cumulativePotAmount / TableDataManager.GameBigBlind;
 
         // Big pot takes priority and needs a single winner; the hand-strength popup is only
         // checked otherwise, and only for this user's own win.
