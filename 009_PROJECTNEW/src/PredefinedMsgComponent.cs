@@ -93,13 +93,13 @@ public class PredefinedMsgComponent : MonoBehaviour
 
             LanguageModule.TryGetAppStringKey(Utils.StringUtility.GetAppStaticKey(msgs[i]) ?? "",
                 out key);
-            textMeshPro.Translate(key, (FontStyleKey)3);
+            textMeshPro.Translate(key, FontStyleKey.Medium);
 
             chatContentObject.SetActive(true);
 
             GameObject verticalMsgButton =
                 Instantiate(verticalMsgButtonPrefab, panelContainer);
-            verticalMsgButton.GetComponentInChildren<TextMeshProUGUI>().Translate(key, (FontStyleKey)3);
+            verticalMsgButton.GetComponentInChildren<TextMeshProUGUI>().Translate(key, FontStyleKey.Medium);
             verticalMsgButton.SetActive(true);
         }
     }

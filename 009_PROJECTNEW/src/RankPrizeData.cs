@@ -16,7 +16,7 @@ public class RankPrizeData : MonoBehaviour
         [SerializeField] private TextMeshProUGUI prizeText;
         [SerializeField] private Transform ticketIcon;
 
-        private int ticketPrizeId = 8;
+        private int ticketPrizeId = TournamentConstants.TicketPrizeId;
         public void InitializeData(string rank, TourneyPrizeListBean.Prize prize, int rankCount)
         {
             bg.gameObject.SetActive(rankCount % 2 == 0);

@@ -275,7 +275,7 @@ public class ResourceDownloader
     {
         // Compression also needs compute shader support; without it the texture stays uncompressed
         // but is still uploaded.
-        if (SystemInfo.supportsComputeShaders && texture.width % 4 == 0 && texture.height % 4 == 0)
+        if (SystemInfo.supportsComputeShaders && texture.width % TextureCompressionAlignmentSize == 0 && texture.height % TextureCompressionAlignmentSize == 0)
         {
             texture.Compress(highQuality);
         }

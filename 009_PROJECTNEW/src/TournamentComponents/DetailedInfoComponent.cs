@@ -304,7 +304,7 @@ namespace TournamentComponents
 
             //if first prize coin typeId = 8 then,dunmp ticket icon is displayed else text goldcoins shown
             int firstPrizeCoinTypeId = dynamicLobbyDataBean.firstPrizeCoinTypeId ?? 0;
-            if (firstPrizeCoinTypeId == 8)
+            if (firstPrizeCoinTypeId == (int)CoinType.TOURNEYTICKET)
             {
                 firstPrizeValue.gameObject.SetActive(false);
                 firstPrizeTicket.gameObject.SetActive(true);
@@ -318,7 +318,7 @@ namespace TournamentComponents
 
             //if next prize typeId = 8 then,dunmp ticket icon is displayed else text goldcoins shown
             int nextPrizeCoinTypeId = dynamicLobbyDataBean.nextPrizeCoinTypeId ?? 0;
-            if (nextPrizeCoinTypeId== 8)
+            if (nextPrizeCoinTypeId== (int)CoinType.TOURNEYTICKET)
             {
                 nextPrizeValue.gameObject.SetActive(false);
                 nextPrizeTicket.gameObject.SetActive(true);
@@ -444,7 +444,7 @@ namespace TournamentComponents
             // Pay jump details take the place of the paid places group.
             paidValue.transform.parent.gameObject.SetActive(false);
             //if nextPayJump coin typeId = 8 then,dunmp ticket icon is displayed else text goldcoins shown
-            if (dynamicLobbyDataBean.nextPayJumpCoinTypeId == 8)
+            if (dynamicLobbyDataBean.nextPayJumpCoinTypeId == (int)CoinType.TOURNEYTICKET)
             {
                 payJumpValue.transform.parent.gameObject.SetActive(false);
                 payJumpTicket.gameObject.SetActive(true);
