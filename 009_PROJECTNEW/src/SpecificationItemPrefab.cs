@@ -166,7 +166,7 @@ public class SpecificationItemPrefab : MonoBehaviour
         ToggleActive(specsInfoData.IsFeatureEnabled);
 
         // A key of 0 means there is no description, so the existing text is kept.
-        if (specsInfoData.BottomPartDescription != 0)
+        if (specsInfoData.BottomPartDescription != AppStringKey.EmptyHolder)
         {
             LanguageModule.Translate(descriptionText, specsInfoData.BottomPartDescription);
         }

@@ -35,7 +35,7 @@ public readonly struct SpecsDescription
     /// <summary>
     /// Empty means a key value of 0 in key mode, or null or "" in text mode.
     /// </summary>
-    public bool IsEmpty => _isKey ? _key == 0 : string.IsNullOrEmpty(_text);
+    public bool IsEmpty => _isKey ? _key == AppStringKey.EmptyHolder : string.IsNullOrEmpty(_text);
 
     public static SpecsDescription Localised(AppStringKey key, params object[] args)
     {

@@ -27,7 +27,7 @@ public class TransactionConstants
     {
         public const AppStringKey Error500 = AppStringKey.GameEngine_GameSomethingWentWrong500;
 
-        public const AppStringKey Error103 = 0;
+        public const AppStringKey Error103 = AppStringKey.EmptyHolder;
         public const AppStringKey Error102 = AppStringKey.GameEngine_GameSeatReserved102;
         public const AppStringKey Error5008 = AppStringKey.GameEngine_GameReserveSeat5008;
         public const AppStringKey Error_InviteCodeRequired = AppStringKey.TransactionComponent_InvitecodeRequiredError;
