@@ -739,7 +739,7 @@ public class TableDataManager
     public static bool IsPlo()
     {
         // Game ids 2, 17 and 20 count as PLO.
-        int[] PLO_GAME_IDS = { 2, 17, 20 };
+        int[] PLO_GAME_IDS = { (int)NorneVel.TableEvents.Enums.GameId.Plo4, (int)NorneVel.TableEvents.Enums.GameId.Plo5, (int)NorneVel.TableEvents.Enums.GameId.Plo6 };
         var gameId = int.Parse(GameId);
         return PLO_GAME_IDS.Contains(gameId);
     }
