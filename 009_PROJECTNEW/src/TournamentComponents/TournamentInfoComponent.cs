@@ -96,7 +96,7 @@ namespace TournamentComponents
         /// read once and cached. A missing config gives 0, which means the view opens immediately
         /// on hover.
         /// </summary>
-        private float detailedInfoHoverDelaySeconds => cachedDetailedInfoHoverDelaySeconds ??= (TableDataManager.AppStaticConfig?.TournamentConfig?.tmtDetailedInfoHoverDelay ?? 0) / 1000f;
+        private float detailedInfoHoverDelaySeconds => cachedDetailedInfoHoverDelaySeconds ??= (TableDataManager.AppStaticConfig?.TournamentConfig?.tmtDetailedInfoHoverDelay ?? 0) / TournamentConstants.MillisecondsPerSecond;
 
         public void ShowPopup()
         {
@@ -852,7 +852,7 @@ namespace TournamentComponents
                 return;
             }
 
-            float scale = 0.78f;
+            float scale = TournamentConstants.AdjustedTextScaleToFitChars;
             tmpText.transform.localScale = new Vector3(scale, scale, scale);
         }
 

@@ -111,7 +111,7 @@ namespace TournamentComponents
             // caller's duration; e.g. 2500 gives 2.5 s. Zero, negative or missing uses the
             // fallback.
             int ms = TableDataManager.AppStaticConfig?.TournamentNudgeConfig?.Duration ?? 0;
-            return ms > 0 ? ms / 1000f : fallback;
+            return ms > 0 ? ms / TournamentConstants.MillisecondsPerSecond : fallback;
         }
 
         private bool CanShowNotification(NotificationType notificationType)
