@@ -1105,7 +1105,6 @@ namespace TournamentComponents
             HighLightPlayerAvatars();
 
             Scoped.Get<TournamentEvents>().ToggleDealButton(false);
-            int winnerEffectCount = 0;
             Action<bool> onCompletedWinnerEffect = (eliminationCompleted) =>
             {
                 // When StopLottie has run since this elimination began, IsPlaying is false and the
@@ -1120,11 +1119,10 @@ namespace TournamentComponents
                 orbRevealCoRoutine = StartCoroutine(PlayBountyOrbRevealLoop(mysteryBountyWinnerData));
             };
 
-            // The elimination path is reached by casting the counter 0 to the lottie type, so this
-            // relies on Elimination being the enum's zero value; PlayLottie routes that value to
-            // the per-seat winner and loser handles instead of the general and reserve slots.
+            // PlayLottie routes Elimination to the per-seat winner and loser handles instead of the
+            // general and reserve slots.
             PlayLottie(
-                (MysteryBountyLottieType)winnerEffectCount,
+                MysteryBountyLottieType.Elimination,
                 onCompletedWinnerEffect,
                 eliminatorPlayerSeatIds: eliminatorPlayerSeatIdsSet?.ToList(),
                 eliminatedPlayerSeatIds: eliminatedPlayerSeatIdsSet?.ToList());
