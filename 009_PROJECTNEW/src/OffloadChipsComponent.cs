@@ -85,14 +85,14 @@ public class OffloadChipsComponent : MonoBehaviour
             // All-in-fold tables use the minimum buy-in as the floor; other tables use the
             // threshold in big blinds times the big blind.
             offloadSlider.minValue = (float)TableDataManager.MinBuyIn;
-            float num3 = (float)currentStack;
-            offloadSlider.maxValue = ((num3 > 0f) ? num3 : 0f);
+            float stackValue = (float)currentStack;
+            offloadSlider.maxValue = ((stackValue > 0f) ? stackValue : 0f);
         }
         else
         {
             offloadSlider.minValue = (float)(TableDataManager.OffloadingChipsThresholdValueInBBCashGame * TableDataManager.GameBigBlind);
-            float num3 = (float)currentStack;
-            offloadSlider.maxValue = ((num3 > 0f) ? num3 : 0f);
+            float stackValue = (float)currentStack;
+            offloadSlider.maxValue = ((stackValue > 0f) ? stackValue : 0f);
         }
 
         // Starts at the minimum; this must precede the collapse below so the value ends at 0

@@ -631,14 +631,14 @@ public class OpenCards : MonoBehaviour
             }
         }
 
-        var tmp = flopCards.Length;
+        var flopCardCount = flopCards.Length;
 
         DOTween.Kill(turnCard);
         turnCard.localEulerAngles = Vector3.zero;
         turnCardHighlight.ResetHighlight();
         turnCard.SetParent(transform);
         turnCard.pivot = defaultPivotValue;
-        turnCard.SetSiblingIndex(tmp);
+        turnCard.SetSiblingIndex(flopCardCount);
         turnCard.gameObject.SetActive(false);
 
         // Reset turn card border highlight for Super Hold'em
@@ -662,7 +662,7 @@ public class OpenCards : MonoBehaviour
         // EndRiverSlide also zeroes the river's position inside the mask, so a slide that was
         // interrupted does not leave it offset.
         EndRiverSlide();
-        RiverSlotTransform.SetSiblingIndex(tmp + 1);
+        RiverSlotTransform.SetSiblingIndex(flopCardCount + 1);
         riverCard.gameObject.SetActive(false);
 
         // Reset river card border highlight for Super Hold'em
@@ -673,12 +673,12 @@ public class OpenCards : MonoBehaviour
         }
 
         // Flop rot parent
-        flopCardRotParent.SetSiblingIndex(tmp + 2); // Keeping it above the card object above - So that then will be the last children
+        flopCardRotParent.SetSiblingIndex(flopCardCount + 2); // Keeping it above the card object above - So that then will be the last children
 
         // Rank Holder
         if (rankHolderRectTransform)
         {
-            rankHolderRectTransform.SetSiblingIndex(tmp + 3);
+            rankHolderRectTransform.SetSiblingIndex(flopCardCount + 3);
         }
     }
 

@@ -157,9 +157,9 @@ public class PlayerButtonsController : MonoBehaviour
                                 TableSettingsComponent.CurrentTableSettings.buyIn.isdefaultBuyinAllowed;
     }
 
-    private void SetBuyInPreference(TableSettingsComponent.BuyInPreferenceData obj)
+    private void SetBuyInPreference(TableSettingsComponent.BuyInPreferenceData buyInPreferenceData)
     {
-        isdefaultBuyinAllowed = obj.isdefaultBuyinAllowed;
+        isdefaultBuyinAllowed = buyInPreferenceData.isdefaultBuyinAllowed;
     }
 
     private void OnBettingOptionsUpdate(TableSettingsComponent.BettingOptionsData bettingOptionsData)

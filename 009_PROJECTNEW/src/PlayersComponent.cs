@@ -492,11 +492,11 @@ public class PlayersComponent : SerializedMonoBehaviour
     // counts as needing movement along the spline.
     if(Vector3.Distance(playerPos,targetPos)>scalePlayerUITweenAnimationTime)
     {
-      var position1 =GetKnotIndexFromSpline(targetPos);
-      var position2=GetKnotIndexFromSpline(playerPos);
+      var targetKnotIndex =GetKnotIndexFromSpline(targetPos);
+      var playerKnotIndex=GetKnotIndexFromSpline(playerPos);
       // When the knots between the two positions exceed half the spline, the spline flow is
       // reversed to take the shorter way round.
-      float middle =GameUtils.CountElementsInRange(position2,position1, splineToFollow.Splines[0].Knots.Count());
+      float middle =GameUtils.CountElementsInRange(playerKnotIndex,targetKnotIndex, splineToFollow.Splines[0].Knots.Count());
       ReverseSplineFlowIfNeeded(middle);
       return true;
     }

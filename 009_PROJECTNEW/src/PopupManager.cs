@@ -208,9 +208,9 @@ public class PopupManager
         popup.DescriptionParams = new object[] { descriptionParams }; //varibale being sent to description
 
         // Invariant culture keeps title-casing the same on every device locale.
-        TextInfo myTI = CultureInfo.InvariantCulture.TextInfo;
-        var tit = myTI.ToTitleCase(descriptionParams) + "s"; 
-        popup.TitleParams = new object[] { tit }; //varibale being sent to title
+        TextInfo textInfo = CultureInfo.InvariantCulture.TextInfo;
+        var pluralTitle = textInfo.ToTitleCase(descriptionParams) + "s"; 
+        popup.TitleParams = new object[] { pluralTitle }; //varibale being sent to title
 
         return popup;
     }

@@ -478,9 +478,9 @@ public class ResourceDownloader
         if (request.result == UnityWebRequest.Result.Success)
         {
             var imageData = request.downloadHandler.data;
-            var (sprite1, error) = CreateSpriteFromData(imageData, false);
+            var (sprite, error) = CreateSpriteFromData(imageData, false);
 
-            if (!string.IsNullOrEmpty(error) || sprite1 == null)
+            if (!string.IsNullOrEmpty(error) || sprite == null)
             {
                 UnityLogger.Instance.Log("Download Image " + "Failed to create sprite from downloaded data for url " + url);
                 UnityLogger.Instance.Error("Handled Error " + "Failed to create sprite from downloaded data");
@@ -490,7 +490,7 @@ public class ResourceDownloader
             // Cancellation during the save throws, and the sprite built above is not destroyed
             // here.
             await SaveToCacheAsync(cachedFilePath, imageData, cancellationToken);
-            return sprite1;
+            return sprite;
         }
         UnityLogger.Instance.Log("Download Image " + "Failed to download image from url: " + url + ", error: " + request.error);
         UnityLogger.Instance.Error("Handled Error " + "Failed to download image");

@@ -77,26 +77,26 @@ public class TableOptionsController : MonoBehaviour
         sitOutAllTablesNextBB.onValueChanged.AddListener(OnSitOutAllTablesNextBBBtnClick);
     }
 
-    public void UpdateSitoutToggle(bool obj)
+    public void UpdateSitoutToggle(bool isOn)
     {
-        sitOutButton.SetIsOnWithoutNotify(obj);
+        sitOutButton.SetIsOnWithoutNotify(isOn);
     }
     
-    public void UpdateSitOutAllTablesNextHandToggle(bool obj)
+    public void UpdateSitOutAllTablesNextHandToggle(bool isOn)
     {
-        sitOutAllTablesNextHand.SetIsOnWithoutNotify(obj);
+        sitOutAllTablesNextHand.SetIsOnWithoutNotify(isOn);
     }
     
-    public void UpdateSitOutAllTablesNextBBToggle(bool obj)
+    public void UpdateSitOutAllTablesNextBBToggle(bool isOn)
     {
-        sitOutAllTablesNextBB.SetIsOnWithoutNotify(obj);
+        sitOutAllTablesNextBB.SetIsOnWithoutNotify(isOn);
     }
     
     /// <summary>
     /// Any seat change clears every option, whatever the bool passed, so a new seat starts with
     /// nothing pending.
     /// </summary>
-    private void DisableSitoutToggle(bool obj)
+    private void DisableSitoutToggle(bool isSeated)
     {
         sitOutButton.SetIsOnWithoutNotify(false);
         sitOutAllTablesNextHand.SetIsOnWithoutNotify(false);

@@ -255,13 +255,13 @@ public static class ThemeComponent
             }
         }
 
-        var td = TableDataManager.ThemeData;
-        if (td.CacheAofThemeUrl == cachePath)          return td.AofThemeUrl ?? string.Empty;
-        if (td.CacheSuperHoldemThemeUrl == cachePath)  return td.SuperHoldemThemeUrl ?? string.Empty;
-        if (td.CacheKpokerThemeUrl == cachePath)       return td.KpokerThemeUrl ?? string.Empty;
-        if (td.CacheCgwcHoldemThemeUrl == cachePath)   return td.CgwcHoldemThemeUrl ?? string.Empty;
-        if (td.CacheCashSplashThemeUrl == cachePath)   return td.CashSplashThemeUrl ?? string.Empty;
-        if (td.CacheAofSplashThemeUrl == cachePath)    return td.AofSplashThemeUrl ?? string.Empty;
+        var themeData = TableDataManager.ThemeData;
+        if (themeData.CacheAofThemeUrl == cachePath)          return themeData.AofThemeUrl ?? string.Empty;
+        if (themeData.CacheSuperHoldemThemeUrl == cachePath)  return themeData.SuperHoldemThemeUrl ?? string.Empty;
+        if (themeData.CacheKpokerThemeUrl == cachePath)       return themeData.KpokerThemeUrl ?? string.Empty;
+        if (themeData.CacheCgwcHoldemThemeUrl == cachePath)   return themeData.CgwcHoldemThemeUrl ?? string.Empty;
+        if (themeData.CacheCashSplashThemeUrl == cachePath)   return themeData.CashSplashThemeUrl ?? string.Empty;
+        if (themeData.CacheAofSplashThemeUrl == cachePath)    return themeData.AofSplashThemeUrl ?? string.Empty;
         return string.Empty;
     }
 

@@ -72,14 +72,14 @@ public class TopupAnimation : MonoBehaviour
         {
             // Copy of the index for the closure; the counter keeps changing after the callback is
             // made.
-            int temp = chipCount;
+            int chipIndex = chipCount;
             chipTransform.DOAnchorPos(targetPositionForChips, 0.5f).SetEase(Ease.InOutSine);
             // Shrink starts at 0.35 seconds so it ends with the 0.5 second move.
             chipTransform.DOScale(0, 0.15f).SetEase(Ease.InOutSine).SetDelay(0.35f).OnComplete(() =>
             {
                 // Only the last chip's completion resets all chips, the last to finish since each
                 // starts later.
-                if (temp == chipsTransforms.Count - 1)
+                if (chipIndex == chipsTransforms.Count - 1)
                 {
                     ResetChips();
                 }

@@ -135,10 +135,10 @@ public class TrophyCabinet : MonoBehaviour, ITrophyCabinet
             forwardButton.gameObject.SetActive(false);
             return;
         }
-        var f = scrollRect.horizontalNormalizedPosition;
+        var scrollPosition = scrollRect.horizontalNormalizedPosition;
         // The 0.01 and 0.99 margins hide an arrow once the shelf is within about 1% of that end.
-        backButton.gameObject.SetActive(f > 0.01f);
-        forwardButton.gameObject.SetActive(f < 0.99f);
+        backButton.gameObject.SetActive(scrollPosition > 0.01f);
+        forwardButton.gameObject.SetActive(scrollPosition < 0.99f);
     }
     
     public void SetUserId(string userId)

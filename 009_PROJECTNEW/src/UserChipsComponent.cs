@@ -165,7 +165,7 @@ public class UserChipsComponent : MonoBehaviour
         {
             // Copies the index so each completion callback sees its own value rather than the loop
             // variable.
-            int count = i;
+            int chipIndex = i;
             RectTransform chip = returnableChipsStack[i];
             chip.localScale = Vector3.one;
             chip.DOAnchorPos(pos, 0.4f).OnComplete(() =>
@@ -173,7 +173,7 @@ public class UserChipsComponent : MonoBehaviour
                 chip.DOScale(0, 0.4f);
                 // Only the last chip's tween resets the stack, after every chip has been started
                 // 0.1 s apart.
-                if (count == returnableChipsStack.Count - 1)
+                if (chipIndex == returnableChipsStack.Count - 1)
                     ResetReturnChips();
             });
             yield return new WaitForSeconds(0.1f);

@@ -34,22 +34,22 @@ public static class UserPrefs
 
     public static void SetUserPrefData(string userID, UserPrefData userData)
     {
-        string s = JsonConvert.SerializeObject(userData);
+        string json = JsonConvert.SerializeObject(userData);
         // Stored as JSON under the user ID itself as the key.
-        LocalSaveHandler.SetString(userID, s);
+        LocalSaveHandler.SetString(userID, json);
         userPrefData = userData;
         OnUserPrefDataChanged?.Invoke();
     }
 
     public static UserPrefData GetUserPrefData(string userID)
     {
-        string s = LocalSaveHandler.GetString(userID, "");
-        if (string.IsNullOrEmpty(s))
+        string json = LocalSaveHandler.GetString(userID, "");
+        if (string.IsNullOrEmpty(json))
         {
             return null;
         }
         // Reading also replaces CurrentUserPrefData, even for a different user ID.
-        return userPrefData = JsonConvert.DeserializeObject<UserPrefData>(s);
+        return userPrefData = JsonConvert.DeserializeObject<UserPrefData>(json);
     }
 
     /// <summary>

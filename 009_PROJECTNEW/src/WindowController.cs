@@ -91,9 +91,9 @@ public class WindowController : MonoBehaviour, IWindowFocus
 
     public void GetMonitorRect(int monitorIndex, out Vector2 dimensions, out Vector2 offset)
     {
-        var temp = uniwinc.GetMonitorRect(monitorIndex);
-        dimensions = new Vector2(temp.width, temp.height);
-        offset = new Vector2(temp.x, temp.y);
+        var monitorRect = uniwinc.GetMonitorRect(monitorIndex);
+        dimensions = new Vector2(monitorRect.width, monitorRect.height);
+        offset = new Vector2(monitorRect.x, monitorRect.y);
     }
 
     public Vector2 GetClientSize()

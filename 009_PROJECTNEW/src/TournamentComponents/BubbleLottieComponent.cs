@@ -43,8 +43,8 @@ namespace TournamentComponents
         /// </summary>
         private void LottieSetup()
         {
-            var obj = Instantiate(lottiePrefab, transform);
-            skottiePlayer = obj.GetComponent<SkottiePlayerV2>();
+            var lottieObj = Instantiate(lottiePrefab, transform);
+            skottiePlayer = lottieObj.GetComponent<SkottiePlayerV2>();
 
             ResourceLoader.LoadText(bubbleLottiePath, lottieText =>
             {

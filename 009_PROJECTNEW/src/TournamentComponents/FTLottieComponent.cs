@@ -36,8 +36,8 @@ namespace TournamentComponents
 
         private void LottieSetup()
         {
-            var obj = Instantiate(lottiePrefab, transform);
-            skottiePlayer = obj.GetComponent<SkottiePlayerV2>();
+            var lottieObj = Instantiate(lottiePrefab, transform);
+            skottiePlayer = lottieObj.GetComponent<SkottiePlayerV2>();
 
             // The fade sequence is created in this callback, so PlayLottie relies on it already
             // existing when it runs.

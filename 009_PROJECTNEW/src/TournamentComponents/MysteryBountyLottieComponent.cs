@@ -1143,7 +1143,7 @@ namespace TournamentComponents
                 List<int> winnerIdsToHighlight = CollectionPool<List<int>, int>.Get();
                 foreach (var item in mysteryBountyWinnerData)
                 {
-                    (string winnersADeserializeObject, MysteryBountyWinnerData bountyWinnerData) = item;
+                    (string winnerIdsJson, MysteryBountyWinnerData bountyWinnerData) = item;
                     HideWinningsTextOnPlayer();
 
                     SetPlayerAvatarsToOriginalParent(spotLightLayerActive: true,
@@ -1153,12 +1153,12 @@ namespace TournamentComponents
 
                     BountyAmountsParentTextParent.localScale = Vector3.one;
 
-                    UnityLogger.Instance.Log($"{nameof(MysteryBountyLottieComponent)}: Winners id as key, {winnersADeserializeObject}");
+                    UnityLogger.Instance.Log($"{nameof(MysteryBountyLottieComponent)}: Winners id as key, {winnerIdsJson}");
                     winnerIdsToHighlight?.Clear();
                     // Each dictionary key is a JSON array of winner user ids, such as "[12,45]".
                     // The result replaces the pooled list, so the list released after the loop is
                     // the last one deserialized, not the one taken from the pool.
-                    winnerIdsToHighlight = JsonConvert.DeserializeObject<List<int>>(winnersADeserializeObject);
+                    winnerIdsToHighlight = JsonConvert.DeserializeObject<List<int>>(winnerIdsJson);
 
                     if (winnerIdsToHighlight == null)
                     {

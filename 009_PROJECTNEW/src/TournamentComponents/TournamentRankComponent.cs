@@ -313,9 +313,9 @@ namespace TournamentComponents
         
         private void RedirectToParentTournament()
         {
-            string tName = _parentTournamentData.tournamentName;
+            string tournamentName = _parentTournamentData.tournamentName;
             
-            TournamentLobbyRedirectionParams tournamentLobbyRedirectionParams = new TournamentLobbyRedirectionParams(TableDataManager.ListType, "", _parentTournamentData.tournamentId, "", "- " + tName);
+            TournamentLobbyRedirectionParams tournamentLobbyRedirectionParams = new TournamentLobbyRedirectionParams(TableDataManager.ListType, "", _parentTournamentData.tournamentId, "", "- " + tournamentName);
             
             // The window is brought to the front before the redirect so the lobby is visible.
             CustomTitlebar.TitlebarHandler.BringElectronWindowToFront();

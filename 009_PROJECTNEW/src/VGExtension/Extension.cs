@@ -118,9 +118,9 @@ namespace VGExtension
             return myTransform as RectTransform;
         }
         
-        public static TextMeshProUGUI AsTextMeshMainTextComp(this TMP_Text mP_Text)
+        public static TextMeshProUGUI AsTextMeshMainTextComp(this TMP_Text text)
         {
-            return mP_Text as TextMeshProUGUI;
+            return text as TextMeshProUGUI;
         }
         
         public static Vector2 GetPositionRelativeToGivenReference(this RectTransform uiElement, Transform referenceElement)
