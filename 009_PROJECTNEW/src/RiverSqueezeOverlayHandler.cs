@@ -228,12 +228,12 @@ public class RiverSqueezeOverlayHandler : MonoBehaviour
             // per show because the host's slot is the same rect for the whole table and cannot know where the
             // river pile sits, so it is measured from the real pile.
             if (boardCards != null
-                && boardCards.TryGetRiverSlotWorld(out Vector3 riverSlotWorld, out Vector2 riverSlotLocal))
+                && boardCards.TryGetRiverSlotWorld(out Vector3 riverSlotWorld, out Vector2 riverSlotWorldSize))
             {
-                // Both the world and the local point are handed down.
+                // Both the slot's world centre and its world size are handed down.
                 host.SetFlightOrigin(
                     riverSlotWorld,
-                    riverSlotLocal);
+                    riverSlotWorldSize);
             }
 
             host.CardHeight = cardHeight;

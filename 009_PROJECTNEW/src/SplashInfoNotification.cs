@@ -40,14 +40,14 @@ public class SplashInfoNotification : MonoBehaviour
 
     IEnumerator HideCorotuine()
     {
-        float elp = duration;
+        float remaining = duration;
 
         // Fill runs from 1 down to just below 0. The loop ends once the elapsed time passes 5 s,
         // for example at about 60 fps after roughly 300 frames.
-        while (elp >= 0)
+        while (remaining >= 0)
         {
-            elp -= Time.deltaTime;
-            fillImage.fillAmount = elp / duration;
+            remaining -= Time.deltaTime;
+            fillImage.fillAmount = remaining / duration;
             yield return null;
         }
 

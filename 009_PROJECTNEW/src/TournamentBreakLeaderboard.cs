@@ -281,7 +281,7 @@ public class TournamentBreakLeaderboard : MonoBehaviour
 
         foreach (var rankEntry in TableDataManager.TourneyRankList.rankList)
         {
-            var prizeKey = rankEntry.userId.ToString();
+            var userIdKey = rankEntry.userId.ToString();
             count++;
 
             var prizes = TourneyBreakDataObject.RankInfos.ContainsKey(rankEntry.rank) ? TourneyBreakDataObject.RankInfos[rankEntry.rank] : null;
@@ -394,9 +394,9 @@ public class TournamentBreakLeaderboard : MonoBehaviour
 
         foreach (var rankEntry in TableDataManager.TourneyRankList.rankList)
         {
-            var prizeKey = rankEntry.userId.ToString();
+            var userIdKey = rankEntry.userId.ToString();
             // Players without a skill score are skipped and take no list position.
-            if (!skillScoreBulkDataPojo.SkillScoreBulkDataPojo.TryGetValue(prizeKey, out var scoreData))
+            if (!skillScoreBulkDataPojo.SkillScoreBulkDataPojo.TryGetValue(userIdKey, out var scoreData))
             {
                 continue;
             }
@@ -439,7 +439,7 @@ public class TournamentBreakLeaderboard : MonoBehaviour
                 var breakTimeLeaderboardItemObject = Instantiate(breakTimeLeaderboardItem, chipLeaderboardContent);
                 breakTimeLeaderboardItemObject.SetData(leaderData, showPrizeLayout, _onUserCallback);
 
-                if (TableDataManager.UserId == prizeKey)
+                if (TableDataManager.UserId == userIdKey)
                 {
                     _yourListRow = breakTimeLeaderboardItemObject.transform.AsRectTransform();
                 }
@@ -447,7 +447,7 @@ public class TournamentBreakLeaderboard : MonoBehaviour
 
             // The sticky row is filled from the first matching entry, even when that row itself
             // was not built.
-            if (!yourUser && TableDataManager.UserId == prizeKey)
+            if (!yourUser && TableDataManager.UserId == userIdKey)
             {
                 stickyUser.SetData(leaderData, showPrizeLayout, _onUserCallback);
                 yourUser = true;
@@ -480,9 +480,9 @@ public class TournamentBreakLeaderboard : MonoBehaviour
         foreach (var item in TourneyBreakDataObject.CurrentTableLeaders)
         {
             var userId = TourneyBreakDataObject.CurrentTableLeaders[item.Key].UserId;
-            var prizeKey = userId.ToString();
+            var userIdKey = userId.ToString();
             
-            if (skillScoreBulkDataPojo.SkillScoreBulkDataPojo.TryGetValue(prizeKey, out var scoreData))
+            if (skillScoreBulkDataPojo.SkillScoreBulkDataPojo.TryGetValue(userIdKey, out var scoreData))
             {
                 TourneyBreakDataObject.CurrentTableLeaders[item.Key].Location = TourneyBreakDataObject.CurrentTableLeaders[item.Key].Location;
                 TourneyBreakDataObject.CurrentTableLeaders[item.Key].PoyPoint = scoreData.SkillScore;

@@ -64,9 +64,8 @@ public class TrophyCabinetPopup : MonoBehaviour
         // RoundtripKind keeps the time zone from the string, so ToLocalTime converts UTC dates and
         // leaves ones that are already local as they are.
         var date = DateTime.Parse(_playerTrophy.TournamentDate, null, System.Globalization.DateTimeStyles.RoundtripKind);
-        // The value is local time, not UTC, despite the variable name.
-        var utcDateTime = date.ToLocalTime();
-        timeText.text = utcDateTime.ToString("MMM dd, yyyy");
+        var localDateTime = date.ToLocalTime();
+        timeText.text = localDateTime.ToString("MMM dd, yyyy");
     }
     public void SetData(LobbyEventResponseModels.PlayerTrophy playerTrophy, Sprite sprite)
     {

@@ -715,20 +715,20 @@ namespace TournamentComponents
             }
 
             SetSpotLightColor();
-            var playerComponent = _playersComponentCache?.playerComponents;
-            if (playerComponent == null)
+            var players = _playersComponentCache?.playerComponents;
+            if (players == null)
             {
                 UnityLogger.Instance.Error($"{nameof(MysteryBountyLottieComponent)}, {nameof(HighLightSpecificPlayerAvatars)}" +
                     $" : No player component found, list null");
                 return;
             }
 
-            if (playerComponent.Count <= 0)
+            if (players.Count <= 0)
             {
                 UnityLogger.Instance.Error($"{nameof(MysteryBountyLottieComponent)}, {nameof(HighLightSpecificPlayerAvatars)}" +
                     $" : No player component found, list empty)");
             }
-            foreach (var item in playerComponent)
+            foreach (var item in players)
             {
                 if (playerIdsToHighlight.Contains(item.userId))
                 {
@@ -752,14 +752,14 @@ namespace TournamentComponents
         {
             CachePlayersComponent();
             if (_playersComponentCache == null) return;
-            var playerComponent = _playersComponentCache?.playerComponents;
-            if (playerComponent == null)
+            var players = _playersComponentCache?.playerComponents;
+            if (players == null)
             {
                 UnityLogger.Instance.Error($"{nameof(MysteryBountyLottieComponent)}, " +
                     $"{nameof(SetPlayerAvatarsToOriginalParent)}" +
                     $" : No player component found, list null");
             }
-            else if (playerComponent.Count <= 0)
+            else if (players.Count <= 0)
             {
                 UnityLogger.Instance.Error($"{nameof(MysteryBountyLottieComponent)}, " +
                     $"{nameof(SetPlayerAvatarsToOriginalParent)}" +
@@ -767,7 +767,7 @@ namespace TournamentComponents
             }
             else
             {
-                foreach (var item in playerComponent)
+                foreach (var item in players)
                 {
                     item.SetToStartParentTransform();
 
