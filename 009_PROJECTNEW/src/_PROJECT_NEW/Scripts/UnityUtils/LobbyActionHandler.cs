@@ -47,16 +47,16 @@ namespace _PROJECT_NEW.Scripts.UnityUtils
                     {
                         // Missing keys leave null, and Convert.ToSingle(null) gives 0, so an
                         // absent field becomes 0 rather than an error.
-                        data.TryGetValue("height", out var height);
-                        data.TryGetValue("width", out var width);
-                        data.TryGetValue("x", out var x);
-                        data.TryGetValue("y", out var y);
-                        float x1 = Convert.ToSingle(x);
-                        float y1 = Convert.ToSingle(y);
-                        float height1 = Convert.ToSingle(height);
-                        float width1 = Convert.ToSingle(width);
-                        Vector2 position = new Vector2(x1, y1);
-                        Vector2 size = new Vector2(width1, height1);
+                        data.TryGetValue("height", out var rawHeight);
+                        data.TryGetValue("width", out var rawWidth);
+                        data.TryGetValue("x", out var rawX);
+                        data.TryGetValue("y", out var rawY);
+                        float x = Convert.ToSingle(rawX);
+                        float y = Convert.ToSingle(rawY);
+                        float height = Convert.ToSingle(rawHeight);
+                        float width = Convert.ToSingle(rawWidth);
+                        Vector2 position = new Vector2(x, y);
+                        Vector2 size = new Vector2(width, height);
                         // Focus is called before resizing so the moved window is also brought
                         // forward.
                         WindowController.Instance.Focus();
