@@ -51,16 +51,16 @@ namespace _PROJECT_NEW.Scripts.SkillScoreStats
                 // Falls back to avatar 1 when Image is empty or not an integer.
                 int yourAvatarId = 1;
 
-                if (int.TryParse(GetSkillScoreData()[GetYourUserId()].Image, out int value))
-                    yourAvatarId = value;
+                if (int.TryParse(GetSkillScoreData()[GetYourUserId()].Image, out int parsedYourAvatarId))
+                    yourAvatarId = parsedYourAvatarId;
 
                 float yourScore = GetSkillScoreData()[GetYourUserId()].SkillScore;
                 float yourRank = GetSkillScoreData()[GetYourUserId()].SkillScoreRank;
 
                 int opponentAvatarId = 1;
 
-                if (int.TryParse(GetSkillScoreData()[GetOpponentUserId()].Image, out int value1))
-                    opponentAvatarId = value1;
+                if (int.TryParse(GetSkillScoreData()[GetOpponentUserId()].Image, out int parsedOpponentAvatarId))
+                    opponentAvatarId = parsedOpponentAvatarId;
 
                 float opponentScore = GetSkillScoreData()[GetOpponentUserId()].SkillScore;
                 float opponentRank = GetSkillScoreData()[GetOpponentUserId()].SkillScoreRank;
@@ -101,38 +101,38 @@ namespace _PROJECT_NEW.Scripts.SkillScoreStats
                 var opponentData = GetSkillScoreData()[GetOpponentUserId()];
                 
                 // Money-like values use taxonomy formatting; counts are plain numbers.
-                string totalWinningsValue = GetValueOrNA(yourData.SkillScoreRank, yourData.TotalWinnings, true);
-                string totalWinningsValue1 = GetValueOrNA(opponentData.SkillScoreRank, opponentData.TotalWinnings, true);
-                skillScoreItemContainers[0].SetData(totalWinningsValue, totalWinningsValue1);
+                string yourTotalWinnings = GetValueOrNA(yourData.SkillScoreRank, yourData.TotalWinnings, true);
+                string opponentTotalWinnings = GetValueOrNA(opponentData.SkillScoreRank, opponentData.TotalWinnings, true);
+                skillScoreItemContainers[0].SetData(yourTotalWinnings, opponentTotalWinnings);
 
-                string tournamentPlayedValue = GetValueOrNA(yourData.SkillScoreRank, yourData.TournamentPlayed);
-                string tournamentPlayedValue1 = GetValueOrNA(opponentData.SkillScoreRank, opponentData.TournamentPlayed);
-                skillScoreItemContainers[1].SetData(tournamentPlayedValue, tournamentPlayedValue1);
+                string yourTournamentsPlayed = GetValueOrNA(yourData.SkillScoreRank, yourData.TournamentPlayed);
+                string opponentTournamentsPlayed = GetValueOrNA(opponentData.SkillScoreRank, opponentData.TournamentPlayed);
+                skillScoreItemContainers[1].SetData(yourTournamentsPlayed, opponentTournamentsPlayed);
 
-                string cashesValue = GetValueOrNA(yourData.SkillScoreRank, yourData.TournamentCashed);
-                string cashesValue1 = GetValueOrNA(opponentData.SkillScoreRank, opponentData.TournamentCashed);
-                skillScoreItemContainers[2].SetData(cashesValue, cashesValue1);
+                string yourCashes = GetValueOrNA(yourData.SkillScoreRank, yourData.TournamentCashed);
+                string opponentCashes = GetValueOrNA(opponentData.SkillScoreRank, opponentData.TournamentCashed);
+                skillScoreItemContainers[2].SetData(yourCashes, opponentCashes);
 
-                string tournamentWonValue = GetValueOrNA(yourData.SkillScoreRank, yourData.TournamentWon);
-                string tournamentWonValue1 = GetValueOrNA(opponentData.SkillScoreRank, opponentData.TournamentWon);
-                skillScoreItemContainers[3].SetData(tournamentWonValue, tournamentWonValue1);
+                string yourTournamentsWon = GetValueOrNA(yourData.SkillScoreRank, yourData.TournamentWon);
+                string opponentTournamentsWon = GetValueOrNA(opponentData.SkillScoreRank, opponentData.TournamentWon);
+                skillScoreItemContainers[3].SetData(yourTournamentsWon, opponentTournamentsWon);
 
                 // The registration date is not passed through GetValueOrNA, so it shows even when
                 // the rank is zero.
-                string registrationDateValue =
+                string yourRegistrationDate =
                     StringUtility.GetFormattedDate(GetSkillScoreData()[GetYourUserId()].RegDate);
-                string registrationDateValue1 =
+                string opponentRegistrationDate =
                     StringUtility.GetFormattedDate(GetSkillScoreData()[GetOpponentUserId()].RegDate);
-                skillScoreItemContainers[4].SetData(registrationDateValue, registrationDateValue1);
+                skillScoreItemContainers[4].SetData(yourRegistrationDate, opponentRegistrationDate);
 
-                string finalTablesValue = GetValueOrNA(yourData.SkillScoreRank, yourData.FinalTables);
-                string finalTablesValue1 = GetValueOrNA(opponentData.SkillScoreRank, opponentData.FinalTables);
-                skillScoreItemContainers[5].SetData(finalTablesValue, finalTablesValue1);
+                string yourFinalTables = GetValueOrNA(yourData.SkillScoreRank, yourData.FinalTables);
+                string opponentFinalTables = GetValueOrNA(opponentData.SkillScoreRank, opponentData.FinalTables);
+                skillScoreItemContainers[5].SetData(yourFinalTables, opponentFinalTables);
 
-                string biggestScoreValue = GetValueOrNA(yourData.SkillScoreRank, yourData.BiggestScore, true);
-                string biggestScoreValue1 = GetValueOrNA(opponentData.SkillScoreRank, opponentData.BiggestScore, true);
+                string yourBiggestScore = GetValueOrNA(yourData.SkillScoreRank, yourData.BiggestScore, true);
+                string opponentBiggestScore = GetValueOrNA(opponentData.SkillScoreRank, opponentData.BiggestScore, true);
                 
-                skillScoreItemContainers[6].SetData(biggestScoreValue, biggestScoreValue1);
+                skillScoreItemContainers[6].SetData(yourBiggestScore, opponentBiggestScore);
             }
         }
 
@@ -147,36 +147,36 @@ namespace _PROJECT_NEW.Scripts.SkillScoreStats
                 && GetSkillScoreData().ContainsKey(GetYourUserId())
                 && GetSkillScoreData().ContainsKey(GetOpponentUserId()))
             {
-                float rank1 = GetSkillScoreData()[GetYourUserId()].SkillScoreRank;
-                float rank2 = GetSkillScoreData()[GetOpponentUserId()].SkillScoreRank;
+                float yourRank = GetSkillScoreData()[GetYourUserId()].SkillScoreRank;
+                float opponentRank = GetSkillScoreData()[GetOpponentUserId()].SkillScoreRank;
                 
-                float yourData = GetSkillScoreData()[GetYourUserId()].SkillScoreITM;
-                float opponentPlayerData = GetSkillScoreData()[GetOpponentUserId()].SkillScoreITM;
-                skillScoreCompareProgressContainers[0].SetProgressData(yourData, rank1, opponentPlayerData, rank2);
+                float yourItm = GetSkillScoreData()[GetYourUserId()].SkillScoreITM;
+                float opponentItm = GetSkillScoreData()[GetOpponentUserId()].SkillScoreITM;
+                skillScoreCompareProgressContainers[0].SetProgressData(yourItm, yourRank, opponentItm, opponentRank);
 
-                float yourData1 = GetSkillScoreData()[GetYourUserId()].SkillScoreROI;
-                float opponentPlayerData1 = GetSkillScoreData()[GetOpponentUserId()].SkillScoreROI;
-                skillScoreCompareProgressContainers[1].SetProgressData(yourData1, rank1, opponentPlayerData1, rank2);
+                float yourRoi = GetSkillScoreData()[GetYourUserId()].SkillScoreROI;
+                float opponentRoi = GetSkillScoreData()[GetOpponentUserId()].SkillScoreROI;
+                skillScoreCompareProgressContainers[1].SetProgressData(yourRoi, yourRank, opponentRoi, opponentRank);
 
-                float yourData2 = GetSkillScoreData()[GetYourUserId()].SkillScoreTournamentsPlayed;
-                float opponentPlayerData2 = GetSkillScoreData()[GetOpponentUserId()].SkillScoreTournamentsPlayed;
-                skillScoreCompareProgressContainers[2].SetProgressData(yourData2, rank1, opponentPlayerData2, rank2);
+                float yourTournamentsPlayed = GetSkillScoreData()[GetYourUserId()].SkillScoreTournamentsPlayed;
+                float opponentTournamentsPlayed = GetSkillScoreData()[GetOpponentUserId()].SkillScoreTournamentsPlayed;
+                skillScoreCompareProgressContainers[2].SetProgressData(yourTournamentsPlayed, yourRank, opponentTournamentsPlayed, opponentRank);
 
-                float yourData3 = GetSkillScoreData()[GetYourUserId()].SkillScoreCashes;
-                float opponentPlayerData3 = GetSkillScoreData()[GetOpponentUserId()].SkillScoreCashes;
-                skillScoreCompareProgressContainers[3].SetProgressData(yourData3, rank1, opponentPlayerData3, rank2);
+                float yourCashes = GetSkillScoreData()[GetYourUserId()].SkillScoreCashes;
+                float opponentCashes = GetSkillScoreData()[GetOpponentUserId()].SkillScoreCashes;
+                skillScoreCompareProgressContainers[3].SetProgressData(yourCashes, yourRank, opponentCashes, opponentRank);
 
-                float yourData4 = GetSkillScoreData()[GetYourUserId()].SkillScoreFT;
-                float opponentPlayerData4 = GetSkillScoreData()[GetOpponentUserId()].SkillScoreFT;
-                skillScoreCompareProgressContainers[4].SetProgressData(yourData4, rank1, opponentPlayerData4, rank2);
+                float yourFinalTables = GetSkillScoreData()[GetYourUserId()].SkillScoreFT;
+                float opponentFinalTables = GetSkillScoreData()[GetOpponentUserId()].SkillScoreFT;
+                skillScoreCompareProgressContainers[4].SetProgressData(yourFinalTables, yourRank, opponentFinalTables, opponentRank);
 
-                float yourData5 = GetSkillScoreData()[GetYourUserId()].SkillScoreFirstRank;
-                float opponentPlayerData5 = GetSkillScoreData()[GetOpponentUserId()].SkillScoreFirstRank;
-                skillScoreCompareProgressContainers[5].SetProgressData(yourData5, rank1, opponentPlayerData5, rank2);
+                float yourFirstRanks = GetSkillScoreData()[GetYourUserId()].SkillScoreFirstRank;
+                float opponentFirstRanks = GetSkillScoreData()[GetOpponentUserId()].SkillScoreFirstRank;
+                skillScoreCompareProgressContainers[5].SetProgressData(yourFirstRanks, yourRank, opponentFirstRanks, opponentRank);
 
-                float yourData6 = GetSkillScoreData()[GetYourUserId()].SkillScoreBiggestScore;
-                float opponentPlayerData6 = GetSkillScoreData()[GetOpponentUserId()].SkillScoreBiggestScore;
-                skillScoreCompareProgressContainers[6].SetProgressData(yourData6, rank1, opponentPlayerData6, rank2);
+                float yourBiggestScore = GetSkillScoreData()[GetYourUserId()].SkillScoreBiggestScore;
+                float opponentBiggestScore = GetSkillScoreData()[GetOpponentUserId()].SkillScoreBiggestScore;
+                skillScoreCompareProgressContainers[6].SetProgressData(yourBiggestScore, yourRank, opponentBiggestScore, opponentRank);
             }
         }
 
