@@ -101,10 +101,10 @@ namespace _PROJECT_NEW.Scripts.UnityUtils
 
                     SeldeFen.Instance.Log("HUD STATS " + msg.ConvertToString());
                     // Not wrapped in a try, so malformed JSON throws out of Handle to the caller.
-                    var response = JsonConvert.DeserializeObject<Dictionary<string, Type>>(
+                    var gameStatsResponse = JsonConvert.DeserializeObject<Dictionary<string, Type>>(
                         $"{msg}");
                     Scoped.Get<EventResponseHandler>()
-                        .UpdateGameStatsResponse(response);
+                        .UpdateGameStatsResponse(gameStatsResponse);
                     break;
 
                 case "bad_beat_counter":  
@@ -113,9 +113,9 @@ namespace _PROJECT_NEW.Scripts.UnityUtils
                         break;
                     }
                     
-                    var response2 = JsonConvert.DeserializeObject<Dictionary<string, BadBeatResponse>>($"{msg}");
+                    var badBeatResponse = JsonConvert.DeserializeObject<Dictionary<string, BadBeatResponse>>($"{msg}");
                     Scoped.Get<EventResponseHandler>()
-                        .UpdateBadBeatUI(response2);                 
+                        .UpdateBadBeatUI(badBeatResponse);                 
                     break;
 
                     case "table_settings":
@@ -128,16 +128,16 @@ namespace _PROJECT_NEW.Scripts.UnityUtils
                         break;
                     }
 
-                    var response3 =
+                    var claimChipsResponse =
                         JsonConvert.DeserializeObject<Msg>($"{msg}");
 
                     // Throws if ClaimChipsResponse is null; a reply without a chip count is
                     // ignored.
-                    if (!response3.ClaimChipsResponse.PracticeChips.HasValue)
+                    if (!claimChipsResponse.ClaimChipsResponse.PracticeChips.HasValue)
                         break;
 
                     Scoped.Get<EventResponseHandler>()
-                        .UpdatePracticeChips(response3.ClaimChipsResponse.PracticeChips.ToString());
+                        .UpdatePracticeChips(claimChipsResponse.ClaimChipsResponse.PracticeChips.ToString());
 
                     break;
                 
@@ -210,8 +210,8 @@ namespace _PROJECT_NEW.Scripts.UnityUtils
 
                 case "update_player_notes":
                     data.TryGetValue("userNote", out var playerNote);
-                    data.TryGetValue("userId", out var userId2);
-                    data.TryGetValue("userName", out var userName2);
+                    data.TryGetValue("userId", out var noteUserId);
+                    data.TryGetValue("userName", out var noteUserName);
 
                     // Deserialized before the id and name check; an absent note becomes an empty
                     // string here.
@@ -219,7 +219,7 @@ namespace _PROJECT_NEW.Scripts.UnityUtils
 
                     // Both userId and userName must be present for the update to apply, even
                     // though only the note object is used.
-                    if (userId2 == null || userName2 == null)
+                    if (noteUserId == null || noteUserName == null)
                         break;
 
                     Scoped.Get<EventResponseHandler>().UpdatePlayerNotes(updatePlayerResponse);
