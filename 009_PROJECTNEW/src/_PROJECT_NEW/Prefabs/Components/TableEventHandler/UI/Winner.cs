@@ -293,15 +293,15 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
 
         private void UpdateSelfWinnerDataList(WinnerHandStrengthInfoBean winnerHandStrengthInfo)
         {
-            var w = GetWinnerList(winnerHandStrengthInfo);
+            var winnerList = GetWinnerList(winnerHandStrengthInfo);
 
-            if (w != null && w.Count > 0)
+            if (winnerList != null && winnerList.Count > 0)
             {
-                foreach (var item in w.Where(item =>
+                foreach (var item in winnerList.Where(item =>
                              item != null && item.userBestHand != null && GameState.IsCurrentPlayer(item.playerName)))
                 {
-                    var b = item.userBestHand;
-                    SetHandData(b.handRank, b.bestHandCards);
+                    var bestHand = item.userBestHand;
+                    SetHandData(bestHand.handRank, bestHand.bestHandCards);
                 }
             }
         }
