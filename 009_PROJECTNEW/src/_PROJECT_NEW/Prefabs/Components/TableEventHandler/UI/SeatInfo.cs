@@ -520,7 +520,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
             if (GameState.CurrentPlayerSeated && string.IsNullOrEmpty(UserSessionTimeStamp))
             {
                 foreach (var user in seatDataList.ToList()
-                             .Where(dict1 => userList.All(dict2 => dict2.userName != dict1.userName)))
+                             .Where(newUser => userList.All(existingUser => existingUser.userName != newUser.userName)))
                 {
                     if (user.userName == GameState.CurrentPlayerName ||
                         user.userId.ToString() == TableDataManager.UserId)
