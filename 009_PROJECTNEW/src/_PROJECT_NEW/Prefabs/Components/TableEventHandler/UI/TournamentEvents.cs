@@ -359,8 +359,8 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
                             // text.
                             var message = TableDataManager.IsMysteryBountyShowYouAreInITMEnabled()
                                 ? LanguageModule.GetTranslatedValue(AppStringKey.TournamentMiniLobbyNotification_InTheMoneyGoldenBounty)
-                                : (tournamentMessageBean.locId is { } locId && GameEngineLocalizationSupport.TournamentTableMessage.TryGetValue(locId, out var keypress)
-                                    ? LanguageModule.GetTranslatedValue(keypress)
+                                : (tournamentMessageBean.locId is { } locId && GameEngineLocalizationSupport.TournamentTableMessage.TryGetValue(locId, out var itmMessageKey)
+                                    ? LanguageModule.GetTranslatedValue(itmMessageKey)
                                     : tournamentMessageBean.message);
                             notificationComponent.ShowNotification(TournamentComponents.NotificationType.InTheMoney, message);
                             Scoped.Get<SoundComponent>().PlayAudioClip(SoundType.UserRewardAchievementSound, isTableEvent: true);
@@ -393,7 +393,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
                     Scoped.Get<TournamentPopups>().HideBreakPopup();
                     // A known localisation id wins over the server text; the deal popup is cleared
                     // first so the new notice is not stacked on an old one.
-                    if (tournamentMessageBean.locId is { } locId_1 && GameEngineLocalizationSupport.TournamentTableMessage.TryGetValue(locId_1, out AppStringKey key))
+                    if (tournamentMessageBean.locId is { } dealLocId && GameEngineLocalizationSupport.TournamentTableMessage.TryGetValue(dealLocId, out AppStringKey key))
                     {
                         TournamentComponents.TournamentGenericPopup.Instance.ShowPopup(TournamentComponents.TournamentPopupType.Deal, key, seconds: 3f);
                     }
@@ -462,9 +462,9 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
                     // into the message as given.
                     if (!string.IsNullOrEmpty(tableData.ResumeLocation) ){ // scheduled breaks message need to be here , send by admin
                         var adminStaticMsg = LanguageModule.GetTranslatedValue(AppStringKey.TournamentConstant_TournamentPaused);
-                        var messg = $"{adminStaticMsg} {time}";
-                        messg = messg + $" in {tableData.ResumeLocation}.";
-                        TournamentComponents.TournamentGenericPopup.Instance.ShowPopup(TournamentComponents.TournamentPopupType.TournamentPaused, messg, seconds: -1);
+                        var pausedMessage = $"{adminStaticMsg} {time}";
+                        pausedMessage = pausedMessage + $" in {tableData.ResumeLocation}.";
+                        TournamentComponents.TournamentGenericPopup.Instance.ShowPopup(TournamentComponents.TournamentPopupType.TournamentPaused, pausedMessage, seconds: -1);
                     }else{ // else it's scheduled by the user itself 
                         TournamentComponents.TournamentGenericPopup.Instance.ShowPopup(TournamentComponents.TournamentPopupType.TournamentPaused, AppStringKey.TournamentConstant_TournamentPausedWithTime, string.Empty, seconds: -1, args: time);
                     }
@@ -527,7 +527,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
                     }
                     break;
                 case TourneyGameMessages.moveYourSelf:
-                        if (tournamentMessageBean.locId is { } locId_again && GameEngineLocalizationSupport.TournamentTableMessage.TryGetValue(locId_again, out var textKey))
+                        if (tournamentMessageBean.locId is { } moveLocId && GameEngineLocalizationSupport.TournamentTableMessage.TryGetValue(moveLocId, out var textKey))
                         {
                             TournamentComponents.TournamentGenericPopup.Instance.ShowPopup(TournamentComponents.TournamentPopupType.Default, textKey, seconds: -1f);
                         }
@@ -779,7 +779,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
             }
             else
             {
-                foreach (int currentSeatIndex in reBuyTimerBean.pendingRebuySeatIds)
+                foreach (int pendingSeatId in reBuyTimerBean.pendingRebuySeatIds)
                 {
                     if (GenericMonoSingleton<ScriptReferenceManager>.Instance.ResponsibleGamingManager == null)
                     {
@@ -787,7 +787,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
                     }
                     // The own seat gets the rebuy modal only when the responsible gaming check
                     // returns false; otherwise it is treated like any other pending seat.
-                    if (currentSeatIndex == GameState.CurrentUserSeatId &&
+                    if (pendingSeatId == GameState.CurrentUserSeatId &&
                         GenericMonoSingleton<ScriptReferenceManager>.Instance.ResponsibleGamingManager
                             .CheckResponsibleGaming() == false)
                     {
@@ -795,11 +795,11 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
                     }
                     else
                     {
-                        PlayerComponent player = playersComponent.GetPlayerComponent(currentSeatIndex - 1);
+                        PlayerComponent player = playersComponent.GetPlayerComponent(pendingSeatId - 1);
                         if (player == null)
                         {
                             UnityLogger.Instance.Log(
-                                $"Class: {this.GetType().Name}, player is null , SeatId{currentSeatIndex - 1}");
+                                $"Class: {this.GetType().Name}, player is null , SeatId{pendingSeatId - 1}");
                         }
                         else
                         {
@@ -883,9 +883,9 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
 
         public void UpdateMiniLobbyData(DynamicLobbyDataBean dynamicLobbyDataBean)
         {
-            var compnt = Scoped.Get<TournamentComponents.TournamentInfoComponent>();
-            if (compnt == null || dynamicLobbyDataBean == null) return;
-            compnt.UpdateTournamentDetails(dynamicLobbyDataBean);
+            var tournamentInfo = Scoped.Get<TournamentComponents.TournamentInfoComponent>();
+            if (tournamentInfo == null || dynamicLobbyDataBean == null) return;
+            tournamentInfo.UpdateTournamentDetails(dynamicLobbyDataBean);
         }
 
         public void UpdateUserData(UserDynamicLobbyDataBean userDynamicLobbyDataBean)
@@ -942,11 +942,11 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
             {
                 // Each winner raises one win event, then one loss event for every player they
                 // knocked out.
-                for (int bean = 0; bean < playerBountyInfoBean.bountyWinnerData.Count; bean++)
+                for (int winnerIndex = 0; winnerIndex < playerBountyInfoBean.bountyWinnerData.Count; winnerIndex++)
                 {
-                    AppLevelEvents.OnBountyWin?.Invoke(playerBountyInfoBean.bountyWinnerData[bean]);
-                    for(int winner = 0; winner < playerBountyInfoBean.bountyWinnerData[bean].eliminationDetails.Count; winner++) {
-                        AppLevelEvents.OnBountyLoss?.Invoke(playerBountyInfoBean.bountyWinnerData[bean].eliminationDetails[winner]);
+                    AppLevelEvents.OnBountyWin?.Invoke(playerBountyInfoBean.bountyWinnerData[winnerIndex]);
+                    for(int eliminationIndex = 0; eliminationIndex < playerBountyInfoBean.bountyWinnerData[winnerIndex].eliminationDetails.Count; eliminationIndex++) {
+                        AppLevelEvents.OnBountyLoss?.Invoke(playerBountyInfoBean.bountyWinnerData[winnerIndex].eliminationDetails[eliminationIndex]);
                     }
                 }
                 if (TableDataManager.IsMysteryBountyEnable())
