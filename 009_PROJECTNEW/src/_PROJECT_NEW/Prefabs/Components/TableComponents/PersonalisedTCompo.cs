@@ -291,14 +291,14 @@ namespace _PROJECT_NEW.Prefabs.Components.TableComponents
                 UnityLogger.Instance.LogWithFunctionName("PersonalizedTargetDetails is null", nameof(HandlePersonalisedTargetData));
                 return;
             }
-            foreach (var character in centrifugeMyMissionEarnedCoins)
+            foreach (var earnedCoins in centrifugeMyMissionEarnedCoins)
             {
-                if (TableDataManager.PersonalizedTargetDetails.TargetId.ToString() == character.TargetId)
+                if (TableDataManager.PersonalizedTargetDetails.TargetId.ToString() == earnedCoins.TargetId)
                 {
-                    TableDataManager.PersonalizedTargetDetails.TotalCoinsEarned = Convert.ToDouble(character.TotalCoinsEarned);
-                    TableDataManager.PersonalizedTargetDetails.TotalHandsPlayed = Convert.ToInt32(character.TotalHandsPlayed);
-                    TableDataManager.PersonalizedTargetDetails.TotalCoinsConsumed = Convert.ToDouble(character.TotalCoinsConsumed);
-                    TableDataManager.PersonalizedTargetDetails.TotalHandsConsumed = Convert.ToInt32(character.TotalHandsConsumed);
+                    TableDataManager.PersonalizedTargetDetails.TotalCoinsEarned = Convert.ToDouble(earnedCoins.TotalCoinsEarned);
+                    TableDataManager.PersonalizedTargetDetails.TotalHandsPlayed = Convert.ToInt32(earnedCoins.TotalHandsPlayed);
+                    TableDataManager.PersonalizedTargetDetails.TotalCoinsConsumed = Convert.ToDouble(earnedCoins.TotalCoinsConsumed);
+                    TableDataManager.PersonalizedTargetDetails.TotalHandsConsumed = Convert.ToInt32(earnedCoins.TotalHandsConsumed);
                     PersonalisedTargetToolTipData();
                     break;
                 }
