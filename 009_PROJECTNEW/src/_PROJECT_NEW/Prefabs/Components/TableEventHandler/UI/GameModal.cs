@@ -332,17 +332,17 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
             AppStringKey bottomPartDescription,
             params SpecsTopPartLayout[] topParts)
         {
-            var tableSpecification = new System.Collections.Generic.List<SpecsTopPartLayout>();
+            var topPartLayouts = new System.Collections.Generic.List<SpecsTopPartLayout>();
 
             if (topParts != null && topParts.Length > 0)
             {
-                tableSpecification.AddRange(topParts);
+                topPartLayouts.AddRange(topParts);
             }
 
             return new SpecsInfoData
             {
                 IsFeatureEnabled = enabled,
-                TopPartLayout = tableSpecification,
+                TopPartLayout = topPartLayouts,
                 BottomPartDescription = bottomPartDescription,
                 FeatureName = featureName
             };
