@@ -178,8 +178,8 @@ namespace _PROJECT_NEW.Scripts.SpecialPlayerTag
                 return;
             }
 
-            Transform from = transform;
-            Transform to = PowerUpTransform;
+            Transform badge = transform;
+            Transform powerUp = PowerUpTransform;
             HideShimmers();
             // Targeting this lets DOTween.Kill(this) in OnDisable and OnDestroy stop the cycle as
             // well.
@@ -187,9 +187,9 @@ namespace _PROJECT_NEW.Scripts.SpecialPlayerTag
             // A full cycle turns the badge face in, sweeps its shine, then turns back to the
             // power-up face and sweeps that shine. With the defaults this is 0.3 + 0.5 + 0.3 + 0.3
             // + 0.5 + 0.3 = 2.2s.
-            AppendFlip(_flipCycle, to, from, true);
+            AppendFlip(_flipCycle, powerUp, badge, true);
             AppendShimmer(_flipCycle, _badgeShimmer, _badgeShimmerStart);
-            AppendFlip(_flipCycle, from, to, false);
+            AppendFlip(_flipCycle, badge, powerUp, false);
             AppendShimmer(_flipCycle, _powerUpShimmer, _powerUpShimmerStart);
         }
 
