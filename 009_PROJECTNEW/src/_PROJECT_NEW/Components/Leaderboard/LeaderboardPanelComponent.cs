@@ -184,9 +184,9 @@ namespace _PROJECT_NEW.Components.Leaderboard
         private DateTime ParseDate(string dateStr) =>
             DateTime.ParseExact(dateStr, DATE_FORMAT, CultureInfo.InvariantCulture);
 
-        private void SetTimer(DateTime startTime, string message, bool hasEnded = false)
+        private void SetTimer(DateTime targetTime, string message, bool hasEnded = false)
         {
-            countdownTimerComponent.SetTime(startTime, true, hasEnded);
+            countdownTimerComponent.SetTime(targetTime, true, hasEnded);
             timerInfoText.text = message;
         }
 
