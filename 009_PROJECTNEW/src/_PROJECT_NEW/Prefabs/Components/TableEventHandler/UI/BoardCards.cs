@@ -157,9 +157,9 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
                 playersComponent.secondBoardOpenCards.ToggleRabbitCard(false, Data.Instance.enableAnimations);
                 playerButtonsController.ToggleRabbitPanel(false);
                 
-                var mbcList = GetBoardCards(rabbitRunCardsBean.rabbitRunCardsDoubleBoard);
+                var dbbcList = GetBoardCards(rabbitRunCardsBean.rabbitRunCardsDoubleBoard);
 
-                playersComponent.secondBoardOpenCards.ShowRabbitCards(mbcList.ToArray(), false);
+                playersComponent.secondBoardOpenCards.ShowRabbitCards(dbbcList.ToArray(), false);
             }
             else
             {
@@ -188,15 +188,15 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
         /// </summary>
         private List<string> GetBoardCards(DealerCards dealerCards)
         {
-            var mbcList = new List<string>();
+            var boardCards = new List<string>();
 
-            if (dealerCards == null) return mbcList;
+            if (dealerCards == null) return boardCards;
             
             if (dealerCards.FLOP != null)
             {
                 foreach (var card in dealerCards.FLOP)
                 {
-                    mbcList.Add(Cards.GetFormattedCard(card));
+                    boardCards.Add(Cards.GetFormattedCard(card));
                 }
             }
 
@@ -204,7 +204,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
             {
                 foreach (var card in dealerCards.TURN)
                 {
-                    mbcList.Add(Cards.GetFormattedCard(card));
+                    boardCards.Add(Cards.GetFormattedCard(card));
                 }
             }
 
@@ -212,11 +212,11 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
             {
                 foreach (var card in dealerCards.RIVER)
                 {
-                    mbcList.Add(Cards.GetFormattedCard(card));
+                    boardCards.Add(Cards.GetFormattedCard(card));
                 }
             }
 
-            return mbcList;
+            return boardCards;
         }
 
         private IEnumerator WaitToDisableRabbitCard()
