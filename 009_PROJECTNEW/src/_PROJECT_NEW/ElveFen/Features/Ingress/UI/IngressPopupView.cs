@@ -232,10 +232,10 @@ namespace _PROJECT_NEW.ElveFen.Features.Ingress.UI
             if (anchor == null || tailRect == null) return;
 
             Rect anchorRect = anchor.rect;
-            Rect tailRect2 = tailRect.rect;
+            Rect tailLocalRect = tailRect.rect;
 
             Vector3 anchorTop = anchor.TransformPoint(new Vector3(anchorRect.center.x, anchorRect.yMax, 0f));
-            Vector3 tailBottom = tailRect.TransformPoint(new Vector3(tailRect2.center.x, tailRect2.yMin, 0f));
+            Vector3 tailBottom = tailRect.TransformPoint(new Vector3(tailLocalRect.center.x, tailLocalRect.yMin, 0f));
 
             // Moves the popup so its tail's bottom-centre sits on the anchor's top-centre; z is
             // dropped so depth does not change.
