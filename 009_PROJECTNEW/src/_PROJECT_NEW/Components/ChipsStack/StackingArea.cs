@@ -107,7 +107,7 @@ namespace _PROJECT_NEW.Components.ChipsStack
         {
             // Only as many stacks as there are both data and transforms are touched; extra
             // transforms keep whatever they last showed.
-            for (int i = 0, pCount = Math.Min(chipGroup.MaxStack, stacksTransforms.Length); i < pCount; i++)
+            for (int i = 0, stackCount = Math.Min(chipGroup.MaxStack, stacksTransforms.Length); i < stackCount; i++)
             {
                 ChipStack stack = chipGroup.ChipStackList[i];
                 Transform stackTransform = stacksTransforms[i];
