@@ -19,7 +19,7 @@ namespace _PROJECT_NEW.ElveFen.Features.FastTrack.Scripts
 
         private FastTrackToggle mToggle;
 
-        private bool _gtmPopupShown;
+        private bool _infoPopupAttempted;
         private readonly InfoPopupPrompt _infoPopupPrompt = new InfoPopupPrompt(
             PopupHandlerType.FastTrackInfo,
             prefs => prefs.fastTrackInfoPopupCount,
@@ -86,9 +86,9 @@ namespace _PROJECT_NEW.ElveFen.Features.FastTrack.Scripts
             toggle.Show(joinWaitListBean.userJoinedWaitingList);
             // The info popup is attempted at most once per provider instance. The stored counter
             // and the configured maximum then limit how often it shows in total.
-            if (!_gtmPopupShown)
+            if (!_infoPopupAttempted)
             {
-                _gtmPopupShown = true;
+                _infoPopupAttempted = true;
                 _infoPopupPrompt.ShowIfAllowed();
             }
         }
