@@ -114,17 +114,17 @@ namespace _PROJECT_NEW.Scripts.UnityUtils
         /// </summary>
         public static bool IsStateBanned()
         {
-            var val = false;
+            var isStateBanned = false;
             foreach (var arg in Environment.GetCommandLineArgs())
             {
                 if (arg.StartsWith("isStateBanned="))
                 {
-                    val = bool.Parse(arg.Split('=')[1]);
+                    isStateBanned = bool.Parse(arg.Split('=')[1]);
                     break;
                 }
             }
 
-            return val;
+            return isStateBanned;
         }
 
         /// <summary>
@@ -132,33 +132,33 @@ namespace _PROJECT_NEW.Scripts.UnityUtils
         /// </summary>
         public static int GetBlackHoursStartTime()
         {
-            var val = 0;
+            var startTime = 0;
 
             foreach (var arg in Environment.GetCommandLineArgs())
             {
                 if (arg.StartsWith("blackHoursStartTime="))
                 {
-                    int.TryParse(arg.Split('=')[1], out val);
+                    int.TryParse(arg.Split('=')[1], out startTime);
                     break;
                 }
             }
 
-            return val;
+            return startTime;
         }
 
         public static int GetBlackHoursEndTime()
         {
-            var val = 0;
+            var endTime = 0;
             foreach (var arg in Environment.GetCommandLineArgs())
             {
                 if (arg.StartsWith("blackHoursEndTime="))
                 {
-                    int.TryParse(arg.Split('=')[1], out val);
+                    int.TryParse(arg.Split('=')[1], out endTime);
                     break;
                 }
             }
 
-            return val;
+            return endTime;
         }
 
         /// <summary>
@@ -166,16 +166,16 @@ namespace _PROJECT_NEW.Scripts.UnityUtils
         /// </summary>
         public static bool IsSuspectedFraud()
         {
-            var val = false;
+            var isSuspectedFraud = false;
             foreach (var arg in Environment.GetCommandLineArgs())
             {
                 if (arg.StartsWith("isSuspectedFraud="))
                 {
-                    val = bool.Parse(arg.Split('=')[1]);
+                    isSuspectedFraud = bool.Parse(arg.Split('=')[1]);
                 }
             }
 
-            return val;
+            return isSuspectedFraud;
         }
 
         public static string GetPipeName()
