@@ -57,10 +57,9 @@ namespace _PROJECT_NEW.Scripts.Composition
         // Prewarm the table's spawner before it is first needed.
         private void Start()
         {
-            // A local named like the field; this prewarms the table's spawner, not the attached
-            // one.
-            var spawner = TableScope.GetOrNull<OverlaySpawner>();
-            spawner?.PreWarm(OverlayPhase.PreWarmOnLoad);
+            // This prewarms the table's spawner, not the attached one.
+            var tableSpawner = TableScope.GetOrNull<OverlaySpawner>();
+            tableSpawner?.PreWarm(OverlayPhase.PreWarmOnLoad);
         }
         
         // Runs the queued actions; anything queued while they run waits for the next frame.
