@@ -250,9 +250,9 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
 
             if (revealCardsBean.userCardListMap != null)
             {
-                foreach (var userCardlistMap in revealCardsBean.userCardListMap)
+                foreach (var userCards in revealCardsBean.userCardListMap)
                 {
-                    var player = playersComponent.GetPlayerBySeatNo(userCardlistMap.seatId - 1);
+                    var player = playersComponent.GetPlayerBySeatNo(userCards.seatId - 1);
                     if (player == null) continue;
 
                     player.ToggleVpipStatus(true);
@@ -262,7 +262,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
                     // not revealed again unless IsElveFen is true.
                     if (string.Equals(TableDataManager.UserName, player.infoUsername) &&
                         !Extension.IsElveFen()) continue;
-                    player.dealCardsComponent.RevealHoleCardsForFinalShowdown(userCardlistMap.cards);
+                    player.dealCardsComponent.RevealHoleCardsForFinalShowdown(userCards.cards);
                 }
             }
             else
