@@ -135,7 +135,7 @@ namespace _PROJECT_NEW.Components.Leaderboard
                 };
             }
 
-            User currentUserData = new User()
+            return new User()
             {
                 rank = userData.Rank ?? -1,
                 userName = userData.Username,
@@ -147,7 +147,6 @@ namespace _PROJECT_NEW.Components.Leaderboard
                     ? prize.Taxonomy(Conversions.CURRENCY.INTERNATIONAL, false, false, "DEFAULT")
                     : "0"
             };
-            return currentUserData;
         }
 
         public bool InitializeDynamicScrollRect()

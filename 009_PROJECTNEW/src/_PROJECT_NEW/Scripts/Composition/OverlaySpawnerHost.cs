@@ -27,8 +27,7 @@ namespace _PROJECT_NEW.Scripts.Composition
             if (host != null)
                 return host;
 
-            var added = owner.gameObject.AddComponent<OverlaySpawnerHost>();
-            return added;
+            return owner.gameObject.AddComponent<OverlaySpawnerHost>();
         }
         
         // Actions queued for the next frame, and the batch being run.

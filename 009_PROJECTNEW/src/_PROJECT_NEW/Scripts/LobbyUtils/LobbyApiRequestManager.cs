@@ -208,9 +208,7 @@ namespace _PROJECT_NEW.Scripts.LobbyUtils
         public static void FetchSpecialPlayerTags(SpecialPlayerTagParams specialPlayerTagParams)
         {
             // The tag params are sent as the request data unchanged, not wrapped further.
-            var eventData = specialPlayerTagParams.ToDictionary();
-
-            LobbyApiRequest("special_player_tags", eventData);
+            LobbyApiRequest("special_player_tags", specialPlayerTagParams.ToDictionary());
         }
 
         /// <summary>

@@ -65,8 +65,6 @@ namespace _PROJECT_NEW.ElveFen.Features.Ingress.Data
                 return;
             }
 
-            var viewAllItem = viewAll;
-
             // Can be zero or negative when only the remote total exceeds the limit; then the list
             // is kept whole and the tile is still set.
             var excess = availableItems - segment.MaxItemsVisibleAtOnce;
@@ -76,7 +74,7 @@ namespace _PROJECT_NEW.ElveFen.Features.Ingress.Data
                 // Example: 7 items with a limit of 3 keeps the first 3 and removes 4.
                 segment.Items.RemoveRange(segment.MaxItemsVisibleAtOnce, excess);
             }
-            segment.ViewAll = viewAllItem;
+            segment.ViewAll = viewAll;
         }
 
         private static IngressSegment BuildSegment<T>(
