@@ -246,9 +246,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
                 var popupType = handForHandBean.isHandForHandFinalTable && !handForHandBean.multiDayQualifierBubble
                     ? TournamentComponents.TournamentPopupType.HandForHandFinalTable
                     : TournamentComponents.TournamentPopupType.HandForHand;
-                var summaryKeyTreatement = AppStringKey.key_table_pause_msg_hand_for_hand;
-
-                TournamentComponents.TournamentGenericPopup.Instance.ShowPopup(popupType, summaryKeyTreatement);
+                TournamentComponents.TournamentGenericPopup.Instance.ShowPopup(popupType, AppStringKey.key_table_pause_msg_hand_for_hand);
             }
             else
             {
@@ -925,15 +923,13 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
             // The break summary never shows during a final-table break.
             if (_isFinalTableBreak) return false;
             var isSummaryEnabled  = TableDataManager.AppStaticConfig?.TourneyBreakSummaryConfig?.IsEnable;
-            bool isSummaryEnabledLocal = isSummaryEnabled ?? default;
-            return isSummaryEnabledLocal;
+            return isSummaryEnabled ?? default;
         }
 
         public bool IsTourneyBreakOldUIEnable()
         {
             var isOldUIEnabled  = TableDataManager.AppStaticConfig?.TourneyBreakSummaryConfig?.TourneyBreakSummaryUI?.IsOldUI;
-            bool isOldUIEnabledLocal = isOldUIEnabled ?? default;
-            return isOldUIEnabledLocal;
+            return isOldUIEnabled ?? default;
         }
         
         public void TourneyBountyCheck(BountyWinnerBean playerBountyInfoBean)
