@@ -506,8 +506,8 @@ namespace _PROJECT_NEW.Scripts.LobbyUtils
         {
             Dictionary<string, object> @params = new Dictionary<string, object>();
             @params.Add("event_type", "track_clevertap_events");
-            @params.Add("action", (object)action);
-            @params.Add("data", (object)data);
+            @params.Add("action", action);
+            @params.Add("data", data);
             Dictionary<string, object> message = @params;
             UnityPipeManager.Instance.SendMessageToPipe("send_to_lobby", message);
         }
@@ -520,8 +520,8 @@ namespace _PROJECT_NEW.Scripts.LobbyUtils
         {
             Dictionary<string, object> @params = new Dictionary<string, object>();
             @params.Add("event_type", "track_events");
-            @params.Add("action", (object)action);
-            @params.Add("data", (object)data);
+            @params.Add("action", action);
+            @params.Add("data", data);
             Dictionary<string, object> message = @params;
             UnityPipeManager.Instance.SendMessageToPipe("send_to_lobby", message);
         }
