@@ -508,8 +508,7 @@ namespace _PROJECT_NEW.Scripts.LobbyUtils
             @params.Add("event_type", "track_clevertap_events");
             @params.Add("action", action);
             @params.Add("data", data);
-            Dictionary<string, object> message = @params;
-            UnityPipeManager.Instance.SendMessageToPipe("send_to_lobby", message);
+            UnityPipeManager.Instance.SendMessageToPipe("send_to_lobby", @params);
         }
 
         /// <summary>
@@ -522,8 +521,7 @@ namespace _PROJECT_NEW.Scripts.LobbyUtils
             @params.Add("event_type", "track_events");
             @params.Add("action", action);
             @params.Add("data", data);
-            Dictionary<string, object> message = @params;
-            UnityPipeManager.Instance.SendMessageToPipe("send_to_lobby", message);
+            UnityPipeManager.Instance.SendMessageToPipe("send_to_lobby", @params);
         }
         
         public static void PTNudgeAppeared()
