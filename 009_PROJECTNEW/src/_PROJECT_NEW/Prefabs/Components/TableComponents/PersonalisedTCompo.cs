@@ -296,7 +296,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableComponents
                 if (TableDataManager.PersonalizedTargetDetails.TargetId.ToString() == earnedCoins.TargetId)
                 {
                     TableDataManager.PersonalizedTargetDetails.TotalCoinsEarned = Convert.ToDouble(earnedCoins.TotalCoinsEarned);
-                    TableDataManager.PersonalizedTargetDetails.TotalHandsPlayed = Convert.ToInt32(earnedCoins.TotalHandsPlayed);
+                    TableDataManager.PersonalizedTargetDetails.TotalHandsPlayed = earnedCoins.TotalHandsPlayed;
                     TableDataManager.PersonalizedTargetDetails.TotalCoinsConsumed = Convert.ToDouble(earnedCoins.TotalCoinsConsumed);
                     TableDataManager.PersonalizedTargetDetails.TotalHandsConsumed = Convert.ToInt32(earnedCoins.TotalHandsConsumed);
                     PersonalisedTargetToolTipData();
