@@ -30,7 +30,7 @@ namespace _PROJECT_NEW.Components.Player_Component
             isHovered = true;
 
             // Wait briefly before showing the prompt
-            yield return new WaitForSeconds(.6f);
+            yield return new WaitForSeconds(AnimConstants.DEFAULT_AVATAR_HOVER_DURATION);
 
             // Show the hover stat prompt if still hovering and not clicked
             if (isHovered && !isClicked && playerStatsHandler != null && GenericMonoSingleton<ScriptReferenceManager>.Instance != null)
