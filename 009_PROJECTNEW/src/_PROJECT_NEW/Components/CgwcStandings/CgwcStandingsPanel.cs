@@ -250,7 +250,7 @@ namespace _PROJECT_NEW.Components.CgwcStandings
                 // Starts off-screen to the left each time, so the slide always runs the full 360
                 // units.
                 mainHolder.anchoredPosition = new Vector2(HIDE_X_POSITION, 0);
-                mainHolder.DOAnchorPosX(SHOW_X_POSITION, 0.15f).SetEase(Ease.InOutSine);
+                mainHolder.DOAnchorPosX(SHOW_X_POSITION, AnimConstants.DrawersInSpeed).SetEase(Ease.InOutSine);
             }
         }
 
@@ -259,7 +259,7 @@ namespace _PROJECT_NEW.Components.CgwcStandings
             if (mainHolder != null)
             {
                 mainHolder.DOKill();
-                mainHolder.DOAnchorPosX(HIDE_X_POSITION, 0.1f)
+                mainHolder.DOAnchorPosX(HIDE_X_POSITION, AnimConstants.DrawersOutSpeed)
                     .SetEase(Ease.InOutSine)
                     .OnComplete(() =>
                     {

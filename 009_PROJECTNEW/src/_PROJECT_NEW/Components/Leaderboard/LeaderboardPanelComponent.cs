@@ -392,7 +392,7 @@ namespace _PROJECT_NEW.Components.Leaderboard
             }
             
             ToggleCanvasGroup(canvasGroup);
-            float duration = 0.15f;
+            float duration = AnimConstants.DrawersInSpeed;
             // The panel always opens on the current tab.
             OnTabOneClicked();
             mainHolder.DOAnchorPosX(0f, duration).SetEase(Ease.InOutSine);
