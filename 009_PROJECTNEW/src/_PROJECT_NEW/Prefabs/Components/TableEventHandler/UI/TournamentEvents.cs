@@ -299,7 +299,7 @@ namespace _PROJECT_NEW.Prefabs.Components.TableEventHandler.UI
                     ToggleDealButton(false);
                     // A celebration is for coin type 8, any positive ticket id, or a satellite
                     // ticket refund; it takes precedence over cash prize and bounty handling.
-                    var shouldCelebrate = (tournamentMessageBean.prizeCoinTypeId == 8 ||
+                    var shouldCelebrate = (tournamentMessageBean.prizeCoinTypeId == (int)CoinType.TOURNEYTICKET ||
                                           tournamentMessageBean.ticketId is > 0) ||
                                           tournamentMessageBean.isSattyTicketRefund == true;
                     // Top rank means finishing first, second or third; any other or missing rank
