@@ -31,12 +31,12 @@ namespace _PROJECT_NEW.Scripts.SkillScoreStats
             SetProgress(value);
         }
 
-        private void SetProgress(float yourProgress)
+        private void SetProgress(float progress)
         {
             float durationToAnimate = 0.2f;
             // Scale is 1000 units to full width: with the default 158, a value of 250 gives 39.5
             // and anything above 1000 is clamped to 158.
-            float convertedValue = (yourProgress / 1000) * maxProgressWidth;
+            float convertedValue = (progress / 1000) * maxProgressWidth;
 
             if (convertedValue > maxProgressWidth)
                 convertedValue = maxProgressWidth;
