@@ -25,7 +25,7 @@ namespace _PROJECT_NEW.Components.Player_Component
         {
             // Left and Right seats use the opposite-side anchors so the prompt opens toward the
             // table.
-            RectTransform _selectedPosition = position switch
+            parentPosition = position switch
             {
                 PlayerComponent.TablePosition.Top => positionTop,
                 PlayerComponent.TablePosition.Bottom => positionBottom,
@@ -34,10 +34,8 @@ namespace _PROJECT_NEW.Components.Player_Component
                 _ => positionBottom
             };
 
-            // Update hudStatsPrompt position
-            parentPosition = _selectedPosition;
             // Arrow offsets for the prompt; each orientation below matches its offset.
-            Vector2 _hudStatPanelArrowPosition = position switch
+            HudStatPanelArrowPosition = position switch
             {
                 PlayerComponent.TablePosition.Top => new Vector2(0, 98),
                 PlayerComponent.TablePosition.Bottom => new Vector2(0, -99),
@@ -45,10 +43,9 @@ namespace _PROJECT_NEW.Components.Player_Component
                 PlayerComponent.TablePosition.Right => new Vector2(154.5f, 0),
                 _ => new Vector2(0, 0)
             };
-            HudStatPanelArrowPosition = _hudStatPanelArrowPosition;
 
             // Update arrow orientation
-            float hudStatArrowOrientationValue = position switch
+            HudStatArrowOrientationValue = position switch
             {
                 PlayerComponent.TablePosition.Top => 0f,
                 PlayerComponent.TablePosition.Bottom => 180f,
@@ -56,7 +53,6 @@ namespace _PROJECT_NEW.Components.Player_Component
                 PlayerComponent.TablePosition.Right => -90f,
                 _ => 0f
             };
-            HudStatArrowOrientationValue = hudStatArrowOrientationValue;
 
         }
         public void UpdateRatio(Stats ratio)
