@@ -48,8 +48,8 @@ public class ButtonLoaderHandler : MonoBehaviour
             // Config values arrive in milliseconds and are stored in seconds, e.g. 1500 ms becomes
             // a 1.5 s delay. If the config is null, both stay 0, so the delay is immediate and the
             // timeout fires on the next frame.
-            loaderDelay = (float)loaderConfig.LoaderShowDelay / 1000f;
-            timeoutDuration = (float)loaderConfig.LoaderTimeout / 1000f;   
+            loaderDelay = loaderConfig.LoaderShowDelay / 1000f;
+            timeoutDuration = loaderConfig.LoaderTimeout / 1000f;   
         }
     }
 

@@ -164,7 +164,7 @@ public class GameStatPromptOnHover : MonoBehaviour
 			component.title.text = gameStat.title;
 			// Percentages are expected as 0 to 100; the fill amount is clamped by Unity, but the
 			// label shows the raw number.
-			component.fillImageColor.fillAmount = (float)gameStat.percentage / 100f;
+			component.fillImageColor.fillAmount = gameStat.percentage / 100f;
 			component.fillImageColor.color = gameStat.color;
 			component.percentage.text = $"{gameStat.percentage}%";
 		}

@@ -1618,19 +1618,19 @@ public class HudStatsView : SerializedMonoBehaviour, ISkillScoreDataLoaded, IClo
 		if (isSelfUser && aicMemberData != null)
 		{
 			isThreeBet = aicMemberData.aicActiveMember;
-			isPowAec = TableDataManager.ShowPowerUpDetails() && aicMemberData.isPowerActive ? (System.Nullable<bool>)true : null;
+			isPowAec = TableDataManager.ShowPowerUpDetails() && aicMemberData.isPowerActive ? true : null;
 		}
 		else if (TryGetValidatedOpponentAic(currentUserId, out bool opponentIsThreeBetMember, out bool opponentIsPowerUpActive))
 		{
 			isThreeBet = opponentIsThreeBetMember;
-			isPowAec = TableDataManager.ShowPowerUpDetails() && opponentIsPowerUpActive ? (System.Nullable<bool>)true : null;
+			isPowAec = TableDataManager.ShowPowerUpDetails() && opponentIsPowerUpActive ? true : null;
 		}
 		else
 		{
 			SkillScoreDataPojo.PlayerData tdPlayerData = null;
 			SkillScoreData?.SkillScoreDataPojo?.TryGetValue(currentUserId.ToString(), out tdPlayerData);
 			isThreeBet = tdPlayerData?.AicMember;
-			isPowAec = TableDataManager.ShowPowerUpDetails() && tdPlayerData?.IsPowerActive == true ? (System.Nullable<bool>)true : null;
+			isPowAec = TableDataManager.ShowPowerUpDetails() && tdPlayerData?.IsPowerActive == true ? true : null;
 		}
 
 		// Records which user the window shows, so expiry updates for other users are ignored.
@@ -1663,9 +1663,9 @@ public class HudStatsView : SerializedMonoBehaviour, ISkillScoreDataLoaded, IClo
 				AvatarId       = GenericMonoSingleton<ScriptReferenceManager>.Instance.playersComponent.GetPlayerByUserId(currentUserId)?.infoAvatarNumber ?? 0,
 				DeviceType     = string.Equals(player?.device, "Mobile", StringComparison.OrdinalIgnoreCase) ? "mobile" : "pc",
 				IsSelf         = !_noteToggleAvailable,
-				SkillScore     = IsTourney() && _electronHudCareerData != null ? (int)_electronHudCareerData.SkillScore : (int?)null,
-				SkillScoreRank = IsTourney() && _electronHudCareerData != null ? (int)_electronHudCareerData.SkillScoreRank : (int?)null,
-				SkillScorePoints = IsTourney() && _electronHudCareerData != null ? (int)_electronHudCareerData.SkillScore : (int?)null,
+				SkillScore     = IsTourney() && _electronHudCareerData != null ? (int)_electronHudCareerData.SkillScore : null,
+				SkillScoreRank = IsTourney() && _electronHudCareerData != null ? (int)_electronHudCareerData.SkillScoreRank : null,
+				SkillScorePoints = IsTourney() && _electronHudCareerData != null ? (int)_electronHudCareerData.SkillScore : null,
 				IsThreeBetMember = isThreeBet,
 				IsPowerUpActive  = isPowAec
 			},
