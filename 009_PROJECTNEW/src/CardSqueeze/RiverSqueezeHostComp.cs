@@ -589,8 +589,7 @@ namespace CardSqueeze
             // The margin is floored at 1, so a framingMargin below 1 cannot crop the swept area.
             // At 1.55 the side is 1.55 times the larger of diagonal and swept diameter.
             float framed = Mathf.Max(span, side) * Mathf.Max(1f, framingMargin);
-            var framed_bounds = new Bounds(cardBounds.center, new Vector3(framed, framed, cardBounds.size.z));
-            return framed_bounds;
+            return new Bounds(cardBounds.center, new Vector3(framed, framed, cardBounds.size.z));
         }
 
         // The resting card's own silhouette, from its real renderer rather than from assumed sizes.
