@@ -22,7 +22,7 @@ public class ExtraTimerComponent : SerializedMonoBehaviour
 
 	private const float tickAnimationSeconds = 0.5f;
 
-	private readonly WaitForSeconds toggleTimerDelay = new WaitForSeconds(0.5f);
+	private readonly WaitForSeconds toggleTimerDelay = new WaitForSeconds(toggleTimerSeconds);
 
 	// Last N seconds of extra time in which the warning sound plays.
 	private const int EXTRA_TIMER_SOUND_INDICATION_TIME = 5;
