@@ -36,7 +36,7 @@ public class AnimatedGameChip : MonoBehaviour
 
     private IEnumerator AnimateWinningChipCoroutine(Vector3 position)
     {
-        transform.DOMove(position, 0.5f);
+        transform.DOMove(position, AnimConstants.AnimateChipsSeconds);
         // The wait of 0.55 s outlasts the 0.5 s move, so the chip reaches the seat before it is
         // hidden.
         yield return waitForSecondsDelay;

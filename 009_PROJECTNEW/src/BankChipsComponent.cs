@@ -418,12 +418,12 @@ public class BankChipsComponent : MonoBehaviour
         
         // Four chips leave in turn, 0.15 s apart. The gathered chips are hidden from the last one
         // down (index 3, then 2, 1, 0), so acumulatedChips must hold at least 4 entries.
-        for (int j = 0; j < 4; j++)
+        for (int j = 0; j < AnimConstants.AnimateChipsCount; j++)
         {
             var animWinChip = GameChipsPool.Instance.GetChipFromPool();
             animWinChip.transform.SetParent(parentAnimatedChip);
             animWinChip.transform.localScale = animatedChip.transform.localScale;
-            acumulatedChips[4 - (j+1)].gameObject.SetActive(false);
+            acumulatedChips[AnimConstants.AnimateChipsCount - (j+1)].gameObject.SetActive(false);
             animWinChip.AnimateWinningChip(chipSprite, parentAnimatedChip.position, playersComponent.playerComponents[id].gameObject.transform.position);
             yield return delayForWinChips;
         }
