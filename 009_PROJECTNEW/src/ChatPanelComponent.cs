@@ -270,13 +270,13 @@ public class ChatPanelComponent : MonoBehaviour
     {
         if (value)
         {
-            chatBGRectTransform.DOAnchorPosX(openPanelPosition, 0.15f).SetEase(Ease.InOutSine);
+            chatBGRectTransform.DOAnchorPosX(openPanelPosition, AnimConstants.DrawersInSpeed).SetEase(Ease.InOutSine);
         }
         else
         {
             // The panel object is turned off only once the slide-out finishes; turning it off
             // sooner would cut the tween short.
-            chatBGRectTransform.DOAnchorPosX(closePanelPosition, 0.1f).SetEase(Ease.InOutSine).OnComplete(() =>
+            chatBGRectTransform.DOAnchorPosX(closePanelPosition, AnimConstants.DrawersOutSpeed).SetEase(Ease.InOutSine).OnComplete(() =>
             {
                 gameObject.SetActive(false);
             });

@@ -382,7 +382,7 @@ public class GameResultsPanelComponent : MonoBehaviour, ICloseableOverlay
     void Toggle(bool toggleValue = true)
     {
         // Opening takes 0.15 s and closing 0.1 s; fade and slide share this duration.
-        var ts = toggleValue ? 0.15f : 0.1f;
+        var ts = toggleValue ? AnimConstants.DrawersInSpeed : AnimConstants.DrawersOutSpeed;
         canvasGroup.DOKill();
         mainHolderRectTransform.DOKill();
         canvasGroup.DOFade(toggleValue ? 1 : 0, ts).OnComplete(()=>

@@ -71,16 +71,16 @@ public class MysteryBountyDrawerComponent : MonoBehaviour, IMysteryBountyDrawerV
     public void Show()
     {
         gameObject.SetActive(true);
-        _canvasGroup.DOFade(1f, 0.15f);
-        _mainRect.DOAnchorPosX(0f, 0.15f).SetEase(Ease.InOutSine);
+        _canvasGroup.DOFade(1f, AnimConstants.DrawersInSpeed);
+        _mainRect.DOAnchorPosX(0f, AnimConstants.DrawersInSpeed).SetEase(Ease.InOutSine);
         InputUtil.RaiseScrollGuard.UpdatePanelState(true);
     }
 
     public void Hide()
     {
         // Deactivation waits until the fade ends; IsVisible stays true until then.
-        _canvasGroup.DOFade(0f, 0.1f).OnComplete(() => gameObject.SetActive(false));
-        _mainRect.DOAnchorPosX(HideXPosition, 0.1f).SetEase(Ease.InOutSine);
+        _canvasGroup.DOFade(0f, AnimConstants.DrawersOutSpeed).OnComplete(() => gameObject.SetActive(false));
+        _mainRect.DOAnchorPosX(HideXPosition, AnimConstants.DrawersOutSpeed).SetEase(Ease.InOutSine);
         InputUtil.RaiseScrollGuard.UpdatePanelState(false);
     }
 
