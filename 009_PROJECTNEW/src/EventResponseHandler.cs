@@ -86,9 +86,6 @@ public class EventResponseHandler : GenericMonoSingleton<EventResponseHandler>, 
     // The handler PBClient was last registered with, shared across subscene scene instances.
     private static EventResponseHandler _registeredHandler;
 
-    private const TableQuitReason DueToSpectatorIdle = (TableQuitReason)12;
-    private const TableQuitReason DueToMaxJoinedRooms = (TableQuitReason)13;
-
     public void Awake()
     {
         GameState._tableAwakeTimeStamp = DateTime.Now;
@@ -728,12 +725,11 @@ public class EventResponseHandler : GenericMonoSingleton<EventResponseHandler>, 
             case TableQuitReason.MaintenanceError:
                 QuitManager.Quit();
                 break;
-            // These reasons are cast from raw codes 12 and 13 and are not named members of
-            // TableQuitReason. Codes not listed here are only logged.
-            case DueToSpectatorIdle:
+            // Codes not listed here are only logged.
+            case TableQuitReason.DueToSpectatorIdle:
                 ShowSpectatorRemovedPopup(AppStringKey.SpectatorGuard_ObservingTimeEnded);
                 break;
-            case DueToMaxJoinedRooms:
+            case TableQuitReason.DueToMaxJoinedRooms:
                 ShowSpectatorRemovedPopup(AppStringKey.SpectatorGuard_MaxTablesReached);
                 break;
         }
