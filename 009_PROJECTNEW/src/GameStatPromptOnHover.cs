@@ -160,13 +160,13 @@ public class GameStatPromptOnHover : MonoBehaviour
 		}
 		foreach (GameStat gameStat in gameStats)
 		{
-			StatPrefab_HudStatsView component = Object.Instantiate(playerStatPrefab, gameStatsHolder).GetComponent<StatPrefab_HudStatsView>();
-			component.title.text = gameStat.title;
+			StatPrefab_HudStatsView statView = Object.Instantiate(playerStatPrefab, gameStatsHolder).GetComponent<StatPrefab_HudStatsView>();
+			statView.title.text = gameStat.title;
 			// Percentages are expected as 0 to 100; the fill amount is clamped by Unity, but the
 			// label shows the raw number.
-			component.fillImageColor.fillAmount = gameStat.percentage / 100f;
-			component.fillImageColor.color = gameStat.color;
-			component.percentage.text = $"{gameStat.percentage}%";
+			statView.fillImageColor.fillAmount = gameStat.percentage / 100f;
+			statView.fillImageColor.color = gameStat.color;
+			statView.percentage.text = $"{gameStat.percentage}%";
 		}
 	}
 
@@ -245,13 +245,13 @@ public class GameStatPromptOnHover : MonoBehaviour
 
 	private void SetNotes(string statsNote, string statsNoteColor)
 	{
-		bool flag = string.IsNullOrEmpty(statsNote);
+		bool hasNoNote = string.IsNullOrEmpty(statsNote);
 		// Without ElveFen, the mid line shows only when there is no note, replacing the note
 		// panel.
-		midLine.SetActive(Extension.IsElveFen() ? true : flag);
-		playerNotes.SetActive(!flag);
+		midLine.SetActive(Extension.IsElveFen() ? true : hasNoNote);
+		playerNotes.SetActive(!hasNoNote);
 		ColorUtility.TryParseHtmlString(statsNoteColor, out var parsedColor);
-		// Reads activeSelf just after it was set, so it follows from flag, not the parent
+		// Reads activeSelf just after it was set, so it follows from hasNoNote, not the parent
 		// hierarchy.
 		if (playerNotes.activeSelf)
 		{
@@ -270,22 +270,22 @@ public class GameStatPromptOnHover : MonoBehaviour
 	{
 		// Clear (the result of a failed parse) and the platform grey both count as no note colour,
 		// so the default mid-line colour is used and the outline is hidden.
-		bool flag = parsedColor.Equals(Color.clear) || parsedColor.Equals(Grey);
+		bool isNoNoteColor = parsedColor.Equals(Color.clear) || parsedColor.Equals(Grey);
 		if (midLine.activeSelf && tintMidLineWithNoteColor)
 		{
-			Image component = midLine.GetComponent<Image>();
-			if (flag)
+			Image midLineImage = midLine.GetComponent<Image>();
+			if (isNoNoteColor)
 			{
-				component.color = midLineDefaultColor;
+				midLineImage.color = midLineDefaultColor;
 			}
 			else
 			{
-				component.color = parsedColor;
+				midLineImage.color = parsedColor;
 			}
 		}
 		if (playerNotesOutline != null)
 		{
-			playerNotesOutline.color = (flag ? Color.clear : parsedColor);
+			playerNotesOutline.color = (isNoNoteColor ? Color.clear : parsedColor);
 		}
 	}
 
@@ -326,17 +326,17 @@ public class GameStatPromptOnHover : MonoBehaviour
 			// Moves the arrow and the panel by the same half-height offset in opposite directions,
 			// so the panel grows away from the seat while the arrow stays at the panel edge.
 			// Example: height 284 gives (284 - 184) / 2 = 50 units, signed by arrowPosition.y.
-			float num = Mathf.Sign(arrowPosition.y) * (rectTransform.rect.height - ArrowReferenceHeight) / 2f;
-			arrowPosition.y += num;
-			rectTransform.position -= rectTransform.TransformVector(0f, num, 0f);
+			float shift = Mathf.Sign(arrowPosition.y) * (rectTransform.rect.height - ArrowReferenceHeight) / 2f;
+			arrowPosition.y += shift;
+			rectTransform.position -= rectTransform.TransformVector(0f, shift, 0f);
 		}
 		hudStatArrow.rotation = Quaternion.Euler(0f, 0f, arrowOrientationValue);
 		if (snapArrowToPanelEdge)
 		{
 			// Half the panel size plus the gap on each axis; scaling the normalized direction by
 			// it puts the arrow just outside the edge it points at.
-			Vector2 vector = rectTransform.rect.size / 2f + Vector2.one * arrowEdgeGap;
-			hudStatArrow.anchoredPosition = Vector2.Scale(arrowPosition.normalized, vector);
+			Vector2 edgeOffset = rectTransform.rect.size / 2f + Vector2.one * arrowEdgeGap;
+			hudStatArrow.anchoredPosition = Vector2.Scale(arrowPosition.normalized, edgeOffset);
 		}
 		else
 		{
@@ -363,9 +363,9 @@ public class GameStatPromptOnHover : MonoBehaviour
 		this.gameType = gameType;
 		// Must match the condition in SetStats, or labels and values would describe different
 		// stats.
-		bool flag = TableDataManager.IsNewHudWindowEnabled() && TableDataManager.IsFixedBombPotTable();
-		Stat2.gameObject.SetActive(!flag);
-		if (flag)
+		bool showBombPotStats = TableDataManager.IsNewHudWindowEnabled() && TableDataManager.IsFixedBombPotTable();
+		Stat2.gameObject.SetActive(!showBombPotStats);
+		if (showBombPotStats)
 		{
 			if (stat1LayoutElement != null)
 			{
@@ -386,7 +386,7 @@ public class GameStatPromptOnHover : MonoBehaviour
 		case "Zoom":
 		case "Tournament":
 		default:
-			if (flag)
+			if (showBombPotStats)
 			{
 				SetBombPotStatsText();
 			}
