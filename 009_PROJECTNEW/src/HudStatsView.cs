@@ -311,16 +311,16 @@ public class HudStatsView : SerializedMonoBehaviour, ISkillScoreDataLoaded, IClo
 	
 	public void OnPointerEnterDevice()
 	{
-		GenericNotificationComponent component = Scoped.Get<GenericNotificationComponent>();
-		if (!component.IsNull())
-			component.OnShowToolTip?.Invoke(_playerCurrentDeviceText, deviceToolTipContainer, ToolTipType.RIGHT);
+		GenericNotificationComponent notification = Scoped.Get<GenericNotificationComponent>();
+		if (!notification.IsNull())
+			notification.OnShowToolTip?.Invoke(_playerCurrentDeviceText, deviceToolTipContainer, ToolTipType.RIGHT);
 	}
     
 	public void OnPointerExitDevice()
 	{
-		GenericNotificationComponent component = Scoped.Get<GenericNotificationComponent>();
-		if (!component.IsNull())
-			component.OnHideToolTip?.Invoke();
+		GenericNotificationComponent notification = Scoped.Get<GenericNotificationComponent>();
+		if (!notification.IsNull())
+			notification.OnHideToolTip?.Invoke();
 	}
 
 	public void SetPlayerClubText(string clubName)
@@ -583,25 +583,25 @@ public class HudStatsView : SerializedMonoBehaviour, ISkillScoreDataLoaded, IClo
 	/// </summary>
 	private void SetTournamentCashedText(string tournamentCashed)
 	{
-		if (int.TryParse(tournamentCashed, out int res))
+		if (int.TryParse(tournamentCashed, out int count))
 		{
-			tournamentCashedText.text = StringUtility.AddCommasToNumber(res);
+			tournamentCashedText.text = StringUtility.AddCommasToNumber(count);
 		}
 	}
 
 	private void SetTournamentsPlayedText(string tournamentsPlayed)
 	{
-		if (int.TryParse(tournamentsPlayed, out int res))
+		if (int.TryParse(tournamentsPlayed, out int count))
 		{
-			tournamentsPlayedText.text = StringUtility.AddCommasToNumber(res);
+			tournamentsPlayedText.text = StringUtility.AddCommasToNumber(count);
 		}
 	}
 
 	private void SetTournamentsWonText(string tournamentsWon)
 	{
-		if (int.TryParse(tournamentsWon, out int res))
+		if (int.TryParse(tournamentsWon, out int count))
 		{
-			tournamentsWonText.text = StringUtility.AddCommasToNumber(res);
+			tournamentsWonText.text = StringUtility.AddCommasToNumber(count);
 		}
 	}
 
@@ -612,9 +612,9 @@ public class HudStatsView : SerializedMonoBehaviour, ISkillScoreDataLoaded, IClo
 
 	private void SetFinalTableText(string finalTable)
 	{
-		if (int.TryParse(finalTable, out int res))
+		if (int.TryParse(finalTable, out int count))
 		{
-			finalTableText.text = StringUtility.AddCommasToNumber(res);
+			finalTableText.text = StringUtility.AddCommasToNumber(count);
 		}
 	}
 
@@ -742,11 +742,11 @@ public class HudStatsView : SerializedMonoBehaviour, ISkillScoreDataLoaded, IClo
 		// Resends the currently stored note text with the new colour. If no note exists yet for
 		// this user, the text goes out empty.
 		var notesObj = TableDataManager.PlayerNotes.FirstOrDefault(x => x.UserId.Equals(currentUserId));
-		var notes1 = notesObj == null ? "" : notesObj.Message;
+		var noteText = notesObj == null ? "" : notesObj.Message;
 		LobbyApiRequestManager.UpdatePlayerNotes(new UpdatePlayerNotesParams(
 			currentUserId.ToString(),
 			TableDataManager.UserName,
-			notes1,
+			noteText,
 			currentColor
 		));
 	}
@@ -1608,7 +1608,7 @@ public class HudStatsView : SerializedMonoBehaviour, ISkillScoreDataLoaded, IClo
 		}
 
 		// Resolve AIC state: self uses live memberData; opponent prefers live playerAicMemberData with API fallback
-		System.Nullable<bool> isThreeBet, isPowAec;
+		System.Nullable<bool> isThreeBet, isPowerUpActive;
 		// The local user takes live membership data. An opponent takes live component data once it
 		// has arrived, otherwise the skill score response. The power-up flag is sent only as true
 		// or null, never false.
@@ -1618,19 +1618,19 @@ public class HudStatsView : SerializedMonoBehaviour, ISkillScoreDataLoaded, IClo
 		if (isSelfUser && aicMemberData != null)
 		{
 			isThreeBet = aicMemberData.aicActiveMember;
-			isPowAec = TableDataManager.ShowPowerUpDetails() && aicMemberData.isPowerActive ? true : null;
+			isPowerUpActive = TableDataManager.ShowPowerUpDetails() && aicMemberData.isPowerActive ? true : null;
 		}
 		else if (TryGetValidatedOpponentAic(currentUserId, out bool opponentIsThreeBetMember, out bool opponentIsPowerUpActive))
 		{
 			isThreeBet = opponentIsThreeBetMember;
-			isPowAec = TableDataManager.ShowPowerUpDetails() && opponentIsPowerUpActive ? true : null;
+			isPowerUpActive = TableDataManager.ShowPowerUpDetails() && opponentIsPowerUpActive ? true : null;
 		}
 		else
 		{
 			SkillScoreDataPojo.PlayerData tdPlayerData = null;
 			SkillScoreData?.SkillScoreDataPojo?.TryGetValue(currentUserId.ToString(), out tdPlayerData);
 			isThreeBet = tdPlayerData?.AicMember;
-			isPowAec = TableDataManager.ShowPowerUpDetails() && tdPlayerData?.IsPowerActive == true ? true : null;
+			isPowerUpActive = TableDataManager.ShowPowerUpDetails() && tdPlayerData?.IsPowerActive == true ? true : null;
 		}
 
 		// Records which user the window shows, so expiry updates for other users are ignored.
@@ -1667,7 +1667,7 @@ public class HudStatsView : SerializedMonoBehaviour, ISkillScoreDataLoaded, IClo
 				SkillScoreRank = IsTourney() && _electronHudCareerData != null ? (int)_electronHudCareerData.SkillScoreRank : null,
 				SkillScorePoints = IsTourney() && _electronHudCareerData != null ? (int)_electronHudCareerData.SkillScore : null,
 				IsThreeBetMember = isThreeBet,
-				IsPowerUpActive  = isPowAec
+				IsPowerUpActive  = isPowerUpActive
 			},
 			AicEnabled     = TableDataManager.IsAICEnabled(),
 			IsCashGame     = TableDataManager.IsCashGame(),
@@ -1718,8 +1718,8 @@ public class HudStatsView : SerializedMonoBehaviour, ISkillScoreDataLoaded, IClo
 			return;
 		}
 
-		bool powAec = TableDataManager.ShowPowerUpDetails() && isPowerUpActive;
-		LobbyActionManager.SendHudAicUpdate(userId.ToString(), isThreeBetMember, powAec);
+		bool isPowerUpShown = TableDataManager.ShowPowerUpDetails() && isPowerUpActive;
+		LobbyActionManager.SendHudAicUpdate(userId.ToString(), isThreeBetMember, isPowerUpShown);
 	}
 
 	/// <summary>
