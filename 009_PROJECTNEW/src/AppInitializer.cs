@@ -166,11 +166,11 @@ public class AppInitializer : MonoBehaviour
     
     private void PrintLog(object message)
     {
-        string message1 = $"[{DateTime.Now:yyyy-MM-dd HH:mm:ss:fff}] {message}";
+        string stampedMessage = $"[{DateTime.Now:yyyy-MM-dd HH:mm:ss:fff}] {message}";
         
         if (debugLogsEnabled)
         {
-            print(message1);
+            print(stampedMessage);
         }
         else
         {
@@ -178,7 +178,7 @@ public class AppInitializer : MonoBehaviour
             // a later crash report.
             try
             {
-                  SentrySdk.AddBreadcrumb(message1);
+                  SentrySdk.AddBreadcrumb(stampedMessage);
             }
             catch(Exception ex)
             {
