@@ -725,7 +725,7 @@ namespace CardSqueeze
 
             float pixPerUnit = texH / Mathf.Max(1f, sizeUnits.y);
             // With the default Blur 0 spread the fade band is still floored at 1 px, so the edge
-            // is never infinitely hard and rs / spread never divides by zero.
+            // is never infinitely hard and signedDistance / spread never divides by zero.
             float spread     = Mathf.Max(1f, cardShadowSpread * pixPerUnit);
 
             // Corner radius in texture pixels, taken from the card's width.
@@ -755,10 +755,10 @@ namespace CardSqueeze
 
                     // Signed distance to the rounded rect (negative inside): Euclidean distance to the inner rect,
                     // less the corner radius.
-                    float rs   = Mathf.Sqrt(dx * dx + ey * ey) - corner;
+                    float signedDistance = Mathf.Sqrt(dx * dx + ey * ey) - corner;
 
                     // Smoothstep across the spread, so the fall-off is soft rather than linear.
-                    float t = Mathf.Clamp01(1f - rs / spread);
+                    float t = Mathf.Clamp01(1f - signedDistance / spread);
                     float soft = t * t * (3f - 2f * t);
 
                     pixels[y * texW + x] = new Color32(255, 255, 255, (byte)Mathf.RoundToInt(soft * 255f));
@@ -988,7 +988,7 @@ namespace CardSqueeze
             // is reported as unresolved.
             if (Mathf.Abs(scale.x) < 1e-5f || Mathf.Abs(scale.y) < 1e-5f) return false;
 
-            var parentWorldToLocal = new Vector2(
+            var slotSizeInParent = new Vector2(
                 _flightOriginWorldSize.x / Mathf.Abs(scale.x),
                 _flightOriginWorldSize.y / Mathf.Abs(scale.y));
 
@@ -997,14 +997,14 @@ namespace CardSqueeze
             // not the panel - starts at the slot's size.
             if (_cardScreenSize.x < 1f || _cardScreenSize.y < 1f)
             {
-                size = parentWorldToLocal; return true;
+                size = slotSizeInParent; return true;
             }
 
             // For example, a slot 100 units wide with the panel twice as wide as its card starts
             // the panel at 200, so the card itself starts at 100.
             size = new Vector2(
-                parentWorldToLocal.x * (_rect.sizeDelta.x / _cardScreenSize.x),
-                parentWorldToLocal.y * (_rect.sizeDelta.y / _cardScreenSize.y));
+                slotSizeInParent.x * (_rect.sizeDelta.x / _cardScreenSize.x),
+                slotSizeInParent.y * (_rect.sizeDelta.y / _cardScreenSize.y));
             return true;
         }
         private IEnumerator FlyCoroutine(Vector2 fromPos, Vector2 fromSize, Vector2 toPos, Vector2 toSize,
@@ -1105,14 +1105,14 @@ namespace CardSqueeze
             // One frame passes between the hand-off and the fade, so listeners can show the board
             // card before the squeeze card starts to fade.
             yield return null;
-            float ft = 0f;
+            float fadeElapsed = 0f;
 
             // With flightHomeFadeSeconds at 0 this loop never runs, and the alpha drops straight
             // to zero below.
-            while (ft < dissolve)
+            while (fadeElapsed < dissolve)
             {
-                ft += Mathf.Min(Time.unscaledDeltaTime, RenderAngleEpsilon);
-                SetOverlayAlpha(1f - Mathf.Clamp01(ft / dissolve));
+                fadeElapsed += Mathf.Min(Time.unscaledDeltaTime, RenderAngleEpsilon);
+                SetOverlayAlpha(1f - Mathf.Clamp01(fadeElapsed / dissolve));
                 yield return null;
             }
 
