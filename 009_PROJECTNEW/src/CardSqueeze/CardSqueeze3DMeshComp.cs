@@ -55,7 +55,7 @@ namespace CardSqueeze
 
         private Vector3 cardScale = new Vector3(10, 10, 10);
         private int bendDeformersLen;
-        private float camStartOrthoSize;
+        private float camStartFieldOfView;
         private Vector3 camStartPosition;
         private Material[] cardFrontMats;
 
@@ -317,7 +317,7 @@ namespace CardSqueeze
                     : camStartPosition;
             var fannedFieldOfView = cardPosRotConfig.updateCamPosition
                 ? cardPosRotConfig.camSlideFOV
-                : camStartOrthoSize;
+                : camStartFieldOfView;
 
             // The bias is a fraction of the field's half height rather than a fixed tangent,
             // so it means the same thing before and after the camera moves in.
@@ -329,14 +329,14 @@ namespace CardSqueeze
                 // stack, as a fraction of the half height. Example: tangents spanning 0.2 over 5
                 // cards at half height 0.5 gives 1 × 0.05 / 0.5 = 0.1.
                 biasTangent = centringBiasInCardSteps * (maxTangent - minTangent)
-                              / (cardCount - 1) / HalfHeight(camStartOrthoSize);
+                              / (cardCount - 1) / HalfHeight(camStartFieldOfView);
             }
 
             
             // Both offsets share one bias, so the folded and fanned groups sit at the same
             // relative place in the frame even though the field of view changes.
             foldedCentringOffset = GroupCentringOffset(foldedPoses, camStartPosition,
-                camStartOrthoSize, biasTangent);
+                camStartFieldOfView, biasTangent);
             fannedCentringOffset = GroupCentringOffset(fannedPoses, fannedCameraPosition,
                 fannedFieldOfView, biasTangent);
         }
@@ -516,7 +516,7 @@ namespace CardSqueeze
 
             if (reset)
             {
-                outputCamera.DOFieldOfView(camStartOrthoSize, camResetEaseSpeed);
+                outputCamera.DOFieldOfView(camStartFieldOfView, camResetEaseSpeed);
                 outputCamera.transform.DOMove(camStartPosition, camResetEaseSpeed);
                 return;
             }
@@ -546,7 +546,7 @@ namespace CardSqueeze
                 return;
             }
 
-            outputCamera.fieldOfView = Mathf.Lerp(camStartOrthoSize, cardPosRotConfig.camSlideFOV, t);
+            outputCamera.fieldOfView = Mathf.Lerp(camStartFieldOfView, cardPosRotConfig.camSlideFOV, t);
             if (cardPosRotConfig.camslidePosition != Vector3.zero)
             {
                 outputCamera.transform.position = Vector3.Lerp(
@@ -640,9 +640,8 @@ namespace CardSqueeze
             outputCamera.DOKill();
             outputCamera.transform.DOKill();
 
-            // Despite the name, this holds the perspective field of view, and it is what reset and
-            // the bend lerp return to.
-            camStartOrthoSize = outputCamera.fieldOfView;
+            // Reset and the bend lerp return to this field of view.
+            camStartFieldOfView = outputCamera.fieldOfView;
             camStartPosition = outputCamera.transform.position;
             BuildFanPositions();
             BuildCentringOffsets();
