@@ -43,8 +43,8 @@ namespace CardSqueeze
             }
             transform.position = currentStartPosition;
             transform.eulerAngles = Vector3.zero;
-            var val = frontTransform.localPosition;
-            var frontAngle = Mathf.Atan2(val.y, val.x) * Mathf.Rad2Deg;
+            var frontLocalPosition = frontTransform.localPosition;
+            var frontAngle = Mathf.Atan2(frontLocalPosition.y, frontLocalPosition.x) * Mathf.Rad2Deg;
             // The curl is computed only while the front sits in the first quadrant relative to
             // this transform (angle strictly between 0 and 90 degrees).
             if (frontAngle <= 0 || frontAngle >= 90)
