@@ -18,8 +18,8 @@ public class FrameDropManager : MonoBehaviour
     private float _toastDuration;
     private int _thresholdFps;
     private Coroutine _fpsCheckCoroutine;
-    private WaitForSeconds _waitTime;
     private WaitForSeconds _checkIntervalWaitTime;
+    private WaitForSeconds _startAgainWaitTime;
     private WaitForSeconds _toastDurationWaitTime;
     private int _noOfTimesToastShowed;
     private SystemConfig _systemConfig;
@@ -54,8 +54,8 @@ public class FrameDropManager : MonoBehaviour
         _thresholdFps = _systemConfig.TableFPSConfig.MacThresholdFPS;
         _startAgainCheck = (_systemConfig.TableFPSConfig.TimeIntervalForShowingToast / 1000f);
         _noOfTimesCanShowToast = _systemConfig.TableFPSConfig.NoOfTimesToastShown;
-        _waitTime = new WaitForSeconds(_checkInterval);
-        _checkIntervalWaitTime = new WaitForSeconds(_startAgainCheck);
+        _checkIntervalWaitTime = new WaitForSeconds(_checkInterval);
+        _startAgainWaitTime = new WaitForSeconds(_startAgainCheck);
         _toastDurationWaitTime = new WaitForSeconds(_toastDuration);
         StartFPSMonitoring();
     }
@@ -79,7 +79,7 @@ public class FrameDropManager : MonoBehaviour
     {
         while (true)
         {
-            yield return _waitTime;
+            yield return _checkIntervalWaitTime;
             // Until the table is initialised, ticks are skipped but the loop keeps waiting.
             if (TableEventHandler.GameState.TableInitialised == false)
                 continue;
@@ -129,7 +129,7 @@ public class FrameDropManager : MonoBehaviour
 
     private IEnumerator StartAgainFPSRoutine()
     {
-        yield return _checkIntervalWaitTime;
+        yield return _startAgainWaitTime;
         StartFPSMonitoring();
     }
 
