@@ -28,8 +28,8 @@ public class GamePlayTimeManager : MonoBehaviour
 
     private void UpdateTimeStamp(bool success)
     {
-        var isEnable = TableDataManager.AppStaticConfig?.RestrictedStateConfig?.IntervalTimers;
-        if (isEnable == null)
+        var configuredTimers = TableDataManager.AppStaticConfig?.RestrictedStateConfig?.IntervalTimers;
+        if (configuredTimers == null)
         {
             return;
         }
@@ -59,18 +59,18 @@ public class GamePlayTimeManager : MonoBehaviour
 
         _sessionTimeStamp = userSessionTimeStamp;
         
-        IntervalTimers getIsEnable = TableDataManager.AppStaticConfig.RestrictedStateConfig.IntervalTimers;
+        IntervalTimers intervalTimers = TableDataManager.AppStaticConfig.RestrictedStateConfig.IntervalTimers;
         // The waits are built on the first valid update only, so later config values are not
         // picked up.
         if (_waitForFirstToast == null)
         {
-            var seconds = getIsEnable.InitialCheckTime * 60f;
+            var seconds = intervalTimers.InitialCheckTime * 60f;
             _waitForFirstToast = new WaitForSeconds(seconds);
         }
 
         if (_waitForOtherToast == null)
         {
-            var seconds = getIsEnable.IntervalTimeout * 60f;
+            var seconds = intervalTimers.IntervalTimeout * 60f;
             _waitForOtherToast = new WaitForSeconds(seconds);
         }
 
