@@ -26,7 +26,7 @@ public class GameTypeTagUI : MonoBehaviour
     {
 
         // A non-numeric GameId leaves the tag with its default text and colour.
-        if (!int.TryParse(TableDataManager.GameId, out int num))
+        if (!int.TryParse(TableDataManager.GameId, out int gameId))
         {
 
             return;
@@ -34,7 +34,7 @@ public class GameTypeTagUI : MonoBehaviour
         }
 
         // Get the game type and its color
-        (AppStringKey tagText, string color) = Utils.StringUtility.GetGameTypeAndColor(num, VGExtension.Extension.GetAppVarient());
+        (AppStringKey tagText, string color) = Utils.StringUtility.GetGameTypeAndColor(gameId, VGExtension.Extension.GetAppVarient());
 
         // Set the text
         this.tagText.Translate(tagText);
