@@ -278,8 +278,8 @@ public class HandStrengthMeterComponent : MonoBehaviour
         }
 
         // Maps 1..10 linearly onto 1.0..0.1: 1 gives 1.0, 10 gives 0.1.
-        float valF = -0.1f * value + 1.1f;
-        handStrengthImageSingleBoard.fillAmount = valF;
+        float fill = -0.1f * value + 1.1f;
+        handStrengthImageSingleBoard.fillAmount = fill;
     }
 
     //Slider for 2nd board.
@@ -290,8 +290,8 @@ public class HandStrengthMeterComponent : MonoBehaviour
             handStrengthImageDoubleBoard.fillAmount = 0;
             return;
         }
-        float valF = -0.1f * value + 1.1f;
-        handStrengthImageDoubleBoard.fillAmount = valF;
+        float fill = -0.1f * value + 1.1f;
+        handStrengthImageDoubleBoard.fillAmount = fill;
     }
     #endregion
 
@@ -300,21 +300,21 @@ public class HandStrengthMeterComponent : MonoBehaviour
     /// method to show winner hand strength.
     /// This will be active until player press new hand.
     /// </summary>
-    public void ShowWinnerHandStrength(string[] toArray, int playerSeatIndex, int totalPlayers)
+    public void ShowWinnerHandStrength(string[] handStrengths, int playerSeatIndex, int totalPlayers)
     {
         // An empty list leaves the current captions and meter untouched.
-        if (toArray.Length == 0)
+        if (handStrengths.Length == 0)
             return;
 
         ResetSingleBoardMeterFill();
         ResetDoubleBoardMeterFill();
         ResetBoardText();
         // The captions are translated in place, so the caller's array is overwritten.
-        toArray = GetHandStrengthTextUpdatedArray(toArray);
+        handStrengths = GetHandStrengthTextUpdatedArray(handStrengths);
 
         // Three or more lines at a local or top seat get a smaller font and a raised top padding
         // so the block fits.
-        var isLocalOrTopPlayer = toArray.Length >= 3 && GameUtils.IsLocalOrTopPlayer(playerSeatIndex, totalPlayers);
+        var isLocalOrTopPlayer = handStrengths.Length >= 3 && GameUtils.IsLocalOrTopPlayer(playerSeatIndex, totalPlayers);
         this.winnerHandStrengthText.fontSize = isLocalOrTopPlayer ? 30 : 33;
         if (this.winnerHandStrengthParentLayoutGroup != null)
         {
@@ -328,7 +328,7 @@ public class HandStrengthMeterComponent : MonoBehaviour
         }
 
         LanguageModule.SetTMP_FontAssetForLanguage(winnerHandStrengthText);
-        winnerHandStrengthText.text = string.Join('\n', toArray);
+        winnerHandStrengthText.text = string.Join('\n', handStrengths);
         winnerHandStrengthParent.SetActive(true);
         // Scales up to full size; HideWinnerHandStrength scales to zero, and the object is only
         // deactivated once that finishes.
@@ -349,15 +349,15 @@ public class HandStrengthMeterComponent : MonoBehaviour
     /// <summary>
     /// method to get translated hand strength texts.
     /// </summary>
-    private string[] GetHandStrengthTextUpdatedArray(string[] toArray)
+    private string[] GetHandStrengthTextUpdatedArray(string[] handStrengths)
     {
-        int count = toArray.Length;
+        int count = handStrengths.Length;
         for (int i = 0; i < count; i++)
         {
-            AppStringKey data = StringUtility.GetFormattedPokerHandStrength(toArray[i]).formatedEnum;
-            toArray[i] = LanguageModule.GetTranslatedValue(data);
+            AppStringKey data = StringUtility.GetFormattedPokerHandStrength(handStrengths[i]).formatedEnum;
+            handStrengths[i] = LanguageModule.GetTranslatedValue(data);
         }
-        return toArray;
+        return handStrengths;
     }
     #endregion
 
