@@ -69,8 +69,8 @@ public class HandStrengthMeterPrompt : MonoBehaviour {
 
     private void InstantiateAndSetupRow(PokerHandConstants.PokerHand pokerHand)
     {
-        var prefabTransform = Instantiate(handStrengthMeterPromptRowPrefab, parent.transform);
-        var handStrengthMeterPromptRowObject = prefabTransform.GetComponent<HandStrengthMeterPromptRowObject>();
+        var rowInstance = Instantiate(handStrengthMeterPromptRowPrefab, parent.transform);
+        var handStrengthMeterPromptRowObject = rowInstance.GetComponent<HandStrengthMeterPromptRowObject>();
         handStrengthMeterPromptRowObjects.Add(handStrengthMeterPromptRowObject);
 
         SyteNia.LanguageModule.Translate(handStrengthMeterPromptRowObject.title, pokerHand.Name
@@ -112,9 +112,9 @@ public class HandStrengthMeterPrompt : MonoBehaviour {
             return;
         }
         
-        foreach (var ho in handStrengthMeterPromptRowObjects)
+        foreach (var rowObject in handStrengthMeterPromptRowObjects)
         {
-            foreach (var img in ho.cardImages)
+            foreach (var img in rowObject.cardImages)
             {
                 // Relies on every image's name being a card code set during row setup.
                 img.sprite = ThemeComponent.GetCurrentThemeCardFrontSprite(img.gameObject.name);
