@@ -92,10 +92,10 @@ public class LeaderboardIconRank : MonoBehaviour
     private IEnumerator StartCooldown()
     {
         isCooldownActive = true;
-        var timeElapsed = cooldownTimeInSeconds;
-        while (timeElapsed > 0)
+        var timeRemaining = cooldownTimeInSeconds;
+        while (timeRemaining > 0)
         {
-            timeElapsed -= 1;
+            timeRemaining -= 1;
             yield return waitForSecondDelay;
         }
 
