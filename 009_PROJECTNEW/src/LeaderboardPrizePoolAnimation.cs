@@ -62,11 +62,11 @@ public class LeaderboardPrizePoolAnimation : MonoBehaviour
         // Only winners found at the table use up a star, so stars are assigned in order with no
         // gaps; there must be at least as many stars as seated winners.
         var starIconCounter          = 0;
-        var shouldPlayWinningSound   = false;
-        foreach (var key in centrifugeLBWinners.WinnersList)
+        var hasPlayedWinningSound    = false;
+        foreach (var entry in centrifugeLBWinners.WinnersList)
         {
-            var id = key.Key;
-            var winner = key.Value;
+            var id = entry.Key;
+            var winner = entry.Value;
             var player   = ScriptReferenceManager.Instance.playersComponent.GetPlayerByUserId(int.Parse(id));
             if (player == default)
             {
@@ -118,10 +118,10 @@ public class LeaderboardPrizePoolAnimation : MonoBehaviour
             }
 
             // The reward sound plays once per prize pool, however many winners there are.
-            if (!shouldPlayWinningSound)
+            if (!hasPlayedWinningSound)
             {
                 Scoped.Get<SoundComponent>().PlayAudioClip(SoundType.UserRewardAchievementSound);
-                shouldPlayWinningSound = true;
+                hasPlayedWinningSound = true;
             }
             starIconCounter++;
         }
