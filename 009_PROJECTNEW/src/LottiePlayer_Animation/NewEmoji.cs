@@ -22,25 +22,25 @@ namespace LottiePlayer_Animation
         {
             Handle outerHandle = new Handle();
             var sound = LottieSoundManager.PrepareEmojiSound(emojiId);
-            Handle h1 = SkottieAnimationController.PlayEmoji(emojiId, parent, key);
+            Handle skottieHandle = SkottieAnimationController.PlayEmoji(emojiId, parent, key);
             
-            if (h1 == null)
+            if (skottieHandle == null)
             {
                 sound?.Cancel();
                 return outerHandle;
             }
             
-            h1.OnComplete(() =>
+            skottieHandle.OnComplete(() =>
             {
                 sound?.Cancel();
                 outerHandle.InvokeComplete();
             });
-            h1.OnStarted(() =>
+            skottieHandle.OnStarted(() =>
             {
                 sound?.Play();
                 outerHandle.InvokeStarted();
             });
-            h1.OnFail(() =>
+            skottieHandle.OnFail(() =>
             {
                 sound?.Cancel();
                 outerHandle.InvokeFail();
@@ -62,12 +62,12 @@ namespace LottiePlayer_Animation
         public Handle PlayThrowable(int emojiId, RectTransform toPlayer, RectTransform fromPlayer, string key)
         {
             var handle = new Handle();
-            var h = SkottieAnimationController.PlayThrowable(emojiId, toPlayer, fromPlayer, key);
-            if (h != null)
+            var skottieHandle = SkottieAnimationController.PlayThrowable(emojiId, toPlayer, fromPlayer, key);
+            if (skottieHandle != null)
             {
-                h.OnComplete(handle.InvokeComplete);
-                h.OnStarted(handle.InvokeStarted);
-                h.OnFail(handle.InvokeFail);
+                skottieHandle.OnComplete(handle.InvokeComplete);
+                skottieHandle.OnStarted(handle.InvokeStarted);
+                skottieHandle.OnFail(handle.InvokeFail);
             }
             return handle;
         }
