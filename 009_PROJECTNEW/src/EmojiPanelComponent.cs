@@ -411,19 +411,19 @@ public class EmojiPanelComponent : MonoBehaviour, ICloseableOverlay
     /// The passed badge state is ignored; it is always recomputed from the id and current
     /// membership. Returns null for disallowed ids, so callers must check.
     /// </summary>
-    EmojiPlayableButton SpawnEmojiInList(int id, Sprite sprite, Transform parent, EmojiPlayableButton.BadgeState isLocked = EmojiPlayableButton.BadgeState.None) {
+    EmojiPlayableButton SpawnEmojiInList(int id, Sprite sprite, Transform parent, EmojiPlayableButton.BadgeState badgeState = EmojiPlayableButton.BadgeState.None) {
         if(!IsAICContentAllowed(id))
         {
             return null;
         }
-        isLocked = GetLockedState(id, isAICMember);
+        badgeState = GetLockedState(id, isAICMember);
         var spawnedEmojiImage = Instantiate(listedEmojiPrefab, parent);
         spawnedEmojiImage.EmojiImagePlaceholder.sprite = sprite;
         var button = spawnedEmojiImage.GetComponent<Button>();
         button.onClick.AddListener(() => {
             OnClickListedEmoji(spawnedEmojiImage);
         });
-        spawnedEmojiImage.Initialize(id, sprite, isLocked);
+        spawnedEmojiImage.Initialize(id, sprite, badgeState);
         spawnedEmojiList.Add(spawnedEmojiImage);
 
         return spawnedEmojiImage;

@@ -43,11 +43,11 @@ public class EmojiPlayableButton : MonoBehaviour, IPointerEnterHandler, IPointer
         }
     }
     
-    public void Initialize(int id, Sprite sprite, BadgeState isLocked = BadgeState.None)
+    public void Initialize(int id, Sprite sprite, BadgeState badgeState = BadgeState.None)
     {
         Id = id;
         ThumbnailSprite = sprite;
-        SetLocked(isLocked);
+        SetLocked(badgeState);
     }
 
     public void OnPointerEnter(UnityEngine.EventSystems.PointerEventData eventData)
