@@ -515,18 +515,18 @@ public class EventResponseHandler : GenericMonoSingleton<EventResponseHandler>, 
 
             if (TableDataManager.IsTourney)
             {
-                var formatTournamentEvents = Scoped.Get<TournamentEvents>();
-                formatTournamentEvents.ShowTourneyDetails();
+                var tournamentEvents = Scoped.Get<TournamentEvents>();
+                tournamentEvents.ShowTourneyDetails();
 
                 if (initBean.breakData != null)
-                    formatTournamentEvents.ShowTournamentBreak(initBean.breakData);
+                    tournamentEvents.ShowTournamentBreak(initBean.breakData);
                 if (initBean.handForHandTournamentResponseData != null)
-                    formatTournamentEvents.HandleHandForHand(initBean.handForHandTournamentResponseData);
+                    tournamentEvents.HandleHandForHand(initBean.handForHandTournamentResponseData);
 
-                formatTournamentEvents.ToggleDealButton(GameState.CurrentPlayerSeated && initBean.dealButton == true);
+                tournamentEvents.ToggleDealButton(GameState.CurrentPlayerSeated && initBean.dealButton == true);
 
                 if (initBean.RebuyTimerResponseData != null)
-                    formatTournamentEvents.ShowRebuyModal(initBean.RebuyTimerResponseData);
+                    tournamentEvents.ShowRebuyModal(initBean.RebuyTimerResponseData);
                 
                 if (initBean.dealInfoSpectatorResponseData != null && initBean.dealInfoSpectatorResponseData.isDealRunning)
                 {
@@ -540,7 +540,7 @@ public class EventResponseHandler : GenericMonoSingleton<EventResponseHandler>, 
                         dealStartTime = initBean.dealInfoSpectatorResponseData.dealStartTime,
                         dealAcceptanceTime = initBean.dealInfoSpectatorResponseData.dealAcceptanceTime
                     };
-                    formatTournamentEvents.ShowTournamentMessage(spectatorBean);
+                    tournamentEvents.ShowTournamentMessage(spectatorBean);
                 }
 
                 if (initBean.commonTournamentResponseData is { isPausedForMergeAndBalance: true })
@@ -558,7 +558,7 @@ public class EventResponseHandler : GenericMonoSingleton<EventResponseHandler>, 
 
                 if (initBean.mysteryBountyNotif != null)
                 {
-                    formatTournamentEvents.ShowTournamentMessage(initBean.mysteryBountyNotif);
+                    tournamentEvents.ShowTournamentMessage(initBean.mysteryBountyNotif);
                 }
 
                 BridgeEventManager.SendPrizeListRequest();
@@ -1208,8 +1208,8 @@ public class EventResponseHandler : GenericMonoSingleton<EventResponseHandler>, 
                 break;
 
             case "table-emoji-show":
-                var emojiASBean = updateEvent.Data as EmojiBean;
-                Scoped.Get<Emoji>().ShowEmoji(emojiASBean);
+                var emojiBean = updateEvent.Data as EmojiBean;
+                Scoped.Get<Emoji>().ShowEmoji(emojiBean);
                 break;
 
             case "table-throw-objects-show":
