@@ -15,9 +15,9 @@ public class DecoyCard : MonoBehaviour
         flightSequence?.Kill();
 
         image.sprite = backSprite;
-        Color alpha = image.color;
-        alpha.a = 0;
-        image.color = alpha;
+        Color hiddenColor = image.color;
+        hiddenColor.a = 0;
+        image.color = hiddenColor;
 
         transform.position = startWorldPos;
         transform.rotation = Quaternion.identity;
