@@ -85,9 +85,9 @@ public class ChatContent : MonoBehaviour
     /// </summary>
     public void CopyTextToClipboard(string text)
     {
-        var tempInputField = new TextEditor { text = text };
-        tempInputField.SelectAll();
-        tempInputField.Copy();
+        var textEditor = new TextEditor { text = text };
+        textEditor.SelectAll();
+        textEditor.Copy();
     }
 
     public void onHoverButtonClick()
