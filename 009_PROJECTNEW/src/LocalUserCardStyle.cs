@@ -18,8 +18,8 @@ public class LocalUserCardStyle
     {
         if (bgGradient != null)
         {
-            var extra = bgGradient.GetComponent<Image>();
-            if (extra != null) extra.enabled = true;
+            var backgroundImage = bgGradient.GetComponent<Image>();
+            if (backgroundImage != null) backgroundImage.enabled = true;
             bgGradient.m_color1 = tintColor;
             bgGradient.m_color2 = cardColor;
             Inset(bgGradient.transform.AsRectTransform());
