@@ -11,13 +11,13 @@ public class DestroyObjectWithDelay : MonoBehaviour
 
     public void DestroyWithScaleEffect(float delay)
     {
-        StartCoroutine(ScaleDown(delay));
+        StartCoroutine(DestroyAfterDelay(delay));
     }
 
     /// <summary>
     /// Only waits and then destroys; scale is never changed here.
     /// </summary>
-    private IEnumerator ScaleDown(float delay)
+    private IEnumerator DestroyAfterDelay(float delay)
     {
         yield return new WaitForSeconds(delay);
         // Zero delay removes the object at the end of this frame.
