@@ -438,10 +438,10 @@ public class BankChipsComponent : MonoBehaviour
 
     public void CollectChips(int[] playerIds,bool isFromTableInit)
     {
-        CollectChipsCoroutine(playerIds,isFromTableInit);
+        ResetPlayerChips(playerIds,isFromTableInit);
     }
 
-    private void CollectChipsCoroutine(int[] playerIds, bool isFromTableInit)
+    private void ResetPlayerChips(int[] playerIds, bool isFromTableInit)
     {
         for (var i = 0; i < playerIds.Length; i++)
         {
