@@ -439,7 +439,7 @@ public class DealCardsComponent : SerializedMonoBehaviour
 
         if (GameUtils.GetEaseSpeedInPerformanceMode(1f) > 0)
         {
-            ToggleHoleCardsVisibilityCoroutine(toggleValue);
+            ToggleHoleCardsVisibilityAnimated(toggleValue);
         }
         else
         {
@@ -457,9 +457,9 @@ public class DealCardsComponent : SerializedMonoBehaviour
     }
 
     /// <summary>
-    /// Is called when we need to toggle hole cards visibility coroutine.
+    /// Is called when we need to toggle hole cards visibility with a scale tween.
     /// </summary>
-    private void ToggleHoleCardsVisibilityCoroutine(bool toggleValue = true)
+    private void ToggleHoleCardsVisibilityAnimated(bool toggleValue = true)
     {
         var holeCardsParentScale = GetHoleCardsParentScale();
         holeDealCardsParent.transform.DOScale(toggleValue ? holeCardsParentScale : Vector3.zero,
