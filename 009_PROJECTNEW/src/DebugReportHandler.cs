@@ -28,9 +28,9 @@ public static class DebugReportHandler
 
     private static void Write(string line)
     {
-        string fpath = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
-        var fname = (AppConstants.debugReportFileName + "-" + TableDataManager.RoomName.Replace(" ", "") + "-" + DateTime.Now.Date.ToString("dd/MM/yyyy") + ".txt").Replace("/", "_");
-        var fullPath = Path.Combine(fpath, fname);
+        string desktopPath = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
+        var fileName = (AppConstants.debugReportFileName + "-" + TableDataManager.RoomName.Replace(" ", "") + "-" + DateTime.Now.Date.ToString("dd/MM/yyyy") + ".txt").Replace("/", "_");
+        var fullPath = Path.Combine(desktopPath, fileName);
 
         if (File.Exists(fullPath))
         {
