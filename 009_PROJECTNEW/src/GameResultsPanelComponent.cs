@@ -382,10 +382,10 @@ public class GameResultsPanelComponent : MonoBehaviour, ICloseableOverlay
     void Toggle(bool toggleValue = true)
     {
         // Opening takes 0.15 s and closing 0.1 s; fade and slide share this duration.
-        var ts = toggleValue ? AnimConstants.DrawersInSpeed : AnimConstants.DrawersOutSpeed;
+        var toggleDuration = toggleValue ? AnimConstants.DrawersInSpeed : AnimConstants.DrawersOutSpeed;
         canvasGroup.DOKill();
         mainHolderRectTransform.DOKill();
-        canvasGroup.DOFade(toggleValue ? 1 : 0, ts).OnComplete(()=>
+        canvasGroup.DOFade(toggleValue ? 1 : 0, toggleDuration).OnComplete(()=>
         {
             if (!toggleValue)
             {
@@ -398,7 +398,7 @@ public class GameResultsPanelComponent : MonoBehaviour, ICloseableOverlay
             }
         });
 
-        mainHolderRectTransform.DOAnchorPosX(toggleValue ? 0 : hideXPosition, ts).SetEase(Ease.InOutSine);
+        mainHolderRectTransform.DOAnchorPosX(toggleValue ? 0 : hideXPosition, toggleDuration).SetEase(Ease.InOutSine);
     }
 
     void FillPlayerData(List<UserProfitData> items)
