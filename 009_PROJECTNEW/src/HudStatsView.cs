@@ -786,10 +786,10 @@ public class HudStatsView : SerializedMonoBehaviour, ISkillScoreDataLoaded, IClo
 	{
 		// The in-client dialog and its background are shown only when the new HUD window is
 		// disabled. With the new window enabled, the panel still loads data while staying hidden.
-		var hide = show && !TableDataManager.IsNewHudWindowEnabled();
+		var showInClientDialog = show && !TableDataManager.IsNewHudWindowEnabled();
 		statsToggleGroup.SetAllTogglesOff(true);
-		dialogHolder.SetActive(hide);
-		BG.SetActive(hide);
+		dialogHolder.SetActive(showInClientDialog);
+		BG.SetActive(showInClientDialog);
 
 		if (show)
 		{
@@ -832,7 +832,7 @@ public class HudStatsView : SerializedMonoBehaviour, ISkillScoreDataLoaded, IClo
 		// updates still refresh while the separate window is in use.
 		isEnabled = show;
 		
-		RaiseScrollGuard.UpdatePanelState(hide);
+		RaiseScrollGuard.UpdatePanelState(showInClientDialog);
 	}
 	
 	public void FetchBadBeatData()
