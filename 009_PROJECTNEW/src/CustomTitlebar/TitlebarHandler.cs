@@ -24,16 +24,9 @@ namespace CustomTitlebar
 
         private static string _applicationName;
 
-        [DllImport("user32.dll", EntryPoint = "ShowWindow")]
-        private static extern bool ShowWindow(IntPtr hWnd, int nCmdShow);
-
         [DllImport("user32.dll", EntryPoint = "SetWindowPos", SetLastError = true)]
         private static extern bool SetWindowPos(IntPtr hWnd, IntPtr hWndInsertAfter, int X, int Y, int cx, int cy,
             uint uFlags);
-
-        // Gets Window Focus
-        [DllImport("user32.dll", EntryPoint = "SetForegroundWindow")]
-        private static extern bool SetForegroundWindow(IntPtr hWnd);
 
         // Window constants
         private const int SW_MINIMIZE = 6;
@@ -44,7 +37,6 @@ namespace CustomTitlebar
         /// -2 cast to uint, the HWND_NOTOPMOST handle value used by SetWindowPos.
         /// </summary>
         private const uint HWND_NOTOPMOST = unchecked((uint)-2);
-        private const int SW_RESTORE = 9;
         
         /// <summary>
         /// Runs once at load so titlebar messages are handled before any scene code asks for them.
