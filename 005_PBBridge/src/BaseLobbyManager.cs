@@ -2,6 +2,7 @@ using NorneVel.Models;
 using NorneVel.Utils;
 using PelleMex;
 using Sfs2X.Core;
+using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
@@ -23,8 +24,8 @@ namespace PBBridge
         private string _fbToken;
         private string _sessionId;
         /// <summary>
-        /// Shared by every ConnectAsync caller until the lobby room is joined; a fresh source is
-        /// made only after the previous one has completed.
+        /// Shared by every ConnectAsync caller until the lobby room is joined or the attempt fails; a
+        /// fresh source is made only after the previous one has completed.
         /// </summary>
         private TaskCompletionSource<bool> _connectTcs;
 
@@ -71,7 +72,8 @@ namespace PBBridge
 
         /// <summary>
         /// Connects to the main lobby on demand. Completes when the main lobby reports <c>room_joined</c>,
-        /// or immediately if already connected.
+        /// or immediately if already connected; fails when the attempt ends in a login error, room
+        /// join error or disconnect.
         /// </summary>
         public Task ConnectAsync()
         {
@@ -210,6 +212,13 @@ namespace PBBridge
                     // Unblock any pending ConnectAsync() now that the main-lobby connection is up.
                     _connectTcs?.TrySetResult(true);
                     ExecuteEventsFromQueue();
+                    break;
+                case "login_error":
+                case "room_join_error":
+                case "disconnected":
+                    // The connect attempt ended without room_joined: pending ConnectAsync callers
+                    // fail, and the next call starts a new attempt.
+                    _connectTcs?.TrySetException(new InvalidOperationException($"Main lobby connect ended with {messageType}"));
                     break;
             }
         }

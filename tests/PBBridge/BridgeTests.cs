@@ -7,6 +7,7 @@ using Newtonsoft.Json.Linq;
 using NorneVel.Models;
 using NorneVel.TableEvents.Model;
 using PBBridge;
+using PBBridge.MainLobby;
 using PBBridge.TableChat;
 using PBNamedPipe.H.Pipes;
 using PBNamedPipe.Model;
@@ -27,6 +28,20 @@ namespace Tests.PBBridge
             Assert.Equal("alice", (string)login["user"]);
             Assert.Equal("token-1", (string)JObject.Parse((string)login["params"]["data"])["firToken"]);
             Assert.Equal("Lobby", harness.Joins().First());
+        }
+
+        [Fact]
+        public void RefusedMainLobbyLogin_EndsTheConnectWait_AndTheNextConnectLogsIn()
+        {
+            using var harness = new BridgeHarness();
+            harness.SendFromLobby("disconnect_main_lobby", new Dictionary<string, object>());
+            BridgeHarness.WaitUntil(() => WSConnectionManager.Instance.GetConnector(harness.Address) == null, "main lobby disconnected");
+            harness.Server.HandleLine("!login_error 2 refused");
+
+            var refused = MainLobbyManager.Instance.ConnectAsync();
+            BridgeHarness.WaitUntil(() => refused.IsCompleted, "the refused connect to end");
+            Assert.True(refused.IsFaulted);
+            Assert.True(MainLobbyManager.Instance.ConnectAsync().Wait(10000), "the next connect");
         }
 
         [Fact]
