@@ -116,14 +116,13 @@ public class BountyPanelHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// The event is global; every panel stores the payload but only the winner's own seat reacts.
+    /// The event is global; only the winner's own seat stores the payload and reacts.
     /// </summary>
     private void ShowWinner(PlayerBountyInfoBean playerBountyInfo)
     {
-        _playerBountyInfoBean = playerBountyInfo;
-        
         if (_userId == playerBountyInfo.playerId)
         {
+            _playerBountyInfoBean = playerBountyInfo;
             _playerComponent.DisableWinnerAmount();
             _playerComponent.HideCards();
             ShowGunAnimation();
