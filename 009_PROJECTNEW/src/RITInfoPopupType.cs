@@ -49,12 +49,12 @@ public class RITInfoPopupType : MonoBehaviour
     
     private void ShowRitTwiceInfoPopup()
     {
-        HandlePopup(false);
+        HandlePopup(true);
     }
     
     private void ShowRitTwicePlusOneInfoPopup()
     {
-        HandlePopup(true);
+        HandlePopup(false);
     }
 
     private void HandlePopup(bool isRitTwice)
