@@ -43,6 +43,11 @@ public class GenericModalComponent : SerializedMonoBehaviour
     [SerializeField] private GameObject autoCloseBackground;
 
     /// <summary>
+    /// Set while this popup holds one count of the raise scroll guard.
+    /// </summary>
+    private bool _holdsScrollGuard;
+
+    /// <summary>
     /// A null handler hides its button. Buttons 3 and 4 fall back to the default danger sprite and
     /// color when given null or default(Color).
     /// </summary>
@@ -58,6 +63,11 @@ public class GenericModalComponent : SerializedMonoBehaviour
         // Clears earlier language bindings so that a reused popup does not show old keys again;
         // button 4's text is not cleared here.
         this.RemoveMappedKey();
+        // A reused popup drops the handlers of an earlier Show, so one click runs only this call's.
+        this.button1.onClick.RemoveAllListeners();
+        this.button2.onClick.RemoveAllListeners();
+        this.button3.onClick.RemoveAllListeners();
+        this.button4.onClick.RemoveAllListeners();
 
         LanguageModule.Translate(this.title, title, args: titleParams);
         LanguageModule.Translate(this.description, description, args: descriptionParams);
@@ -68,8 +78,6 @@ public class GenericModalComponent : SerializedMonoBehaviour
         {
             this.button1.gameObject.SetActive(true);
             LanguageModule.Translate(this.button1TextComponent, button1Text);
-            // Listeners pile up across Show calls unless Hide is called, because Hide is the only
-            // place they are removed.
             this.button1.onClick.AddListener(() =>
             {
                 this.PlayButtonTapSound();
@@ -159,7 +167,11 @@ public class GenericModalComponent : SerializedMonoBehaviour
 
         // Paired with UpdatePanelState(false) in Hide; calling Show twice still needs only one
         // Hide.
-        InputUtil.RaiseScrollGuard.UpdatePanelState(true);
+        if (!_holdsScrollGuard)
+        {
+            _holdsScrollGuard = true;
+            InputUtil.RaiseScrollGuard.UpdatePanelState(true);
+        }
     }
 
     IEnumerator ShowPopUpEnumerator()
@@ -180,7 +192,11 @@ public class GenericModalComponent : SerializedMonoBehaviour
 
         this.Loader?.UpdateCanvasSortOrder(10);
 
-        InputUtil.RaiseScrollGuard.UpdatePanelState(false);
+        if (_holdsScrollGuard)
+        {
+            _holdsScrollGuard = false;
+            InputUtil.RaiseScrollGuard.UpdatePanelState(false);
+        }
     }
 
     private void RemoveMappedKey()
