@@ -98,14 +98,15 @@ public class ActionWaitTimer : MonoBehaviour
 			}
 			yield return null;
 		}
-		// The callback runs before the images are hidden and the clock is turned off.
-		onFinish?.Invoke();
 		timerBackImage.gameObject.SetActive(value: false);
 		timerFrontImage.gameObject.SetActive(value: false);
 		timerFillEdgeImage.transform.DOKill();
 		timerFillEdgeImage.transform.localScale = new Vector3(timerFillEdgeDefaultSize, timerFillEdgeDefaultSize, timerFillEdgeDefaultSize);
 		showTimerCoroutine = null;
 		PlayerTurnTimerClockUI.playerTurnTimerClockUI.ToggleClockState(false);
+		// The callback runs after the images are hidden and the clock is turned off, so a countdown
+		// it starts is not hidden by this one.
+		onFinish?.Invoke();
 	}
 
 	private void PlayTimerOutlineEffect()
