@@ -60,9 +60,6 @@ public class LoaderManager : MonoBehaviour
             loaderImageRect = this.transform.AsRectTransform();
         }
 
-        // Always overwrites the serialized blocker with this object's own Image, which
-        // RequireComponent guarantees.
-        clickBGBlockerImage = GetComponent<Image>();
         ApplyLoaderColor();
     }
 
