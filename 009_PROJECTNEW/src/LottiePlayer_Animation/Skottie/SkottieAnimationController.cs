@@ -219,8 +219,8 @@ namespace LottiePlayer_Animation.Skottie
                 return;
             }
 
-            // Unlike emojis, a replaced throwable is cleared only once the new asset arrives, and
-            // its handle is not completed.
+            // Unlike emojis, a replaced throwable is cleared only once the new asset arrives; its
+            // handle completes then.
             Cleanup_Throwable(key);
 
             SkottiePlayerV2 player = Instantiate(SkottiePlayerPrefab, SpawnParent);
@@ -292,8 +292,8 @@ namespace LottiePlayer_Animation.Skottie
                     Destroy(instance.Player.gameObject);
                 }
 
-                // The throwable handle is not invoked on cleanup, so callers see no completion
-                // from here.
+                // Throwable handles complete on cleanup, whether the run finished or was replaced.
+                instance.Handle?.InvokeComplete();
                 instance.Dispose();
             }
         }
