@@ -12,7 +12,7 @@ namespace _PROJECT_NEW.Scripts.LobbyUtils.Models.AIC
             // Text fields fall back to an empty string rather than null, so every field is always
             // set.
             server_address = TableDataManager.ServerAddress ?? "";
-            room_name = TableDataManager.GameName ?? "";
+            room_name = TableDataManager.RoomName ?? "";
             table_id = TableDataManager.TableId ?? "";
             // The reason code is taken from the loader error code at the moment of construction.
             reason_code = _PROJECT_NEW.Prefabs.Components.TableEventHandler.GameState.loaderErrorCode;
