@@ -227,9 +227,10 @@ namespace Deform
 		private static double SolveAzimuth(double phiTop, double dihedral)
 		{
 			// Finds psi in [phiTop, π] where Fold reaches 1 − cos(bend angle). Fold is 0 at psi =
-			// phiTop. If the target is beyond Fold at π, π is returned. Sixty-four halvings
+			// phiTop. If the target is beyond Fold at π, π is returned. A bend above π is taken as
+			// π, since 1 − cos would turn it back toward 2π minus the angle. Sixty-four halvings
 			// exhaust double precision.
-			double target = 1.0 - cos(dihedral);
+			double target = 1.0 - cos(min(dihedral, PI_DBL));
 
 			if (phiTop <= 0.0)
 			{

@@ -81,6 +81,7 @@ namespace Unity.Mathematics
         public static float max(float x, float y) => x > y ? x : y;
         public static double max(double x, double y) => x > y ? x : y;
         public static float min(float x, float y) => x < y ? x : y;
+        public static double min(double x, double y) => x < y ? x : y;
         public static float pow(float x, float y) => (float)Math.Pow(x, y);
         public static float radians(float x) => x * (PI / 180f);
         public static double radians(double x) => x * (PI_DBL / 180.0);
