@@ -3,7 +3,20 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 using CustomTitlebarNative;
+using ElveFen.Localisation;
 using TMPro;
+using Unity.Mathematics;
+using UnityEngine.UI;
+using NorneVel.TableEvents.Enums;
+using ActionWaitTimer = TableClient::ActionWaitTimer;
+using AudioSource = UnityEngine.AudioSource;
+using DevelopableConeBendMath = TableClient::Deform.DevelopableConeBendMath;
+using GenericModalComponent = TableClient::GenericModalComponent;
+using LoaderManager = TableClient::LoaderManager;
+using PlayerTurnTimerClockUI = TableClient::PlayerTurnTimerClockUI;
+using RaiseScrollGuard = TableClient::InputUtil.RaiseScrollGuard;
+using RITInfoPopupType = TableClient::RITInfoPopupType;
+using SoundComponent = TableClient::SoundComponent;
 using BreakTimerPopup = TableClient::TournamentComponents.Bubble.BreakTimerPopup;
 using ChatUnreadIndicator = TableClient::ChatUnreadIndicator;
 using RiverCardSqueezeComp = TableClient::RiverCardSqueezeComp;
@@ -14,7 +27,9 @@ namespace Tests.Table
 {
     /// <summary>
     /// Rules of the table's own components that a player relies on: the unread mark of spectator
-    /// chat, the river card peel, the break countdown and the native title bar (title and close).
+    /// chat, the river card peel, the break countdown, the native title bar (title and close), the
+    /// run-it-twice info, the loader's panel blocker, the action countdown, the card bend and the
+    /// reused popup.
     /// </summary>
     public class OwnClassesTests
     {
@@ -203,6 +218,147 @@ namespace Tests.Table
             {
                 EngineLoop.QuitRequested = false;
                 WindowCloseConfirmation.isQuitting = false;
+            }
+        }
+
+        [Fact]
+        public void RunItTwiceInfoShowsTheTwiceTextsAndOtherOptionsTheMultipleOnes()
+        {
+            var popup = new GameObject("ritInfo").AddComponent<RITInfoPopupType>();
+            var twice = new GameObject("headerRitTwice");
+            var multiple = new GameObject("noteRitMultiple");
+            SetField(popup, "headerRitTwice", twice);
+            SetField(popup, "noteRitMultiple", multiple);
+            foreach (var name in new[] { "headerRitMultiple", "mainMessageRitTwice", "mainMessageRitMultiple", "pointRitTwice", "pointRitMultiple", "noteRitTwice" })
+                SetField(popup, name, new GameObject(name));
+
+            popup.SetRITInfoPopupType(InteractiveRITOption.RunItTwice);
+            Assert.True(twice.activeSelf);
+            Assert.False(multiple.activeSelf);
+            popup.SetRITInfoPopupType(InteractiveRITOption.RunItTwicePlusOne);
+            Assert.False(twice.activeSelf);
+            Assert.True(multiple.activeSelf);
+            popup.OnClickClose();
+            EngineLoop.RunFrames(1);
+        }
+
+        [Fact]
+        public void LoaderBlocksItsPanelOnlyWhileShown()
+        {
+            var host = new GameObject("loader");
+            host.SetActive(false);
+            var loader = host.AddComponent<LoaderManager>();
+            var blocker = new GameObject("panel").AddComponent<Image>();
+            blocker.enabled = false;
+            SetField(loader, "clickBGBlockerImage", blocker);
+            SetField(loader, "usePanelBGClickBlocker", true);
+            host.SetActive(true);
+
+            loader.IsShowLoader(true);
+            Assert.True(blocker.enabled);
+            loader.IsShowLoader(false);
+            Assert.False(blocker.enabled);
+            Object.Destroy(host);
+            EngineLoop.RunFrames(1);
+        }
+
+        [Fact]
+        public void ActionCountdownStartedWhenTheLastOneEndsStaysShown()
+        {
+            var host = new GameObject("waitTimer");
+            host.SetActive(false);
+            var timer = host.AddComponent<ActionWaitTimer>();
+            Image Part(string name)
+            {
+                var image = new GameObject(name).AddComponent<Image>();
+                SetField(timer, name, image);
+                return image;
+            }
+            var front = Part("timerFrontImage");
+            Part("timerBackImage");
+            Part("timerFillEdgeImage");
+            Part("timerOutlineImage");
+            var clock = new GameObject("clock");
+            clock.SetActive(false);
+            PlayerTurnTimerClockUI.playerTurnTimerClockUI = clock.AddComponent<PlayerTurnTimerClockUI>();
+            host.SetActive(true);
+
+            try
+            {
+                var next = false;
+                timer.ShowTimer(0.05f, () =>
+                {
+                    next = true;
+                    timer.ShowTimer(5f, null);
+                });
+                Assert.True(EngineLoop.RunUntil(() => next, 60));
+                EngineLoop.RunFrames(1);
+                Assert.True(front.gameObject.activeSelf);
+            }
+            finally
+            {
+                Object.Destroy(host);
+                Object.Destroy(clock);
+                EngineLoop.RunFrames(1);
+            }
+        }
+
+        [Fact]
+        public void ConeBendPastAHalfTurnDoesNotFallBackToASmallerBend()
+        {
+            float3 Top(float angle) => DevelopableConeBendMath.Map(DevelopableConeBendMath.Prepare(0f, 1f, angle, 0.5f, 0f), new float3(0f, 1f, 0f));
+            float3 atHalfTurnLess = Top(160f), pastHalfTurn = Top(200f);
+            Assert.True(System.Math.Abs(atHalfTurnLess.x - pastHalfTurn.x) + System.Math.Abs(atHalfTurnLess.z - pastHalfTurn.z) > 0.01f);
+        }
+
+        [Fact]
+        public void ReusedModalRunsOnlyTheLatestHandlersAndOneHideFreesTheWheel()
+        {
+            var host = new GameObject("modal");
+            host.SetActive(false);
+            var modal = host.AddComponent<GenericModalComponent>();
+            T Part<T>(string name) where T : Component
+            {
+                var part = new GameObject(name).AddComponent<T>();
+                SetField(modal, name, part);
+                return part;
+            }
+            Part<TextMeshProUGUI>("title");
+            Part<TextMeshProUGUI>("description");
+            Part<Image>("titleImage");
+            Part<Canvas>("popUpCanvas");
+            var button1 = Part<Button>("button1");
+            for (var i = 1; i <= 4; i++)
+            {
+                if (i > 1) Part<Button>($"button{i}");
+                Part<TextMeshProUGUI>($"button{i}TextComponent");
+                Part<Image>($"button{i}Image");
+            }
+            SetField(modal, "autoCloseBackground", new GameObject("background"));
+            var sound = new GameObject("sound");
+            sound.AddComponent<AudioSource>();
+            sound.AddComponent<SoundComponent>();
+            RaiseScrollGuard.ResetCounter();
+            var clicks = new System.Collections.Generic.List<string>();
+            void Show(string which) => modal.Show(AppStringKey.EmptyHolder, AppStringKey.EmptyHolder, () => clicks.Add(which), default, AppStringKey.EmptyHolder, true,
+                null, default, AppStringKey.EmptyHolder, true, null, default, AppStringKey.EmptyHolder, null, true,
+                null, default, AppStringKey.EmptyHolder, null, true, false);
+
+            try
+            {
+                Show("first");
+                Show("second");
+                button1.onClick.Invoke();
+                Assert.Equal(new[] { "second" }, clicks);
+                modal.Hide();
+                Assert.False(RaiseScrollGuard.IsBlocked);
+            }
+            finally
+            {
+                RaiseScrollGuard.ResetCounter();
+                Object.Destroy(host);
+                Object.Destroy(sound);
+                EngineLoop.RunFrames(1);
             }
         }
     }

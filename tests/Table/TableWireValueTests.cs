@@ -14,6 +14,7 @@ using PBNamedPipe.H.Pipes;
 using PBNamedPipe.Model;
 using InteractiveRitHandler = TableClient::_PROJECT_NEW.Scripts.TableEventHandlers.InteractiveRitHandler;
 using TableDataManager = TableClient::TableDataManager;
+using TableStuckOnLoadingGAParams = TableClient::_PROJECT_NEW.Scripts.LobbyUtils.Models.TableStuckOnLoadingGAParams;
 using UserActionHandler = TableClient::_PROJECT_NEW.Scripts.TableEventHandlers.UserActionHandler;
 using Tests.PBBridge;
 using Xunit;
@@ -115,6 +116,20 @@ namespace Tests.Table.WireValues
             TableDataManager.InitData(roomProperties, new TourneyTablePropertiesBean(), "alice", "1", null, null, null);
             Assert.Equal(game, TableDataManager.GetGameId());
             Assert.Equal(ritType, TableDataManager.RitTableType());
+        }
+
+        /// <summary>
+        /// Job: report the table's connection to the lobby's analytics. room_name is the table's
+        /// room; the game's name goes as game_type.
+        /// </summary>
+        [Fact]
+        public void ConnectionAnalytics_NameTheTablesRoom()
+        {
+            TableDataManager.Reset();
+            var roomProperties = JsonConvert.DeserializeObject<RoomPropertiesBean>("{\"miniGameTypeId\":1,\"gameType\":\"Ring\",\"bigBlind\":2}");
+            TableDataManager.InitData(roomProperties, new TourneyTablePropertiesBean(), "alice", "1", null, null, null);
+            TableDataManager.RoomName = "R7";
+            Assert.Equal("R7", new TableStuckOnLoadingGAParams(1).room_name);
         }
     }
 }
