@@ -9,7 +9,6 @@ using Unity.Mathematics;
 using UnityEngine.UI;
 using NorneVel.TableEvents.Enums;
 using ActionWaitTimer = TableClient::ActionWaitTimer;
-using AudioSource = UnityEngine.AudioSource;
 using DevelopableConeBendMath = TableClient::Deform.DevelopableConeBendMath;
 using GenericModalComponent = TableClient::GenericModalComponent;
 using LoaderManager = TableClient::LoaderManager;
